@@ -1,0 +1,9 @@
+using CylaTec.Maths.LinearFilters;
+
+namespace Pritevio {
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    class UnitRootsSearcher {
+    }
+}

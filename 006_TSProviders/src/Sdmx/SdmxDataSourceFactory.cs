@@ -1,0 +1,8 @@
+namespace TSProviders.Sdmx {
+    /// <summary>
+    /// Creates a data source from its id.
+    /// </summary>
+    public interface SdmxDataSourceFactory {
+        SdmxDataSource Create(SdmxDataSourceId di);
+    }
+}

@@ -1,0 +1,25 @@
+using CylaTec.SeasonalAdjustment.LORSAVAN;
+using CylaTec.TimeSeries.SimpleTS.Data;
+using CylaTec.UCArima;
+using CylaTec.UIModels.Arima;
+
+namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl
+{
+    public class RegArimaSADecomposition : RegSADecomposition
+    {
+        private UCModel m_ucm;
+
+        public
+          RegArimaSADecomposition(DecompositionMode type)
+            : base(type)
+        {
+
+        }
+
+        public UCModel UCModel
+        {
+            get { return m_ucm; }
+            set { m_ucm = value; }
+        }
+    }
+}

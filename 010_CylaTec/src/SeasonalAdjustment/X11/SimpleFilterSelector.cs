@@ -1,0 +1,16 @@
+namespace CylaTec.SeasonalAdjustment.X11
+{
+	public class SimpleFilterSelector : IHFilterSelector
+	{
+		public HendersonFilter Select(double r, int frequency)
+		{
+			// Quarterly ratios are scaled by 3 so one threshold serves both frequencies.
+			if(frequency == 4) r*=3;
+			int terms = (frequency == 12) ? 9 : 5;
+			// Quarterly data always gets 5 terms here; only monthly switches between 9 and 13.
+			if(r >= 1.0) terms = (frequency == 12) ? 13 : 5;
+
+			return new HendersonFilter(terms);
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using CylaTec.Data;
+
+namespace CylaTec.Ssf
+{
+    /// <summary>
+    /// Generic fast initializer: runs the full Durbin-Koopman diffuse initialization, then converts
+    /// the resulting state into the fast form.
+    /// </summary>
+    public class FastInitializer : IFastInitializer<ISsf>, IFastArrayInitializer<ISsf>
+    {
+        public FastInitializer()
+        {
+        }
+
+        int IFastInitializer<ISsf>.Initialize(ISsf ssf, ISsfData data, FastState fstate, IFastFilteringResults rslts)
+        {
+            State state = new State(ssf.StateDim, data.HasData);
+            DKInitializer dkinit = new DKInitializer();
+            int nd = dkinit.Initialize(ssf, data, state as State, rslts as IFilteringResults);
+            // A negative count signals a failed initialization and is passed on without touching
+            // fstate.
+            if (nd < 0)
+            {
+                return nd;
+            }
+            FastState fstate1 = new FastState(ssf, state, nd);
+            fstate.Copy(fstate1);
+            return nd;
+        }
+
+        int IFastArrayInitializer<ISsf>.Initialize(ISsf ssf, ISsfData data, FastArrayState fstate, IFastArrayFilteringResults rslts)
+        {
+            State state = new State(ssf.StateDim, data.HasData);
+            DKInitializer dkinit = new DKInitializer();
+            int nd = dkinit.Initialize(ssf, data, state as State, rslts as IFilteringResults);
+            if (nd < 0)
+            {
+                return nd;
+            }
+            FastArrayState fstate1 = new FastArrayState(ssf, state, nd);
+            fstate.Copy(fstate1);
+            return nd;
+        }
+    }
+}

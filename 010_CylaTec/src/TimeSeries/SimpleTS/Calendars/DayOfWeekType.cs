@@ -1,0 +1,18 @@
+using System;
+
+
+namespace CylaTec.TimeSeries.SimpleTS.Calendars
+{
+	
+    /// <summary>
+    /// None is 0, so a default-initialised value is None.
+    /// </summary>
+    [Serializable()]
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public enum DayOfWeekType
+    {
+        None = 0,
+        TradingDays = 1,
+        WorkingDays = 2
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CylaTec.TimeSeries.SimpleTS.Series
+{
+    /// <summary>
+    /// The source argument is typed as Object.
+    /// </summary>
+    public delegate void TSUpdate(TS s, TSInformationType type, Object source);
+}

@@ -1,0 +1,12 @@
+namespace TSTools {
+
+  public enum SsfDiffuseInitialization {
+    /// <summary>
+    /// DKF is the default value of this enum.
+    /// </summary>
+    DKF,
+    FixedAKF,
+    DiffuseAKF
+  }
+
+}
