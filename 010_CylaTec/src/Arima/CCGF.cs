@@ -1,6 +1,5 @@
 using System;
 using CylaTec.Maths.Polynomials;
-using CylaTec.TimeSeries.Parser.Tramo;
 using LinearFilters = CylaTec.Maths.LinearFilters;
 
 namespace CylaTec.Arima

@@ -1,5 +1,4 @@
 using System;
-using CylaTec.Log;
 using CylaTec.Maths;
 using CylaTec.Maths.LinearFilters;
 using CylaTec.Maths.Polynomials;

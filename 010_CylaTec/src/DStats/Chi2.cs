@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Text;
 using CylaTec.Random;
-using CylaTec.Maths.Root;
 
 namespace CylaTec.DStats
 {
@@ -88,7 +87,7 @@ namespace CylaTec.DStats
 
 		public double Probability(double x, ProbabilityType pt)
 		{
-			if(pt==ProbabilityType.None)
+			if(pt==ProbabilityType.Point)
 				return 0;
 
 			// ChiSquare returns the lower tail, so Upper is its complement.

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Text;   
-using CylaTec.Maths.Root;
 using CylaTec.Random;
 
 namespace CylaTec.DStats
@@ -94,7 +93,7 @@ namespace CylaTec.DStats
 
 		public double Probability(double x, ProbabilityType pt)
 		{
-			if(pt==ProbabilityType.None)
+			if(pt==ProbabilityType.Point)
 				return 0;
 
 			// Lower flips the value returned by F_Probability, so that function is taken to return

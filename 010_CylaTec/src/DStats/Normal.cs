@@ -69,7 +69,7 @@ namespace CylaTec.DStats
         #region Methods (public)
         public double Probability(double x, ProbabilityType pt)
         {
-            if (pt == ProbabilityType.None) return 0;
+            if (pt == ProbabilityType.Point) return 0;
 
             // The value is standardized and then evaluated on the standard normal. Stdev is always
             // positive, which the setter enforces.
@@ -91,7 +91,7 @@ namespace CylaTec.DStats
 
         public double ProbabilityInverse(double p, ProbabilityType pt)
         {
-            if (pt == ProbabilityType.None) return double.NaN;
+            if (pt == ProbabilityType.Point) return double.NaN;
 
             // An upper-tail probability p is turned into the lower-tail quantile at 1 - p.
             if (pt == ProbabilityType.Upper) p = 1.0 - p;

@@ -8,7 +8,7 @@ namespace CylaTec.RTFDocuments
 	public class FontFamily : ITextDecorator, ITextItem
 	{
 		/// <summary>
-		/// ifont indexes the document font table.
+		/// ifont is the 1-based index returned by Document.AddFont; RTF \f numbers start at 0.
 		/// </summary>
 		public FontFamily(int ifont)
 		{
@@ -19,7 +19,7 @@ namespace CylaTec.RTFDocuments
 		public void Write(TextWriter writer)
 		{
 			writer.Write(@"\f");
-			writer.Write(m_iFont);
+			writer.Write(m_iFont - 1);
 			writer.Write(' ');
 		}
 		#endregion

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using CylaTec.Arima;
-using CylaTec.Sys;
 
 namespace CylaTec.SArima
 {

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Arima;
 using CylaTec.TimeSeries.SimpleTS.Analysis;
 using CylaTec.Information;
 

@@ -3,7 +3,6 @@ namespace CylaTec.SeasonalAdjustment
 	using System;
 	using SArima;
 	using TimeSeries.SimpleTS.Regression;
-	using Estimation;
 	using TimeSeries.SimpleTS.Data;
 	using Data;
 

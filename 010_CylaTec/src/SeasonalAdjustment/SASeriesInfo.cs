@@ -120,7 +120,7 @@ namespace CylaTec.SeasonalAdjustment
 				s = Name;
 
 			// return only description if component has no additional information
-			if ((m_info == ComponentInformation.Value) || (m_info == ComponentInformation.None))
+			if ((m_info == ComponentInformation.Value) || (m_info == ComponentInformation.Undefined))
 				return s;
 
 			// create description string according to the additional information

@@ -1,6 +1,5 @@
 using System;
 using CylaTec.Data;
-using CylaTec.Logging;
 using CylaTec.Maths.Matrices;
 
 namespace CylaTec.Ssf

@@ -1,7 +1,6 @@
 using System;
 using CylaTec.Data;
 using CylaTec.Maths.Matrices;
-using CylaTec.TimeSeries.Regression;
 
 namespace CylaTec.Ssf
 {

@@ -117,7 +117,7 @@ namespace CylaTec.Stats
 
 		protected void UpdateResults()
 		{
-			if (m_kind == RunsTestKind.NumberOfRuns)
+			if (m_kind == RunsTestKind.Number)
 			{
 				TestNumber();
 			}

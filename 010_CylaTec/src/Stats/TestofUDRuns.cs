@@ -58,7 +58,7 @@ namespace CylaTec.Stats
 		#region methods
 		protected void UpdateResults()
 		{
-			if (m_kind == RunsTestKind.NumberOfRuns)
+			if (m_kind == RunsTestKind.Number)
 			{
 				TestNumber();
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CylaTec.Arima;
-using CylaTec.Arima.Spectrum;
+using static CylaTec.Arima.Spectrum;
 using CylaTec.Maths.LinearFilters;
 
 namespace CylaTec.UCArima

@@ -18,5 +18,24 @@ namespace CylaTec.Utilities
                 return false;
             return l.Equals(r);
         }
+
+        /// <summary>
+        /// Null-aware equality of lists (or arrays): same length and equal items, in the same order.
+        /// </summary>
+        public static bool LEquals<T>(System.Collections.Generic.IList<T> l, System.Collections.Generic.IList<T> r)
+        {
+            if (l == r)
+                return true;
+            if (l == null || r == null)
+                return false;
+            if (l.Count != r.Count)
+                return false;
+            for (int i = 0; i < l.Count; ++i)
+            {
+                if (!Object.Equals(l[i], r[i]))
+                    return false;
+            }
+            return true;
+        }
     }
 }

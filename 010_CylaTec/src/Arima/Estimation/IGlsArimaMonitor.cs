@@ -5,10 +5,7 @@ using CylaTec.Maths;
 using CylaTec.Maths.Matrices;
 using CylaTec.Maths.RealFunctions;
 using CylaTec.Maths.RealFunctions.BFGS;
-using CylaTec.Maths.RealFunctions.GradientOrientedMethod;
-using CylaTec.Maths.RealFunctions.Griewank;
 using CylaTec.Maths.RealFunctions.MinPack;
-using CylaTec.Maths.RealFunctions.NelderMead;
 namespace CylaTec.Arima.Estimation
 {
     /// <summary>
@@ -95,8 +92,8 @@ namespace CylaTec.Arima.Estimation
                     // produces coefficients B. Later passes refit the ARMA part on y - XB.
                     if (lks != null)
                     {
-                        double[] res = inreg.CalcRes(lks.B);
-                        outreg.Y = res;
+                        double[] eres = inreg.CalcRes(lks.B);
+                        outreg.Y = eres;
                         ArmaFunction<S> fct1 = new ArmaFunction<S>(outreg,null, m_mapperBuilder.Build(disc), disc);
                         ArmaEvaluation<S> inp1 = new ArmaEvaluation<S>(fct1, disc);
                         fct1.filter = m_filter1;

@@ -3,7 +3,6 @@ using CylaTec.Arima;
 using CylaTec.Maths.Matrices;
 using CylaTec.Data;
 using CylaTec.Maths.Polynomials;
-using CylaTec.Arima.Stats;
 
 namespace CylaTec.Arima.Estimation
 {

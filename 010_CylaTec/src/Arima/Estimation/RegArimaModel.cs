@@ -3,7 +3,6 @@ using log4net;
 using log4net.Config;
 using CylaTec.Maths.Matrices;
 using CylaTec.Maths.LinearFilters;
-using CylaTec.Maths.MvDistributions;
 using CylaTec.Eco.Likelihood;
 using CylaTec.Eco.Regression;
 

@@ -55,6 +55,27 @@ namespace CylaTec.Benchmarking.Denton
             return bxb;
         }
 
+        public Matrix BAB(CylaTec.Benchmarking.Cholette.IVariance var)
+        {
+            int dim = this.SDim;
+            Matrix bab = new Matrix(dim, dim);
+            for (int i = 0; i < dim; i++)
+                for (int j = 0; j <= i; j++)
+                {
+                    double d = 0;
+                    int ib = m_beg + m_conv * i;
+                    int jb = m_beg + m_conv * j;
+                    for (int k = ib; k < ib + m_conv; k++)
+                        for (int t = jb; t < jb + m_conv; t++)
+                            d += var.V(k, t);
+
+                    bab[i, j] = d;
+                }
+
+            SymmetricMatrix.FromLower(bab);
+            return bab;
+        }
+
         public double Bx(int i, RC x)
         {
             // Points outside the complete blocks map to no low-frequency value.

@@ -1,6 +1,7 @@
 using CylaTec.Data;
 using CylaTec.Ssf;
 using CylaTec.Ssf.ExtendedSsf;
+using CylaTec.Benchmarking.Ssf;
 
 namespace CylaTec.Benchmarking.Nonlinear
 {

@@ -1,16 +1,8 @@
 using CylaTec.Data;
-using CylaTec.Eco.LinearFilters;
-using CylaTec.Log;
 using CylaTec.Maths.Matrices;
 using CylaTec.Maths.RealFunctions;
-using CylaTec.Maths.SpecialFunctions;
-using CylaTec.Prototypes;
 using CylaTec.Ssf;
 using CylaTec.Ssf.ExtendedSsf;
-using CylaTec.SsfExport.Rats;
-using CylaTec.SsfExport.Ssf;
-using CylaTec.TimeSeries.Arima.Univariate;
-using CylaTec.TimeSeries.Wrappers;
 
 namespace CylaTec.Benchmarking.Nonlinear
 {

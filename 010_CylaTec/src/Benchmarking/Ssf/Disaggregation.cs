@@ -8,7 +8,7 @@ namespace CylaTec.Benchmarking.Ssf
 	/// Provide a class that modifies an existing signal and adds an observation corresponding to the sum of a
 	/// given number of signal values
 	/// </summary>
-	public class Disaggregation<S> : BaseDisaggregation, ISsf where S : class, ISsf
+	public partial class Disaggregation<S> : BaseDisaggregation, ISsf where S : class, ISsf
 	{
 		S m_ssf;
 

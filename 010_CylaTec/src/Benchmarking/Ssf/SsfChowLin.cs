@@ -1,13 +1,10 @@
 using System;
 using CylaTec.Data;
-using CylaTec.Eco.Mapper;
 using CylaTec.Maths.LinearFilters;
 using CylaTec.Maths.Matrices;
 using CylaTec.Maths.RealFunctions;
-using CylaTec.Maths.RealFunctions.Mapper;
 using CylaTec.Ssf;
 using CylaTec.Ssf.ExtendedSsf;
-using CylaTec.TimeSeries.Arima.Univariate;
 
 namespace CylaTec.Benchmarking.Ssf
 {

@@ -4,7 +4,6 @@ using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using CylaTec.Maths.RealFunctions;
 using CylaTec.Eco.Likelihood;
-using CylaTec.TimeSeries.SimpleTS.Mapper;
 using CylaTec.Maths.Matrices;
 using CylaTec.Data;
 using CylaTec.Ssf.Impl;
@@ -161,7 +160,7 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
             if (!disagg.Process(hdr, null))
                 return false;
 
-            TSDomain ndom = disagg.Data.hDom[0];
+            TSDomain ndom = disagg.Data.hDom;
 
             Analyse(disagg);
 

@@ -130,7 +130,7 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
             // With a null domain, the domain is taken from the indicator series.
             if (!algo.Process(mod, null))
                 return false;
-            TSDomain dom = algo.Data.hDom[0];
+            TSDomain dom = algo.Data.hDom;
             Analyse(algo);
             return m_ll != null;
         }

@@ -4,14 +4,10 @@ using CylaTec.Ssf;
 using CylaTec.Ssf.Impl;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries;
-using CylaTec.Maths.LinearAlgebra;
 using CylaTec.Maths.Matrices;
 using CylaTec.Maths.RealFunctions;
 using CylaTec.Eco.Likelihood;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.Eco.Estimation;
-using CylaTec.TimeSeries.SimpleTS.Estimation;
-using CylaTec.TimeSeries.SimpleTS.Sums;
 
 namespace CylaTec.Benchmarking.TemporalDisaggregation
 {
@@ -139,7 +135,7 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
             TSDisaggregation<RWAR1> disagg = Algorithm(conv);
             if (!disagg.Process(X, null))
                 return false;
-            TSDomain ndom = disagg.Data.hDom[0];
+            TSDomain ndom = disagg.Data.hDom;
 
             Analyse(disagg);
             return m_ll != null;

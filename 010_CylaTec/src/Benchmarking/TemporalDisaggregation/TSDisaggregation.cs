@@ -1,13 +1,9 @@
 using CylaTec.Eco.Regression;
 using CylaTec.Eco.Likelihood;
-using CylaTec.Maths.Optimization;
 using CylaTec.Maths.RealFunctions;
 using CylaTec.TimeSeries;
-using CylaTec.TimeSeries.Parser.Tramo;
 using CylaTec.TimeSeries.SimpleTS;
-using CylaTec.TimeSeries.SimpleTS.Calendar;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.Eco.RegressionModels;
 using CylaTec.Data;
 using CylaTec.Ssf;
 using CylaTec.Benchmarking.Ssf;

@@ -26,7 +26,7 @@ namespace CylaTec.Maths.Lapack
 			
 			if (n == 0) return;
 
-			if (trans == CylaTec.Maths.Lapack.OP.NoTrans)
+			if (trans == CylaTec.Maths.Lapack.OP.None)
 			{
 				if (uplo == UPLO.Upper)
 					dtrmv_notrans_upper(diag, n, a, ia, lda, x, ix, incx);

@@ -602,6 +602,24 @@ namespace CylaTec.Maths.LinearFilters
                 outrc.AddAY(m_p[i], a);
             }
         }
+        /// <summary>
+        /// Filter a real array: out[k] = sum of c[i] * in[k + p - i], p being the degree.
+        /// </summary>
+        /// <param name="data">The input data</param>
+        /// <returns>The filtered data, with p values less than the input.</returns>
+        public double[] Filter(double[] data)
+        {
+            int p = Degree;
+            double[] res = new double[Math.Max(0, data.Length - p)];
+            for (int k = 0; k < res.Length; ++k)
+            {
+                double s = 0;
+                for (int i = 0; i <= p; ++i)
+                    s += m_p[i] * data[k + p - i];
+                res[k] = s;
+            }
+            return res;
+        }
 
         #region IEquatable<BFilter> Members
 

@@ -113,7 +113,7 @@ namespace CylaTec.Maths.LinearFilters
 				s--;
 			if (s==0) {
 				m_lb=0;
-				m_w=new Polynomial(0);
+				m_w=Polynomial.NullPolynomial();
 				return;
 			}
             int lb = 0;
@@ -230,7 +230,7 @@ namespace CylaTec.Maths.LinearFilters
             p.Smooth();
             System.Globalization.NumberFormatInfo fi = new System.Globalization.NumberFormatInfo();
             fi.NumberDecimalDigits = 4;
-            fi.NumberDecimalSeparator = "";
+            fi.NumberDecimalSeparator = ".";
 
 			StringBuilder buff=new StringBuilder(512);
 			int lb=m_lb;

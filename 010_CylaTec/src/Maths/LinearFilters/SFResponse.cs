@@ -2,7 +2,6 @@
 using System;
 using CylaTec.Maths.Polynomials;
 using CylaTec.Maths.LinearFilters;
-using CylaTec.Maths.Complexes;
 using CylaTec.Maths.Matrices;
 #endregion
 

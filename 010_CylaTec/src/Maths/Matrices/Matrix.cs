@@ -778,6 +778,6 @@ namespace CylaTec.Maths.Matrices
 		/// <summary>
 		/// Static and shared by all matrices; System.Random is not thread-safe.
 		/// </summary>
-		static Random g_rnd = new Random(0);
+		static System.Random g_rnd = new System.Random(0);
 	}
 }

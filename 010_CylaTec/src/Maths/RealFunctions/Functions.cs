@@ -1,7 +1,6 @@
 #region
 
 using System;
-using CylaTec.Maths.Exceptions;
 
 #endregion
 

@@ -13,6 +13,21 @@ namespace CylaTec.RTFDocuments.Implementation
         public const int CGRAY = 5;
         public const int CWHITE = 6;
 
+        /// <summary>
+        /// Colour indexes by name; the values are the C* constants, in the order of the document
+        /// colour table built by InitDoc.
+        /// </summary>
+        public static class Colors
+        {
+            public const int BLACK = CBLACK;
+            public const int RED = CRED;
+            public const int ORANGE = CORANGE;
+            public const int GREEN = CGREEN;
+            public const int BLUE = CBLUE;
+            public const int GRAY = CGRAY;
+            public const int WHITE = CWHITE;
+        }
+
         public const int FARIAL = 1;
         public const int FCOURIERNEW = 2;
 

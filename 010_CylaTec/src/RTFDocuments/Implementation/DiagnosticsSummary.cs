@@ -56,7 +56,7 @@ namespace CylaTec.RTFDocuments.Implementation {
 				}
 				switch (q) {
 					case SAQuality.Error:
-						p.Bold(true).BackColor(Colors.Red).Add("Error");
+						p.Bold(true).BackColor(Colors.RED).Add("Error");
 						if (!double.IsNaN(val)) {
 							// Values are written with three decimals, so 0.04567 shows as
 							// "(0.046)".
@@ -64,35 +64,35 @@ namespace CylaTec.RTFDocuments.Implementation {
 						}
 						// Formatting is reset after each rating so later text keeps the default
 						// style.
-						p.Bold(false).BackColor(Colors.Black);
+						p.Bold(false).BackColor(Colors.BLACK);
 						break;
 					case SAQuality.Severe:
-						p.Bold(true).ForeColor(Colors.Red).Add("Severe");
+						p.Bold(true).ForeColor(Colors.RED).Add("Severe");
 						if (!double.IsNaN(val)) {
 							p.Add(" (").Add(val.ToString("f3")).Add(')');
 						}
-						p.Bold(false).ForeColor(Colors.Black);
+						p.Bold(false).ForeColor(Colors.BLACK);
 						break;
 					case SAQuality.Bad:
-						p.ForeColor(Colors.Red).Add("Bad");
+						p.ForeColor(Colors.RED).Add("Bad");
 						if (!double.IsNaN(val)) {
 							p.Add(" (").Add(val.ToString("f3")).Add(')');
 						}
-						p.ForeColor(Colors.Black);
+						p.ForeColor(Colors.BLACK);
 						break;
 					case SAQuality.Uncertain:
-						p.ForeColor(Colors.Yellow).Add("Uncertain");
+						p.ForeColor(Colors.ORANGE).Add("Uncertain");
 						if (!double.IsNaN(val)) {
 							p.Add(" (").Add(val.ToString("f3")).Add(')');
 						}
-						p.ForeColor(Colors.Black);
+						p.ForeColor(Colors.BLACK);
 						break;
 					case SAQuality.Good:
-						p.ForeColor(Colors.Green).Add("Good");
+						p.ForeColor(Colors.GREEN).Add("Good");
 						if (!double.IsNaN(val)) {
 							p.Add(" (").Add(val.ToString("f3")).Add(')');
 						}
-						p.ForeColor(Colors.Black);
+						p.ForeColor(Colors.BLACK);
 						break;
 				}
 			}

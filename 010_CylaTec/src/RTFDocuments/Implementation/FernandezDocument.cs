@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CylaTec.Benchmarking.TemporalDisaggregation;
 using CylaTec.DStats;
 using CylaTec.Eco.Likelihood;
-using CylaTec.TimeSeries.SimpleTS.Graphs.GrafSeries;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 
 namespace CylaTec.RTFDocuments.Implementation

@@ -75,7 +75,7 @@ namespace CylaTec.RTFDocuments.Implementation
 
             Paragraph diag = new Paragraph();
             diag.FontSize(9);
-            if (m_info == DiagnosticsInfo.AverageMaximumDifference || m_info == DiagnosticsInfo.PeriodToPeriodDifference)
+            if (m_info == DiagnosticsInfo.AbsoluteDifference || m_info == DiagnosticsInfo.PeriodToPeriodDifference)
             {
                 diag.ForeColor(AbstractDocument.Colors.BLUE).Add(new AbstractDocument.Title("Breakdowns of unstable factors and Average Maximum Differences across spans")).ForeColor(AbstractDocument.Colors.BLACK).NewLine();
             }
@@ -92,7 +92,7 @@ namespace CylaTec.RTFDocuments.Implementation
             tab.ColumnsCount = 3;
             Table.TableRow row = tab.AddRow();
             row.Header.Add(new Italic(true));
-            row.Header.Add(new ForeColor(AbstractDocument.Colors.TEAL));
+            row.Header.Add(new ForeColor(AbstractDocument.Colors.GRAY));
             row.Items[0] = new TextItem("Period");
             row.Items[1] = new TextItem("Breakdowns");
             row.Items[2] = new TextItem("Average");
@@ -115,7 +115,7 @@ namespace CylaTec.RTFDocuments.Implementation
                 }
                 row.Items[0] = new TextItem(iter.Current.Start.PeriodString);
                 row.Items[1] = new TextItem(n2);
-                if (m_info == DiagnosticsInfo.AverageMaximumDifference || m_info == DiagnosticsInfo.PeriodToPeriodDifference)
+                if (m_info == DiagnosticsInfo.AbsoluteDifference || m_info == DiagnosticsInfo.PeriodToPeriodDifference)
                 {
                     // Difference statistics are shown as they stand; the other statistics are
                     // ratios and are scaled by 100 to percent.
@@ -136,7 +136,7 @@ namespace CylaTec.RTFDocuments.Implementation
             tab2.ColumnsCount = 3;
             row = tab2.AddRow();
             row.Header.Add(new Italic(true));
-            row.Header.Add(new ForeColor(AbstractDocument.Colors.TEAL));
+            row.Header.Add(new ForeColor(AbstractDocument.Colors.GRAY));
             row.Items[0] = new TextItem("Year");
             row.Items[1] = new TextItem("Breakdowns");
             row.Items[2] = new TextItem("Average");
@@ -160,7 +160,7 @@ namespace CylaTec.RTFDocuments.Implementation
                 }
                 row.Items[0] = new TextItem(iterYear.Current.Start.Year.ToString());
                 row.Items[1] = new TextItem(n2);
-                if (m_info == DiagnosticsInfo.AverageMaximumDifference || m_info == DiagnosticsInfo.PeriodToPeriodDifference)
+                if (m_info == DiagnosticsInfo.AbsoluteDifference || m_info == DiagnosticsInfo.PeriodToPeriodDifference)
                 {
                     row.Items[2] = new TextItem(avg2.ToString("F1"));
                 }

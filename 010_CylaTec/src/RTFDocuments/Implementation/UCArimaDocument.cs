@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace CylaTec.RTFDocuments.Implementation
 {
-    using CylaTec.RTFProcessor;
     using CylaTec.Arima;
     using TramoSeats = CylaTec.SeasonalAdjustment.TramoSeats;
 

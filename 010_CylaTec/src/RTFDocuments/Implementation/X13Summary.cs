@@ -1,8 +1,6 @@
 using CylaTec.Design;
 using CylaTec.Information;
-using CylaTec.RTFDocuments.Interface;
 using CylaTec.SeasonalAdjustment.X13;
-using CylaTec.TimeSeries.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 

@@ -1,14 +1,12 @@
 using CylaTec.Arima;
+using CylaTec.Arima.Estimation;
 using CylaTec.Eco.Likelihood;
 using CylaTec.Eco.Regression;
 using CylaTec.Maths;
 using CylaTec.Maths.Matrices;
 using CylaTec.Maths.RealFunctions;
 using CylaTec.Maths.RealFunctions.BFGS;
-using CylaTec.Maths.RealFunctions.GradientOrientedMethod;
-using CylaTec.Maths.RealFunctions.Griewank;
 using CylaTec.Maths.RealFunctions.MinPack;
-using CylaTec.Maths.RealFunctions.NelderMead;
 namespace CylaTec.SArima.Estimation
 {
     /// <summary>

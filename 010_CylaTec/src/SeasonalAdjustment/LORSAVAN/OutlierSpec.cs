@@ -1,8 +1,6 @@
 using System ;
 using CylaTec.TimeSeries.SimpleTS.Regression ;
 using CylaTec.TimeSeries.SimpleTS.Data ;
-using CylaTec.Generic.Extensions ;
-using CylaTec.Generic ;
 using CylaTec.TimeSeries ;
 using CylaTec.Information ;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using CylaTec.SArima;
 using CylaTec.Stats;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Transformation;
 using CylaTec.Eco.Regression;
 using CylaTec.Arima;
 using CylaTec.TimeSeries.SimpleTS.Data;

@@ -388,7 +388,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing {
             get {
                 lock( m_id ) {
                     // Data is loaded on first access only.
-                    if( m_ts.HasData == TSStatus.Unloaded )
+                    if( m_ts.HasData == TSStatus.Undefined )
                         m_ts.Load( TSInformationType.Data );
 
                     return m_ts.TSData;

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CylaTec.SeasonalAdjustment.RegARIMA;
-using CylaTec.SinglePointAdjustment;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using CylaTec.TimeSeries.SimpleTS.Series;
-using CylaTec.UIModels.Process;
-using CylaTec.UIModels.Regression;
 
 namespace CylaTec.SeasonalAdjustment.SAProcessing
 {
@@ -329,7 +325,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
             {
                 foreach (SAItem item in m_items)
                 {
-                    if (item.Status == ProcessingStatusKind.Unprocessed || !SAManager.Instance.IsComputed(item))
+                    if (item.Status == SAItemStatus.Unprocessed || !SAManager.Instance.IsComputed(item))
                         return false;
                 }
                 return true;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using CylaTec.SeasonalAdjustment.TramoSeats;
 using CylaTec.SeasonalAdjustment;
 using CylaTec.Information;
-using CylaTec.DataSource;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
 
@@ -245,7 +244,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
                 Monitor mon = new Monitor();
                 
 				// cannot be called when HasData = None
-                if (TS.HasData == TSInformationType.None) {
+                if (TS.HasData == TSStatus.Undefined) {
                     // Forces the data to load, because processing cannot run when no information
                     // has been loaded yet.
                     TS.Load(TSInformationType.Data);

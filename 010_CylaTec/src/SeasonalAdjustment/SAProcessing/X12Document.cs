@@ -282,7 +282,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
             {
                 Monitor mon = new Monitor();
                 // Series data may still be unloaded; it is loaded before processing.
-                if (TS.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSInformation.Empty)
+                if (TS.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Undefined)
                     TS.Load(CylaTec.TimeSeries.SimpleTS.Series.TSInformationType.Data);
 
                 CylaTec.TimeSeries.SimpleTS.Data.TSData data = TS.TSData;

@@ -385,7 +385,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
                 X13.Monitor mon = new X13.Monitor();
 
                 // Loads the data on demand if the series has not loaded it yet.
-                if (TS.HasData == TSInformationType.No)
+                if (TS.HasData == TSStatus.Undefined)
                 {
                     TS.Load(TSInformationType.Data);
                 }

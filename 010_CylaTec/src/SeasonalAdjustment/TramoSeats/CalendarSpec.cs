@@ -97,7 +97,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
 		{
 			get
 			{
-				return (m_selection.Type == TSPeriodSelectionType.All) && (m_Easter == TramoChoice.Unused) && (m_TradingDaysOption == CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.None)
+				return (m_selection.Type == TSPeriodSelectionType.All) && (m_Easter == TramoChoice.No) && (m_TradingDaysOption == CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.None)
 						&& m_holidays == null && m_users == null;
 			}
 		}

@@ -4,6 +4,7 @@ using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using CylaTec.TimeSeries;
 using CylaTec.SeasonalAdjustment.TramoSeats.C2Net;
+using OutlierType = CylaTec.TimeSeries.SimpleTS.Regression.OutlierType;
 
 namespace  CylaTec.SeasonalAdjustment.TramoSeats
 {

@@ -4,15 +4,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using CylaTec.SeasonalAdjustment.TramoSeats.C2Net;
-using CylaTec.SeasonalAdjustment.TramoSeats.Seats;
-using CylaTec.SeasonalAdjustment.TramoSeats.Tramo;
-using CylaTec.SeasonalAdjustment.TramoSeats.X13;
-using CylaTec.TimeSeries.SimpleTS.Core;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using CylaTec.TimeSeries.SimpleTS.Series;
-using CylaTec.TimeSeries.SimpleTS.Synchronize;
 using CylaTec.SArima;
+using OutlierType = CylaTec.TimeSeries.SimpleTS.Regression.OutlierType;
 
 #endregion
 

@@ -1,9 +1,7 @@
 using CylaTec.Data;
 using CylaTec.Maths.Matrices;
-using CylaTec.Maths.DataWindow;
 using CylaTec.Maths.LinearFilters;
 using CylaTec.Maths.Polynomials;
-using CylaTec.Maths.Algebra;
 
 namespace CylaTec.SeasonalAdjustment.X11
 {

@@ -1,4 +1,3 @@
-using Utility;
 
 namespace CylaTec.SeasonalAdjustment.X11
 {

@@ -1,5 +1,4 @@
 using System;
-using CylaTec.Arima.Stats;
 using CylaTec.Data;
 
 namespace CylaTec.SeasonalAdjustment.X11

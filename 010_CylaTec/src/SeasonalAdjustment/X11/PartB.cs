@@ -1,5 +1,4 @@
 using System;
-using CylaTec.SeasonalAdjustment.X11.Filters;
 
 namespace CylaTec.SeasonalAdjustment.X11
 {
@@ -173,7 +172,7 @@ namespace CylaTec.SeasonalAdjustment.X11
             mtb.GrowthComputer = m_params.GrowthComputer;
             mtb.FilterSelector = new SimpleFilterSelector();
 
-            StrikeCorrection sc=m_params.StrikeCorrection;
+            bool sc=m_params.StrikeCorrection;
 
             //chose the filter length for the TC7
             HendersonFilter hf = (HendersonFilter)m_params.HendersonFilter;

@@ -1,6 +1,5 @@
 using System;
 using CylaTec.Data;
-using CylaTec.Forecasters;
 using CylaTec.Maths.Matrices;
 using CylaTec.TimeSeries;
 

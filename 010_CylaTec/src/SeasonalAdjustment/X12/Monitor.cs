@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using log4net;
 using CylaTec.Design;
-using CylaTec.Resources;
 using CylaTec.SeasonalAdjustment.LORSAVAN;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.TimeSeries.SimpleTS.Modifiers;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Regression.Criterion;
-using CylaTec.TimeSeries.SimpleTS.Regression.Estimator;
-using CylaTec.TimeSeries.SimpleTS.Regression.Model;
 
 namespace CylaTec.SeasonalAdjustment.X12
 {

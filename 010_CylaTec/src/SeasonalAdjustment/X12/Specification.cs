@@ -59,7 +59,7 @@ namespace CylaTec.SeasonalAdjustment.X12
       TSContext m_context;
       BasicSpec m_basic;
       OutlierSpec m_outliers;
-      X11Spec m_x11;
+      LORSAVAN.X11Spec m_x11;
       AutoModelSpec m_automdl;
       ArimaSpec m_arima;
       TransformSpec m_transform;
@@ -78,9 +78,9 @@ namespace CylaTec.SeasonalAdjustment.X12
          TransformSpec mLogSpec = new TransformSpec();
          mLogSpec.Function = TransformationFunction.Auto;
          OutlierSpec mOuSpec = new OutlierSpec();
-         mOuSpec.Add(OutlierType.AO);
-         mOuSpec.Add(OutlierType.LS);
-         mOuSpec.Add(OutlierType.TC);
+         mOuSpec.Add(CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.AO);
+         mOuSpec.Add(CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.LS);
+         mOuSpec.Add(CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.TC);
          AutoModelSpec mAmaSpec = new AutoModelSpec();
          ArimaSpec mAmrSpec = new ArimaSpec();
          // The airline model is built here with frequency 0. Seasonal lags in the engine spec come
@@ -101,7 +101,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          // RX11 runs X11 alone. Convert then skips every preprocessing block and only sets the
          // default transform and the X11 part.
          RX11.Basic.UsePreprocessing = false;
-         RX11.X11 = new X11Spec();
+         RX11.X11 = new LORSAVAN.X11Spec();
          RX11.X11.Mode = DecompositionMode.Multiplicative;
          //RSA1
          RSA1 = new Specification();
@@ -110,7 +110,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          // model while the RSA3 to RSA5c presets search automatically.
          RSA1.Arima = mAmrSpec;
          RSA1.Outlier = mOuSpec;
-         RSA1.X11 = new X11Spec();
+         RSA1.X11 = new LORSAVAN.X11Spec();
          //RSA2c
          RSA2c = new Specification();
          RSA2c.Transform = mLogSpec;
@@ -119,7 +119,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          RSA2c.Regression = new RegressionSpec();
          RSA2c.Regression.TradingDays = mTD7_1;
          RSA2c.Regression.Add(mMHEaster);
-         RSA2c.X11 = new X11Spec();
+         RSA2c.X11 = new LORSAVAN.X11Spec();
          //RSA3
          RSA3 = new Specification();
          RSA3.Transform = mLogSpec;
@@ -127,7 +127,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          // AutoModel is assigned without an Arima, so m_arima stays null and Convert disables the
          // engine's fixed ARIMA.
          RSA3.AutoModel = mAmaSpec;
-         RSA3.X11 = new X11Spec();
+         RSA3.X11 = new LORSAVAN.X11Spec();
          //RSA4c
          RSA4c = new Specification();
          RSA4c.Transform = mLogSpec;
@@ -136,7 +136,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          RSA4c.Regression.TradingDays = mTD7_1;
          RSA4c.Regression.Add(mMHEaster);
          RSA4c.AutoModel = mAmaSpec;
-         RSA4c.X11 = new X11Spec();
+         RSA4c.X11 = new LORSAVAN.X11Spec();
          //RSA5c
          RSA5c = new Specification();
          RSA5c.Transform = mLogSpec;
@@ -145,7 +145,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          RSA5c.Regression.TradingDays = mTD7;
          RSA5c.Regression.Add(mMHEaster);
          RSA5c.AutoModel = mAmaSpec;
-         RSA5c.X11 = new X11Spec();
+         RSA5c.X11 = new LORSAVAN.X11Spec();
       }
 
       public Specification()
@@ -182,7 +182,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          }
          if (spec.m_x11 != null)
          {
-            m_x11 = new X11Spec(spec.m_x11);
+            m_x11 = new LORSAVAN.X11Spec(spec.m_x11);
          }
          if (spec.m_estimate != null)
          {
@@ -577,7 +577,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          }
       }
       // X11
-      public X11Spec X11
+      public LORSAVAN.X11Spec X11
       {
          get
          {
@@ -808,7 +808,7 @@ namespace CylaTec.SeasonalAdjustment.X12
             {
                ArimaSpec arima = new ArimaSpec();
                arima.Airline(domain.Frequency);
-               this.BuildSpec(arima, cspec.Arima, domain);
+               BuildSpec(arima, cspec.Arima, domain);
                switch (m_x11.Mode)
                {
                   case DecompositionMode.Additive:
@@ -835,9 +835,9 @@ namespace CylaTec.SeasonalAdjustment.X12
          // Outlier search is enabled only when at least one type is listed. A default critical
          // value of 0 is passed as -999, which lets the engine choose its own value.
          cspec.enabled = (m_outliers.TypesCount > 0);
-         cspec.ao = m_outliers.Search(OutlierType.AO) != null;
-         cspec.ls = m_outliers.Search(OutlierType.LS) != null;
-         cspec.tc = m_outliers.Search(OutlierType.TC) != null;
+         cspec.ao = m_outliers.Search(CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.AO) != null;
+         cspec.ls = m_outliers.Search(CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.LS) != null;
+         cspec.tc = m_outliers.Search(CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.TC) != null;
          cspec.lsrun = m_outliers.LSRun;
          cspec.add1 = (m_outliers.Method == OutliersDetectionMethod.AddOne);
          if (domain != null && m_outliers.Span != null)
@@ -1265,7 +1265,7 @@ namespace CylaTec.SeasonalAdjustment.X12
                   double[] values = new double[span.Length];
                   mRC[i] = new RC(values);
                }
-               ITSVariableProvider provider = tdspec.Provider(context);
+               ICalendarProvider provider = tdspec.Provider(context);
                provider.CalendarData(datype, lptype, span, mRC, 0);
                int n = nvars;
                if (n == 7 || n == 2)
@@ -1400,13 +1400,13 @@ namespace CylaTec.SeasonalAdjustment.X12
             { 
                switch (od.Type)
                {
-                  case OutlierType.AO:
+                  case CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.AO:
                      nao++;
                      break;
-                  case OutlierType.LS:
+                  case CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.LS:
                      nls++;
                      break;
-                  case OutlierType.TC:
+                  case CylaTec.TimeSeries.SimpleTS.Regression.OutlierType.TC:
                      ntc++;
                      break;
                }

@@ -173,7 +173,7 @@ namespace CylaTec.SeasonalAdjustment.X12
                 rm.AddX(t);
                 if (!rg.Process(rm))
                     return;
-                LikelihoodStats lstats = rg.Likelihood;
+                CylaTec.Eco.Likelihood.ConcentratedLikelihood lstats = rg.Likelihood;
                 double[] b = lstats.B;
                 TSData d = new TSData(stT.Start, t, false) * b[1] + b[0];
                 stT -= d;
@@ -189,7 +189,7 @@ namespace CylaTec.SeasonalAdjustment.X12
                 rm.AddX(t);
                 if (!rg.Process(rm))
                     return;
-                LikelihoodStats lstats = rg.Likelihood;
+                CylaTec.Eco.Likelihood.ConcentratedLikelihood lstats = rg.Likelihood;
                 double[] b = lstats.B;
                 TSData d = new TSData(T.Start, t, false) * b[1] + b[0];
                 stT = T - d;

@@ -8,7 +8,6 @@ using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.SArima;
 
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.TimeSeries.SimpleTS.Conversion;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using CylaTec.TimeSeries.SimpleTS.Analysis;

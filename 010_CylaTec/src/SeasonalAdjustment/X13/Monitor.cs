@@ -1,16 +1,8 @@
 using System;
-using CylaTec.Algorithms.Statistic;
 using CylaTec.Data;
-using CylaTec.DataMining.Statistics;
-using CylaTec.DataMining.Statistics.Multivariate;
-using CylaTec.DataMining.Statistics.Univariate;
-using CylaTec.TimeSeries.SimpleTS.Analysis.Diagnostics;
-using CylaTec.TimeSeries.SimpleTS.Analysis.Forecast;
-using CylaTec.TimeSeries.SimpleTS.Arima;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Utils;
 using log4net;
 using SeasonalFilter=CylaTec.SeasonalAdjustment.LORSAVAN.SeasonalFilter;
 using CylaTec.SeasonalAdjustment.LORSAVAN;
@@ -409,7 +401,7 @@ namespace  CylaTec.SeasonalAdjustment.X13
 					{
 						spec.Regression = new RegressionSpec();
 					}
-					foreach (RegressionItemSelection<IOutlierVariable>.RegPos pair in sel.Elements())
+					foreach (RegressionItemSelection<IOutlierVariable>.RegPos<IOutlierVariable> pair in sel.Elements())
 					{
 						spec.Regression.Add(pair.Item.Variable);
 					}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CylaTec.TimeSeries.SimpleTS.Analysis.Spectrum;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 

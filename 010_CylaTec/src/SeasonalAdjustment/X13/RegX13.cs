@@ -7,7 +7,6 @@ using CylaTec.Maths.RealFunctions;
 using CylaTec.Maths.RealFunctions.MinPack;
 using CylaTec.SArima;
 using CylaTec.Arima.Estimation;
-using CylaTec.TimeSeries.SimpleTS.Core;
 using CylaTec.TimeSeries.SimpleTS.Regression.Outliers;
 
 
@@ -151,7 +150,7 @@ namespace CylaTec.SeasonalAdjustment.X13
         {
             GlsSArimaMonitor monitor = new GlsSArimaMonitor();
 
-            if (m_method == OptimizationMethod.LevenbergMarquardt)
+            if (m_method == OptimizationMethod.MinPack)
                 monitor.Minimizer = new LMMinimizer();
             else
                 monitor.Minimizer = new QRMarquardt();

@@ -5,7 +5,7 @@ namespace CylaTec.SeasonalAdjustment.X13
 	/// <summary>
 	/// Direct access to X13A-S specification
 	/// </summary>
-	public class Specification : CylaTec.SeasonalAdjustment.LORSAVAN.ISASpecification, ICloneable, IEquatable<Specification>
+	public class Specification : CylaTec.SeasonalAdjustment.ISASpecification, ICloneable, IEquatable<Specification>
 	{
 		/// <summary> 
 		/// Specification name 

@@ -1,5 +1,4 @@
 using System ;
-using CylaTec.TimeSeries.SimpleTS.Description ;
 using CylaTec.TimeSeries.SimpleTS.Data ;
 using CylaTec.TimeSeries.SimpleTS.Analysis ;
 

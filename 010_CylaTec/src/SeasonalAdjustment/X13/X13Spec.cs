@@ -4,7 +4,6 @@ using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Regression.Estimator;
 
 namespace CylaTec.SeasonalAdjustment.X13
 {

@@ -7,7 +7,7 @@ namespace CylaTec.Ssf.ExtendedSsf
     /// Represents a ssf of with a log-transformed observation filter.
     /// </summary>
     /// <typeparam name="S"></typeparam>
-    public class LogSsf<S> : INonLinearSsf, ICloneable
+    public partial class LogSsf<S> : INonLinearSsf, ICloneable
         where S : ISsf
     {
         private S m_ssf;

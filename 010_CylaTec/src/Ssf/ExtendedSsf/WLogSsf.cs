@@ -6,7 +6,7 @@ namespace CylaTec.Ssf.ExtendedSsf
     /// <summary>
     /// Summary description for WLogSsf.
     /// </summary>
-    public class WLogSsf<S> : INonLinearSsf, ICloneable where S : CylaTec.Ssf.ISsf
+    public partial class WLogSsf<S> : INonLinearSsf, ICloneable where S : CylaTec.Ssf.ISsf
     {
         S m_ssf;
         double[] m_w;

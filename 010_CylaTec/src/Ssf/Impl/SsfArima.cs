@@ -5,7 +5,6 @@ using CylaTec.Maths.Matrices;
 using CylaTec.Maths.LinearFilters;
 using CylaTec.Maths.Polynomials;
 using CylaTec.Data;
-using CylaTec.Ssf.Data;
 
 namespace CylaTec.Ssf.Impl
 {

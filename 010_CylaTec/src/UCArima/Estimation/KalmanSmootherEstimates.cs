@@ -395,7 +395,7 @@ namespace CylaTec.UCArima.Estimation
 			int n = m_ucm.ComponentsCount ;
 			
 			CylaTec.Ssf.Impl.SsfUCArimaWithMean ssf =
-				CylaTec.Ssf.Impl.SsfUCArimaWithMean.Build(m_ucm) ;
+				(CylaTec.Ssf.Impl.SsfUCArimaWithMean)CylaTec.Ssf.Impl.SsfUCArimaWithMean.Build(m_ucm) ;
 			m_srslts = new Ssf.SmoothingResults() ;
 			m_srslts.SaveP = true ;
 			Ssf.Smoother smoother = new Ssf.Smoother() ;

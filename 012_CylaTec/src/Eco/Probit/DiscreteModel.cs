@@ -320,6 +320,8 @@ namespace CylaTec.Eco.Probit
         {
             return new DiscreteModelEvaluation (m_model, parameters);
         }
+
+        private DiscreteModel m_model;
      }
 
     class DLLFn : IRealFunctionDerivatives

@@ -10,7 +10,7 @@ namespace CylaTec.Eco.Probit
     {
         public double Cdf(double x)
         {
-            return m_n.Probability (x, ProbabilityType.Left);
+            return m_n.Probability (x, ProbabilityType.Lower);
         }
 
         public double dCdf(double x)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Permissions;
 using System.Runtime.InteropServices;
-using CylaTec.Sampling;
 using CylaTec.TimeSeries.SimpleTS;
 
 using log4net;

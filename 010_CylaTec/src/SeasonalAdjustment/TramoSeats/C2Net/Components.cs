@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.Utilities;
-using CylaTec.C2;
 using CylaTec.TimeSeries;
 
 namespace CylaTec.SeasonalAdjustment.TramoSeats.C2Net

@@ -29,28 +29,28 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.C2Net
             switch (code)
             {
                 case EntryCode.Linearized:
-                    m_adjust[(int)PreAdjust.PreAdjusted] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.Linear] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.OutTrendSeries:
-                    m_adjust[(int)PreAdjust.Fitted] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.TrendOut] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.OutSeasSeries:
-                    m_adjust[(int)PreAdjust.Seasonality] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.SeasOut] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.OutIrrSeries:
-                    m_adjust[(int)PreAdjust.Irregular] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.IrrOut] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.OutSeries:
-                    m_adjust[(int)PreAdjust.Output] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.TotOut] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.EasterSeries: 
-                    m_adjust[(int)PreAdjust.Easter] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.EeSeries] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.TDSeries:
-                    m_adjust[(int)PreAdjust.Calendar] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.TdSeries] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.CalendarSeries:
-                    m_adjust[(int)PreAdjust.TradingDays] = Results.Copy(buffer,size);
+                    m_adjust[(int)PreAdjust.CalendarSeries] = Results.Copy(buffer,size);
                     break;
                 case EntryCode.TrendRegSeries:
                     m_adjust[(int)PreAdjust.TrendReg] = Results.Copy(buffer, size);
@@ -59,10 +59,10 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.C2Net
                     m_adjust[(int)PreAdjust.SeasReg] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.SARegSeries:
-                    m_adjust[(int)PreAdjust.SaReg] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.SAReg] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.CycleRegSeries:
-                    m_adjust[(int)PreAdjust.CycleReg] = Results.Copy(buffer, size);
+                    m_adjust[(int)PreAdjust.TransReg] = Results.Copy(buffer, size);
                     break;
                 case EntryCode.IrrRegSeries:
                     m_adjust[(int)PreAdjust.IrrReg] = Results.Copy(buffer, size);

@@ -3,7 +3,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.C2Net
     /// <summary>
     /// Implicit values from Trend = 0 to Transitory = 4.
     /// </summary>
-    enum Cmp { Trend, Seas, SA, Irregular, Transitory}
+    enum Cmp { Trend, Seas, SA, Irregular, Transitory, length}
 
     /// <summary>
     /// Seats variants add 1000 to the base code, for example Phi = 10 and SeatsPhi = 1010. Final

@@ -2,10 +2,7 @@ using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Arima;
 using CylaTec.TimeSeries.SimpleTS.Analysis;
-using CylaTec.TimeSeries.SimpleTS.Arima.Estimation;
-using CylaTec.TimeSeries.SimpleTS.Arima.Algorithms;
 
 namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl
 {

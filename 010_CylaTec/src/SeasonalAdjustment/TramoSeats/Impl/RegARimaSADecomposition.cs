@@ -1,7 +1,6 @@
 using CylaTec.SeasonalAdjustment.LORSAVAN;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.UCArima;
-using CylaTec.UIModels.Arima;
 
 namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl
 {

@@ -175,7 +175,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl {
         if (spec.Q > 0) {
           Polynomial p = model.RegularMA;
           Polynomial newp;
-          if (Utilities.Stabilize(p, this.m_spec.XLBound, out newp)) {
+          if (CylaTec.Maths.LinearFilters.Utilities.Stabilize(p, this.m_spec.XLBound, out newp)) {
             // Coefficient 0 is not set, as only the lag coefficients are replaced.
             for (int j = 1; j <= p.Degree; ++j) {
               model.SetTheta(j, newp[j]);
@@ -187,7 +187,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl {
         if (spec.BQ > 0) {
           Polynomial p = model.SeasonalMA;
           Polynomial newp;
-          if (Utilities.Stabilize(p, this.m_spec.XLBound, out newp)) {
+          if (CylaTec.Maths.LinearFilters.Utilities.Stabilize(p, this.m_spec.XLBound, out newp)) {
             for (int j = 1; j <= p.Degree; ++j) {
               model.SetBTheta(j, newp[j]) ;
             }

@@ -1,7 +1,6 @@
 using CylaTec.SeasonalAdjustment.LORSAVAN;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.UCArima;
-using CylaTec.UCArima.Decomposition;
 
 namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl
 {

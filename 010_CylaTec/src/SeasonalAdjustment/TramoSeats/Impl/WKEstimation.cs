@@ -1,6 +1,5 @@
 using CylaTec.UCArima;
 using CylaTec.UCArima.Estimation;
-using CylaTec.TimeSeries.SimpleTS.UCArima;
 using CylaTec.TimeSeries.SimpleTS.Data;
 
 namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl

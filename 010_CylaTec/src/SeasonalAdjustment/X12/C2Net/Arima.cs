@@ -1,5 +1,4 @@
 using System;
-using CylaTec.Resources;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Calendars;

@@ -1,8 +1,6 @@
 using System;
 
 #region using X-12.Net namespaces
-using C2NetFiles.CommonTypes;
-using C2NetFiles.X12A;
 #endregion
 
 namespace CylaTec.SeasonalAdjustment.X12.C2Net

@@ -23,7 +23,7 @@ namespace CylaTec.SeasonalAdjustment.X12.C2Net
         {
             // Reads the spec currently held by Monitor.Instance, so that spec must be set before
             // the native estimation runs.
-            X12Spec _spec = Monitor.Instance.Spec;
+            Spec _spec = Monitor.Instance.Spec;
             EstimateSpec est = _spec.Estimate;
             // When the spec is unused the native defaults are left unchanged; Mxnlit and Outest
             // are never written.

@@ -166,7 +166,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                 // Relative to the earlier estimate: xsi = 100 and xs = 102 give 0.02.
                 return (xs - xsi) / xsi;
             }
-            if (mode == DiagnosticsInfo.Difference)
+            if (mode == DiagnosticsInfo.AbsoluteDifference)
             {
                 return xs - xsi;
             }
@@ -228,7 +228,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                             {
                                 series1[i] = (xs - xsi) / xsi;
                             }
-                            else if (mode == DiagnosticsInfo.Difference)
+                            else if (mode == DiagnosticsInfo.AbsoluteDifference)
                             {
                                 series1[i] = xs - xsi;
                             }
@@ -265,7 +265,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                             {
                                 series1[i] = (xs - xsm) / xsm;
                             }
-                            else if (mode == DiagnosticsInfo.Difference)
+                            else if (mode == DiagnosticsInfo.AbsoluteDifference)
                             {
                                 series1[i] = xs - xsm;
                             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CylaTec.Design;
 using CylaTec.TimeSeries.SimpleTS;
-using CylaTec.TimeSeries.SimpleTS.Modifiers;
 
 namespace CylaTec.TimeSeries.SimpleTS.Calendars
 {

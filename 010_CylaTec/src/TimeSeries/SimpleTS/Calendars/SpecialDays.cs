@@ -4,7 +4,6 @@ using System.Collections;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.Data;
 using CylaTec.TimeSeries;
-using CylaTec.Maths.Functions;
 
 namespace CylaTec.TimeSeries.SimpleTS.Calendars
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CylaTec.Data;
-using CylaTec.TimeSeries.SimpleTS.Utility;
 
 namespace CylaTec.TimeSeries.SimpleTS.Data
 {

@@ -224,7 +224,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
             int nafter = 0;
 
             TSPeriodSelectionType t = ps.Type;
-            if( t == TSPeriodSelectionType.All )
+            if( t == TSPeriodSelectionType.None )
             {
                 nbefore = m_c;
             }

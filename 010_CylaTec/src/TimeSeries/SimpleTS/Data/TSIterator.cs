@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CylaTec.TimeSeries.SimpleTS.Utility;
 
 namespace CylaTec.TimeSeries.SimpleTS.Data
 {

@@ -114,9 +114,10 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
 			if (frequency > p.m_freq)
 				throw new TSException(TSException.IncompatibleFreq);
 			m_freq = frequency;
-			// Rescales by integer division. For example, monthly id 5 (June 1970) at frequency 4
-			// gives 20 / 12 = 1, the second quarter of 1970.
-			m_id = p.m_id * this.m_freq / p.m_freq;
+			// Rescales by integer division, rounded down. For example, monthly id 5 (June 1970) at frequency 4
+			// gives 20 / 12 = 1, the second quarter of 1970; monthly id -1 (December 1969) gives -1.
+			int num = p.m_id * this.m_freq;
+			m_id = num >= 0 ? num / p.m_freq : -((p.m_freq - 1 - num) / p.m_freq);
 		}
 
 		#endregion

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using CylaTec.Data;
 using CylaTec.Eco.Regression;
 using CylaTec.Maths.Matrices;
+using CylaTec.TimeSeries.SimpleTS.Data;
 
 namespace CylaTec.TimeSeries.SimpleTS.Regression
 {

@@ -356,9 +356,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
 				o = var.Variable as IOutlierVariable;
 				if (o != null && o.IsPrespecified == predefined)
 				{
-					// OutlierType.Unknown acts as a wildcard selecting every outlier of the
+					// OutlierType.Undefined acts as a wildcard selecting every outlier of the
 					// requested origin.
-					if (code == OutlierType.Unknown || o.Type == code)
+					if (code == OutlierType.Undefined || o.Type == code)
 						all.Add(o, var.ChangeOfRegime, pos);
 				}
 				pos += var.Dim;

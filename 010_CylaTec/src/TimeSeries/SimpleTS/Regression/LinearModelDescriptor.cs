@@ -1,10 +1,8 @@
 using CylaTec.Maths;
 using CylaTec.Data;
-using CylaTec.Sys;
 using CylaTec.Arima;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS;
-using CylaTec.TimeSeries.SimpleTS.X13ACalendars;
 
 namespace CylaTec.TimeSeries.SimpleTS.Regression
 {

@@ -375,6 +375,13 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
       }
       return true;
     }
+    /// <summary>
+    /// Applies the transformations without computing the log-Jacobian.
+    /// </summary>
+    public bool Transform(TSData data)
+    {
+      return Transform(data, null);
+    }
     public ITSDataTransformation Converse
     {
       get

@@ -7,9 +7,6 @@ using log4net;
 using CylaTec.Eco;
 using CylaTec.Eco.Regression;
 using CylaTec.Data;
-using CylaTec.Utility;
-using CylaTec.Stat;
-using CylaTec.Stat.Test;
 using CylaTec.TimeSeries.SimpleTS.Data;
 
 namespace CylaTec.TimeSeries.SimpleTS.Regression

@@ -1,7 +1,6 @@
 using System;
 
 using CylaTec.Data;
-using CylaTec.Logging;
 using CylaTec.TimeSeries.SimpleTS.Data;
 
 using CultureInfo = System.Globalization.CultureInfo;

@@ -84,7 +84,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
             {
                 TS ts = TSFactory.Instance.CreateTS(m_moniker, TSInformationType.Data);
                 // Loads only if the series does not already report a data state.
-                if (ts != null && ts.HasData == TSDataState.Undefined)
+                if (ts != null && ts.HasData == TSStatus.Undefined)
                 {
                     ts.Load(TSInformationType.Data);
                 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CylaTec.TimeSeries.SimpleTS.Request;
 
 namespace CylaTec.TimeSeries.SimpleTS.Series
 {
@@ -202,10 +201,10 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
                 
                 lock (m_moniker)
                 {
-                    // Error means the data should be present but is null; Undefined means it was
+                    // Invalid means the data should be present but is null; Undefined means it was
                     // never requested.
                     if (m_info == TSInformationType.All || m_info == TSInformationType.Data || m_info == TSInformationType.UserDefined)
-                        return m_data == null ? TSStatus.Error : TSStatus.Point;
+                        return m_data == null ? TSStatus.Invalid : TSStatus.Valid;
                     return TSStatus.Undefined;
                     
                 }
@@ -218,7 +217,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
                 lock (m_moniker)
                 {
                     if (m_info == TSInformationType.All || m_info == TSInformationType.MetaData || m_info == TSInformationType.UserDefined)
-                        return m_metadata == null ? TSStatus.Error : TSStatus.Point;
+                        return m_metadata == null ? TSStatus.Invalid : TSStatus.Valid;
                     return TSStatus.Undefined;
                     
                 }

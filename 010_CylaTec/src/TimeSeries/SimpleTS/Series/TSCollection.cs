@@ -1,11 +1,8 @@
 #region Using directives
 using System;
 using System.Collections.Generic;
-using CylaTec.TimeSeries.SimpleTS.Core;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.TimeSeries.SimpleTS.Ids;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Synchronize;
 
 #endregion
 

@@ -311,7 +311,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
             {
                 // A synchronous provider is loaded inline, which also notifies. An asynchronous
                 // provider is only asked to query.
-                if (provider.AsyncMode == ProviderMode.Synchronous)
+                if (provider.AsyncMode == TSAsyncMode.None)
                     Load(provider, s, type);
                 else
                     provider.QueryTS(s.Moniker, type);
@@ -349,7 +349,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
             if (provider == null) return false;
             lock (m_collections)
             {
-                if (provider.AsyncMode == ProviderMode.Synchronous)
+                if (provider.AsyncMode == TSAsyncMode.None)
                     Load(provider, c, type);
                 else
                     provider.QueryTSCollection(c.Moniker, type);

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 
 using CylaTec.Data;
-using CylaTec.TimeSeries.SimpleTS.Info;
-using CylaTec.TimeSeries.SimpleTS.Original;
 using CylaTec.Ssf;
+using CylaTec.TimeSeries.SimpleTS.Data;
 
 
 namespace CylaTec.TimeSeries.SimpleTS.Series

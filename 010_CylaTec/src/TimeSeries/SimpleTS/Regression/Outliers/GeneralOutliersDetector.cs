@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CylaTec.Maths.RealFunctions;
 using CylaTec.TimeSeries.SimpleTS.Data;
+using CylaTec.Data;
 using CylaTec.Arima.Estimation;
 using CylaTec.Eco.Regression;
 using CylaTec.Maths.RealFunctions.MinPack;

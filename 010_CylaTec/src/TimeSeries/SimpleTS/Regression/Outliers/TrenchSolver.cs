@@ -4,7 +4,6 @@ using CylaTec.Maths.Matrices;
 using CylaTec.Data;
 using CylaTec.Arima.Estimation;
 using CylaTec.Arima;
-using CylaTec.Maths.Series;
 using CylaTec.Eco.Regression;
 
 namespace CylaTec.TimeSeries.SimpleTS.Regression.Outliers

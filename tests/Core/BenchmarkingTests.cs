@@ -1,0 +1,230 @@
+using System;
+using CylaTec.Benchmarking;
+using CylaTec.Benchmarking.Cholette;
+using CylaTec.Benchmarking.Denton;
+using CylaTec.Benchmarking.TemporalDisaggregation;
+using CylaTec.Eco.Cycle;
+using CylaTec.Eco.Probit;
+using CylaTec.Maths.Matrices;
+using CylaTec.Ssf.Impl;
+using CylaTec.TimeSeries;
+using CylaTec.TimeSeries.SimpleTS.Data;
+using CylaTec.TimeSeries.SimpleTS.Regression;
+using Xunit;
+
+namespace Tests.Core
+{
+    public class BenchmarkingTests
+    {
+        /// <summary>
+        /// Ten years of quarterly data: trend + seasonality + noise, fixed seed.
+        /// </summary>
+        static TSData QuarterlySeries(int seed)
+        {
+            Random rnd = new Random(seed);
+            double[] x = new double[40];
+            for (int i = 0; i < x.Length; ++i)
+                x[i] = 100 + 0.8 * i + 6 * Math.Sin(2 * Math.PI * i / 4) + 2 * (rnd.NextDouble() - 0.5);
+            return new TSData(new TSPeriod(4, 2000, 0), x);
+        }
+
+        /// <summary>
+        /// Annual totals of the series, moved by a few percent, as benchmarks.
+        /// </summary>
+        static TSData AnnualTargets(TSData q, int seed)
+        {
+            Random rnd = new Random(seed);
+            TSData y = q.ChangeFrequency(1, TSAggregationType.Sum, true);
+            double[] t = new double[y.Length];
+            for (int i = 0; i < t.Length; ++i)
+                t[i] = y[i] * (1.02 + 0.04 * rnd.NextDouble());
+            return new TSData(y.Start, t);
+        }
+
+        static void AssertAggregatesTo(TSData target, TSData result, int decimals)
+        {
+            Assert.NotNull(result);
+            TSData agg = result.ChangeFrequency(target.Frequency, TSAggregationType.Sum, true);
+            Assert.Equal(target.Length, agg.Length);
+            for (int i = 0; i < target.Length; ++i)
+                Assert.Equal(target[i], agg[i], decimals);
+        }
+
+        [Fact]
+        public void DentonResultSumsToAnnualTargets()
+        {
+            TSData s = QuarterlySeries(1);
+            TSData target = AnnualTargets(s, 2);
+            TSData r = new TSDenton().Process(s, target);
+            AssertAggregatesTo(target, r, 6);
+            // the movement of the series is kept: the benchmarked series stays close to it
+            for (int i = 0; i < s.Length; ++i)
+                Assert.InRange(r[i] / s[i], 1.0, 1.07);
+        }
+
+        [Fact]
+        public void AdditiveDentonResultSumsToAnnualTargets()
+        {
+            TSData s = QuarterlySeries(3);
+            TSData target = AnnualTargets(s, 4);
+            TSDenton denton = new TSDenton();
+            denton.IsMultiplicative = false;
+            AssertAggregatesTo(target, denton.Process(s, target), 6);
+        }
+
+        [Fact]
+        public void CholetteResultSumsToAnnualTargets()
+        {
+            TSData s = QuarterlySeries(5);
+            TSData target = AnnualTargets(s, 6);
+            TSData r = new TSCholette().Process(s, target);
+            AssertAggregatesTo(target, r, 6);
+        }
+
+        [Fact]
+        public void CholetteWithRandomWalkResultSumsToAnnualTargets()
+        {
+            TSData s = QuarterlySeries(7);
+            TSData target = AnnualTargets(s, 8);
+            TSCholette cholette = new TSCholette();
+            cholette.Ro = 1.0;
+            AssertAggregatesTo(target, cholette.Process(s, target), 6);
+        }
+
+        [Fact]
+        public void ChowLinDisaggregationAggregatesBackToAnnualSeries()
+        {
+            TSData x = QuarterlySeries(9);
+            TSData y = AnnualTargets(x, 10);
+            DeterministicComponent regs = new DeterministicComponent();
+            regs.Add(new TSVariable(x, ComponentType.Undefined));
+            ChowLin cl = new ChowLin();
+            cl.Const = true;
+            Assert.True(cl.Process(y, regs));
+            AssertAggregatesTo(y, cl.DisaggregatedSeries, 4);
+            Assert.InRange(cl.Ro, -1.0, 1.0);
+        }
+
+        [Fact]
+        public void FernandezDisaggregationAggregatesBackToAnnualSeries()
+        {
+            TSData y = AnnualTargets(QuarterlySeries(11), 12);
+            Fernandez f = new Fernandez();
+            Assert.True(f.Process(y, 4, 0));
+            AssertAggregatesTo(y, f.DisaggregatedSeries, 4);
+            Assert.Equal(40, f.DisaggregatedSeries.Length);
+        }
+
+        [Fact]
+        public void LittermanDisaggregationAggregatesBackToAnnualSeries()
+        {
+            TSData y = AnnualTargets(QuarterlySeries(13), 14);
+            Litterman l = new Litterman();
+            Assert.True(l.Process(y, 4, 0));
+            AssertAggregatesTo(y, l.DisaggregatedSeries, 4);
+        }
+
+        [Fact]
+        public void ExpanderGivesQuarterlySeriesThatAggregatesToAnnualSeries()
+        {
+            TSData y = AnnualTargets(QuarterlySeries(15), 16);
+            TSExpander e = new TSExpander();
+            e.Model = Model.I2;
+            TSData q = e.Expand(y, new TSDomain(4, 2000, 0, 40));
+            AssertAggregatesTo(y, q, 4);
+        }
+
+        [Fact]
+        public void DisturbanceSmootherAndStateSmootherGiveTheSameDisaggregation()
+        {
+            TSData y = AnnualTargets(QuarterlySeries(21), 22);
+            // Fernandez asks for variances (state smoother), the expander does not (disturbance smoother)
+            Fernandez f = new Fernandez();
+            Assert.True(f.Process(y, 4, 0));
+            TSExpander e = new TSExpander();
+            e.Model = Model.I1;
+            TSData q = e.Expand(y, new TSDomain(4, 2000, 0, 40));
+            for (int i = 0; i < q.Length; ++i)
+                Assert.Equal(f.DisaggregatedSeries[i], q[i], 6);
+        }
+
+        [Fact]
+        public void AugmentedAndDiffuseFiltersGiveTheSameDiffuseLikelihood()
+        {
+            TSData y = AnnualTargets(QuarterlySeries(23), 24);
+            double[] ll = new double[2];
+            TSData[] yq = new TSData[2];
+            SsfOption[] options = new SsfOption[] { SsfOption.DKF, SsfOption.AKF_Diffuse };
+            for (int k = 0; k < 2; ++k)
+            {
+                DisaggregationModel model = new DisaggregationModel(4);
+                model.Y = y;
+                TSDisaggregation<RW> td = new TSDisaggregation<RW>();
+                td.Ssf = new RW();
+                td.SsfOption = options[k];
+                Assert.True(td.Process(model, new TSDomain(4, 2000, 0, 40)));
+                ll[k] = td.Likelihood.LogLikelihood;
+                yq[k] = td.SmoothedSeries;
+            }
+            Assert.Equal(ll[0], ll[1], 6);
+            for (int i = 0; i < yq[0].Length; ++i)
+                Assert.Equal(yq[0][i], yq[1][i], 6);
+        }
+
+        [Fact]
+        public void HodrickPrescottSignalAndNoiseAddUpToTheSeries()
+        {
+            TSData s = QuarterlySeries(17);
+            double[] x = s.Values.InternalStorage();
+            HodrickPrescott hp = new HodrickPrescott();
+            Assert.True(hp.Process(x));
+            double ssx = 0, sss = 0;
+            for (int i = 0; i < x.Length; ++i)
+            {
+                Assert.Equal(x[i], hp.Signal[i] + hp.Noise[i], 6);
+                if (i >= 2)
+                {
+                    double dx = x[i] - 2 * x[i - 1] + x[i - 2];
+                    double ds = hp.Signal[i] - 2 * hp.Signal[i - 1] + hp.Signal[i - 2];
+                    ssx += dx * dx;
+                    sss += ds * ds;
+                }
+            }
+            // the signal is far smoother than the series
+            Assert.True(sss < 0.01 * ssx);
+        }
+
+        static void MadeBinaryData(out int[] y, out Matrix X)
+        {
+            Random rnd = new Random(19);
+            int n = 400;
+            y = new int[n];
+            X = new Matrix(n, 2);
+            for (int i = 0; i < n; ++i)
+            {
+                double x = 2 * rnd.NextDouble() - 1;
+                X[i, 0] = 1;
+                X[i, 1] = x;
+                // latent index -0.5 + 2 x plus a logistic-like noise
+                double u = rnd.NextDouble();
+                double e = Math.Log(u / (1 - u));
+                y[i] = -0.5 + 2 * x + e > 0 ? 1 : 0;
+            }
+        }
+
+        [Fact]
+        public void ProbitAndLogitEstimatesHaveTheSignsOfTheMadeModel()
+        {
+            int[] y;
+            Matrix X;
+            MadeBinaryData(out y, out X);
+            foreach (ICumulativeDistributionFunction fn in new ICumulativeDistributionFunction[] { new Probit(), new Logit() })
+            {
+                DiscreteModelEvaluation eval = new DiscreteModel(fn).Process(y, X);
+                Assert.NotNull(eval);
+                Assert.True(eval.Parameters[0] < 0);
+                Assert.True(eval.Parameters[1] > 0);
+            }
+        }
+    }
+}

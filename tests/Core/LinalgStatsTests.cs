@@ -1,0 +1,167 @@
+using System;
+using CylaTec.Arima.Estimation;
+using CylaTec.Data;
+using CylaTec.Eco.Regression;
+using CylaTec.Maths.Matrices;
+using CylaTec.SArima;
+using CylaTec.SArima.Estimation;
+using CylaTec.Stats;
+using Xunit;
+
+namespace Tests.Core
+{
+    public class LinalgStatsTests
+    {
+        // ten years of monthly data: y = 10 + 0.05 t + 2 sin(2 pi t / 12) + noise
+        private static void MakeRegression(int n, out Matrix x, out double[] y, double[] b, double noise)
+        {
+            Random rnd = new Random(7);
+            x = new Matrix(n, 3);
+            y = new double[n];
+            for (int t = 0; t < n; ++t)
+            {
+                x[t, 0] = 1;
+                x[t, 1] = t;
+                x[t, 2] = Math.Sin(2 * Math.PI * t / 12);
+                y[t] = b[0] + b[1] * t + b[2] * x[t, 2] + noise * (rnd.NextDouble() - 0.5);
+            }
+        }
+
+        [Fact]
+        public void HouseholderLeastSquaresRecoversCoefficients()
+        {
+            double[] b = { 10, 0.05, 2 };
+            Matrix x;
+            double[] y;
+            MakeRegression(120, out x, out y, b, 0.1);
+            Householder qr = new Householder(true);
+            qr.Decompose(x);
+            Assert.Equal(3, qr.Rank);
+            Assert.Null(qr.Unused);
+            double[] bhat = new double[3];
+            double[] e = new double[117];
+            qr.LeastSquares(new RC(y), new RC(bhat), new RC(e));
+            for (int i = 0; i < 3; ++i)
+                Assert.Equal(b[i], bhat[i], 1);
+            // the residuals of the QR give the residual sum of squares of the fit
+            double ssq = 0;
+            for (int t = 0; t < 120; ++t)
+            {
+                double r = y[t] - bhat[0] - bhat[1] * x[t, 1] - bhat[2] * x[t, 2];
+                ssq += r * r;
+            }
+            Assert.Equal(ssq, new RC(e).Ssq(), 10);
+            // exact data: exact solution, and R'R = X'X
+            MakeRegression(120, out x, out y, b, 0);
+            double[] bx = qr.Solve(y);
+            for (int i = 0; i < 3; ++i)
+                Assert.Equal(b[i], bx[i], 10);
+            Matrix r2 = qr.R.Transpose() * qr.R;
+            Matrix xx = x.Transpose() * x;
+            for (int i = 0; i < 3; ++i)
+                for (int j = 0; j < 3; ++j)
+                    Assert.True(Math.Abs(r2[i, j] - xx[i, j]) <= 1e-10 * (1 + Math.Abs(xx[i, j])));
+        }
+
+        [Fact]
+        public void OlsDropsCollinearRegressor()
+        {
+            double[] b = { 10, 0.05, 2 };
+            Matrix x;
+            double[] y;
+            MakeRegression(120, out x, out y, b, 0);
+            RegModel model = new RegModel();
+            model.Y = y;
+            double[] c0 = new double[120], c1 = new double[120], c2 = new double[120], c3 = new double[120];
+            for (int t = 0; t < 120; ++t)
+            {
+                c0[t] = 1;
+                c1[t] = t;
+                c2[t] = 3 - 2 * t; // collinear with the two first columns
+                c3[t] = x[t, 2];
+            }
+            model.AddX(c0);
+            model.AddX(c1);
+            model.AddX(c2);
+            model.AddX(c3);
+            Ols ols = new Ols();
+            Assert.True(ols.Process(model));
+            double[] bhat = ols.Likelihood.B;
+            Assert.Equal(4, bhat.Length);
+            Assert.Equal(10, bhat[0], 8);
+            Assert.Equal(0.05, bhat[1], 8);
+            Assert.Equal(0, bhat[2]);
+            Assert.Equal(2, bhat[3], 8);
+        }
+
+        [Fact]
+        public void LjungBoxSeparatesWhiteNoiseFromAutoregressive()
+        {
+            Random rnd = new Random(11);
+            int n = 240;
+            double[] wn = new double[n], ar = new double[n];
+            double prev = 0;
+            for (int t = 0; t < n; ++t)
+            {
+                // sum of uniforms: roughly gaussian noise
+                double e = 0;
+                for (int k = 0; k < 12; ++k)
+                    e += rnd.NextDouble();
+                e -= 6;
+                wn[t] = e;
+                prev = 0.6 * prev + e;
+                ar[t] = prev;
+            }
+            LjungBoxTest lbwn = new LjungBoxTest() { K = 24, WhiteNoise = new WhiteNoiseStatistics(wn) };
+            LjungBoxTest lbar = new LjungBoxTest() { K = 24, WhiteNoise = new WhiteNoiseStatistics(ar) };
+            Assert.True(lbwn.IsValid);
+            Assert.True(lbwn.PValue > 0.05);
+            Assert.True(lbar.PValue < 1e-6);
+
+            // Q = n(n+2) sum r(k)^2/(n-k), compared with a chi2(K)
+            double[] r = lbar.WhiteNoise.Autocorrelations.AC;
+            double q = 0;
+            for (int k = 1; k <= 24; ++k)
+                q += r[k - 1] * r[k - 1] / (n - k);
+            q *= n * (n + 2.0);
+            Assert.Equal(q, lbar.Value, 8);
+            Assert.Equal(LjungBoxTest.CalcPValue(0, 24, lbwn.Value), lbwn.PValue, 12);
+        }
+
+        [Fact]
+        public void ArmaEstimationByLevenbergMarquardt()
+        {
+            // ARMA(1,1): x(t) = 0.6 x(t-1) + e(t) + 0.4 e(t-1)
+            Random rnd = new Random(3);
+            int n = 360;
+            double[] x = new double[n];
+            double xprev = 0, eprev = 0;
+            for (int t = 0; t < n; ++t)
+            {
+                double e = 0;
+                for (int k = 0; k < 12; ++k)
+                    e += rnd.NextDouble();
+                e -= 6;
+                x[t] = 0.6 * xprev + e + 0.4 * eprev;
+                xprev = x[t];
+                eprev = e;
+            }
+            SArimaSpecification spec = new SArimaSpecification(12);
+            spec.P = 1;
+            spec.Q = 1;
+            RegArimaModel<SArimaModel> regarima = new RegArimaModel<SArimaModel>(new SArimaModel(spec), x);
+            GlsSArimaMonitor monitor = new GlsSArimaMonitor();
+            RegArimaEstimation<SArimaModel> rslt = monitor.Process(regarima);
+            Assert.NotNull(rslt);
+            double phi = rslt.Model.Arima.Phi(1), theta = rslt.Model.Arima.Theta(1);
+            Assert.InRange(Math.Abs(phi), 0.45, 0.75);
+            Assert.InRange(Math.Abs(theta), 0.25, 0.55);
+            // from a far starting point (signs reversed), the minimizer reaches the same optimum
+            SArimaModel far = new SArimaModel(spec, new double[] { -phi, -theta }, 1);
+            RegArimaEstimation<SArimaModel> rslt2 = monitor.Optimize(new RegArimaModel<SArimaModel>(far, x), far);
+            Assert.Equal(phi, rslt2.Model.Arima.Phi(1), 3);
+            Assert.Equal(theta, rslt2.Model.Arima.Theta(1), 3);
+            Assert.Equal(rslt.Likelihood.LogLikelihood, rslt2.Likelihood.LogLikelihood, 6);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using CylaTec.Data;
+using CylaTec.TimeSeries;
+using CylaTec.TimeSeries.SimpleTS.Analysis;
+using CylaTec.TimeSeries.SimpleTS.Calendars;
+using CylaTec.TimeSeries.SimpleTS.Data;
+using CylaTec.TimeSeries.SimpleTS.Regression;
+using Xunit;
+
+namespace Tests.Core
+{
+    public class TimeSeriesTests
+    {
+        /// <summary>
+        /// Ten years of monthly data: linear trend + seasonality + noise, fixed seed.
+        /// </summary>
+        static TSData MonthlySeries()
+        {
+            Random rnd = new Random(17);
+            double[] x = new double[120];
+            for (int i = 0; i < x.Length; ++i)
+                x[i] = 100 + 0.5 * i + 5 * Math.Sin(2 * Math.PI * i / 12) + rnd.NextDouble() - 0.5;
+            return new TSData(new TSPeriod(12, 2000, 0), x);
+        }
+
+        static double SsqDelta2(TSData s)
+        {
+            double ssq = 0;
+            for (int i = 2; i < s.Length; ++i)
+            {
+                double d = s[i] - 2 * s[i - 1] + s[i - 2];
+                ssq += d * d;
+            }
+            return ssq;
+        }
+
+        [Fact]
+        public void HodrickPrescottGivesSmoothTrendAndCycleThatAddUpToTheSeries()
+        {
+            TSData s = MonthlySeries();
+            HodrickPrescott hp = new HodrickPrescott();
+            Assert.True(hp.Process(s));
+
+            TSData sum = hp.Trend + hp.Cycle;
+            Assert.Equal(s.Domain, hp.Trend.Domain);
+            for (int i = 0; i < s.Length; ++i)
+                Assert.Equal(s[i], sum[i], 6);
+            Assert.True(SsqDelta2(hp.Trend) < 1e-3 * SsqDelta2(s));
+        }
+
+        [Fact]
+        public void NationalCalendarChangesTradingDaysOnlyInTheMonthOfItsHoliday()
+        {
+            NationalCalendar calendar = new NationalCalendar();
+            calendar.Add(new SpecialDayEvent(new FixedDay(13, Month.July)));
+            NationalCalendarProvider national = new NationalCalendarProvider(calendar);
+
+            TSDomain domain = new TSDomain(12, 2000, 0, 120);
+            List<RC> def = new List<RC>(), nat = new List<RC>();
+            for (int i = 0; i < 6; ++i)
+            {
+                def.Add(new RC(domain.Length));
+                nat.Add(new RC(domain.Length));
+            }
+            GregorianCalendarVariables.Default(DayOfWeekType.TradingDays, LengthOfPeriodType.None).Data(domain, def, 0);
+            new GregorianCalendarVariables(national, DayOfWeekType.TradingDays, LengthOfPeriodType.None).Data(domain, nat, 0);
+
+            for (int j = 0; j < domain.Length; ++j)
+            {
+                bool changed = false;
+                for (int i = 0; i < 6; ++i)
+                    if (Math.Abs(def[i][j] - nat[i][j]) > 1e-12)
+                        changed = true;
+                Assert.Equal(domain[j].Position == (int)Month.July, changed);
+            }
+        }
+
+        [Fact]
+        public void SeriesArithmeticWorksOnCommonPeriodsAndChangeFrequencyKeepsFullPeriods()
+        {
+            // 1969-11 .. 1970-04 and 1970-01 .. 1970-06: the sum covers 1970-01 .. 1970-04
+            TSData a = new TSData(new TSPeriod(12, 1969, 10), new double[] { 1, 2, 3, 4, 5, 6 });
+            TSData b = new TSData(new TSPeriod(12, 1970, 0), new double[] { 10, 20, 30, 40, 50, 60 });
+            TSData c = a + b;
+            Assert.Equal(new TSDomain(12, 1970, 0, 4), c.Domain);
+            Assert.Equal(new double[] { 13, 24, 35, 46 }, c.Values.InternalStorage());
+
+            // monthly 1969-11 .. 1970-07 to quarterly: only 1970-Q1 and 1970-Q2 are complete
+            double[] m = new double[9];
+            for (int i = 0; i < m.Length; ++i)
+                m[i] = i + 1;
+            TSData q = new TSData(new TSPeriod(12, 1969, 10), m).ChangeFrequency(4, TSAggregationType.Sum, true);
+            Assert.Equal(new TSDomain(4, 1970, 0, 2), q.Domain);
+            Assert.Equal(new double[] { 3 + 4 + 5, 6 + 7 + 8 }, q.Values.InternalStorage());
+
+            TSPeriodSelector all = new TSPeriodSelector();
+            all.All();
+            Assert.Equal(q, q.Select(all));
+        }
+    }
+}
