@@ -169,6 +169,7 @@ namespace  CylaTec.SeasonalAdjustment.X13
 					TSData mSeries;
 					TSData mCalendarFact;
 
+					mDecomposition.AddSeries(s, CylaTec.TimeSeries.SimpleTS.Data.ComponentType.Series, ComponentInformation.Value);
 					mData = null;
 					mSeries = null;
 					// Each component combines an X11 D table with the matching deterministic
