@@ -9,7 +9,6 @@ namespace TSSXml
 	using CylaTec.TimeSeries.SimpleTS.Regression;
 	using CylaTec.TimeSeries.SimpleTS.Series;
 	using CylaTec.TimeSeries.SimpleTS.Calendars;
-	using CylaTec.TimeSeries.SimpleTS.Core;
 	using TSSXml.Arima;
 	using TSSXml.SA;
 	using TSSXml.LORSAVAN;

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 
-using CylaTec.TimeSeries.SimpleTS.Serializers;
 using CylaTec.TimeSeries.SimpleTS.Data;
 
 namespace TSSXml {

@@ -2,7 +2,6 @@ namespace TSSXml {
 	using System.Xml.Serialization;
 	using CylaTec;
 	using CylaTec.TimeSeries;
-	using CylaTec.TimeSeries.SimpleTS.Core;
 	using CylaTec.TimeSeries.SimpleTS.Calendars;
 
    #region ImplMapper

@@ -42,11 +42,14 @@
  *    trend, SO and calendar to the seasonal, separate/SA/cycle to the irregular).
  *  Under log the seasonal and irregular factors are handed over in percent, as the managed side
  *  expects.
+ * The numeric routines it shares with cx12lib.c (interpolation, differencing, trend, seasonal
+ * means, least squares) are in plain.c.
  */
 #include <math.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include "plain.h"
 
 extern void EntryCall(int code, double *buffer, int size);
 
@@ -82,9 +85,6 @@ typedef struct { int pos, code; } outlier_t;
 typedef struct { double delta, deltas; int d1ds, effect, nseq; int *pos, *len; } interv_t;
 typedef struct { double *data; int len, effect; } var_t;
 
-static char g_err[512];
-static int g_n, g_freq = 12, g_year, g_period;
-static double *g_x;
 static int g_ip[NIPARAM], g_ipset[NIPARAM];
 static double g_dp[NDPARAM];
 static int g_dpset[NDPARAM];
@@ -100,13 +100,6 @@ static var_t *g_var;
 static int g_nvar;
 static double **g_cal;
 static int g_ncal, g_callen;
-
-static void *xrealloc(void *p, size_t sz)
-{
-    void *q = realloc(p, sz);
-    if (q == NULL) abort();
-    return q;
-}
 
 static void clear(void)
 {
@@ -136,38 +129,13 @@ static void clear(void)
 int CStart(int length)
 {
     clear();
-    g_err[0] = 0;
-    if (length <= 0) {
-        snprintf(g_err, sizeof g_err, "Invalid series length %d", length);
-        return 0;
-    }
-    return 1;
+    return start_series(length);
 }
 
 int CEnd(void)
 {
     clear();
     return 1;
-}
-
-char *CError(void)
-{
-    return g_err;
-}
-
-void SetSeriesStart(int freq, int year, int period)
-{
-    g_freq = freq; g_year = year; g_period = period;
-}
-
-void SetSeriesData(double *data, int length)
-{
-    free(g_x);
-    g_x = NULL; g_n = 0;
-    if (data == NULL || length <= 0) return;
-    g_x = (double *)xrealloc(NULL, sizeof(double) * length);
-    memcpy(g_x, data, sizeof(double) * length);
-    g_n = length;
 }
 
 int SetIParam(int code, int value)
@@ -267,126 +235,6 @@ void SetCalendarData(int idx, double *data)
 
 /* ---------------------------------------------------------------- numerics */
 
-/* Centred moving-average trend: 2 x freq (even freq) or freq terms (odd freq); at the ends the
-   weights falling inside the series are renormalised. */
-static void ma_trend(const double *x, int n, int freq, double *t)
-{
-    int i, k, h = freq / 2;
-    for (i = 0; i < n; ++i) {
-        double s = 0, ws = 0;
-        for (k = -h; k <= h; ++k) {
-            int j = i + k;
-            double w = (freq % 2 == 0 && (k == -h || k == h)) ? 0.5 : 1.0;
-            if (j < 0 || j >= n) continue;
-            s += w * x[j]; ws += w;
-        }
-        t[i] = s / ws;
-    }
-}
-
-/* Trend, seasonal and irregular of x (positive when mul); start is the 0-based period of x[0]. */
-static void decompose(const double *x, int n, int freq, int start, int mul, double *t, double *s, double *irr)
-{
-    int i, p;
-    double *f = (double *)xrealloc(NULL, sizeof(double) * freq);
-    int *cnt = (int *)xrealloc(NULL, sizeof(int) * freq);
-    double m = 0;
-    ma_trend(x, n, freq, t);
-    for (p = 0; p < freq; ++p) { f[p] = 0; cnt[p] = 0; }
-    for (i = 0; i < n; ++i) {
-        p = (start + i) % freq;
-        f[p] += mul ? x[i] / t[i] : x[i] - t[i];
-        ++cnt[p];
-    }
-    for (p = 0; p < freq; ++p) {
-        f[p] = cnt[p] > 0 ? f[p] / cnt[p] : (mul ? 1 : 0);
-        m += f[p];
-    }
-    m /= freq;
-    for (p = 0; p < freq; ++p) f[p] = mul ? f[p] / m : f[p] - m;
-    for (i = 0; i < n; ++i) {
-        s[i] = f[(start + i) % freq];
-        irr[i] = mul ? x[i] / (t[i] * s[i]) : x[i] - t[i] - s[i];
-    }
-    free(f); free(cnt);
-}
-
-/* Ordinary least squares of y (n) on the k columns of X (column j at X + j*n), by Householder QR.
-   A column that is (numerically) a combination of the previous ones is dropped: its coefficient
-   and t-stat are 0. b, tstat get k values; fit gets X b. Returns the number of columns kept. */
-static int ols(const double *y, const double *X, int n, int k, double *b, double *tstat, double *fit)
-{
-    double *A = (double *)xrealloc(NULL, sizeof(double) * n * (k > 0 ? k : 1));
-    double *qy = (double *)xrealloc(NULL, sizeof(double) * n);
-    double *R = (double *)xrealloc(NULL, sizeof(double) * (k * k + 1));
-    double *Ri = (double *)xrealloc(NULL, sizeof(double) * (k * k + 1));
-    double *v = (double *)xrealloc(NULL, sizeof(double) * n);
-    int *col = (int *)xrealloc(NULL, sizeof(int) * (k + 1));
-    int i, j, l, r = 0;
-    double rss = 0, s2;
-    memcpy(A, X, sizeof(double) * n * k);
-    memcpy(qy, y, sizeof(double) * n);
-    for (j = 0; j < k; ++j) { b[j] = 0; tstat[j] = 0; }
-    for (j = 0; j < k && r < n; ++j) {
-        double *a = A + j * n, nrm0 = 0, nrm = 0, alpha, vv = 0, d;
-        for (i = 0; i < n; ++i) nrm0 += X[j * n + i] * X[j * n + i];
-        for (i = r; i < n; ++i) nrm += a[i] * a[i];
-        if (nrm0 == 0 || nrm <= 1e-20 * nrm0) continue; /* dropped */
-        nrm = sqrt(nrm);
-        alpha = a[r] > 0 ? -nrm : nrm;
-        for (i = r; i < n; ++i) v[i] = a[i];
-        v[r] -= alpha;
-        for (i = r; i < n; ++i) vv += v[i] * v[i];
-        for (l = j; l < k; ++l) {
-            double *c = A + l * n;
-            d = 0;
-            for (i = r; i < n; ++i) d += v[i] * c[i];
-            d = 2 * d / vv;
-            for (i = r; i < n; ++i) c[i] -= d * v[i];
-        }
-        d = 0;
-        for (i = r; i < n; ++i) d += v[i] * qy[i];
-        d = 2 * d / vv;
-        for (i = r; i < n; ++i) qy[i] -= d * v[i];
-        col[r] = j;
-        ++r;
-    }
-    /* R (r x r) from the kept columns */
-    for (i = 0; i < r; ++i)
-        for (l = 0; l < r; ++l)
-            R[i * r + l] = l >= i ? A[col[l] * n + i] : 0;
-    for (i = r - 1; i >= 0; --i) {
-        double d = qy[i];
-        for (l = i + 1; l < r; ++l) d -= R[i * r + l] * b[col[l]];
-        b[col[i]] = d / R[i * r + i];
-    }
-    for (i = r; i < n; ++i) rss += qy[i] * qy[i];
-    s2 = n > r ? rss / (n - r) : 0;
-    /* inverse of R (upper triangular): (X'X)^-1 = R^-1 R^-T */
-    for (i = 0; i < r * r; ++i) Ri[i] = 0;
-    for (l = 0; l < r; ++l) {
-        Ri[l * r + l] = 1 / R[l * r + l];
-        for (i = l - 1; i >= 0; --i) {
-            double d = 0;
-            for (j = i + 1; j <= l; ++j) d += R[i * r + j] * Ri[j * r + l];
-            Ri[i * r + l] = -d / R[i * r + i];
-        }
-    }
-    for (i = 0; i < r; ++i) {
-        double d = 0;
-        for (l = i; l < r; ++l) d += Ri[i * r + l] * Ri[i * r + l];
-        d = sqrt(s2 * d);
-        tstat[col[i]] = d > 0 ? b[col[i]] / d : 0;
-    }
-    for (i = 0; i < n; ++i) {
-        double d = 0;
-        for (j = 0; j < k; ++j) d += X[j * n + i] * b[j];
-        fit[i] = d;
-    }
-    free(A); free(qy); free(R); free(Ri); free(v); free(col);
-    return r;
-}
-
 /* c = a * b (polynomials in B, a of degree na, b of degree nb) */
 static void polymul(const double *a, int na, const double *b, int nb, double *c)
 {
@@ -445,24 +293,12 @@ static int run(int all)
     int np, nd, nq, nbp, nbd, nbq, ar, ma, m, r0, nres, npar;
     double *x, *y, *X, *b, *ts, *fit, *lin, *linl, *T, *S, *I;
     double *eff[NREGEFFECT], *oeff[NREGEFFECT], *ceff;
-    double *w, *a, *phi, *th, *bphi, *bth, *arp, *map, *tmp, *buf;
+    double *w, *a, *phi, *th, *bphi, *bth, *arp, *map, *buf;
     int *kind, *idx;
     double mu = 0, sd = 0, ss = 0, sig2, rse, m3 = 0, m4 = 0, vi = 0, mi = 0;
     int runs, ntot;
 
-    g_err[0] = 0;
-    if (g_x == NULL || n <= 0) {
-        snprintf(g_err, sizeof g_err, "No series data");
-        return 0;
-    }
-    if (freq < 1) {
-        snprintf(g_err, sizeof g_err, "Invalid frequency %d", freq);
-        return 0;
-    }
-    if (n < 3 * freq) {
-        snprintf(g_err, sizeof g_err, "Series too short: %d observations, at least %d (three years) are needed", n, 3 * freq);
-        return 0;
-    }
+    if (!check_series(1, "Invalid frequency %d")) return 0;
     np = g_ip[P_P]; nd = g_ip[P_D]; nq = g_ip[P_Q]; nbp = g_ip[P_BP]; nbd = g_ip[P_BD]; nbq = g_ip[P_BQ];
     if (np < 0 || nd < 0 || nq < 0 || nbp < 0 || nbd < 0 || nbq < 0) {
         snprintf(g_err, sizeof g_err, "Invalid ARIMA orders");
@@ -483,17 +319,7 @@ static int run(int all)
         snprintf(g_err, sizeof g_err, "No observation in the series");
         return 0;
     }
-    for (i = 0; i < n; ++i) {
-        if (!isnan(g_x[i])) { x[i] = g_x[i]; continue; }
-        {
-            int lo = i - 1, hi = i + 1;
-            while (lo >= 0 && isnan(g_x[lo])) --lo;
-            while (hi < n && isnan(g_x[hi])) ++hi;
-            if (lo < 0) x[i] = g_x[hi];
-            else if (hi >= n) x[i] = g_x[lo];
-            else x[i] = g_x[lo] + (g_x[hi] - g_x[lo]) * (i - lo) / (double)(hi - lo);
-        }
-    }
+    interpolate(g_x, n, x);
 
     /* transformation */
     lam = g_ip[P_LAM];
@@ -628,15 +454,8 @@ static int run(int all)
 
     /* differenced linearised series, mean and residuals (conditional recursion) */
     w = (double *)xrealloc(NULL, sizeof(double) * n);
-    tmp = (double *)xrealloc(NULL, sizeof(double) * n);
     memcpy(w, lin, sizeof(double) * n);
-    k = n;
-    for (i = 0; i < nd; ++i) { for (t = 0; t < k - 1; ++t) tmp[t] = w[t + 1] - w[t]; --k; memcpy(w, tmp, sizeof(double) * k); }
-    for (i = 0; i < nbd; ++i) { for (t = 0; t < k - freq; ++t) tmp[t] = w[t + freq] - w[t]; k -= freq; memcpy(w, tmp, sizeof(double) * k); }
-    for (t = 0; t < m; ++t) mu += w[t];
-    mu /= m;
-    for (t = 0; t < m; ++t) sd += (w[t] - mu) * (w[t] - mu);
-    sd = sqrt(sd / (m - 1));
+    difference(w, n, nd, nbd, freq, &mu, &sd);
     if (!g_ip[P_IMEAN]) mu = 0;
     r0 = ar;
     nres = m - r0;
@@ -796,7 +615,7 @@ static int run(int all)
     for (k = 0; k < NREGEFFECT; ++k) { free(eff[k]); free(oeff[k]); }
     free(ceff); free(lin); free(linl); free(T); free(S); free(I);
     free(phi); free(th); free(bphi); free(bth); free(arp); free(map);
-    free(w); free(tmp); free(a); free(buf);
+    free(w); free(a); free(buf);
     return 1;
 }
 

@@ -42,12 +42,15 @@
  *    into the combined seasonal factors (D16); D11 is the series less (divided by) D16;
  *  - forecasts (A1a, and the next year of D10 and D16): the last trend growth per period carried
  *    forward, with the seasonal factors of the period.
+ * The numeric routines it shares with ctrslib.c (interpolation, differencing, trend, seasonal
+ * means, least squares) are in plain.c.
  */
 #include <math.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <ctype.h>
+#include "plain.h"
 
 /* X12Code values (X12/X12Code.cs) */
 enum { PDTRAN = 2, PDMEAN = 3, PDOTLR = 6, PDOTHR = 8, PDARMA = 9, PDXFLT = 11, PDIOTL = 20, PDIMDL = 22 };
@@ -133,17 +136,6 @@ void TODEMETRAcb(todemetra_fn fn) { cb_todemetra = fn; }
 void TODEMETRAIcb(todemetrai_fn fn) { cb_todemetrai = fn; }
 void LSDEMETRAcb(lsdemetra_fn fn) { cb_lsdemetra = fn; }
 
-static char g_err[512];
-static int g_n, g_freq = 12, g_year, g_period;
-static double *g_x;
-
-static void *xrealloc(void *p, size_t sz)
-{
-    void *q = realloc(p, sz);
-    if (q == NULL) abort();
-    return q;
-}
-
 static void *zalloc(size_t sz)
 {
     void *p = calloc(1, sz > 0 ? sz : 1);
@@ -153,13 +145,7 @@ static void *zalloc(size_t sz)
 
 int CStart(int length)
 {
-    free(g_x); g_x = NULL; g_n = 0;
-    g_err[0] = 0;
-    if (length <= 0) {
-        snprintf(g_err, sizeof g_err, "Invalid series length %d", length);
-        return 0;
-    }
-    return 1;
+    return start_series(length);
 }
 
 int CEnd(void)
@@ -167,149 +153,6 @@ int CEnd(void)
     free(g_x); g_x = NULL; g_n = 0;
     return 1;
 }
-
-char *CError(void)
-{
-    return g_err;
-}
-
-void SetSeriesStart(int freq, int year, int period)
-{
-    g_freq = freq; g_year = year; g_period = period;
-}
-
-void SetSeriesData(double *data, int length)
-{
-    free(g_x);
-    g_x = NULL; g_n = 0;
-    if (data == NULL || length <= 0) return;
-    g_x = (double *)xrealloc(NULL, sizeof(double) * length);
-    memcpy(g_x, data, sizeof(double) * length);
-    g_n = length;
-}
-
-/* ---------------------------------------------------------------- numerics */
-
-/* Centred moving-average trend: 2 x freq (even freq) or freq terms (odd freq); at the ends the
-   weights falling inside the series are renormalised. */
-static void ma_trend(const double *x, int n, int freq, double *t)
-{
-    int i, k, h = freq / 2;
-    for (i = 0; i < n; ++i) {
-        double s = 0, ws = 0;
-        for (k = -h; k <= h; ++k) {
-            int j = i + k;
-            double w = (freq % 2 == 0 && (k == -h || k == h)) ? 0.5 : 1.0;
-            if (j < 0 || j >= n) continue;
-            s += w * x[j]; ws += w;
-        }
-        t[i] = s / ws;
-    }
-}
-
-/* Trend, seasonal and irregular of x (positive when mul); start is the 0-based period of x[0]. */
-static void decompose(const double *x, int n, int freq, int start, int mul, double *t, double *s, double *irr)
-{
-    int i, p;
-    double *f = (double *)xrealloc(NULL, sizeof(double) * freq);
-    int *cnt = (int *)xrealloc(NULL, sizeof(int) * freq);
-    double m = 0;
-    ma_trend(x, n, freq, t);
-    for (p = 0; p < freq; ++p) { f[p] = 0; cnt[p] = 0; }
-    for (i = 0; i < n; ++i) {
-        p = (start + i) % freq;
-        f[p] += mul ? x[i] / t[i] : x[i] - t[i];
-        ++cnt[p];
-    }
-    for (p = 0; p < freq; ++p) {
-        f[p] = cnt[p] > 0 ? f[p] / cnt[p] : (mul ? 1 : 0);
-        m += f[p];
-    }
-    m /= freq;
-    for (p = 0; p < freq; ++p) f[p] = mul ? f[p] / m : f[p] - m;
-    for (i = 0; i < n; ++i) {
-        s[i] = f[(start + i) % freq];
-        irr[i] = mul ? x[i] / (t[i] * s[i]) : x[i] - t[i] - s[i];
-    }
-    free(f); free(cnt);
-}
-
-/* Ordinary least squares of y (n) on the k columns of X (column j at X + j*n), by Householder QR.
-   A column that is (numerically) a combination of the previous ones is dropped: its coefficient
-   and t-stat are 0. b, tstat get k values; fit gets X b. Returns the number of columns kept. */
-static int ols(const double *y, const double *X, int n, int k, double *b, double *tstat, double *fit)
-{
-    double *A = (double *)xrealloc(NULL, sizeof(double) * n * (k > 0 ? k : 1));
-    double *qy = (double *)xrealloc(NULL, sizeof(double) * n);
-    double *R = (double *)xrealloc(NULL, sizeof(double) * (k * k + 1));
-    double *Ri = (double *)xrealloc(NULL, sizeof(double) * (k * k + 1));
-    double *v = (double *)xrealloc(NULL, sizeof(double) * n);
-    int *col = (int *)xrealloc(NULL, sizeof(int) * (k + 1));
-    int i, j, l, r = 0;
-    double rss = 0, s2;
-    memcpy(A, X, sizeof(double) * n * k);
-    memcpy(qy, y, sizeof(double) * n);
-    for (j = 0; j < k; ++j) { b[j] = 0; tstat[j] = 0; }
-    for (j = 0; j < k && r < n; ++j) {
-        double *a = A + j * n, nrm0 = 0, nrm = 0, alpha, vv = 0, d;
-        for (i = 0; i < n; ++i) nrm0 += X[j * n + i] * X[j * n + i];
-        for (i = r; i < n; ++i) nrm += a[i] * a[i];
-        if (nrm0 == 0 || nrm <= 1e-20 * nrm0) continue; /* dropped */
-        nrm = sqrt(nrm);
-        alpha = a[r] > 0 ? -nrm : nrm;
-        for (i = r; i < n; ++i) v[i] = a[i];
-        v[r] -= alpha;
-        for (i = r; i < n; ++i) vv += v[i] * v[i];
-        for (l = j; l < k; ++l) {
-            double *c = A + l * n;
-            d = 0;
-            for (i = r; i < n; ++i) d += v[i] * c[i];
-            d = 2 * d / vv;
-            for (i = r; i < n; ++i) c[i] -= d * v[i];
-        }
-        d = 0;
-        for (i = r; i < n; ++i) d += v[i] * qy[i];
-        d = 2 * d / vv;
-        for (i = r; i < n; ++i) qy[i] -= d * v[i];
-        col[r] = j;
-        ++r;
-    }
-    /* R (r x r) from the kept columns */
-    for (i = 0; i < r; ++i)
-        for (l = 0; l < r; ++l)
-            R[i * r + l] = l >= i ? A[col[l] * n + i] : 0;
-    for (i = r - 1; i >= 0; --i) {
-        double d = qy[i];
-        for (l = i + 1; l < r; ++l) d -= R[i * r + l] * b[col[l]];
-        b[col[i]] = d / R[i * r + i];
-    }
-    for (i = r; i < n; ++i) rss += qy[i] * qy[i];
-    s2 = n > r ? rss / (n - r) : 0;
-    /* inverse of R (upper triangular): (X'X)^-1 = R^-1 R^-T */
-    for (i = 0; i < r * r; ++i) Ri[i] = 0;
-    for (l = 0; l < r; ++l) {
-        Ri[l * r + l] = 1 / R[l * r + l];
-        for (i = l - 1; i >= 0; --i) {
-            double d = 0;
-            for (j = i + 1; j <= l; ++j) d += R[i * r + j] * Ri[j * r + l];
-            Ri[i * r + l] = -d / R[i * r + i];
-        }
-    }
-    for (i = 0; i < r; ++i) {
-        double d = 0;
-        for (l = i; l < r; ++l) d += Ri[i * r + l] * Ri[i * r + l];
-        d = sqrt(s2 * d);
-        tstat[col[i]] = d > 0 ? b[col[i]] / d : 0;
-    }
-    for (i = 0; i < n; ++i) {
-        double d = 0;
-        for (j = 0; j < k; ++j) d += X[j * n + i] * b[j];
-        fit[i] = d;
-    }
-    free(A); free(qy); free(R); free(Ri); free(v); free(col);
-    return r;
-}
-
 
 /* ---------------------------------------------------------------- settings of the run */
 
@@ -464,19 +307,7 @@ int CRun(int preprocess)
     x12arima_t arima;
     int off = g_period, blen;
 
-    g_err[0] = 0;
-    if (g_x == NULL || n <= 0) {
-        snprintf(g_err, sizeof g_err, "No series data");
-        return 0;
-    }
-    if (freq < 2) {
-        snprintf(g_err, sizeof g_err, "X-11 needs a seasonal series (frequency %d)", freq);
-        return 0;
-    }
-    if (n < 3 * freq) {
-        snprintf(g_err, sizeof g_err, "Series too short: %d observations, at least %d (three years) are needed", n, 3 * freq);
-        return 0;
-    }
+    if (!check_series(2, "X-11 needs a seasonal series (frequency %d)")) return 0;
     for (i = 0; i < n; ++i) if (isnan(g_x[i])) ++nmiss;
     if (nmiss == n) {
         snprintf(g_err, sizeof g_err, "No observation in the series");
@@ -540,15 +371,7 @@ int CRun(int preprocess)
 
     /* missing values, filled by linear interpolation */
     x = (double *)zalloc(sizeof(double) * n);
-    for (i = 0; i < n; ++i) {
-        int lo = i - 1, hi = i + 1;
-        if (!isnan(g_x[i])) { x[i] = g_x[i]; continue; }
-        while (lo >= 0 && isnan(g_x[lo])) --lo;
-        while (hi < n && isnan(g_x[hi])) ++hi;
-        if (lo < 0) x[i] = g_x[hi];
-        else if (hi >= n) x[i] = g_x[lo];
-        else x[i] = g_x[lo] + (g_x[hi] - g_x[lo]) * (i - lo) / (double)(hi - lo);
-    }
+    interpolate(g_x, n, x);
     y = (double *)zalloc(sizeof(double) * n);
     for (i = 0; i < n; ++i) y[i] = logt ? log(x[i]) : x[i];
 
@@ -671,8 +494,8 @@ int CRun(int preprocess)
         send_i(&tr, 1, PDTRAN);
     }
     if (preprocess) {
-        int ib[6 * 3 * PUREG], nib = 0, nb = 1, k, m, d, w0;
-        double mu = 0, sd = 0, *w = (double *)zalloc(sizeof(double) * n), *tmp = (double *)zalloc(sizeof(double) * n);
+        int ib[6 * 3 * PUREG], nib = 0, nb = 1, k, m, w0;
+        double mu = 0, sd = 0, *w = (double *)zalloc(sizeof(double) * n);
         /* the model */
         if (arima.d > 0) { ib[nib++] = 3; ib[nib++] = 1; ib[nib++] = arima.d; }
         if (arima.bd > 0) { ib[nib++] = 3; ib[nib++] = freq; ib[nib++] = arima.bd * freq; }
@@ -696,19 +519,13 @@ int CRun(int preprocess)
         }
         /* the mean of the differenced linearised series */
         memcpy(w, lin, sizeof(double) * n);
-        m = n;
-        for (d = 0; d < arima.d && m > 1; ++d) { for (t = 0; t < m - 1; ++t) tmp[t] = w[t + 1] - w[t]; --m; memcpy(w, tmp, sizeof(double) * m); }
-        for (d = 0; d < arima.bd && m > freq; ++d) { for (t = 0; t < m - freq; ++t) tmp[t] = w[t + freq] - w[t]; m -= freq; memcpy(w, tmp, sizeof(double) * m); }
-        for (t = 0; t < m; ++t) mu += w[t];
-        mu /= m;
-        for (t = 0; t < m; ++t) sd += (w[t] - mu) * (w[t] - mu);
-        sd = m > 1 ? sqrt(sd / (m - 1)) : 0;
+        m = difference(w, n, arima.d, arima.bd, freq, &mu, &sd);
         if (imean) {
             double mb[2];
             mb[0] = mu; mb[1] = sd / sqrt((double)m);
             send_d(mb, 2, PDMEAN);
         }
-        free(w); free(tmp);
+        free(w);
         /* prespecified outliers and ramps, with their coefficients */
         if (nout > 0) {
             int *ob = (int *)zalloc(sizeof(int) * 4 * nout);

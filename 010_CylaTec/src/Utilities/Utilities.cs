@@ -32,7 +32,7 @@ namespace CylaTec.Utilities
                 return false;
             for (int i = 0; i < l.Count; ++i)
             {
-                if (!Object.Equals(l[i], r[i]))
+                if (!System.Collections.Generic.EqualityComparer<T>.Default.Equals(l[i], r[i]))
                     return false;
             }
             return true;

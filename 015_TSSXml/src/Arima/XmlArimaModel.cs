@@ -3,9 +3,7 @@ namespace TSSXml.Arima {
 	using System.Xml.Serialization;
 	using CylaTec.Arima;
 	using CylaTec.Maths;
-	using CylaTec.TimeSeries.SimpleTS.Modelling;
 	using CylaTec.Utilities;
-	using CylaTec.Maths.Optimization;
 	using CylaTec.Maths.Matrices;
 	using CylaTec.Maths.LinearFilters;
 

@@ -5,7 +5,6 @@ using TSSXml;
 using CylaTec.SArima;
 using CylaTec.Arima;
 using CylaTec.SeasonalAdjustment.TramoSeats;
-using CylaTec.Data.IO;
 
 namespace TSSXml.Arima
 {

@@ -5,7 +5,6 @@ using TSSXml.X12;
 
 using ARIMA = CylaTec.Arima;
 using UC = CylaTec.UCArima;
-using TRAMO = CylaTec.Tramo;
 using TS = CylaTec.TimeSeries.SimpleTS;
 
 namespace TSSXml.Arima

@@ -11,8 +11,8 @@ namespace TSSXml.Calendar
     /// Holds all user calendars; order matters because chained and composite calendars refer to
     /// others by name.
     /// </summary>
-    [XmlRoot("calendarsType", Namespace = CylaTec.TimeSeries.SimpleTS.Constants.XML_NS)]
-    [XmlTypeAttribute("calendars", Namespace = CylaTec.TimeSeries.SimpleTS.Constants.XML_NS)]
+    [XmlRoot("calendars", Namespace = CylaTec.TimeSeries.SimpleTS.Constants.XML_NS)]
+    [XmlTypeAttribute("calendarsType", Namespace = CylaTec.TimeSeries.SimpleTS.Constants.XML_NS)]
 	public class XmlCalendars : IXmlConverter<CAL.CalendarManager>
 	{ const string NAME = "calendarsType";
       const string RNAME = "calendars";

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using TSSXml;
-using CylaTec.Math.Matrix;
 using System.Xml;
 using CylaTec.Design;
 using CylaTec.TimeSeries;

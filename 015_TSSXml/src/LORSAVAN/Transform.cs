@@ -46,7 +46,7 @@ namespace TSSXml.LORSAVAN
         [XmlElement]
         public double aicDiff = -2;
 
-        static public XmlAuto Create(TransformSpec spec)
+        static public new XmlAuto Create(TransformSpec spec)
         {
             if (spec.Function != TransformationFunction.Auto)
                 return null;
@@ -97,7 +97,7 @@ namespace TSSXml.LORSAVAN
         [XmlElement]
         public LengthOfPeriodType adjust;
 
-        static public XmlLog Create(TransformSpec spec)
+        static public new XmlLog Create(TransformSpec spec)
         {
             if (spec.Function != TransformationFunction.Log)
                 return null;
@@ -142,7 +142,7 @@ namespace TSSXml.LORSAVAN
         [XmlElement]
         public string temporaryPrior;
 
-        static public XmlLevel Create(TransformSpec spec)
+        static public new XmlLevel Create(TransformSpec spec)
         {
             if (spec.Function != TransformationFunction.None)
                 return null;

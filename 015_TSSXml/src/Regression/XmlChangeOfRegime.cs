@@ -21,18 +21,18 @@ namespace TSSXml.Regression
         public ChangeOfRegime Create()
         {
             DateTime dt = XmlFormatter.YearMonth(date);
-            ChangeOfRegimeType t = ChangeOfRegimeType.RampIn;
+            ChangeOfRegimeType t = ChangeOfRegimeType.ZeroStarted;
             // Only "-00" reads as Flow; every other text, null included, reads as RampIn.
             if (type == "-00")
-                t = ChangeOfRegimeType.Flow;
+                t = ChangeOfRegimeType.ZeroEnded;
             else
-                t = ChangeOfRegimeType.RampIn;
+                t = ChangeOfRegimeType.ZeroStarted;
             return new ChangeOfRegime(t, new CylaTec.TimeSeries.Day(dt));
         }
 
         public void Copy(ChangeOfRegime t)
         {
-            if (t.Regime == ChangeOfRegimeType.Flow)
+            if (t.Regime == ChangeOfRegimeType.ZeroEnded)
                 type = "-00";
             else
                 type = "0--";

@@ -37,7 +37,7 @@ namespace TSSXml.Regression
                     {
                         parameter.Value = coeff.Value;
                         parameter.Stde = coeff.Stdev;
-                        parameter.Type = REG.ParameterType.Coefficient;
+                        parameter.Type = REG.ParameterType.Estimated;
                     }
                 }
 

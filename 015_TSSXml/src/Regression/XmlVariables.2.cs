@@ -77,7 +77,7 @@ namespace TSSXml.Regression {
 		/// <summary>
 		/// Requires moniker to be set; stored data is optional and passed on as null when absent.
 		/// </summary>
-		public new DynamicTSVariableProvider Create() {
+		public DynamicTSVariableProvider Create() {
 			var m = moniker.Create();
 			var d = tsdata != null ? tsdata.Create() : null;
 			DynamicTSVariableProvider dataProvider = new DynamicTSVariableProvider(m, d);

@@ -117,13 +117,13 @@ namespace TSSXml.SA {
                 foreach(SAItem item in t.Items()){
                     XmlSAItem xitem=new XmlSAItem();
                     xitem.series=new XmlTS();
-                    // Only Defined items keep a live link to their series. Every other status
+                    // Only Unprocessed items keep a live link to their series. Every other status
                     // stores a frozen copy of the data, so reloading reproduces the values that
                     // were processed.
-                    if (item.Status == SAItemStatus.Defined)
+                    if (item.Status == SAItemStatus.Unprocessed)
                         xitem.series.Copy(new TSInformation(item.Series, TSInformationType.Data));
                     else
-                        xitem.series.Copy(new TSInformation(item.Series.Freeze(), TSInformationType.FrozenData));
+                        xitem.series.Copy(new TSInformation(item.Series.Freeze(), TSInformationType.Data));
                     xitem.priority=item.Priority;
                     xitem.quality=item.Quality;
                     xitem.policy=item.EstimationPolicy;
@@ -379,14 +379,14 @@ namespace TSSXml.TramoSeats {
             }
             // Each combined option splits into a day-type part and a leap-year part. For example,
             // WorkingDaysPlusLeapYear gives tdOption WorkingDays and lpOption LeapYear.
-            if (td==(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.TradingDays) { // TradingDays
+            if (td==(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.Td6) { // TradingDays
                 spec.tdOption=TDOption.TradingDays;
-            } else if (td==(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.WorkingDays) { // WorkingDays
+            } else if (td==(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.Td1) { // WorkingDays
                 spec.tdOption=TDOption.WorkingDays;
-            } else if (td==(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.TradingDaysPlusLeapYear) { // TradingDays + LP
+            } else if (td==(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.Td7) { // TradingDays + LP
                 spec.tdOption=TDOption.TradingDays;
                 spec.lpOption=LPOption.LeapYear;
-            } else if (td==(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.WorkingDaysPlusLeapYear) { // WorkingDays + LP
+            } else if (td==(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.Td2) { // WorkingDays + LP
                 spec.tdOption=TDOption.WorkingDays;
                 spec.lpOption=LPOption.LeapYear;
             }
@@ -408,9 +408,9 @@ namespace TSSXml.TramoSeats {
             int td=0;
             // Any tdOption other than TradingDays, including None, maps to WorkingDays.
             if (tdOption == TDOption.TradingDays) { // TradingDays
-                td=(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.TradingDays;
+                td=(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.Td6;
             } else { // WorkingDays
-                td=(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.WorkingDays;
+                td=(int)CylaTec.SeasonalAdjustment.TramoSeats.TradingDaysOption.Td1;
             }
             // This relies on each "plus leap year" option being one more than its base option. It
             // is the inverse of the split done in Create.
@@ -435,8 +435,8 @@ namespace TSSXml.TramoSeats {
         public bool pretest;
 
         public static XmlEaster Create(CalendarSpec spec) {
-	        // Undefined means no Easter effect, and no element is written.
-	        if (spec == null || spec.EasterOption == TramoChoice.Undefined) return null;
+	        // No means no Easter effect, and no element is written.
+	        if (spec == null || spec.EasterOption == TramoChoice.No) return null;
             XmlEaster easter=new XmlEaster();
             easter.duration=spec.EasterDuration;
             if (spec.EasterOption == TramoChoice.Pretest) easter.pretest=true;

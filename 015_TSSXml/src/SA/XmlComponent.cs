@@ -31,9 +31,9 @@ namespace TSSXml.SA
             TSData d = cmps.Series(type, ComponentInformation.Value);
             if (d == null)
                 return null;
-            TSData ed = cmps.Series(type, ComponentInformation.StdevOfValue);
+            TSData ed = cmps.Series(type, ComponentInformation.Stdev);
             TSData fd = cmps.Series(type, ComponentInformation.Forecast);
-            TSData efd = cmps.Series(type, ComponentInformation.StdevOfForecast);
+            TSData efd = cmps.Series(type, ComponentInformation.StdevForecast);
             XmlComponent c = new XmlComponent();
             c.values = new XmlTSData();
             c.values.Copy(d);

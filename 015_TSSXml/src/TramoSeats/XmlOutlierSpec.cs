@@ -10,7 +10,6 @@ using CylaTec;
 using CylaTec.Data;
 using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.LORSAVAN;
-using CylaTec.SeasonalAdjustment.SeasonalFilter;
 using TSSXml.SA;
 
 namespace TSSXml.TramoSeats

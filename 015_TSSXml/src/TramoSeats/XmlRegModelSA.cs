@@ -7,7 +7,6 @@ using TSSXml.SA;
 using TRS = CylaTec.SeasonalAdjustment.TramoSeats;
 using SAS = CylaTec.SeasonalAdjustment;
 using REG = CylaTec.TimeSeries.SimpleTS.Regression;
-using TRAMO = CylaTec.Tramo;
 using UC = CylaTec.UCArima;
 using ARIMA = CylaTec.Arima;
 using TS = CylaTec.TimeSeries.SimpleTS;

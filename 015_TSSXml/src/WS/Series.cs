@@ -1,7 +1,6 @@
 namespace TSSXml.WS {
 	using System.Xml.Serialization;
 	using CylaTec;
-	using CylaTec.Properties;
 	using CylaTec.TimeSeries.SimpleTS.Series;
 
 	#region Series

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using CylaTec.SeasonalAdjustment.LORSAVAN;
-using CylaTec.X12A;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using CylaTec.SeasonalAdjustment.X12;
 using System.Text;

@@ -79,7 +79,7 @@ namespace TSSXml.X12
             {
                 ts = new XmlTS();
                 // The series is frozen so that the saved data and metadata stay fixed.
-                ts.Copy(new TS.Series.TSInformation(s.Freeze(), TS.Series.TSInformationType.Both ));
+                ts.Copy(new TS.Series.TSInformation(s.Freeze(), TS.Series.TSInformationType.All ));
             }
 
             spec = new XmlSpec();

@@ -88,7 +88,7 @@ namespace TSSXml.X13 {
 		/// Returns the matching system specification instead of the new one when IsSystem
 		/// recognises it.
 		/// </summary>
-		public new Specification Create() {
+		public Specification Create() {
 			Specification s = new Specification();
 			CopyTo(s);
 			if (Specification.IsSystem(s, out Specification system))
