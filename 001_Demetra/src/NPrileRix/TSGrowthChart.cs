@@ -14,7 +14,7 @@ using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.Fmt;
 using PrileRix;
-using NevronHelper = global::PrileRix.NevronHelper;
+using NevronHelper = global::NPrileRix.NevronHelper;
 
 using Nevron.Chart;
 using Nevron.Chart.WinForm;

@@ -74,16 +74,15 @@ namespace NPrileRix {
 				// notification.
 				this.RedrawAll();
 
-				// Data and Meta changes map to Content, Structure and Name changes map to
+				// Data and MetaData changes map to Content, Definition (structure) changes map to
 				// Definition. Any other type still redraws but fires no event.
 				switch(type)
 				{
 					case TSInformationType.Data:
-					case TSInformationType.Meta:
+					case TSInformationType.MetaData:
 						this.FireChanged(TSEvent.Content);
 						break;
-					case TSInformationType.Structure:
-					case TSInformationType.Name:
+					case TSInformationType.Definition:
 						this.FireChanged(TSEvent.Definition);
 						break;
 				}

@@ -68,11 +68,10 @@ namespace NPrileRix
 				switch (type)
 				{
 					case TSInformationType.Data:
-					case TSInformationType.Dates:
+					case TSInformationType.All:
 						FireChanged(TSEvent.Content);
 						break;
-					case TSInformationType.Name:
-					case TSInformationType.Remap:
+					case TSInformationType.Definition:
 						FireChanged(TSEvent.Definition);
 						break;
 				}

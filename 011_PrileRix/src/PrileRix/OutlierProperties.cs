@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Transformation;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 
 namespace PrileRix
@@ -64,13 +63,13 @@ namespace PrileRix
         {
             get
             {
-                // Any core type other than LevelShift or TransitoryChange shows as AO, so an
+                // Any core type other than LS or TC shows as AO, so an
                 // unknown kind is displayed as an additive outlier.
                 switch (Core.Type)
                 {
-                    case OutlierType.LevelShift:
+                    case OutlierType.LS:
                         return Type.LS;
-                    case OutlierType.TransitoryChange:
+                    case OutlierType.TC:
                         return Type.TC;
                     default:
                         return Type.AO;
@@ -84,13 +83,13 @@ namespace PrileRix
                 switch (value)
                 {
                     case Type.AO:
-                        Core.Type = OutlierType.AdditiveOutlier;
+                        Core.Type = OutlierType.AO;
                         break;
                     case Type.LS:
-                        Core.Type = OutlierType.LevelShift;
+                        Core.Type = OutlierType.LS;
                         break;
                     case Type.TC:
-                        Core.Type = OutlierType.TransitoryChange;
+                        Core.Type = OutlierType.TC;
                         break;
                 }
             }

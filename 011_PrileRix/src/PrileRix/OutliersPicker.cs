@@ -8,8 +8,6 @@ using CylaTec.TimeSeries.SimpleTS.Regression;
 
 namespace PrileRix
 {
-	public delegate void OutliersSelection();
-
 	public class OutliersPicker : UserControl
 	{
 		private IContainer components;

@@ -12,6 +12,7 @@ using PrileRix.TramoSeats;
 using PrileRix.X12;
 using PrileRix.X13;
 using PrileRix;
+using SAProcessing = CylaTec.SeasonalAdjustment.SAProcessing;
 
 
 namespace PrileRix

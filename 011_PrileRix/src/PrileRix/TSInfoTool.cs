@@ -30,23 +30,23 @@ namespace PrileRix
                 case TSInfoType.Frequency:
                     // Data-based facts need the data loaded successfully; otherwise they fall
                     // through to an empty string.
-                    if (s.HasData == TSStatus.Success)
+                    if (s.HasData == TSStatus.Valid)
                         return s.TSData.Frequency.ToString();
                     break;
 
                 case TSInfoType.Start:
-                    if (s.HasData == TSStatus.Success)
+                    if (s.HasData == TSStatus.Valid)
                         return s.TSData.Domain.Start.ToString();
                     break;
 
                 case TSInfoType.End:
                     // End shows the last period of the domain.
-                    if (s.HasData == TSStatus.Success)
+                    if (s.HasData == TSStatus.Valid)
                         return s.TSData.Domain.LastPeriod.ToString();
                     break;
 
                 case TSInfoType.Length:
-                    if (s.HasData == TSStatus.Success)
+                    if (s.HasData == TSStatus.Valid)
                         return s.TSData.Length.ToString();
                     break;
             }
@@ -57,7 +57,7 @@ namespace PrileRix
         public static string GetExtendedInfo(TS s, string prop)
         {
             // Null means no metadata; the result of Get for a missing key is left to MetaData.
-            if (s.HasMetaData == TSStatus.Success)
+            if (s.HasMetaData == TSStatus.Valid)
                 return s.MetaData.Get(prop);
 
             return null;

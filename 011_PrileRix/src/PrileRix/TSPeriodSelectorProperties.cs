@@ -25,9 +25,9 @@ namespace PrileRix
 
 		public static SelectionType Convert(TSPeriodSelectionType type)
 		{
-			if(type == TSPeriodSelectionType.Invalid)
+			if(type == TSPeriodSelectionType.None)
 			{
-				// Invalid has no grid counterpart, so it is rejected rather than cast into an
+				// None has no grid counterpart, so it is rejected rather than cast into an
 				// undefined value.
 				throw new TSException("Invalid option in time span");
 			}

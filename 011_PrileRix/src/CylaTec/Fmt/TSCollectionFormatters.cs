@@ -41,7 +41,7 @@ namespace CylaTec.Fmt
 		{
 			// Data is loaded only when asked for and not yet loaded; TSData is then read after the
 			// load, so the copy carries the loaded values.
-			if (data && s.HasData == TSStatus.NotLoaded)
+			if (data && s.HasData == TSStatus.Undefined)
 			{
 				TSFactory.Instance.Load(s, TSInformationType.Data);
 			}

@@ -3,7 +3,6 @@ using System.IO;
 
 using CylaTec.Data;
 using CylaTec.Fmt;
-using CylaTec.TimeSeries.Data;
 using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using System.Windows.Forms;

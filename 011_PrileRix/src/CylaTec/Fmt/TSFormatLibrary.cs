@@ -14,7 +14,7 @@ namespace CylaTec.Fmt
     /// </summary>
     public class TSSFormats
     {
-        public static readonly string XmlFmt = "xml:eu\cylatec";
+        public static readonly string XmlFmt = "xml:eu\\cylatec";
         public static readonly int XmlID;
         public static readonly string ExcelFmt = "XML Spreadsheet";
         public static readonly int ExcelID;

@@ -222,7 +222,7 @@ namespace CylaTec.Fmt
                         writer.WriteStartElement("Data");
                         // Missing observations are written as empty String cells, not as numbers,
                         // so the spreadsheet shows blanks instead of zeros.
-                        if (tstable.DataInfo(i, j) == TableInfo.NumberTable)
+                        if (tstable.DataInfo(i, j) == TableInfo.Valid)
                         {
                             writer.WriteAttributeString("ss:Type", "Number");
                             double val = tstable.Data(i, j);
@@ -313,7 +313,7 @@ namespace CylaTec.Fmt
                         
                         writer.WriteStartElement("Data");
 
-                        if (tstable.DataInfo(i, j) == TableInfo.NumberTable)
+                        if (tstable.DataInfo(i, j) == TableInfo.Valid)
                         {   // There is some data write it
                             writer.WriteAttributeString("ss:Type", "Number");
                             double val = tstable.Data(i, j);

@@ -141,7 +141,7 @@ namespace PelleZa.Regression
                 this.paramGrid[0,i].Value = sb.ToString();
                 // Null or undefined entries leave the value cell blank and the fixed box
                 // unchecked.
-                if (m_params[i] != null && m_params[i].Type != ParameterType.NotDefined)
+                if (m_params[i] != null && m_params[i].Type != ParameterType.Undefined)
                 {
                     // Written with the invariant culture so UpdateParameters parses it back the
                     // same way, e.g. 0.5 shows as "0.50000".
@@ -226,7 +226,7 @@ namespace PelleZa.Regression
                     o = this.paramGrid[2, i].Value;
                     bool f = o != null && (bool)o;
                     p[i] = new Parameter(value,
-                        f ? ParameterType.Fixed : ParameterType.Estimable);
+                        f ? ParameterType.Fixed : ParameterType.Initial);
                 }
                 else
                 {

@@ -5,7 +5,7 @@ namespace PrileRix.LORSAVAN
 {
     /// <summary>
     /// Property-grid view of the differencing orders and their type; a null Diff reads as {2,1}
-    /// with type Difference.
+    /// with type Fixed.
     /// </summary>
     public class DiffOrderSpecProperties: ProxyTypeDescriptor<CylaTec.SeasonalAdjustment.LORSAVAN.AutoModelSpec>
     {
@@ -110,37 +110,37 @@ namespace PrileRix.LORSAVAN
 
       [Description("Meaning of the differencing order")]
       [DisplayName("Type")]
-      [DefaultValue(CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Difference)]
+      [DefaultValue(CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Fixed)]
       public CylaTec.SeasonalAdjustment.LORSAVAN.OrderType Kind
       {
         get
         {
-          return Core.Diff != null ? Core.Diff.Type : CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Difference;
+          return Core.Diff != null ? Core.Diff.Type : CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Fixed;
         }
         set
         {
-          // Only Undifference forces the spec into existence, with default orders 2 and 1.
-          // Choosing Difference on a null spec leaves it null, since null already reads as
-          // Difference.
-          if (value == CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Undifference)
+          // Only Max forces the spec into existence, with default orders 2 and 1.
+          // Choosing Fixed on a null spec leaves it null, since null already reads as
+          // Fixed.
+          if (value == CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Max)
           {
             if (Core.Diff == null)
             {
               Core.Diff = new CylaTec.SeasonalAdjustment.LORSAVAN.OrderSpec();
               Core.Diff.Regular = 2;
               Core.Diff.Seasonal = 1;
-              Core.Diff.Type = CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Undifference;
+              Core.Diff.Type = CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Max;
             }
             else
             {
-              Core.Diff.Type = CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Undifference;
+              Core.Diff.Type = CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Max;
             }
           }
           else
           {
             if (Core.Diff != null)
             {
-              Core.Diff.Type = CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Difference;
+              Core.Diff.Type = CylaTec.SeasonalAdjustment.LORSAVAN.OrderType.Fixed;
             }
           }
         }

@@ -64,7 +64,7 @@ namespace PrileRix.LORSAVAN
             {
                 if (m_preadjust)
                 {
-                    if (value == TradingDaysOption.WorkingDays || value == TradingDaysOption.WorkingDays7)
+                    if (value == TradingDaysOption.Td || value == TradingDaysOption.Td1Coef)
                         throw new CylaTec.SeasonalAdjustment.LORSAVAN.LORSAVANException("td option incompatible with the chosen preadjustment");
                 }
 

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using CylaTec;
 using CylaTec.SeasonalAdjustment.LORSAVAN;
-using CylaTec.Periods;
 using System.ComponentModel;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
-using CylaTec.Properties;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using PrileRix.LORSAVAN;
 

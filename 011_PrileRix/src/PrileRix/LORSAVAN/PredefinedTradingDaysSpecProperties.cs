@@ -50,7 +50,7 @@ namespace PrileRix.LORSAVAN
             return "";
         }
 
-        [DefaultValue(TradingDaysOption.WorkingDays)]
+        [DefaultValue(TradingDaysOption.Td)]
         [RefreshProperties(RefreshProperties.All)]
         [Description("Defines the trading days regression variable(s) used in the RegArima model")]
         [DisplayName("Trading days")]
@@ -64,7 +64,7 @@ namespace PrileRix.LORSAVAN
                 {
                     // With preadjustment, the WorkingDays and WorkingDays7 options are rejected
                     // with an exception, which the grid reports as an invalid value.
-                    if (value == TradingDaysOption.WorkingDays || value == TradingDaysOption.WorkingDays7)
+                    if (value == TradingDaysOption.Td || value == TradingDaysOption.Td1Coef)
                         throw new CylaTec.SeasonalAdjustment.LORSAVAN.LORSAVANException("td option incompatible with the chosen preadjustment");
                 }
 

@@ -5,8 +5,6 @@ using CylaTec.SeasonalAdjustment.LORSAVAN;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using PrileRix.Regression;
-using TSSUIUtilityX;
-using TSSUIUtilityX.UITypeEditors;
 using CylaTec.TimeSeries.SimpleTS.Series;
 
 namespace PrileRix.LORSAVAN

@@ -226,14 +226,14 @@ namespace PrileRix.LORSAVAN
       // The order must follow the numeric values of SeasonalFilter, because UpdateSelection casts
       // the matching index straight to the enum, so entry j stands for (SeasonalFilter)j.
       g_filters = new string[]{ 
-        SeasonalFilter.X_11_h12.ToString(),
-        SeasonalFilter.S3_3.ToString(),
-        SeasonalFilter.S3_5.ToString(),
-        SeasonalFilter.S3_9.ToString(),
-        SeasonalFilter.S3_15.ToString(),
-        SeasonalFilter.S3_Special.ToString(),
-        SeasonalFilter.BenchmarkDefault.ToString(),
-        SeasonalFilter.Stable.ToString()
+        SeasonalFilter.S3x1.ToString(),
+        SeasonalFilter.S3x3.ToString(),
+        SeasonalFilter.S3x5.ToString(),
+        SeasonalFilter.S3x9.ToString(),
+        SeasonalFilter.S3x15.ToString(),
+        SeasonalFilter.Stable.ToString(),
+        SeasonalFilter.Msr.ToString(),
+        SeasonalFilter.X11default.ToString()
       };
     }
     #endregion

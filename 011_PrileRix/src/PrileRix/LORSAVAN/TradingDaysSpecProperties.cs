@@ -81,7 +81,7 @@ namespace PrileRix.LORSAVAN
                     {
                         // Switching to Predefined sets the working-days option but keeps the
                         // length-of-period option.
-                        Core.TradingDays.TDOption = TradingDaysOption.WorkingDays;
+                        Core.TradingDays.TDOption = TradingDaysOption.Td;
                         Core.TradingDays.UserVariables = null;
                         Core.TradingDays.Holidays = null;
                     }
@@ -96,7 +96,7 @@ namespace PrileRix.LORSAVAN
                         }
                         else
                         {
-                            Core.TradingDays.TDOption = TradingDaysOption.WorkingDays;
+                            Core.TradingDays.TDOption = TradingDaysOption.Td;
                             // DUMMY marks Calendar as chosen before a holiday set is picked, so
                             // the constructor still infers Calendar.
                             Core.TradingDays.Holidays = DUMMY;
@@ -219,8 +219,8 @@ namespace PrileRix.LORSAVAN
             get { return Core.TradingDays.AICTest != RegressionTestType.None; }
             set
             {
-                // Any pretest maps to Default; the getter only checks whether it is None.
-                Core.TradingDays.AICTest = value ? RegressionTestType.Default : RegressionTestType.None;
+                // Any pretest maps to Remove; the getter only checks whether it is None.
+                Core.TradingDays.AICTest = value ? RegressionTestType.Remove : RegressionTestType.None;
             }
         }
 

@@ -77,7 +77,6 @@ namespace PrileRix.LORSAVAN
             switch (this.Core.Mode)
             {
                 case DecompositionMode.Multiplicative : m_type = 1;break;
-                case DecompositionMode.PseudoAdditiveA10: m_type = -1;break;
                 case DecompositionMode.LogAdditive: m_type = -1;break;
             }
             InitX11();
@@ -111,8 +110,8 @@ namespace PrileRix.LORSAVAN
             get { return Core.Mode; }
             set
             {
-                // Outside full X11, only the pseudo-additive and log-additive modes are accepted.
-                if( m_x11 == false && value != DecompositionMode.PseudoAdditiveA10 && value != DecompositionMode.LogAdditive)
+                // Outside full X11, only the log-additive mode is accepted.
+                if( m_x11 == false && value != DecompositionMode.LogAdditive)
                     throw new LORSAVANException("Invalid decomposition mode");
                 
                 Core.Mode = value;

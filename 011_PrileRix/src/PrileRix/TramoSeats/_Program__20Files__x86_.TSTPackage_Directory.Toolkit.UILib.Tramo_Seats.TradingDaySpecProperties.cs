@@ -586,7 +586,7 @@ namespace PrileRix.TramoSeats
 
             CustomTSSPropertyInformation des = this.Information("Duration");
             // Duration is locked when Easter estimation is off.
-            des.IsReadOnly = (Core.EasterOption == TramoChoice.None);
+            des.IsReadOnly = (Core.EasterOption == TramoChoice.No);
         }
 
         [DefaultValue(6)]

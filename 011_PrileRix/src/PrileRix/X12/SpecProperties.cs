@@ -456,7 +456,7 @@ namespace PrileRix.X12
 
             if ((m_transform.Function == TransformationFunction.None))
             {
-                if (m_x11.Mode != DecompositionMode.PseudoAdditive)
+                if (m_x11.Mode != DecompositionMode.Additive)
                 {
                     m_x11.Mode = DecompositionMode.Additive;
                 }
@@ -472,16 +472,16 @@ namespace PrileRix.X12
             if ((hasPreAdjust)&&(m_regression.TradingDays!=null))
             {
                 // With a length-of-period pre-adjustment in the transform, the length-of-period
-                // regressor is switched off. WorkingDays becomes WeekDays and TotalDays becomes
-                // None, and other trading-day options stay as they are.
+                // regressor is switched off. Td becomes TdNoLpYear and Td1Coef becomes
+                // Td1NoLpYear, and other trading-day options stay as they are.
                 m_regression.TradingDays.LPOption = LengthOfPeriodOption.None;
-                if (m_regression.TradingDays.TDOption == TradingDaysOption.WorkingDays)
+                if (m_regression.TradingDays.TDOption == TradingDaysOption.Td)
                 {
-                    m_regression.TradingDays.TDOption = TradingDaysOption.WeekDays;
+                    m_regression.TradingDays.TDOption = TradingDaysOption.TdNoLpYear;
                 }
-                else if (m_regression.TradingDays.TDOption == TradingDaysOption.TotalDays)
+                else if (m_regression.TradingDays.TDOption == TradingDaysOption.Td1Coef)
                 {
-                    m_regression.TradingDays.TDOption = TradingDaysOption.None;
+                    m_regression.TradingDays.TDOption = TradingDaysOption.Td1NoLpYear;
                 }
             }
         }

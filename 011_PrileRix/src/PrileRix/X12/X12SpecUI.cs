@@ -494,7 +494,7 @@ namespace PrileRix.X12
 		}
 
 		/// <summary>
-		/// Without preprocessing, the user's decomposition mode is kept and only an Unknown mode is
+		/// Without preprocessing, the user's decomposition mode is kept and only an Undefined mode is
 		/// replaced. With preprocessing, the transformation function decides the mode; under Log,
 		/// LogAdditive is the only mode kept besides Additive.
 		/// </summary>
@@ -502,12 +502,12 @@ namespace PrileRix.X12
 		{
 			if(m_basic.UsePreprocessing == false)
 			{
-				if(m_x11.Mode == DecompositionMode.Unknown)
+				if(m_x11.Mode == DecompositionMode.Undefined)
 					m_x11.Mode = DecompositionMode.Additive;
 				return;
 			}
-			if(m_transform.Function == TransformationFunction.Logistics)
-				m_x11.Mode = DecompositionMode.Unknown;
+			if(m_transform.Function == TransformationFunction.Logistic)
+				m_x11.Mode = DecompositionMode.Undefined;
 			if(m_transform.Function == TransformationFunction.None)
 				m_x11.Mode = DecompositionMode.Multiplicative;
 			if(m_transform.Function == TransformationFunction.Log)
@@ -517,8 +517,8 @@ namespace PrileRix.X12
 
 		/// <summary>
 		/// When the transformation preadjusts for length of period, trading days must not model it
-		/// again: LPOption is cleared, and WorkingDays and UserDefined are swapped for the listed
-		/// alternatives.
+		/// again: LPOption is cleared, and Td and Td1Coef are swapped for their variants without leap
+		/// year.
 		/// </summary>
 		private void CheckPreadjust()
 		{
@@ -526,10 +526,10 @@ namespace PrileRix.X12
 			if(preadjust && m_regression.TradingDays != null)
 			{
 				m_regression.TradingDays.LPOption = LengthOfPeriodOption.None;
-				if(m_regression.TradingDays.TDOption == TradingDaysOption.WorkingDays)
-					m_regression.TradingDays.TDOption = TradingDaysOption.StockTradingDays;
-				else if(m_regression.TradingDays.TDOption == TradingDaysOption.UserDefined)
-					m_regression.TradingDays.TDOption = TradingDaysOption.UserDefinedWithLengthofPeriod;
+				if(m_regression.TradingDays.TDOption == TradingDaysOption.Td)
+					m_regression.TradingDays.TDOption = TradingDaysOption.TdNoLpYear;
+				else if(m_regression.TradingDays.TDOption == TradingDaysOption.Td1Coef)
+					m_regression.TradingDays.TDOption = TradingDaysOption.Td1NoLpYear;
 			}
 		}
 
