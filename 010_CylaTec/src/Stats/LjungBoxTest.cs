@@ -1,6 +1,4 @@
 using CylaTec.Data;
-using CylaTec.Maths;
-using CylaTec.Maths.Matrices;
 
 using CylaTec.DStats;
 
@@ -8,94 +6,14 @@ namespace CylaTec.Stats
 {
 	/// <summary>
 	/// Provides the Ljung-Box test, and test of homogeneity and independency of 
-	/// a sample. Q = n(n+2) sum(r(lag*i)^2 / (n-lag*i)), i = 1..k.
+	/// a sample. Q = n(n+2) sum(r(lag*i)^2 / (n-lag*i)), i = 1..k. Settings, p-value and
+	/// degrees of freedom are those of the Box-Pierce test.
 	/// </summary>
-    public class LjungBoxTest : WhiteNoiseTest
+    public class LjungBoxTest : BoxPierceTest
 	{
-
-		// members that hold state
-		private bool m_bsquare = false;    // type of autocorrelation 
-		private int m_hp = 0 ;              // hyperparameters
-		private int m_lag = 1 ;             // lag 
-		private int m_k = 12 ;              // number of autocorrelations 
-
-
         public LjungBoxTest()
         {
         }
-
-        /// <summary>
-        /// p-value from the upper tail of a chi-square with k - np degrees of freedom.
-        /// </summary>
-        public static double CalcPValue(int np, int k, double lb)
-        {
-            Chi2 chi = new Chi2();
-            chi.DegreesofFreedom = k - np;
-            return chi.Probability(lb, ProbabilityType.Upper);
-        }
-
-		/// <summary>
-		/// CATEGORY property
-		/// </summary>
-        public override string Category
-        {
-            get { return (m_bsquare) ? "Homogeneity" : "Independence"; }
-        }
-
-		/// <summary>
-		/// VALID property means, that the test has been calculated and the values are valid
-		/// </summary>
-        public override bool IsValid
-        {
-            get { return (m_dist != null); }
-        }
-
-		/// <summary>
-		/// ONSQUARES property indicates if the lb test is on the white noise or 
-		/// its squares.
-		/// </summary>
-		public bool OnSquares
-		{
-			get { return m_bsquare ; }
-			// Changing a setting re-runs the test immediately once data is present. The same holds
-			// for K, Lag and HyperParametersCount.
-			set
-			{
-				if( value != m_bsquare )
-				{
-					m_bsquare = value;
-					if(m_wn != null)
-						Test();
-				}
-			}
-		}
-
-		/// <summary>
-		/// K
-		/// </summary>
-		public int K
-		{
-			get { return m_k ; }
-			set { if( m_k != value ) { m_k = value ; if(m_wn != null) Test(); } }
-		}
-
-		/// <summary>
-		/// LAG
-		/// </summary>
-		public int Lag
-		{
-			get { return m_lag ; }
-			set { if( m_lag != value ) { m_lag = value ; if(m_wn != null) Test(); } }
-		}
-
-		/// <summary>
-		/// HYPERPARAMETERSCOUNT
-		/// </summary>
-		public int HyperParametersCount
-		{
-			get { return m_hp ; }
-			set { if( m_hp != value ) { m_hp = value ; if(m_wn != null) Test(); } }
-		}
 
 		/// <summary>
 		/// Sums the squared autocorrelations at lags lag, 2·lag, …, k·lag, each divided by n minus
@@ -103,11 +21,10 @@ namespace CylaTec.Stats
 		/// </summary>
 		protected override void Test() 
 		{
-			AutoCorrelations ac = (m_bsquare) ? m_wn.AutocorrelationsOnSquares : m_wn.Autocorrelations ;
-			ac.KMax = m_k * m_lag ;
-			// If fewer autocorrelations are available than requested, the result is marked invalid
-			// by clearing the distribution.
-			if( ac.KMax < m_k * m_lag )
+			int k = K, lag = Lag;
+			AutoCorrelations ac = OnSquares ? m_wn.AutocorrelationsOnSquares : m_wn.Autocorrelations ;
+			ac.KMax = k * lag ;
+			if( ac.KMax < k * lag )
 			{
 				m_dist = null ; 
 				return ;
@@ -115,15 +32,13 @@ namespace CylaTec.Stats
 			double[] r = ac.AC ;
 			int n = m_wn.Data.Length ;
 			double sum = 0 ;
-			for( int i = 1 ; i <= m_k ; ++i )
-				sum += r[m_lag * i - 1] * r[ m_lag * i - 1] / ( n - m_lag * i ) ;
+			for( int i = 1 ; i <= k ; ++i )
+				sum += r[lag * i - 1] * r[ lag * i - 1] / ( n - lag * i ) ;
 			
 			m_val = sum * n * ( n + 2 ) ;
 
 			Chi2 dist = new Chi2() ;
-			// Hyperparameters are subtracted only when lag is 1. Any other lag uses k - 1 degrees
-			// of freedom.
-			dist.DegreesofFreedom = (m_lag == 1) ? m_k - m_hp : m_k - 1 ;
+			dist.DegreesofFreedom = (lag == 1) ? k - HyperParametersCount : k - 1 ;
 
 			m_dist = dist ;
 			m_type = TestType.Upper;

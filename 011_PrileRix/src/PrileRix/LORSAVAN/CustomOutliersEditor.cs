@@ -34,7 +34,7 @@ namespace PrileRix.LORSAVAN
     /// <summary>
     /// Adds an additive outlier in the first period of the current year.
     /// </summary>
-    public OutlierDefinition AddOutlier()
+    private OutlierDefinition AddOutlier()
     {
       OutlierDefinition od = new OutlierDefinition(new TSPeriod(m_freq, DateTime.Today.Year, 0), OutlierType.AO);
       m_outliers.Add(od);
