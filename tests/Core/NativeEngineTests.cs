@@ -4,6 +4,7 @@ using System.Reflection;
 using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.TimeSeries;
+using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS.Analysis;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
@@ -124,6 +125,28 @@ namespace Tests.Core
             Assert.Equal(1, missings.Count);
             Assert.Equal(s.Start + 30, missings[0].Position);
             Assert.Equal((before + after) / 2, missings[0].Value, 6);
+        }
+
+        [Theory]
+        [InlineData("TS[RSA5]", DayOfWeekType.TradingDays, 7)]
+        [InlineData("TS[RSA2]", DayOfWeekType.WorkingDays, 2)]
+        public void PretestTradingDaysWithHolidaysKeepTheLeapYear(string name, DayOfWeekType dy, int dim)
+        {
+            var spec = CylaTec.SeasonalAdjustment.TramoSeats.Specification.CreateClone(name);
+            var cal = new NationalCalendar();
+            cal.Add(new SpecialDayEvent(
+                new FixedDay(1, Month.May)));
+            spec.Context = new CylaTec.TimeSeries.SimpleTS.Regression.TSContext();
+            spec.Context.Calendars.Set("hol", new NationalCalendarProvider(cal));
+            spec.Regression.Calendar.Holidays = "hol";
+            var rslts = new CylaTec.SeasonalAdjustment.TramoSeats.Monitor().Preprocess(MakeSeries(), spec);
+            Assert.NotNull(rslts);
+            var td = rslts.RegArima.X.Select<CylaTec.TimeSeries.SimpleTS.Regression.GregorianCalendarVariables>();
+            Assert.Equal(1, td.ItemsCount);
+            var v = td[0].Item.Variable;
+            Assert.Equal(dy, v.DayOfWeek);
+            Assert.Equal(LengthOfPeriodType.LeapYear, v.LengthOfPeriod);
+            Assert.Equal(dim, v.Dim);
         }
 
         [Fact]

@@ -63,37 +63,12 @@ namespace CylaTec.Maths.LinearFilters
             return ff;
         }
 
-        public object Clone()
-        {
-            return new FFilter(this);
-        }
-
         /// <summary>
         /// The backward filter with the same coefficients.
         /// </summary>
         public BFilter Mirror()
         {
             return new BFilter(m_p);
-        }
-
-        public Complex[] Roots()
-        {
-            return m_p.Roots();
-        }
-
-        public Complex[] Roots(IRootsSearcher searcher)
-        {
-            return m_p.Roots(searcher);
-        }
-
-        public bool IsIdentity
-        {
-            get { return m_p.Degree == 0 && m_p[0] == 1; }
-        }
-
-        public bool IsNull
-        {
-            get { return m_p.IsNull; }
         }
 
         /// <summary>
@@ -117,24 +92,9 @@ namespace CylaTec.Maths.LinearFilters
             return Promote(s.Remainder());
         }
 
-        public void Smooth()
-        {
-            m_p.Smooth();
-        }
-
-        public void AdjustDegree()
-        {
-            m_p.AdjustDegree();
-        }
-
         public int Degree
         {
             get { return m_p.Degree; }
-        }
-
-        public double this[int idx]
-        {
-            get { return m_p[idx]; }
         }
 
         /// <summary>
@@ -184,41 +144,6 @@ namespace CylaTec.Maths.LinearFilters
         public static FFilter operator *(FFilter l, FFilter r)
         {
             return Promote(l.m_p * r.m_p);
-        }
-
-        public static FFilter operator +(FFilter l, FFilter r)
-        {
-            return Promote(l.m_p + r.m_p);
-        }
-
-        public static FFilter operator -(FFilter l, FFilter r)
-        {
-            return Promote(l.m_p - r.m_p);
-        }
-
-        public static FFilter operator *(FFilter l, double d)
-        {
-            return Promote(l.m_p * d);
-        }
-
-        public static FFilter operator *(double d, FFilter l)
-        {
-            return Promote(l.m_p * d);
-        }
-
-        public static FFilter operator +(FFilter l, double d)
-        {
-            return Promote(l.m_p + d);
-        }
-
-        public static FFilter operator -(FFilter l, double d)
-        {
-            return Promote(l.m_p - d);
-        }
-
-        public static FFilter operator -(FFilter l)
-        {
-            return Promote(-l.m_p);
         }
 
         public override string ToString()

@@ -113,11 +113,13 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
                 // With a holiday calendar, the trading days are computed here and sent as
                 // regressors; the engine's own trading days are switched off.
                 spec.Remove(IParam.ITRAD);
+                // A pretest option (negative) is read as its plain option.
+                TradingDaysOption td = (TradingDaysOption)System.Math.Abs((int)cal.TradingDaysOption);
                 LengthOfPeriodType lp = LengthOfPeriodType.None;
-                if (cal.TradingDaysOption == TradingDaysOption.Td2 || cal.TradingDaysOption == TradingDaysOption.Td7)
+                if (td == TradingDaysOption.Td2 || td == TradingDaysOption.Td7)
                     lp = LengthOfPeriodType.LeapYear;
                 DayOfWeekType dy;
-                if (cal.TradingDaysOption == TradingDaysOption.Td1 || cal.TradingDaysOption == TradingDaysOption.Td2)
+                if (td == TradingDaysOption.Td1 || td == TradingDaysOption.Td2)
                     dy = DayOfWeekType.WorkingDays;
                 else
                     dy = DayOfWeekType.TradingDays;

@@ -295,14 +295,16 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
                                                             // (leap year), Td7 gives 6 + 1, and other options
                                                             // give 6.
                                                             int ntd0 = 0;
+                                                            // A pretest option (negative) is read as its plain option.
+                                                            TradingDaysOption td = (TradingDaysOption)Math.Abs((int)spec.Regression.Calendar.TradingDaysOption);
                                                             LengthOfPeriodType lp = LengthOfPeriodType.None;
-                                                            if(spec.Regression.Calendar.TradingDaysOption == TradingDaysOption.Td2 || spec.Regression.Calendar.TradingDaysOption == TradingDaysOption.Td7)
+                                                            if(td == TradingDaysOption.Td2 || td == TradingDaysOption.Td7)
                                                             {
                                                                 lp = LengthOfPeriodType.LeapYear;
                                                                 ntd0++;
                                                             }
                                                             DayOfWeekType dy;
-                                                            if(spec.Regression.Calendar.TradingDaysOption == TradingDaysOption.Td1 || spec.Regression.Calendar.TradingDaysOption == TradingDaysOption.Td2)
+                                                            if(td == TradingDaysOption.Td1 || td == TradingDaysOption.Td2)
                                                             {
                                                                 dy = DayOfWeekType.WorkingDays;
                                                                 ntd0++;

@@ -433,9 +433,8 @@ namespace PrileRix.X12
         {
             // Fixes the decomposition mode to match the transformation. Without preprocessing, an
             // Undefined mode becomes Additive and any other mode is kept. With preprocessing, Log
-            // forces LogAdditive and Logistic forces Undefined. None forces Additive unless the
-            // mode is PseudoAdditive. For example, None with Multiplicative gives Additive, but
-            // None with PseudoAdditive stays PseudoAdditive.
+            // forces LogAdditive and Logistic forces Undefined. None forces Additive whatever the
+            // mode (None with Multiplicative gives Additive).
             if (!m_basic.UsePreprocessing)
             {
                 if (m_x11.Mode == DecompositionMode.Undefined)
