@@ -36,7 +36,7 @@ namespace DemetraWEB
             if (sa == null)
                 return null;
 
-                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.B1);
+                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA);
                 if (ser == null)
                 return null;
             TSSXml.XmlTSData tss = new TSSXml.XmlTSData();
@@ -63,7 +63,7 @@ namespace DemetraWEB
             if (sa == null)
                 return null;
 
-            var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.B1);
+            var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA);
             if (ser == null)
                 return null;
             TSSXml.XmlTSData tss = new TSSXml.XmlTSData();
@@ -87,7 +87,7 @@ namespace DemetraWEB
 
                 var inset = xpr.Create();
                 var data = inset.Get<CylaTec.TimeSeries.SimpleTS.Data.TSData>("series").Value;
-                var spec = inset.Get<string>("method").Value;
+                var spec = inset.Get<string>("method")?.Value;
                 if (spec != null)
                     spec = spec.ToUpperInvariant();
                 else
@@ -101,10 +101,10 @@ namespace DemetraWEB
                 if (sa == null)
                     return null;
 
-                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.B1);
-                var trend = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.C17);
-                var seasonal = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CC);
-                var irregular = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.E17);
+                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA);
+                var trend = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CT);
+                var seasonal = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CS);
+                var irregular = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CI);
                 if (ser == null)
                     return null;
 
@@ -138,7 +138,7 @@ namespace DemetraWEB
 
                 var inset = xpr.Create();
                 var data = inset.Get<CylaTec.TimeSeries.SimpleTS.Data.TSData>("series").Value;
-                var spec = inset.Get<string>("method").Value;
+                var spec = inset.Get<string>("method")?.Value;
                 if (spec != null)
                 {
                     spec = spec.ToUpperInvariant();
@@ -158,10 +158,10 @@ namespace DemetraWEB
                 if (sa == null)
                     return null;
 
-                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.B1);
-                var trend = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.C17);
-                var seasonal = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CC);
-                var irregular = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.E17);
+                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA);
+                var trend = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CT);
+                var seasonal = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CS);
+                var irregular = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CI);
 
                 var output = new CylaTec.Information.InformationSet();
                 if (ser != null)
@@ -214,7 +214,7 @@ namespace DemetraWEB
 
                 var inset = xpr.Create();
                 var data0 = inset.Get<CylaTec.TimeSeries.SimpleTS.Data.TSData>("series").Value;
-                var spec = inset.Get<string>("method").Value;
+                var spec = inset.Get<string>("method")?.Value;
                 if (spec != null)
                     spec = spec.ToUpperInvariant();
                 else
@@ -263,7 +263,7 @@ namespace DemetraWEB
 
                 var inset = xpr.Create();
                 var data = inset.Get<CylaTec.TimeSeries.SimpleTS.Data.TSData>("series").Value;
-                var spec = inset.Get<string>("method").Value;
+                var spec = inset.Get<string>("method")?.Value;
                 if (spec != null)
                     spec = spec.ToUpperInvariant();
                 else
