@@ -72,7 +72,7 @@ namespace CylaTec.TSOutputs
                         if (!series.ContainsKey("out_tc") && InformationSet.WildCompare(s, "out_tc"))
                             series.Add("out_tc", reg.PreProcessing.RegArima.RegEffect<TransitoryChange>(domain, false, ComponentType.Irregular));
                         if (!series.ContainsKey("out_ls") && InformationSet.WildCompare(s, "out_ls"))
-                            series.Add("out_ls", reg.PreProcessing.RegArima.RegEffect<LevelShift>(domain, false, ComponentType.TrendCycle));
+                            series.Add("out_ls", reg.PreProcessing.RegArima.RegEffect<LevelShift>(domain, false, ComponentType.Trend));
                         if (!series.ContainsKey("out_so") && InformationSet.WildCompare(s, "out_so"))
                             series.Add("out_so", reg.PreProcessing.RegArima.RegEffect<SeasonalOutlier>(domain, false, ComponentType.Seasonal));
                     }
@@ -85,7 +85,7 @@ namespace CylaTec.TSOutputs
                             series.Add("y_f", ts.Decomposition.Series(ComponentType.Series,
                                 ComponentInformation.Forecast));
                         if (!series.ContainsKey("t_f") && InformationSet.WildCompare(s, "t_f"))
-                            series.Add("t_f", ts.Decomposition.Series(ComponentType.TrendCycle,
+                            series.Add("t_f", ts.Decomposition.Series(ComponentType.Trend,
                                 ComponentInformation.Forecast));
                         if (!series.ContainsKey("s_f") && InformationSet.WildCompare(s, "s_f"))
                             series.Add("s_f", ts.Decomposition.Series(ComponentType.Seasonal,
@@ -97,7 +97,7 @@ namespace CylaTec.TSOutputs
                             series.Add("yl_f", ts.Seats.Decomposition.Series(ComponentType.Series,
                                 ComponentInformation.Forecast));
                         if (!series.ContainsKey("tl_f") && InformationSet.WildCompare(s, "tl_f"))
-                            series.Add("tl_f", ts.Seats.Decomposition.Series(ComponentType.TrendCycle,
+                            series.Add("tl_f", ts.Seats.Decomposition.Series(ComponentType.Trend,
                                 ComponentInformation.Forecast));
                         if (!series.ContainsKey("sl_f") && InformationSet.WildCompare(s, "sl_f"))
                             series.Add("sl_f", ts.Seats.Decomposition.Series(ComponentType.Seasonal,
@@ -113,7 +113,7 @@ namespace CylaTec.TSOutputs
                             series.Add("y_f", x12.Decomposition.Series(ComponentType.Series,
                                 ComponentInformation.Forecast));
                         if (!series.ContainsKey("t_f") && InformationSet.WildCompare(s, "t_f"))
-                            series.Add("t_f", x12.Decomposition.Series(ComponentType.TrendCycle,
+                            series.Add("t_f", x12.Decomposition.Series(ComponentType.Trend,
                                 ComponentInformation.Forecast));
                         if (!series.ContainsKey("s_f") && InformationSet.WildCompare(s, "s_f"))
                             series.Add("s_f", x12.Decomposition.Series(ComponentType.Seasonal,

@@ -72,7 +72,7 @@ namespace CylaTec.TSOutputs
                         writer.Write(ch);
                         // Cells that hold no data are left empty but still keep their separator,
                         // so every row has ns + 1 fields.
-                        if (t.DataInfo(i, j) == TableInfo.Data)
+                        if (t.DataInfo(i, j) == TableInfo.Valid)
                         {
                             double d = t.Data(i, j);
                             CsvInformationFormatter.Write(
@@ -102,7 +102,7 @@ namespace CylaTec.TSOutputs
                     for (int i = 0; i < nobs; i++)
                     {
                         writer.Write(ch);
-                        if (t.DataInfo(i, j) == TableInfo.Data)
+                        if (t.DataInfo(i, j) == TableInfo.Valid)
                         {
                             CsvInformationFormatter.Write(t.Data(i, j).ToString(CultureInfo.CurrentCulture), writer);
                         }
