@@ -1,23 +1,19 @@
 // Stand-in for Microsoft.Office.Interop.Excel (the spreadsheet program driven over COM), which can't be had here.
 // Only the members that OfficeInteropSA calls, directly or late-bound through reflection, are present. Workbooks
-// keep their cells in memory; Workbook.SaveAs writes them to disk through NPOI (.xls for the older formats,
-// .xlsx for xlOpenXMLWorkbook). Indices follow the program's rules: sheets and cells count from 1.
+// keep their cells in memory; Workbook.SaveAs writes them to disk through NPOI as an .xls workbook. Indices follow
+// the program's rules: sheets and cells count from 1.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using NPOI.XSSF.UserModel;
 
 namespace Microsoft.Office.Interop.Excel
 {
     public enum XlFileFormat
     {
-        xlWorkbookNormal = -4143,
-        xlExcel7 = 39,
-        xlOpenXMLWorkbook = 51,
-        xlExcel8 = 56
+        xlExcel7 = 39
     }
 
     public enum XlWBATemplate
@@ -74,11 +70,6 @@ namespace Microsoft.Office.Interop.Excel
             this.application = application;
         }
 
-        public int Count
-        {
-            get { return books.Count; }
-        }
-
         /// <summary>
         /// Opens a new workbook; the worksheet template gives one sheet, "Sheet1".
         /// </summary>
@@ -113,9 +104,9 @@ namespace Microsoft.Office.Interop.Excel
             sheets = new Sheets(this);
         }
 
-        public string Name { get; private set; }
+        internal string Name { get; private set; }
 
-        public string FullName { get; private set; }
+        internal string FullName { get; private set; }
 
         public Sheets Sheets
         {
@@ -123,15 +114,14 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>
-        /// Writes every sheet to Filename in the given format.
+        /// Writes every sheet to Filename (the one format here: a binary .xls workbook).
         /// </summary>
         public void SaveAs(object Filename, object FileFormat = null, object Password = null, object WriteResPassword = null,
             object ReadOnlyRecommended = null, object CreateBackup = null, object AccessMode = null, object ConflictResolution = null,
             object AddToMru = null, object TextCodepage = null, object TextVisualLayout = null, object Local = null)
         {
             string file = Path.GetFullPath((string)Filename);
-            var format = FileFormat is XlFileFormat ? (XlFileFormat)FileFormat : XlFileFormat.xlWorkbookNormal;
-            IWorkbook book = format == XlFileFormat.xlOpenXMLWorkbook ? (IWorkbook)new XSSFWorkbook() : new HSSFWorkbook();
+            IWorkbook book = new HSSFWorkbook();
             ICellStyle dateStyle = book.CreateCellStyle();
             dateStyle.DataFormat = book.CreateDataFormat().GetFormat("yyyy-mm-dd");
             foreach (Worksheet ws in sheets.Items)
@@ -335,22 +325,10 @@ namespace Microsoft.Office.Interop.Excel
         [IndexerName("Value")]
         public object this[object RangeValueDataType = null]
         {
-            get { return Read(false); }
             set { Write(value); }
         }
 
-        internal object Read(bool serialDates)
-        {
-            if (rows == 1 && columns == 1)
-                return Get(row, column, serialDates);
-            var values = Array.CreateInstance(typeof(object), new[] { rows, columns }, new[] { 1, 1 });
-            for (int i = 0; i < rows; ++i)
-                for (int j = 0; j < columns; ++j)
-                    values.SetValue(Get(row + i, column + j, serialDates), i + 1, j + 1);
-            return values;
-        }
-
-        internal void Write(object value)
+        void Write(object value)
         {
             var array = value as Array;
             for (int i = 0; i < rows; ++i)
@@ -364,14 +342,6 @@ namespace Microsoft.Office.Interop.Excel
                     }
                     Set(row + i, column + j, v);
                 }
-        }
-
-        object Get(int r, int c, bool serialDates)
-        {
-            object v;
-            if (!sheet.Values.TryGetValue(Tuple.Create(r, c), out v))
-                return null;
-            return serialDates && v is DateTime ? ((DateTime)v).ToOADate() : v;
         }
 
         internal void Set(int r, int c, object v)
@@ -403,23 +373,29 @@ namespace Microsoft.Office.Interop.Excel
             get { return rows * columns; }
         }
 
-        public int Row
-        {
-            get { return row; }
-        }
-
-        public int Column
-        {
-            get { return column; }
-        }
-
         /// <summary>
         /// The values, dates as serial numbers: one value for a single cell, else a 1-based array.
         /// </summary>
         public object Value2
         {
-            get { return Read(true); }
-            set { Write(value); }
+            get
+            {
+                if (rows == 1 && columns == 1)
+                    return Get(row, column);
+                var values = Array.CreateInstance(typeof(object), new[] { rows, columns }, new[] { 1, 1 });
+                for (int i = 0; i < rows; ++i)
+                    for (int j = 0; j < columns; ++j)
+                        values.SetValue(Get(row + i, column + j), i + 1, j + 1);
+                return values;
+            }
+        }
+
+        object Get(int r, int c)
+        {
+            object v;
+            if (!sheet.Values.TryGetValue(Tuple.Create(r, c), out v))
+                return null;
+            return v is DateTime ? ((DateTime)v).ToOADate() : v;
         }
 
         /// <summary>

@@ -261,7 +261,7 @@ namespace Tests.Outputs
         {
             Assert.Throws<ArgumentException>(() => OfficeInteropSpreadsheet.Create(CultureInfo.InvariantCulture, "xlNoSuchFormat"));
 
-            using (ISpreadsheet spreadsheet = OfficeInteropSpreadsheet.Create(CultureInfo.InvariantCulture, "xlExcel8"))
+            using (ISpreadsheet spreadsheet = OfficeInteropSpreadsheet.Create(CultureInfo.InvariantCulture, "xlExcel7"))
             {
                 IBook book = spreadsheet.CreateBook(Path.Combine(tmp, "cells.xls"));
                 ISheet sheet = book.CreateSheet("data");
