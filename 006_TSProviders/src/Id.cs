@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CylaTec.TimeSeries.SimpleTS.Helpers;
 
 namespace TSProviders {
     /// <summary>
@@ -14,10 +13,10 @@ namespace TSProviders {
         string this[int index] { get; }
 
         /// <summary>
-        /// Is in index? I.E is not null and is not empty.
+        /// Is the id at this level? I.E the last element has this index and is not null or empty.
         /// </summary>
         /// <param name="index">Index.</param>
-        /// <returns>Is in index.</returns>
+        /// <returns>Is at this level.</returns>
         bool Is(int index);
 
         /// <summary>

@@ -8,7 +8,6 @@ using log4net;
 using CylaTec.Design;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
-using TSProviders.Asynchronous;
 using TSProviders.Properties;
 
 namespace TSProviders.Excel

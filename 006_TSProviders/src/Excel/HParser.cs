@@ -63,7 +63,7 @@ namespace TSProviders.Excel
         // frequency.
         if (kvp.Value.Count > 1)
         {
-          tss.Add(kvp.Key, kvp.Value.Make(0, TSAggregationType.Sum).CleanExtremities());
+          tss.Add(kvp.Key, kvp.Value.Make(0, TSAggregationType.None).CleanExtremities());
         }
       }
 

@@ -45,7 +45,7 @@ namespace TSProviders.Excel
         {
           // Dictionary.Add throws if two rows share the same id. Series with fewer than two points
           // are skipped.
-          tss.Add(id, tsc.Make(0, TSAggregationType.Sum).CleanExtremities());
+          tss.Add(id, tsc.Make(0, TSAggregationType.None).CleanExtremities());
         }
       }
 

@@ -5,8 +5,8 @@ using System.Data.Odbc;
 using System.Linq;
 using log4net;
 using TSProviders.Sdmx.DataSources;
+using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using TSProviders.Asynchronous;
 
 namespace TSProviders.Odbc
 {
@@ -225,7 +225,7 @@ namespace TSProviders.Odbc
                 }
                 // An empty collector yields an empty series instead of calling Make on nothing; on
                 // error an empty series is also returned.
-                return result.Count == 0 ? new TSData() : result.Make().CleanExtremities();
+                return result.Count == 0 ? new TSData() : result.Make(0, TSAggregationType.None).CleanExtremities();
             }
             catch (Exception ex)
             {
@@ -276,7 +276,7 @@ namespace TSProviders.Odbc
                             } while ((ok = reader.Read()) && serie.Equals(reader.GetString(2)));
                             // Add throws on a duplicate key, which would occur if the rows of one
                             // series were not contiguous.
-                            result.Add(domainId.Extend(serie), coll.Count == 0 ? new TSData() : coll.Make().CleanExtremities());
+                            result.Add(domainId.Extend(serie), coll.Count == 0 ? new TSData() : coll.Make(0, TSAggregationType.None).CleanExtremities());
                         }
                     }
                 }

@@ -8,7 +8,6 @@ using Restretto;
 namespace TSProviders.Odbc {
 
     using CylaTec.TimeSeries.SimpleTS.Series;
-    using CylaTec.TimeSeries.SimpleTS.Attributes;
 
 
     [Singleton("Instance")]

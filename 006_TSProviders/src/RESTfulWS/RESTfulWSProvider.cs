@@ -12,7 +12,6 @@ using CylaTec.Utilities;
 
 namespace TSProviders.RESTfulWS {
     using CylaTec.TimeSeries.SimpleTS.Series;
-    using CylaTec.TimeSeries.SimpleTS.Attributes;
     using CylaTec.TimeSeries.SimpleTS.Data;
 
 

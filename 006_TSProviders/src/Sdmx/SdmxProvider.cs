@@ -63,7 +63,7 @@ namespace TSProviders.Sdmx
     }
     #region ITSProvider members
 
-    public TSAsyncMode AsyncMode { get { return TSAsyncMode.SYNCHRONOUS; } }
+    public TSAsyncMode AsyncMode { get { return TSAsyncMode.None; } }
 
     public Boolean IsAvailable { get { return true; } }
 

@@ -96,7 +96,7 @@ namespace CylaTec.LORSAVAN
 
         public CylaTec.TimeSeries.SimpleTS.Series.TSAsyncMode AsyncMode
         {
-            get { return TSAsyncMode.Synchronous; }
+            get { return TSAsyncMode.None; }
         }
 
         /// <summary>

@@ -96,7 +96,7 @@ namespace CylaTec.TSW
 
         public CylaTec.TimeSeries.SimpleTS.Series.TSAsyncMode AsyncMode
         {
-            get { return TSAsyncMode.Synchronous; }
+            get { return TSAsyncMode.None; }
         }
 
         public string Source

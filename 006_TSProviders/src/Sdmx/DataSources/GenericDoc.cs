@@ -103,9 +103,9 @@ namespace TSProviders.Sdmx.DataSources
 
         public TSData Build()
         {
-            // First tries to infer the frequency with summing. If that yields null, it forces
+            // First tries to infer the frequency. If that yields null, it forces
             // monthly averaging. A null result from both is returned as null.
-            TSData data = dc.Make(0, TSAggregationType.Sum)
+            TSData data = dc.Make(0, TSAggregationType.None)
                 ?? dc.Make(12, TSAggregationType.Average);
 
             return data == null ? null : data.CleanExtremities();
