@@ -262,7 +262,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
                     Type ==
                     TSInformationType.Definition ||
                     Type ==
-                    TSInformationType.BaseInformation;
+                    TSInformationType.BaseInformation || Type == TSInformationType.Data;
             }
         }
         #endregion Properties
