@@ -226,7 +226,7 @@ namespace WSACruncher
                     Config.policy = policy;
                     // The policy is validated straight away. The layout, by contrast, silently
                     // falls back to a list.
-                    if (Config.Policy == EstimationPolicyType.Default)
+                    if (Config.Policy == EstimationPolicyType.None)
                         return false;
                     continue;
                 }

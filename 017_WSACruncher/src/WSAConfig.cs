@@ -23,11 +23,11 @@ namespace WSACruncher
             get
             {
                 if (policy == null)
-                    return EstimationPolicyType.Default;
+                    return EstimationPolicyType.None;
                 if (policy.Equals("f", StringComparison.CurrentCultureIgnoreCase) || policy.Equals("fixed", StringComparison.CurrentCultureIgnoreCase))
-                    return EstimationPolicyType.FixedCoefficients;
+                    return EstimationPolicyType.Fixed;
                 if (policy.Equals("p", StringComparison.CurrentCultureIgnoreCase) || policy.Equals("parameters", StringComparison.CurrentCultureIgnoreCase))
-                    return EstimationPolicyType.FixedParameters;
+                    return EstimationPolicyType.Fixed;
                 if (policy.Equals("c", StringComparison.CurrentCultureIgnoreCase) || policy.Equals("complete", StringComparison.CurrentCultureIgnoreCase))
                     return EstimationPolicyType.FreeParameters;
                 if (policy.Equals("o", StringComparison.CurrentCultureIgnoreCase) || policy.Equals("outliers", StringComparison.CurrentCultureIgnoreCase) )
@@ -35,8 +35,8 @@ namespace WSACruncher
                 if (policy.Equals("l", StringComparison.CurrentCultureIgnoreCase) || policy.Equals("lastoutliers", StringComparison.CurrentCultureIgnoreCase))
                     return EstimationPolicyType.LastOutliers;
                 if (policy.Equals("stochastic", StringComparison.CurrentCultureIgnoreCase) || policy.Equals("s", StringComparison.CurrentCultureIgnoreCase))
-                    return EstimationPolicyType.StochasticComponent;
-                return EstimationPolicyType.Default;
+                    return EstimationPolicyType.Outliers_StochasticComponent;
+                return EstimationPolicyType.None;
             }
         }
 
@@ -75,12 +75,12 @@ namespace WSACruncher
             get
             {
                 if (layout == null)
-                    return CsvLayout.V_List;
+                    return CsvLayout.List;
                 if (layout.Equals("h", StringComparison.CurrentCultureIgnoreCase) || layout.Equals("htable", StringComparison.CurrentCultureIgnoreCase))
-                    return CsvLayout.H_List;
+                    return CsvLayout.HTable;
                 if (layout.Equals("v", StringComparison.CurrentCultureIgnoreCase) || layout.Equals("vtable", StringComparison.CurrentCultureIgnoreCase))
-                    return CsvLayout.V_Table;
-                return CsvLayout.V_List;
+                    return CsvLayout.VTable;
+                return CsvLayout.List;
             }
         }
 
