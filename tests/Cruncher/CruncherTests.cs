@@ -14,7 +14,8 @@ namespace Tests.Cruncher
 {
     /// <summary>
     /// Runs the batch console's Main on a workspace written by hand in a temp folder: the workspace
-    /// file, its SAProcessing folder with one processing of two items carrying their own data, a
+    /// file, its SAProcessing folder with one processing of two items carrying their own data and a
+    /// third linked to a series file of the Xml provider (60 observations saved, 108 in the file), a
     /// calendar and a user variable.
     /// </summary>
     public class CruncherTests : IDisposable
@@ -44,6 +45,9 @@ namespace Tests.Cruncher
                 "<tsVariables xmlns=\"ec/tss.core\"><staticTSVariable name=\"x1\"><tsdata>" +
                 "<freq>12</freq><firstYear>2000</firstYear><firstPeriod>1</firstPeriod><data>" + Data(3, 120) +
                 "</data></tsdata></staticTSVariable></tsVariables>\n");
+            string gamma = Path.Combine(m_dir, "gamma.xml");
+            File.WriteAllText(gamma, "<tsData xmlns=\"ec/tss.core\"><freq>12</freq><firstYear>2000</firstYear>" +
+                "<firstPeriod>1</firstPeriod><data>" + Data(5, 108) + "</data></tsData>");
             m_proc = Path.Combine(root, "SAProcessing", "proc1.xml");
             File.WriteAllText(m_proc,
                 "<saProcessing xmlns=\"ec/tss.sa\">\n" +
@@ -52,7 +56,7 @@ namespace Tests.Cruncher
                 "    <arimaSpec xmlns=\"ec/tss.tramoseats\"><spec><p>0</p><d>1</d><q>1</q><bp>0</bp><bd>1</bd><bq>1</bq></spec></arimaSpec>\n" +
                 "    <decompositionSpec xmlns=\"ec/tss.tramoseats\" />\n" +
                 "  </trsSpec>\n" +
-                "  <items>\n" + Item("alpha", 1) + Item("beta", 2) + "  </items>\n" +
+                "  <items>\n" + Item("alpha", 1, null) + Item("beta", 2, null) + Item("gamma", 5, gamma) + "  </items>\n" +
                 "</saProcessing>\n");
         }
 
@@ -63,10 +67,11 @@ namespace Tests.Cruncher
             try { Directory.Delete(m_dir, true); } catch { }
         }
 
-        static string Item(string name, int seed)
+        static string Item(string name, int seed, string xmlfile)
         {
-            return "    <saItem defaultMethod=\"spec1\"><series name=\"" + name + "\"><tsdata xmlns=\"ec/tss.core\">" +
-                "<freq>12</freq><firstYear>2000</firstYear><firstPeriod>1</firstPeriod><data>" + Data(seed, 96) +
+            string link = xmlfile == null ? "" : " source=\"Xml\" identifier=\"" + xmlfile + "\"";
+            return "    <saItem defaultMethod=\"spec1\"><series name=\"" + name + "\"" + link + "><tsdata xmlns=\"ec/tss.core\">" +
+                "<freq>12</freq><firstYear>2000</firstYear><firstPeriod>1</firstPeriod><data>" + Data(seed, xmlfile == null ? 96 : 60) +
                 "</data></tsdata></series></saItem>\n";
         }
 
@@ -141,19 +146,22 @@ namespace Tests.Cruncher
 
             Assert.Contains("alpha\nValid", output.Replace("\r", ""));
             Assert.Contains("beta\nValid", output.Replace("\r", ""));
+            Assert.Contains("gamma\nValid", output.Replace("\r", ""));
             // The processing file is rewritten with its results, the old one kept as .bak.
             Assert.Equal(original, File.ReadAllText(Path.ChangeExtension(m_proc, "bak")));
             string saved = File.ReadAllText(m_proc);
-            Assert.Equal(2, saved.Split(new[] { "status=\"Valid\"" }, StringSplitOptions.None).Length - 1);
-            // One csv per series code, one line per item; the matrix with a header and two rows.
+            Assert.Equal(3, saved.Split(new[] { "status=\"Valid\"" }, StringSplitOptions.None).Length - 1);
+            // One csv per series code, one line per item; the matrix with a header and a row per item.
             foreach (string code in CsvSAOutputConfiguration.allOutput)
                 Assert.True(File.Exists(Path.Combine(Out("out"), "proc1_" + code + ".csv")), code);
             string[] sa = File.ReadAllLines(Path.Combine(Out("out"), "proc1_sa.csv"));
-            Assert.Equal(2, sa.Length);
+            Assert.Equal(3, sa.Length);
             Assert.StartsWith("alpha,12,2000,1,96,", sa[0].TrimStart('\uFEFF'));
             Assert.StartsWith("beta,12,2000,1,96,", sa[1]);
+            // The linked series is refreshed from its file by the registered Xml provider.
+            Assert.StartsWith("gamma,12,2000,1,108,", sa[2]);
             string[] matrix = File.ReadAllLines(Path.Combine(Out("out"), "proc1_m.csv"));
-            Assert.Equal(3, matrix.Length);
+            Assert.Equal(4, matrix.Length);
             Assert.StartsWith("series,span.start,span.end,span.n,", matrix[0]);
             Assert.Contains(",1-2000,12-2007,96,", matrix[1]);
             // No diagnostics without -t.
@@ -197,6 +205,7 @@ namespace Tests.Cruncher
             Assert.Equal("span.n,likelihood.bic,arima.bq", matrix[0]);
             Assert.StartsWith("96,", matrix[1]);
             Assert.EndsWith(",1", matrix[2]);
+            Assert.StartsWith("108,", matrix[3]);
         }
 
         [Fact]
@@ -238,13 +247,13 @@ namespace Tests.Cruncher
             string[] v = File.ReadAllLines(Path.Combine(Out("v"), "proc1_sa.csv"));
             string[] l = File.ReadAllLines(Path.Combine(Out("l"), "proc1_sa.csv"));
             // Dates across, one row per series.
-            Assert.Equal(3, h.Length);
+            Assert.Equal(4, h.Length);
             Assert.StartsWith("alpha,", h[1]);
             // Dates down, one column per series.
-            Assert.Equal(97, v.Length);
-            Assert.Equal(",alpha,beta", v[0].TrimStart('\uFEFF'));
+            Assert.Equal(109, v.Length);
+            Assert.Equal(",alpha,beta,gamma", v[0].TrimStart('\uFEFF'));
             // Anything else is the list.
-            Assert.Equal(2, l.Length);
+            Assert.Equal(3, l.Length);
         }
 
         [Fact]
@@ -254,7 +263,7 @@ namespace Tests.Cruncher
             string diag = File.ReadAllText(Path.Combine(Out("out"), "proc1_diag.xml"));
             Assert.Contains("<id>proc1</id>", diag);
             Assert.Contains("name=\"series1\"", diag);
-            Assert.Contains("name=\"series2\"", diag);
+            Assert.Contains("name=\"series3\"", diag);
             Assert.Contains("name=\"regarima residuals\"", diag);
         }
 
