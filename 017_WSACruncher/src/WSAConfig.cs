@@ -16,7 +16,7 @@ namespace WSACruncher
         public string policy = "parameters";
         /// <summary>
         /// Matching ignores case and accepts a one-letter or full name. An unrecognised or null
-        /// value maps to Default, which DecodeArgs treats as an invalid -p value.
+        /// value maps to None, which DecodeArgs treats as an invalid -p value.
         /// </summary>
         public EstimationPolicyType Policy
         {
