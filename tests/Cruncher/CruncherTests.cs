@@ -23,6 +23,7 @@ namespace Tests.Cruncher
         readonly string m_dir;
         readonly string m_ws;
         readonly string m_proc;
+        readonly TSContext m_context = TSContext.ActiveContext;
 
         public CruncherTests()
         {
@@ -64,6 +65,8 @@ namespace Tests.Cruncher
         {
             // Main registers its two csv factories on the shared manager at each run.
             SAManager.Instance.Output.Clear();
+            // Loading a workspace makes its context the active one.
+            TSContext.ActiveContext = m_context;
             try { Directory.Delete(m_dir, true); } catch { }
         }
 
