@@ -15,14 +15,14 @@ namespace TSSCom
 		private CylaTec.TimeSeries.SimpleTS.Regression.LenghOfPeriodTransformation m_instance;
 		public static CylaTec.TimeSeries.SimpleTS.Regression.LenghOfPeriodTransformation Create(IAdjustTransformation adjust)
 		{
-			if (adjust == null || adjust.Adjust == LengthOfPeriodType.LengthOfPeriod_None)
+			if (adjust == null || adjust.Adjust == LengthOfPeriodType.None)
 				return null;
 			return new CylaTec.TimeSeries.SimpleTS.Regression.LenghOfPeriodTransformation(adjust.Adjust);
 
 		}
 		public AdjustTransformation()
 		{
-			m_instance = new CylaTec.TimeSeries.SimpleTS.Regression.LenghOfPeriodTransformation(LengthOfPeriodType.LengthOfPeriod_LeapYear);
+			m_instance = new CylaTec.TimeSeries.SimpleTS.Regression.LenghOfPeriodTransformation(LengthOfPeriodType.LeapYear);
 		}
 		public AdjustTransformation(LenghOfPeriodTransformation adj)
 		{
@@ -47,7 +47,7 @@ namespace TSSCom
 			CylaTec.TimeSeries.SimpleTS.Data.TSData s = TSData.Create(data);
 			if (s == null)
 				return null;
-			if (m_instance.Transform(s))
+			if (m_instance.Transform(s, null))
 				return new TSData(s);
 			return null;
 		}

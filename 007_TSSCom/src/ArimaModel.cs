@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using CylaTec.Arima;
 using CylaTec.UCArima;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.Arima.Spectrum;
+using static CylaTec.Arima.Spectrum;
 using CylaTec.Maths.LinearFilters;
 using CylaTec.SArima;
 using CylaTec.TimeSeries.SimpleTS.Regression;

@@ -36,7 +36,7 @@ namespace TSSCom
         {
             // The default is a change in mean dated today, so a fresh COM object always has a
             // usable date.
-            m_instance = new CylaTec.TimeSeries.SimpleTS.Regression.ChangeOfRegime(ChangeOfRegimeType.ChangeInMean, Day.Today);
+            m_instance = new CylaTec.TimeSeries.SimpleTS.Regression.ChangeOfRegime(ChangeOfRegimeType.ZeroStarted, Day.Today);
         }
         internal ChangeOfRegime(CylaTec.TimeSeries.SimpleTS.Regression.ChangeOfRegime instance)
         {

@@ -85,10 +85,10 @@ namespace TSSCom
 			int tc = dom.Length;
 			// Individual days give six columns, one per weekday from Monday to Saturday.
 			// Aggregated days give one column. Length of period adds one more column.
-			if (dtype == DayOfWeekType.IndividualDays)
+			if (dtype == DayOfWeekType.TradingDays)
 				for (int i = 0; i < 6; i++)
 					results.Add(new RC(tc));
-			else if (dtype == DayOfWeekType.DayAggregated)
+			else if (dtype == DayOfWeekType.WorkingDays)
 				results.Add(new RC(tc));
 			if (ltype != LengthOfPeriodType.None)
 				results.Add(new RC(tc));
@@ -100,7 +100,7 @@ namespace TSSCom
 
 			TSDataDictionary v = new TSDataDictionary();
 			int idx = 0;
-			if (dtype == DayOfWeekType.IndividualDays)
+			if (dtype == DayOfWeekType.TradingDays)
 			{
 				for (int i = 0; i < 6; i++)
 				{
@@ -111,17 +111,17 @@ namespace TSSCom
 					v.Set(day.ToString(), tss);
 				}
 			}
-			else if (dtype == DayOfWeekType.DayAggregated)
+			else if (dtype == DayOfWeekType.WorkingDays)
 			{
 				TSData tss = new TSData(new CylaTec.TimeSeries.SimpleTS.Data.TSData(dom.Start, results[idx++].Data));
 				v.Set("Working Days", tss);
 			}
-			if (ltype == LengthOfPeriodType.DifferenceFromAverageLength)
+			if (ltype == LengthOfPeriodType.LeapYear)
 			{
 				TSData tss = new TSData(new CylaTec.TimeSeries.SimpleTS.Data.TSData(dom.Start, results[idx++].Data));
 				v.Set("Leap year", tss);
 			}
-			else if (ltype == LengthOfPeriodType.LengthOfPeriod)
+			else if (ltype == LengthOfPeriodType.LengthofPeriod)
 			{
 				TSData tss = new TSData(new CylaTec.TimeSeries.SimpleTS.Data.TSData(dom.Start, results[idx++].Data));
 				v.Set("Length of period", tss);

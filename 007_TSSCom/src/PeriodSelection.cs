@@ -28,25 +28,25 @@ namespace TSSCom
 				case TSPeriodSelectionType.None:
 					result.None();
 					break;
-				case TSPeriodSelectionType.BetweenDay:
+				case TSPeriodSelectionType.Between:
 					result.Between(new Day(sel.D0), new Day(sel.D1));
 					break;
 				case TSPeriodSelectionType.Excluding:
 					// Excluding uses N0 and N1 together.
 					result.Excluding(sel.N0, sel.N1);
 					break;
-				case TSPeriodSelectionType.FirstN:
+				case TSPeriodSelectionType.First:
 					result.First(sel.N0);
 					break;
-				case TSPeriodSelectionType.FromDay:
+				case TSPeriodSelectionType.From:
 					result.From(new Day(sel.D0));
 					break;
-				case TSPeriodSelectionType.LastN:
+				case TSPeriodSelectionType.Last:
 					// LastN reads N1, not N0.
 					result.Last(sel.N1);
 					break;
 				// ToDay reads D1. FromDay reads D0.
-				case TSPeriodSelectionType.ToDay:
+				case TSPeriodSelectionType.To:
 					result.To(new Day(sel.D1));
 					break;
 			}

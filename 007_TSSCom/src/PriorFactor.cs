@@ -65,7 +65,7 @@ namespace TSSCom
 			CylaTec.TimeSeries.SimpleTS.Data.TSData s = TSData.Create(data);
 			if (s == null)
 				return null;
-			if (m_instance.Transform(s))
+			if (m_instance.Transform(s, null))
 				return new TSData(s);
 			return null;
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using CylaTec.SeasonalAdjustment;
-using CylaTec.MathStuff;
 using CylaTec.Utilities;
 using CylaTec.Data;
 using CylaTec.TimeSeries.SimpleTS.Data;

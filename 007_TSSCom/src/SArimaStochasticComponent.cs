@@ -1,6 +1,6 @@
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using System.Runtime.InteropServices;
-using CylaTec.Arima.Spectrum;
+using static CylaTec.Arima.Spectrum;
 using CylaTec.Arima;
 
 namespace TSSCom

@@ -22,8 +22,8 @@ namespace TSSCom
 
         BenchmarkingBiasCorrection ITSCholette.Bias
         {
-            get { return m_instance.Bias; }
-            set { m_instance.Bias = value; }
+            get { return (BenchmarkingBiasCorrection)m_instance.Bias; }
+            set { m_instance.Bias = (CylaTec.Benchmarking.Cholette.TSCholette.BiasCorrection)value; }
         }
 
         TSAggregationType ITSCholette.AggregationType

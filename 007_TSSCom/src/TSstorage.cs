@@ -863,7 +863,7 @@ namespace TSSCom
 
             // A dynamic provider keeps only the moniker, so the series is produced when the
             // variable is read.
-            m_instance.Set(name, new NBTPS.DynamicTSVariableProvider(mon));
+            m_instance.Set(name, new NBTPS.DynamicTSVariableProvider(mon, null));
             return true;
 
         }
@@ -891,7 +891,7 @@ namespace TSSCom
                     return null;
                 }
 
-                return new TSVariable( new NBTPR.TSVariable(data) );
+                return new TSVariable( new NBTPR.TSVariable(data, NBTPD.ComponentType.Series), -1 );
             }
         }
 

@@ -42,7 +42,7 @@ namespace TSSCom
 			if (s == null)
 				return null;
 			CylaTec.TimeSeries.SimpleTS.Regression.ConstTransformation c = CylaTec.TimeSeries.SimpleTS.Regression.ConstTransformation.Ratio(m_units);
-			if (!c.Transform(s))
+			if (!c.Transform(s, null))
 				return null;
 			return new TSData(s);
 		}

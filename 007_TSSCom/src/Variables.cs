@@ -20,7 +20,7 @@ namespace TSSCom
             CylaTec.TimeSeries.SimpleTS.Data.TSPeriod p = TSPeriod.Create(var.Period);
             if (p == null)
                 return null;
-            OutlierDefinition oo = new OutlierDefinition(p, var.Type);
+            CylaTec.TimeSeries.SimpleTS.Regression.OutlierDefinition oo = new CylaTec.TimeSeries.SimpleTS.Regression.OutlierDefinition(p, var.Type);
             return OutliersFactory.Default.Make(oo);
         }
         IOutlierVariable m_instance;
@@ -82,7 +82,7 @@ namespace TSSCom
         {
             CylaTec.TimeSeries.SimpleTS.Data.TSPeriod tsp = TSPeriod.Create(iperiod);
             if (tsp != null){
-                OutlierDefinition o_def = new OutlierDefinition(tsp, type);
+                CylaTec.TimeSeries.SimpleTS.Regression.OutlierDefinition o_def = new CylaTec.TimeSeries.SimpleTS.Regression.OutlierDefinition(tsp, type);
                 m_instance = OutliersFactory.Default.Make(o_def);
             }
         }
@@ -179,7 +179,7 @@ namespace TSSCom
         }
 
         /// <summary>
-        /// An empty variable reports component type N.
+        /// An empty variable reports component type Undefined.
         /// </summary>
         ComponentType ITSVariable.Effect
         {
@@ -187,7 +187,7 @@ namespace TSSCom
             {
                 if (m_instance != null)
                     return m_instance.Component;
-                return ComponentType.N;
+                return ComponentType.Undefined;
             }
         }
 

@@ -74,7 +74,7 @@ namespace TSSCom.TramoSeats
       // do the estimation
       DefaultRegArimaEstimation<CylaTec.SArima.SArimaModel> m = new DefaultRegArimaEstimation<CylaTec.SArima.SArimaModel>();
       m.Estimate(
-          pre.RegArima, pre.RegArima.StochasticComponent.Arima.ParametersCount);
+          pre.RegArima, pre.RegArima.StochasticComponent.Arima.ParametersCount, null);
 
       RegArimaForecast<CylaTec.SArima.SArimaModel> forecast = m.CalcForecast(m_ndrop);
 

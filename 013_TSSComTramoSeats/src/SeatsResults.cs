@@ -43,18 +43,18 @@ namespace TSSCom.TramoSeats
     /// <summary>
     /// Returns null when no model is stored under that name, so COM clients must check for Nothing.
     /// </summary>
-    IArimaModel ISeatsResults.Component(SeatsComponent cmp)
+    TSSCom.IArimaModel ISeatsResults.Component(SeatsComponent cmp)
     {
       string name = Name(cmp);
       CylaTec.Arima.ArimaModel model;
       if (m_instance.Models.TryGetValue(name, out model))
-        return new TSSCom.TramoSeats.ArimaModel(model, name);
+        return new TSSCom.ArimaModel(model, name);
       return null;
     }
 
     ISArimaModel ISeatsResults.Model
     {
-      get { return new TSSCom.TramoSeats.SArimaModel(m_instance.SArima); }
+      get { return new TSSCom.SArimaModel(m_instance.SArima); }
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ namespace TSSCom.TramoSeats
       get
       {
         if (null != m_instance.Decomposition)
-          return new TSSCom.TramoSeats.Decomposition(m_instance.Decomposition);
+          return new TSSCom.Decomposition(m_instance.Decomposition);
         return null;
       }
     }

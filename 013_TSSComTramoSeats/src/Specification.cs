@@ -1,5 +1,4 @@
 using CylaTec;
-using CylaTec.GenericTS;
 using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.TramoSeats;
 using CylaTec.TimeSeries.SimpleTS.Regression;

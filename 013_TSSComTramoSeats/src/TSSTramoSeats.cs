@@ -421,7 +421,7 @@ namespace TSSCom.TramoSeats
 			{
 				if (m_instance.Span == null)
 					return null;
-				return new TSSCom.TramoSeats.PeriodSelection(m_instance.Span);
+				return new TSSCom.PeriodSelection(m_instance.Span);
 			}
 			// Assigning converts the client object into a new toolkit span, so later changes to
 			// the client object have no effect until it is assigned again.
@@ -920,7 +920,7 @@ namespace TSSCom.TramoSeats
 			{
 				if (m_instance.Span == null)
 					return null;
-				return new TSSCom.TramoSeats.PeriodSelection(m_instance.Span);
+				return new TSSCom.PeriodSelection(m_instance.Span);
 			}
 			set
 			{
@@ -1345,7 +1345,7 @@ namespace TSSCom.TramoSeats
 			CylaTec.SeasonalAdjustment.TramoSeats.TramoResults rarima = m_monitor.Preprocess(tsdata,tspec);
 			if (rarima == null)
 				return null;
-			return new TSSCom.TramoSeats.RegSArimaPreprocessing(rarima);
+			return new TSSCom.RegSArimaPreprocessing(rarima);
 		}
 
 		ITramoSeatsResults IMonitor.Process(ITSData data, ISpecification spec)

@@ -59,7 +59,7 @@ namespace TSSCom.TramoSeats
       get
       {
         if (null != m_instance.Decomposition)
-          return new TSSCom.TramoSeats.Decomposition(m_instance.Decomposition);
+          return new TSSCom.Decomposition(m_instance.Decomposition);
         return null;
       }
     }

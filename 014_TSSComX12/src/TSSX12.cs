@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using CylaTec.TimeSeries.SimpleTS;
-using CylaTec.TimeSeries.SimpleTS.Interoperability;
+using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.LORSAVAN;
 using CylaTec.SeasonalAdjustment.X12;
 using CylaTec;

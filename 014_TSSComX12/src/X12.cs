@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 
 using CylaTec;
-using CylaTec.Options;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Data;
@@ -304,6 +303,13 @@ namespace TSSCom.X12
 
 	#region regression spec
 	#region fixed variables
+	/// <summary>
+	/// The constant regression variable; it has no settings.
+	/// </summary>
+	[ComVisible(true)]
+	public interface IConstantVariableSpec
+	{
+	}
 	[ComVisible(true)]
 	public interface ISinCosVariablesSpec
 	{

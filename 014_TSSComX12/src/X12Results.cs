@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using CylaTec.SeasonalAdjustment.LORSAVAN;
 using CylaTec.SeasonalAdjustment.X12;
-using CylaTec.TimeSeries.Calendar.TradingDay;
 using tss = CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using LORSAVAN = CylaTec.SeasonalAdjustment.LORSAVAN;

@@ -5,7 +5,6 @@ using CylaTec.SeasonalAdjustment.TramoSeats;
 using CylaTec.TimeSeries.SimpleTS.Analysis;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
-using CylaTec.TimeSeries.SimpleTS.Utilities;
 using CylaTec.Utilities;
 
 namespace TSSCom
@@ -28,7 +27,7 @@ namespace TSSCom
         private bool m_outliers = false;
         private bool m_td = false;
         private bool m_mu = true;
-        private RetropolationModel m_model = RetropolationModel.SARIMA_033_011;
+        private RetropolationModel m_model = RetropolationModel.Seasonal;
         private CylaTec.TimeSeries.SimpleTS.Data.TSData m_rslt = null;
         private TramoResults m_reg = null;
         private List<CylaTec.TimeSeries.SimpleTS.Data.TSData> m_indicators = new List<CylaTec.TimeSeries.SimpleTS.Data.TSData>();
@@ -99,13 +98,13 @@ namespace TSSCom
             {
                 // With automatic selection, MeanCorrection is not passed on, so m_mu has no effect
                 // for this model.
-                case RetropolationModel.AutoModelSelection:
+                case RetropolationModel.Automatic:
                     spec.AutoModel = new AutoModelSpec();
                     spec.AutoModel.IsEnabled = true;
                     break;
-                // The enum name reads as (P D Q)(BP BD BQ) with digits in that order, e.g. 033_011
-                // gives P=3, D=0, Q=1, BP=0, BD=1, BQ=1.
-                case RetropolationModel.SARIMA_033_001:
+                // Orders (P D Q)(BP BD BQ): Stationary (3 0 1)(0 0 0), Seasonal (3 0 1)(0 1 1),
+                // Airline (0 1 1)(0 1 1).
+                case RetropolationModel.Stationary:
                     spec.Arima = new ArimaSpec();
                     spec.Arima.P = 3;
                     spec.Arima.D = 0;
@@ -115,7 +114,7 @@ namespace TSSCom
                     spec.Arima.BQ = 0;
                     spec.Arima.MeanCorrection = m_mu;
                     break;
-                case RetropolationModel.SARIMA_033_011:
+                case RetropolationModel.Seasonal:
                     spec.Arima = new ArimaSpec();
                     spec.Arima.P = 3;
                     spec.Arima.D = 0;
@@ -125,7 +124,7 @@ namespace TSSCom
                     spec.Arima.BQ = 1;
                     spec.Arima.MeanCorrection = m_mu;
                     break;
-                case RetropolationModel.SARIMA_011_011:
+                case RetropolationModel.Airline:
                     spec.Arima = new ArimaSpec();
                     spec.Arima.P = 0;
                     spec.Arima.D = 1;
@@ -141,7 +140,7 @@ namespace TSSCom
             {
                 spec.Regression = new RegressionSpec();
                 spec.Regression.Calendar = new CalendarSpec();
-                spec.Regression.Calendar.TradingDaysOption = TradingDaysOption.TradingDays;
+                spec.Regression.Calendar.TradingDaysOption = TradingDaysOption.Td6;
             }
 
             if (m_log)

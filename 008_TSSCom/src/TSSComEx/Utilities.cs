@@ -1,10 +1,5 @@
-using CylaTec.TimeSeries.SimpleTS.Revisions;
 using CylaTec.SeasonalAdjustment;
-using CylaTec.TimeSeries.SimpleTS.Model;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.TimeSeries.SimpleTS.Tests;
-using CylaTec.TimeSeries.SimpleTS.Utilities;
-using CylaTec.TimeSeries.SimpleTS.Implementor;
 namespace TSSComEx
 {
 	/// <summary>
@@ -38,13 +33,13 @@ namespace TSSComEx
 		{
 			switch (method)
 			{
-				case CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.TRAMO_SEATS:
+				case CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.TramoSeats:
 					CylaTec.SeasonalAdjustment.TramoSeats.Specification tramo = 
 						CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(name);
 					if (tramo == null)
 						return null;
 					return new TSSCom.TramoSeats.Specification(tramo);
-				case CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.X12ARIMA:
+				case CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.X12:
 					CylaTec.SeasonalAdjustment.X12.Specification x12 =
 						CylaTec.SeasonalAdjustment.X12.Specification.Create(name);
 					if (x12 == null)
