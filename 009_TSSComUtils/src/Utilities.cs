@@ -45,7 +45,7 @@ namespace TSSComUtils
 					else
 						return new TSSCom.TramoSeats.Specification(ts);
 
-				case SAMethod.X13 :
+				case SAMethod.X12 :
 					CylaTec.SeasonalAdjustment.X12.Specification x12 = CylaTec.SeasonalAdjustment.X12.Specification.Create(name);
 					if (x12 == null)
 						return null;
