@@ -16,7 +16,7 @@ namespace TSSCom.TramoSeats
   public class CheckLast : ICheckLast
   {
     // default specification
-    private SID.Specification m_spec = SID.Specification.RSA5;
+    private SID.Specification m_spec = new SID.Specification(SID.Specification.RSA5);
     // instance used to compute
     private SID.Monitor m_monitor = new SID.Monitor();
     // number of observations to drop
