@@ -74,6 +74,9 @@ namespace Tests.Core
             Assert.Equal(DecompositionMode.Multiplicative, rslts.Mode);
             Assert.NotNull(rslts.Series(SAComponentType.SA));
             Assert.NotNull(rslts.Series(SAComponentType.T));
+            var info = new CylaTec.Information.InformationSet();
+            rslts.Fill(info);
+            Assert.Equal(SAMethod.TramoSeats, info.Get<SAMethod>("method").Value);
         }
 
         [Fact]

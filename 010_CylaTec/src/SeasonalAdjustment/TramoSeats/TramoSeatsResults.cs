@@ -190,8 +190,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
 			dom.Set<TSPeriod> ("end", d.LastPeriod) ;
 			dom.Set<int> ("n", d.Length) ;
 
-			// The method is recorded as X12 even for TramoSeats results.
-			info.Set<SAProcessing.SAMethod>("method", SAProcessing.SAMethod.X12);
+			info.Set<SAProcessing.SAMethod>("method", SAProcessing.SAMethod.TramoSeats);
 			info.Set<DecompositionMode> ("decomposition", m_finals.Mode) ;
 			CylaTec.SeasonalAdjustment.SAProcessing.RegArimaDetails.Fill (this.PreProcessing, info) ;
 		}
