@@ -156,6 +156,80 @@ namespace Tests.Web
             }
         }
 
+        /// <summary>The SA series of the core for the test series and RSA5, as the GET operations compute it.</summary>
+        static double[] ExpectedSA()
+        {
+            TSData y = new TSData(new TSPeriod(12, 2000, 0), MonthlyValues());
+            var sa = new CylaTec.SeasonalAdjustment.TramoSeats.Monitor().Process(y, null, CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create("RSA5"));
+            return sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA).Values.InternalStorage();
+        }
+
+        [Fact]
+        public void GetXmlAdjustsASeriesFileAndXmlDataAnswersIt()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "tssweb-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                XmlTS xts = new XmlTS();
+                xts.Copy(new TSInformation(new TSMoniker(null, null, "gdp"), TSInformationType.All) { Data = new TSData(new TSPeriod(12, 2000, 0), MonthlyValues()) });
+                using (StreamWriter w = new StreamWriter(Path.Combine(dir, "gdp.xml")))
+                    new XmlSerializer(typeof(XmlTS)).Serialize(w, xts);
+                using (Service service = new Service())
+                {
+                    CylaTec.Xml.XmlProvider.Instance.SubFolder = dir;
+                    XElement data = service.Get("XmlData?s=gdp");
+                    Assert.Equal(MonthlyValues(), Data(data), new DoubleComparer());
+                    Assert.Equal(2000, (int)data.Element(DC + "firstYear"));
+                    Assert.Equal(ExpectedSA(), Data(service.Get("xml/rsa5/gdp")), new DoubleComparer());
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void GetExcelAdjustsASeriesOfAWorkbookInTheProvidersFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "tssweb-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var saved = TSProviders.Excel.ExcelProvider.Instance.Configuration;
+            try
+            {
+                NPOI.XSSF.UserModel.XSSFWorkbook wb = new NPOI.XSSF.UserModel.XSSFWorkbook();
+                NPOI.SS.UserModel.ICellStyle date = wb.CreateCellStyle();
+                date.DataFormat = wb.CreateDataFormat().GetFormat("yyyy-mm-dd");
+                NPOI.SS.UserModel.ISheet sheet = wb.CreateSheet("Data");
+                sheet.CreateRow(0).CreateCell(1).SetCellValue("A");
+                double[] y = MonthlyValues();
+                for (int i = 0; i < y.Length; i++)
+                {
+                    NPOI.SS.UserModel.IRow row = sheet.CreateRow(i + 1);
+                    row.CreateCell(0).SetCellValue(new DateTime(2000 + i / 12, i % 12 + 1, 1));
+                    row.GetCell(0).CellStyle = date;
+                    row.CreateCell(1).SetCellValue(y[i]);
+                }
+                using (FileStream fs = File.Create(Path.Combine(dir, "w.xlsx")))
+                    wb.Write(fs);
+                TSProviders.Excel.ExcelProvider.Instance.Configuration = new TSProviders.Excel.ExcelProviderConfiguration { Paths = new[] { dir } };
+                using (Service service = new Service())
+                    Assert.Equal(ExpectedSA(), Data(service.Get("excel/RSA5/w.xlsx/Data/A")), new DoubleComparer());
+            }
+            finally
+            {
+                TSProviders.Excel.ExcelProvider.Instance.Configuration = saved;
+                Directory.Delete(dir, true);
+            }
+        }
+
+        sealed class DoubleComparer : IEqualityComparer<double>
+        {
+            public bool Equals(double a, double b) { return Math.Abs(a - b) <= 1e-9 * Math.Max(1, Math.Abs(a)); }
+            public int GetHashCode(double a) { return 0; }
+        }
+
         [Fact]
         public void PostWithoutSeriesGivesTheEmptyAnswerAndWithoutMethodTheDefault()
         {
