@@ -94,7 +94,7 @@ namespace DemetraWEB
                     spec = "TS[RSA0]";
 
                 var monitor = new CylaTec.SeasonalAdjustment.TramoSeats.Monitor();
-                var tsSpec = CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec);
+                var tsSpec = new CylaTec.SeasonalAdjustment.TramoSeats.Specification(CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec));
                 tsSpec.Estimate = new CylaTec.SeasonalAdjustment.TramoSeats.EstimateSpec();
                 tsSpec.Estimate.Tol = 1e-7;
                 var sa = monitor.Process(data, null, tsSpec);
@@ -150,7 +150,7 @@ namespace DemetraWEB
                     spec = "X11";
 
                 var monitor = new CylaTec.SeasonalAdjustment.X12.Monitor();
-                var tsSpec = CylaTec.SeasonalAdjustment.X12.Specification.Create(spec);
+                var tsSpec = new CylaTec.SeasonalAdjustment.X12.Specification(CylaTec.SeasonalAdjustment.X12.Specification.Create(spec));
                 tsSpec.Estimate = new CylaTec.SeasonalAdjustment.LORSAVAN.EstimateSpec();
                 tsSpec.Estimate.Tol = 1e-7;
 
@@ -223,7 +223,7 @@ namespace DemetraWEB
                 var data = data0.Drop(0, 1);
 
                 var monitor = new CylaTec.SeasonalAdjustment.TramoSeats.Monitor();
-                var tsSpec = CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec);
+                var tsSpec = new CylaTec.SeasonalAdjustment.TramoSeats.Specification(CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec));
                 tsSpec.Estimate = new CylaTec.SeasonalAdjustment.TramoSeats.EstimateSpec();
                 tsSpec.Estimate.Tol = 1e-7;
                 tsSpec.Forecast = new CylaTec.SeasonalAdjustment.TramoSeats.ForecastSpec();
@@ -270,7 +270,7 @@ namespace DemetraWEB
                     spec = "TS[RSA0]";
 
                 var monitor = new CylaTec.SeasonalAdjustment.TramoSeats.Monitor();
-                var tsSpec = CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec);
+                var tsSpec = new CylaTec.SeasonalAdjustment.TramoSeats.Specification(CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec));
                 tsSpec.Estimate = new CylaTec.SeasonalAdjustment.TramoSeats.EstimateSpec();
                 tsSpec.Estimate.Tol = 1e-7;
                 var tramo = monitor.Preprocess(data, tsSpec);

@@ -147,6 +147,8 @@ namespace Tests.Web
         [Fact]
         public void PostTerrorAnswersTheStandardisedErrorOfTheLastPoint()
         {
+            var preset = CylaTec.SeasonalAdjustment.TramoSeats.Specification.RSA5;
+            var estimate = preset.Estimate;
             using (Service service = new Service())
             {
                 var items = Items(service.Post("Terror", Request("RSA5")));
@@ -154,6 +156,9 @@ namespace Tests.Web
                 Assert.False(double.IsNaN(terror) || double.IsInfinity(terror));
                 Assert.NotEqual(0, terror);
             }
+            // the request sets estimation and forecasts on its own copy, not on the shared preset
+            Assert.Null(preset.Forecast);
+            Assert.Same(estimate, preset.Estimate);
         }
 
         /// <summary>The SA series of the core for the test series and RSA5, as the GET operations compute it.</summary>
