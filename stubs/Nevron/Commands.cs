@@ -294,6 +294,8 @@ namespace Nevron.UI.WinForm.Controls
 		}
 		public NCommandCollection Commands { get; private set; }
 		public bool HasGripper { get { return GripStyle == ToolStripGripStyle.Visible; } set { GripStyle = value ? ToolStripGripStyle.Visible : ToolStripGripStyle.Hidden; } }
+		/// <summary>Colours set by the callers; kept as values.</summary>
+		public NPalette Palette { get; } = new NPalette();
 		internal Action<NCommand> PopupHandler;
 		internal void Rebuild() { CommandBuilder.Fill(Items, Commands, false, PopupHandler); }
 	}

@@ -16,6 +16,12 @@ namespace Nevron.UI.WinForm.Controls
 	public enum ProgressBarStyle { Blocks, Continuous }
 	public enum TabAlign { Top, Bottom, Left, Right }
 
+	public class NPalette
+	{
+		public ColorScheme BaseScheme { get; set; }
+		public Color ControlLight { get; set; }
+	}
+
 	public class NTooltipInfo
 	{
 		public string CaptionText { get; set; }

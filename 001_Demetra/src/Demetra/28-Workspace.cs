@@ -23,6 +23,7 @@ using NevronControls = Nevron.UI.WinForm.Controls;
 
 namespace Demetra
 {
+#if false // declared in IWKSElement.cs, the copy WKSElement<T> implements
 	/// <summary>
 	/// Element of a workspace
 	/// </summary>
@@ -126,6 +127,7 @@ namespace Demetra
 		void DoDragDrop(Form owner);
 	}
 	
+#endif
 	/// <summary>
 	/// Base for every workspace item: holds the name, file, dirty flag and open document, and loads
 	/// the wrapped element lazily on first access to Element.

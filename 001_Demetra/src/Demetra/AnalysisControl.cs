@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using NPrileRix;
-using CylaTec.TimeSeries.SimpleTS.Series.interfaces;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using TSSAdvancedUI;
 using CylaTec.Utilities;

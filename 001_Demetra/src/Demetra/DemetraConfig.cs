@@ -19,13 +19,13 @@ using NTSBrowsers.Odbc;
 using NTSBrowsers.LORSAVAN;
 using CylaTec.Fmt;
 using NTSBrowsers.Txt;
+using NTSBrowsers.RESTfulWS;
 using TSProviders.Excel;
 using TSProviders.Odbc;
 using CylaTec.Txt;
 using CylaTec.TSW;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.TSOutputs;
-using CylaTec.Mappings;
 
 namespace Demetra
 {
@@ -150,7 +150,7 @@ namespace Demetra
                     new LORSAVANBrowser(),
                     new XmlBrowser(),
                     new TxtBrowser(),
-                    new SdmxBrowser()
+                    new RESTfulWSBrowser()
                 };
             }
         }

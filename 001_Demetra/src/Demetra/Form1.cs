@@ -1264,7 +1264,7 @@ namespace Demetra
                     tdoc.Name = WorkspaceFactory.ActiveWorkspace.TramoSeatsDocuments.GetNextName();
                     tdoc.Specification = tspec;
                     tdoc.Specification.Context = WorkspaceFactory.ActiveWorkspace.Context;
-                    NUITramoSeats tsNui = PrileRix.TramoSeats.NUITramoSeats.Create(null, tdoc);
+                    NUITramoSeats tsNui = NUITramoSeats.Create(null, tdoc);
                     nDockManager1.DocumentManager.AddDocument(tsNui);
                     return;
                 }
@@ -1275,7 +1275,7 @@ namespace Demetra
                     xdoc.Name = WorkspaceFactory.ActiveWorkspace.X12Documents.GetNextName();
                     xdoc.Specification = x12spec;
                     xdoc.Specification.Context = WorkspaceFactory.ActiveWorkspace.Context;
-                    NUIX12 tsNui = PrileRix.X12.NUIX12.Create(null, xdoc);
+                    NUIX12 tsNui = NUIX12.Create(null, xdoc);
                     nDockManager1.DocumentManager.AddDocument(tsNui);
                     return;
                 }
@@ -1289,7 +1289,7 @@ namespace Demetra
                     string name = WorkspaceFactory.ActiveWorkspace.TramoSeatsDocuments.GetNextName();
                     TramoSeatsDocument tdoc = new TramoSeatsDocument(name);
                     tdoc.Set(sap[0].Series, tspec);
-                    NUITramoSeats tsNui = PrileRix.TramoSeats.NUITramoSeats.Create(name, tdoc);
+                    NUITramoSeats tsNui = NUITramoSeats.Create(name, tdoc);
                     if (tsNui != null)
                         nDockManager1.DocumentManager.AddDocument(tsNui);
                     return;
@@ -1300,7 +1300,7 @@ namespace Demetra
                     string name = WorkspaceFactory.ActiveWorkspace.X12Documents.GetNextName();
                     X12Document tdoc = new X12Document(name);
                     tdoc.Set(sap[0].Series, x12spec);
-                    NUIX12 tsNui = PrileRix.X12.NUIX12.Create(name, tdoc);
+                    NUIX12 tsNui = NUIX12.Create(name, tdoc);
                     if (tsNui != null)
                     {
                         nDockManager1.DocumentManager.AddDocument(tsNui);

@@ -10,7 +10,6 @@ using TSSAdvancedUI;
 using CylaTec.SeasonalAdjustment.X12;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using CylaTec.SeasonalAdjustment.X13;
-using SA.Interfaces;
 
 namespace Demetra
 {

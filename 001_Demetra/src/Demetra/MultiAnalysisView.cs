@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
-using Demetra.Workspace;
 
 using CylaTec.RTFDocuments;
 using CylaTec.RTFDocuments.Implementation;

@@ -4,12 +4,9 @@ using System.Text;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using TSSAdvancedUI.Windows;
 using CylaTec.SeasonalAdjustment;
-using CylaTec.SeasonalAdjustment.SAP;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using Nevron.UI.WinForm.Controls;
-using Nevron.UI.WinForm.Windows;
 using Nevron.UI.WinForm.Docking;
 using Nevron.GraphicsCore;
 using TSSAdvancedUI;

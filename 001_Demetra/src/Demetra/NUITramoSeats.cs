@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using TSSAdvancedUI;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.SeasonalAdjustment.TramoSeats;
-using Nevron.Serialization.Identifiers;
 using CylaTec.Fmt;
 using TramoSeats = CylaTec.SeasonalAdjustment.TramoSeats;
 

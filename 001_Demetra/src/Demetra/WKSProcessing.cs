@@ -8,7 +8,6 @@ using TSSAdvancedUI;
 using TSSXml.SA;
 using CylaTec;
 using CylaTec.SeasonalAdjustment.X13;
-using CylaTec.SeasonalAdjustment.SAP;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.SeasonalAdjustment.TramoSeats;
 using CylaTec.TimeSeries.SimpleTS.Series;

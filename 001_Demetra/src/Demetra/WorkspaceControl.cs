@@ -10,8 +10,6 @@ using Nevron.UI.WinForm.Docking;
 using CylaTec.SeasonalAdjustment.X12;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.SeasonalAdjustment.TramoSeats;
-using CylaTec.SeasonalAdjustment.JD;
-using CylaTec.SeasonalAdjustment.JDPlus;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.TimeSeries.SimpleTS;

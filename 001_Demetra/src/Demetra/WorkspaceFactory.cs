@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using Demetra.Bundle;
 using log4net;
-using Nevron.Collections;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 using CylaTec.SeasonalAdjustment.SAProcessing;

@@ -11,7 +11,6 @@ using NPrileRix;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
 using Nevron.GraphicsCore;
-using Nevron.Presentation.WinForm;
 using Nevron.UI.WinForm.Controls;
 using Nevron.Dom;
 

@@ -6,11 +6,7 @@ using CylaTec.Data;
 using CylaTec.TimeSeries.SimpleTS;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.Model;
-using CylaTec.Periodogram;
-using CylaTec.Util;
 using CylaTec.Stats;
-using CylaTec.ModelSpaceOld.AR;
 
 using PrileRix;
 

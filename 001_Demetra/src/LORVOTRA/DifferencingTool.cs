@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using PrileRix;
 using CylaTec;
 using CylaTec.Data;
-using CylaTec.ModelBuilding;
-using CylaTec.SeriesDecomposition;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using Nevron.UI.WinForm.Controls;

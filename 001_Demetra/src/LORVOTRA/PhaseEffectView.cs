@@ -12,7 +12,6 @@ using CylaTec ;
 using CylaTec.Fmt ;
 using CylaTec.Maths ;
 using CylaTec.Maths.LinearFilters ;
-using CylaTec.Maths.Tests ;
 using PrileRix ;
 
 #endregion

@@ -8,7 +8,6 @@ namespace LORVOTRA
     using CylaTec.Data;
     using NPrileRix;
     using Nevron.Chart.WinForm;
-    using Nevron.Presentation.WinForms;
     using Nevron.UI.WinForm.Controls;
     using Nevron.Chart;
     using Nevron.Dom;

@@ -1,5 +1,4 @@
 using Nevron.UI.WinForm.Controls;
-using DevAge.Windows.Forms;
 using TSProviders;
 using PrileRix;
 

@@ -15,10 +15,8 @@ using Nevron.UI;
 using CylaTec;
 using CylaTec.Data;
 using CylaTec.Fmt;
-using CylaTec.GeneralStat;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.TimeSeries.SimpleTS.Domain;
 using PrileRix;
 
 namespace NPrileRix {

@@ -9,7 +9,6 @@ using System.ComponentModel;
 using CylaTec;
 using CylaTec.Data;
 using CylaTec.TimeSeries;
-using CylaTec.TimeSeries.SimpleTS.Core;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.Fmt;
@@ -322,6 +321,9 @@ namespace NPrileRix
                 }
                 nChartControl.Refresh();
             }
+        }
+
+        public void ShowAll() { // ITSChart method, as in TSChart
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace TSGrid
 			this._adaptiveTSGrid.TabIndex = 0;
 			this._adaptiveTSGrid.TabStop = true;
 			this._adaptiveTSGrid.ToolTipText = "";
-			this._adaptiveTSGrid.UpdateMode = PrileRix.TSUpdateMode.AppendNewData;
+			this._adaptiveTSGrid.UpdateMode = PrileRix.TSUpdateMode.Append;
 			// 
 			// TSGridView
 			// 
@@ -582,7 +582,7 @@ namespace TSGrid
 
 		[Category("TSGridView")]
 		[Description("Defines how the grid will handle added data.")]
-		[DefaultValue(TSUpdateMode.AppendNewData)]
+		[DefaultValue(TSUpdateMode.Append)]
 		public override TSUpdateMode UpdateMode
 		{
 			get

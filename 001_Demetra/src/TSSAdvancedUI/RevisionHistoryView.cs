@@ -20,7 +20,6 @@ using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Analysis;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
-using CylaTec.TimeSeries.SimpleTS.Tools;
 
 namespace TSSAdvancedUI
 {

@@ -19,6 +19,7 @@ using X12 = CylaTec.SeasonalAdjustment.X12;
 
 namespace TSSAdvancedUI
 {
+#if false // declared in SAItemChangedEvent.cs, SABatchEvent.cs and SABatchOperation.cs, which the handlers fit
     public delegate bool SAItemChangedEvent(SAItem item, SAItem oldItem);
     public delegate void SABatchEvent(SABatchOperation op);
 
@@ -37,6 +38,7 @@ namespace TSSAdvancedUI
         Refresh = 0x40
     }
 
+#endif
     public partial class SABatchUI : UserControl
     {
         /// <summary>

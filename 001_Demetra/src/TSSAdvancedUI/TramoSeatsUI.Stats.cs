@@ -6,7 +6,6 @@ using CylaTec.SArima;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.SeasonalAdjustment.TramoSeats;
 using System.Windows.Forms;
-using TSSControls;
 
 namespace TSSAdvancedUI
 {

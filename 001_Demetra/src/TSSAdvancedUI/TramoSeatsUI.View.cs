@@ -13,15 +13,10 @@ using CylaTec.SArima;
 using CylaTec.RTFDocuments;
 using CylaTec.RTFDocuments.Implementation;
 using CylaTec.Arima;
-using TSSControls;
 using TSGrid;
 using PrileRix;
-using TSSGraphics.Grid;
-using TSSControls.Grid;
-using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Controllers;
 using SourceGrid.Cells;
-using TSSControls.Grid.Cells;
 
 namespace TSSAdvancedUI
 {

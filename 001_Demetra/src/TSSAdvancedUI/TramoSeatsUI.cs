@@ -19,16 +19,12 @@ using CylaTec.Stats;
 using CylaTec.Maths.LinearFilters;
 using TSGrid;
 using Nevron.UI.WinForm.Controls;
-using TSSGraphics.Grid;
 using CylaTec.Fmt;
 using PrileRix;
 using NPrileRix;
 using SourceGrid;
 using SourceGrid.Cells;
-using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Controllers;
-using TSSControls;
-using TSSControls.Grid;
 using log4net;
 
 namespace TSSAdvancedUI

@@ -8,7 +8,6 @@ using System.IO;
 using Nevron.UI.WinForm.Controls;
 
 using CylaTec;
-using CylaTec.Chart;
 
 using CylaTec.Data;
 using CylaTec.Fmt;
@@ -31,7 +30,6 @@ using CylaTec.SeasonalAdjustment.X12;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 
 using NPrileRix;
-using TSSChart;
 
 namespace TSSAdvancedUI
 {

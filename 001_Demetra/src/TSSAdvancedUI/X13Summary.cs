@@ -9,7 +9,6 @@ using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.TimeSeries.SimpleTS.TSRO;
 
 namespace TSSAdvancedUI {
   using NPrileRix;

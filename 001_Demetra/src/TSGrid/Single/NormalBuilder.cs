@@ -69,7 +69,7 @@ namespace TSGrid.Single
 
 		private void fillGrid(AbstractTSGrid grid, TS serie)
 		{
-			List<List<Cell>> c = createCells(grid, serie);
+			List<List<SourceGrid.Cells.Cell>> c = createCells(grid, serie);
 			if (grid.Chronology == EChronology.Seasonal)
 			{
 				for (int i = grid.FixedRows; i < grid.RowsCount; i++)
@@ -84,9 +84,9 @@ namespace TSGrid.Single
 			}
 		}
 
-		private List<List<Cell>> createCells(AbstractTSGrid grid, TS serie)
+		private List<List<SourceGrid.Cells.Cell>> createCells(AbstractTSGrid grid, TS serie)
 		{
-			List<List<Cell>> l = new List<List<Cell>>();
+			List<List<SourceGrid.Cells.Cell>> l = new List<List<SourceGrid.Cells.Cell>>();
 			// Starting at minus the first period's position leaves empty cells before the series
 			// starts in its first year; for example a monthly series starting in March starts at
 			// -2, so January and February are blank.
@@ -95,16 +95,16 @@ namespace TSGrid.Single
 			t.Insert(0,serie.TSData);
 			for (int i = grid.FixedRows; i < grid.RowsCount; i++)
 			{
-				List<Cell> r=new List<Cell>();
+				List<SourceGrid.Cells.Cell> r=new List<SourceGrid.Cells.Cell>();
 				for (int j = grid.FixedColumns; j < grid.ColumnsCount; j++)
 				{
-					Cell cell=null;
+					SourceGrid.Cells.Cell cell=null;
 					// Cells before the start, after the end or holding data that is not valid stay
 					// empty.
 					if (position < 0 || position >= t.Domain.Length)
-						cell = new Cell();
+						cell = new SourceGrid.Cells.Cell();
 					else
-						cell = t.DataInfo(position, 0) == TableInfo.ValidData ? new Cell(t.Data(position, 0)) : new Cell();
+						cell = t.DataInfo(position, 0) == TableInfo.Valid ? new SourceGrid.Cells.Cell(t.Data(position, 0)) : new SourceGrid.Cells.Cell();
 					cell.View = grid.CellRenderer;
 					cell.AddController(TSGrid.Controller.TSGridCellController.Instance);
 					r.Add(cell);
