@@ -109,7 +109,7 @@ namespace Demetra
             this.tsChart1.TabIndex = 0;
             this.tsChart1.ToolWindowLayout = false;
             this.tsChart1.TSToolTip = PrileRix.TSToolTipType.None;  
-            this.tsChart1.UpdateMode = PrileRix.TSUpdateMode.Undefined;
+            this.tsChart1.UpdateMode = PrileRix.TSUpdateMode.None;
             this.tsChart1.Changed += new PrileRix.TSControlEvent(this.tsChart1_Changed);
             // 
             // nSplitter1

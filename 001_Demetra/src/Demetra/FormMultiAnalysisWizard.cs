@@ -370,7 +370,7 @@ namespace Demetra
             // specSelectionControl1
             // 
             this.specSelectionControl1.Location = new System.Drawing.Point(534, 77);
-            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.NoMethod;
+            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.Undefined;
             this.specSelectionControl1.Name = "specSelectionControl1";
             this.specSelectionControl1.Size = new System.Drawing.Size(174, 99);
             this.specSelectionControl1.Specification = null;

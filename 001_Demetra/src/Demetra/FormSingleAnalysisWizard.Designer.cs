@@ -221,7 +221,7 @@ namespace Demetra
             // specSelectionControl1
             // 
             this.specSelectionControl1.Location = new System.Drawing.Point(581, 130);
-            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.None;
+            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.Undefined;
             this.specSelectionControl1.Name = "specSelectionControl1";
             this.specSelectionControl1.Size = new System.Drawing.Size(174, 94);
             this.specSelectionControl1.Specification = null;

@@ -53,7 +53,7 @@ namespace Demetra
             // Checking a radio button raises CheckedChanged, which runs MethodChanged; if the
             // default method is neither Tramo nor X12 no button is checked and the method stays
             // unset.
-            if (global::Demetra.Properties.Settings.Default.DefaultSpecifications.m_SAMethod == SAMethod.Tramo)
+            if (global::Demetra.Properties.Settings.Default.DefaultSpecifications.m_SAMethod == SAMethod.TramoSeats)
                 nRadioButtonTramo.Checked = true;
             else if (global::Demetra.Properties.Settings.Default.DefaultSpecifications.m_SAMethod == SAMethod.X12)
                 nRadioButtonX12.Checked = true;
@@ -67,7 +67,7 @@ namespace Demetra
             helpTB.Text = global::Demetra.Properties.Resources.AnalysisWizard_3;
             // A default specification replaces the current one only when the library default for
             // that method exists; otherwise the control keeps its current value.
-            if (specSelectionControl1.Method == SAMethod.Tramo && CylaTec.SeasonalAdjustment.TramoSeats.Specification.Default != null)
+            if (specSelectionControl1.Method == SAMethod.TramoSeats && CylaTec.SeasonalAdjustment.TramoSeats.Specification.Default != null)
                 specSelectionControl1.Specification = CylaTec.SeasonalAdjustment.TramoSeats.Specification.Default;
             else if (specSelectionControl1.Method == SAMethod.X12 && CylaTec.SeasonalAdjustment.X12.Specification.Default != null)
                 specSelectionControl1.Specification = CylaTec.SeasonalAdjustment.X12.Specification.Default;
@@ -96,7 +96,7 @@ namespace Demetra
         {
             if (nRadioButtonTramo.Checked)
             {
-                specSelectionControl1.Method = SAMethod.Tramo;
+                specSelectionControl1.Method = SAMethod.TramoSeats;
                 // The suggested name comes from the document collection of the chosen method, so
                 // switching method replaces any name typed earlier.
                 nameTB.Text = WorkspaceFactory.ActiveWorkspace.TramoSeatsDocuments.GetNextName();

@@ -65,7 +65,7 @@ namespace Demetra
             // 
             this.specSelectionControl1.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.specSelectionControl1.Location = new System.Drawing.Point(12, 12);
-            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.None;
+            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.Undefined;
             this.specSelectionControl1.Name = "specSelectionControl1";
             this.specSelectionControl1.Size = new System.Drawing.Size(550, 300);
             this.specSelectionControl1.Specification = null;

@@ -611,11 +611,11 @@ namespace Demetra
 
         private void DisplayTRSMatrix(int p)
         {
-            DisplayMainMatrix(SAMethod.Tramo, p);
-            DisplayCalendarMatrix(SAMethod.Tramo, p);
+            DisplayMainMatrix(SAMethod.TramoSeats, p);
+            DisplayCalendarMatrix(SAMethod.TramoSeats, p);
             DisplayTRSArmaMatrix(p);
-            DisplayOutliers(SAMethod.Tramo, p);
-            DisplayTestsMatrix(SAMethod.Tramo, p);
+            DisplayOutliers(SAMethod.TramoSeats, p);
+            DisplayTestsMatrix(SAMethod.TramoSeats, p);
         }
 
         /// <summary>
@@ -902,7 +902,7 @@ namespace Demetra
                     if (m_details.TryGetValue(item.Key, out cur))
                     {
                         lvi.Tag = item.Key;
-                        UpdateArma(lvi, SAMethod.Tramo, cur);
+                        UpdateArma(lvi, SAMethod.TramoSeats, cur);
                     }
                     items.Add(lvi);
                 }
@@ -942,7 +942,7 @@ namespace Demetra
         {
             // Pads to 16 + 1 cells for Tramo-Seats and 20 + 1 for X12, even when there is no arima
             // subset.
-            int n = method == SAMethod.Tramo ? ARMA_COL_TS.Length : ARMA_COL_X12.Length;
+            int n = method == SAMethod.TramoSeats ? ARMA_COL_TS.Length : ARMA_COL_X12.Length;
             for (int i = cur.SubItems.Count; i <= n; ++i)
                 cur.SubItems.Add(string.Empty);
 
@@ -954,7 +954,7 @@ namespace Demetra
             // same count, and one seasonal AR and one seasonal MA follow. For Tramo-Seats, regular
             // AR fills columns 1 to 6, regular MA 7 to 12, seasonal AR 13 and 14, seasonal MA 15
             // and 16.
-            int narp = method == SAMethod.Tramo ? 3 : 4;
+            int narp = method == SAMethod.TramoSeats ? 3 : 4;
             int narq = 1;
             for (int i = 0; i < narp; ++i)
             {
@@ -1224,7 +1224,7 @@ namespace Demetra
                 {
                     // The visual spectral checks show only a mark: OK when the diagnostic is used,
                     // empty when its quality is Unused.
-                    cur.SubItems[TD_VPEAK].Text = o.Value.Quality == SAQuality.Unused ? string.Empty : OK;
+                    cur.SubItems[TD_VPEAK].Text = o.Value.Quality == SAQuality.Undefined ? string.Empty : OK;
                 }
                 else
                 {
@@ -1234,7 +1234,7 @@ namespace Demetra
                 o = diagnostics.Search<SADiagnostic>("Visual spectral analysis", "Spectral seas peaks");
                 if (o != null)
                 {
-                    cur.SubItems[S_VPEAK].Text = o.Value.Quality == SAQuality.Unused ? string.Empty : OK;
+                    cur.SubItems[S_VPEAK].Text = o.Value.Quality == SAQuality.Undefined ? string.Empty : OK;
                 }
                 else
                 {
@@ -1251,7 +1251,7 @@ namespace Demetra
             }
 
             // tramo var stats : seats, irr	
-            if (m == SAMethod.Tramo)
+            if (m == SAMethod.TramoSeats)
             {
                 // Only Tramo-Seats fills the seasonal and irregular variance and the
                 // cross-correlation (columns 11 to 13).

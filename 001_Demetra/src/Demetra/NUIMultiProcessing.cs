@@ -161,7 +161,7 @@ namespace Demetra {
                 m_routliers = new NCommand();
                     m_routliers.Properties.Text = "All &outliers (+params)";
                     m_routliers.Click +=delegate(object sender,CommandEventArgs e) {
-                        Refresh(EstimationPolicyType.FreeOutliers);
+                        Refresh(EstimationPolicyType.Outliers);
                     };
                 m_rarima = new NCommand();
                     m_rarima.Properties.Text = "&Arima and outliers (+params)";
@@ -171,7 +171,7 @@ namespace Demetra {
                 m_rconcurrent = new NCommand();
                     m_rconcurrent.Properties.Text = "&Concurrent adjustment";
                     m_rconcurrent.Click +=delegate(object sender,CommandEventArgs e) {
-                        Refresh(EstimationPolicyType.Concurrent);
+                        Refresh(EstimationPolicyType.Complete);
                     };
                 m_rpartialconcurrent = new NCommand();
                     m_rpartialconcurrent.Properties.Text = "&Partial concurrent adjustment";
@@ -179,7 +179,7 @@ namespace Demetra {
                         // Partial concurrent adjustment refreshes with the same policy as full
                         // concurrent adjustment; the finer choices are the sub-commands added
                         // below.
-                        Refresh(EstimationPolicyType.Concurrent);
+                        Refresh(EstimationPolicyType.Complete);
                     };
                     // These four sub-commands hang under the partial concurrent entry rather than
                     // directly under Refresh.

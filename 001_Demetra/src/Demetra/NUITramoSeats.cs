@@ -176,7 +176,7 @@ namespace Demetra
 		public static NUITramoSeats New()
 		{
 			FormSpecSelection dlg = new FormSpecSelection();
-			dlg.Method=SAMethod.Tramo;
+			dlg.Method=SAMethod.TramoSeats;
 			if (TramoSeats.Specification.Default != null)
 				dlg.Specification = TramoSeats.Specification.Default;
 			dlg.SetContext(Demetra.WorkspaceFactory.ActiveWorkspace.Context);
@@ -331,7 +331,7 @@ namespace Demetra
 				TramoSeats.Monitor mon = new TramoSeats.Monitor();
 				TramoSeats.Specification spec = mon.Update(csp, g_active.Results.PreProcessing.RegArima);
 				spec = mon.NewSpecification(csp, spec, null,
-					CylaTec.SeasonalAdjustment.EstimationPolicyType.FixedParameters);
+					CylaTec.SeasonalAdjustment.EstimationPolicyType.Fixed);
 				g_dlg.Set(spec, g_active.TS.TSData.Domain);
 				g_dlg.Text = "Results Spec - " + g_active.Name;
 			}

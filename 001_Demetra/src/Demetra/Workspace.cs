@@ -217,7 +217,7 @@ namespace Demetra
                 AddDefault("DEFAULT", CylaTec.SeasonalAdjustment.X12.Specification.Default);
 
             // set user prefered default spec
-            if (Demetra.Properties.Settings.Default.DefaultSpecifications.m_SAMethod == SAMethod.Tramo_Seats)
+            if (Demetra.Properties.Settings.Default.DefaultSpecifications.m_SAMethod == SAMethod.TramoSeats)
             {
                 if (CylaTec.SeasonalAdjustment.TramoSeats.Specification.Default != null)
                     foreach (WKSSpec<CylaTec.SeasonalAdjustment.TramoSeats.Specification> spec in this.TramoSeatsSpecifications)
@@ -225,7 +225,7 @@ namespace Demetra
                             this.SetDefaultSpec<CylaTec.SeasonalAdjustment.TramoSeats.Specification>(spec);
             }
             else
-                if (Demetra.Properties.Settings.Default.DefaultSpecifications.m_SAMethod == SAMethod.X_12)
+                if (Demetra.Properties.Settings.Default.DefaultSpecifications.m_SAMethod == SAMethod.X12)
                 {
                     if (CylaTec.SeasonalAdjustment.X12.Specification.Default != null)
                         foreach (WKSSpec<CylaTec.SeasonalAdjustment.X12.Specification> spec in this.X12Specifications)
@@ -624,7 +624,7 @@ namespace Demetra
         public WKSTramoSeatsDoc NewTramoSeats()
         {
             FormSpecSelection form = new FormSpecSelection();
-            form.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.Tramo_Seats;
+            form.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.TramoSeats;
             if (CylaTec.SeasonalAdjustment.TramoSeats.Specification.Default != null)
                 form.Specification = CylaTec.SeasonalAdjustment.TramoSeats.Specification.Default;
             form.SetContext(Context);  
@@ -653,7 +653,7 @@ namespace Demetra
         public WKSX12Doc NewX12()
         {
             FormSpecSelection form = new FormSpecSelection();
-            form.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.X_12;
+            form.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.X12;
             if (CylaTec.SeasonalAdjustment.X12.Specification.Default != null)
                 form.Specification = CylaTec.SeasonalAdjustment.X12.Specification.Default;
             form.SetContext(Context);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using CylaTec.SeasonalAdjustment;
+using SAProcessing = CylaTec.SeasonalAdjustment.SAProcessing;
 
 namespace Demetra
 {

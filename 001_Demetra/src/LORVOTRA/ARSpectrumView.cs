@@ -59,7 +59,7 @@ namespace LORVOTRA
                     SetData("LOADING " + m_tsDataFormatter.Header(ts), 0, null);
                     ts.Query(CylaTec.TimeSeries.SimpleTS.Series.TSInformationType.Data);
                     break;
-                case CylaTec.TimeSeries.SimpleTS.Series.TSStatus.DataLoaded:
+                case CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Valid:
                     SetData(m_tsDataFormatter.Header(ts), ts.TSData.Frequency, ts.TSData.Values);
                     break;
             }

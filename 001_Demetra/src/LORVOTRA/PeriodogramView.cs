@@ -52,7 +52,7 @@ namespace LORVOTRA
 					SetData("LOADING " + m_tsDataFormatter.Header(ts),0,null);
 					ts.Query(TSData.TSInformationType.Data);
                     break;
-				case TSData.TSStatus.DataOK:
+				case TSData.TSStatus.Valid:
 					SetData(m_tsDataFormatter.Header(ts),ts.TSData.Frequency,ts.TSData.Values);
                     break;
 			}
@@ -163,7 +163,7 @@ namespace LORVOTRA
 
 					// Upper 0.5% point of a chi-square with 2 degrees of freedom, drawn as a fixed
 					// horizontal line; it does not depend on the data.
-					double limit =  chi2.ProbabilityInverse(0.005,CylaTec.DStats.ProbabilityType.UpperTail);
+					double limit =  chi2.ProbabilityInverse(0.005,CylaTec.DStats.ProbabilityType.Upper);
 					SetAxisConstLines( limit);
 				}
 			}

@@ -150,7 +150,7 @@ namespace LORVOTRA {
                 // Kind selects which statistic Value, PValue and Distribution refer to, so it must
                 // be set before each read. The object is left at LengthOfRuns, and the summary
                 // also switches it, so every reader sets Kind first.
-                rt.Kind = RunsTestKind.NumberOfRuns;
+                rt.Kind = RunsTestKind.Number;
 
                 stream.AddText("Number of values above the central value : " + m_stats.Runs.PCount);
                 stream.AddBreak();
@@ -175,7 +175,7 @@ namespace LORVOTRA {
 
                 // Switching Kind here changes what rt.Value and rt.PValue return. The
                 // number-of-runs row above must be filled before this line.
-                rt.Kind = RunsTestKind.LengthOfRuns;
+                rt.Kind = RunsTestKind.Length;
 
                 ret[2, 1] = rt.Value.ToString("F4");
                 ret[2, 2] = rt.PValue.ToString("F4");
@@ -187,7 +187,7 @@ namespace LORVOTRA {
                 stream.AddText("<b>Up and down runs</b>");
                 stream.AddBreak();
 
-                rt2.Kind = RunsTestKind.NumberOfRuns;
+                rt2.Kind = RunsTestKind.Number;
 
                 ret = new string[3, 4];
 
@@ -202,7 +202,7 @@ namespace LORVOTRA {
                 ret[1, 2] = rt2.PValue.ToString("F4");
                 ret[1, 3] = "Normal(" + rt2.Distribution.Expectation.ToString("F4") + ";" + Math.Sqrt(rt2.Distribution.Variance).ToString("F4") + ")";
 
-                rt2.Kind = RunsTestKind.LengthOfRuns;
+                rt2.Kind = RunsTestKind.Length;
 
                 ret[2, 1] = rt2.Value.ToString("F4");
                 ret[2, 2] = rt2.PValue.ToString("F4");
@@ -574,9 +574,9 @@ namespace LORVOTRA {
             // The detailed section sets Kind itself again, so the order of the sections does not
             // change its figures.
             if (m_stats.Runs != null) {
-                m_stats.Runs.Kind = RunsTestKind.NumberOfRuns;
+                m_stats.Runs.Kind = RunsTestKind.Number;
                 ret[0, 1] = showpval(m_stats.Runs.PValue);
-                m_stats.Runs.Kind = RunsTestKind.LengthOfRuns;
+                m_stats.Runs.Kind = RunsTestKind.Length;
                 ret[1, 1] = showpval(m_stats.Runs.PValue);
             } else {
                 ret[0, 1] = "";
@@ -584,9 +584,9 @@ namespace LORVOTRA {
             }
 
             if (m_stats.UpAndDownRuns != null) {
-                m_stats.UpAndDownRuns.Kind = RunsTestKind.NumberOfRuns;
+                m_stats.UpAndDownRuns.Kind = RunsTestKind.Number;
                 ret[2, 1] = showpval(m_stats.UpAndDownRuns.PValue);
-                m_stats.UpAndDownRuns.Kind = RunsTestKind.LengthOfRuns;
+                m_stats.UpAndDownRuns.Kind = RunsTestKind.Length;
                 ret[3, 1] = showpval(m_stats.UpAndDownRuns.PValue);
             } else {
                 ret[2, 1] = "";

@@ -290,7 +290,7 @@ namespace NPrileRix {
 			s.BorderStyle.Color = Color.FromArgb(255, s.BorderStyle.Color);
 			s.BorderStyle.Width = new NLength(1);
 			switch (ts.HasData) {
-				case TSStatus.Loaded:
+				case TSStatus.Valid:
 					TSData data = ts.TSData;
 					for (int i = 0; i < data.Domain.Length; ++i) {
 						// Non-finite values are skipped, so the line bridges the gaps. The

@@ -493,10 +493,10 @@ namespace NPrileRix
             var selector = new TSPeriodSelector();
             // Only series with loaded data decide the window. If none are loaded, the selector is
             // left at its default and selects everything.
-            if (col.Any(o => o.HasData == TSStatus.Ok))
+            if (col.Any(o => o.HasData == TSStatus.Valid))
             {
                 TSTable tbl = new TSTable();
-                foreach (TS ts in col.Where(o => o.HasData == TSStatus.Ok))
+                foreach (TS ts in col.Where(o => o.HasData == TSStatus.Valid))
                 {
                     // Leading and trailing missing values are removed so that a series padded with
                     // missing values does not push the last period later.
@@ -506,7 +506,7 @@ namespace NPrileRix
                 // Example: last period in 2023 with lastYears = 4 gives a start of 2019-01-01, so
                 // up to five calendar years are shown.
                 int year = tbl.Domain.LastPeriod.Year - lastYears;
-                selector.From(new Day(year, Month.January, 0));
+                selector.From(new CylaTec.TimeSeries.Day(year, Month.January, 0));
             }
             return selector;
         }
@@ -567,7 +567,7 @@ namespace NPrileRix
 
                 switch (ts.HasData)
                 {
-                    case TSStatus.Ok:
+                    case TSStatus.Valid:
                         TSData data = ComputeGrowthData(ts.TSData, m_kind, effectiveSelector);
                         TSPeriod start = data.Start;
                         // For an index-based selector, the start period is moved to the selector's
@@ -579,7 +579,7 @@ namespace NPrileRix
                         // zero base period, are skipped, so a bar series can have gaps.
                         for (int i = Math.Max(0, data.Start - start); i < data.Domain.Length; i++)
                         {
-                            if (data[i].IsFinite())
+                            if (!double.IsNaN(data[i]) && !double.IsInfinity(data[i]))
                             {
                                 serie.XValues.Add(data.Domain[i].Middle);
                                 serie.Values.Add(data[i]);

@@ -60,7 +60,7 @@ namespace NPrileRix
                 case TSInfoType.Source:
                     res = Compare(x.Moniker.Source, y.Moniker.Source);
                     break;
-                case TSInfoType.Id:
+                case TSInfoType.Identifier:
                     res = Compare(x.Moniker.Id, y.Moniker.Id);
                     break;
                 case TSInfoType.Frequency:

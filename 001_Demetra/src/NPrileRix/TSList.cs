@@ -375,7 +375,7 @@ namespace NPrileRix
 
         private void nList_SelectedIndexChanged(object sender, EventArgs e)
         {
-            FireChanged(TSEvent.Selected);
+            FireChanged(TSEvent.Selection);
         }
         #endregion
 
@@ -667,7 +667,7 @@ namespace NPrileRix
                 TSCollection uc = TSFactory.Instance.CreateTSCollection();
                 uc.Append(m_collection);
                 m_collection = uc;
-                FireChanged(TSEvent.DataChanged);
+                FireChanged(TSEvent.Content);
             }            
         }
 

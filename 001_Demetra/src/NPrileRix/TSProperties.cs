@@ -37,7 +37,7 @@ namespace NPrileRix
         {
             // Only a label change switches the shown series, and it re-enters RedrawTS through the
             // TS setter.
-            if (ev == TSEvent.LabelChanged)
+            if (ev == TSEvent.Definition)
             {
                 TS = tsMonikerView.TS;
             }

@@ -161,7 +161,7 @@ namespace TSGrid
 
 		private void Selection_SelectionChanged(object sender, SourceGrid.RangeRegionChangedEventArgs e)
 		{
-			FireChanged(TSEvent.Change);
+			FireChanged(TSEvent.Selection);
 		}
 
 		#region ContextMenu
@@ -419,7 +419,7 @@ namespace TSGrid
 			// arrives later is expected to trigger another redraw.
 			this.Grid.RedrawAll();
 
-			if (ts.HasData == TSStatus.None)
+			if (ts.HasData == TSStatus.Undefined)
 			{
                 ts.Query(TSInformationType.Data);
 			}
@@ -449,7 +449,7 @@ namespace TSGrid
             // not fetched again.
             foreach (TS serie in this.TSCollection)
             {
-				if (serie.HasData == TSStatus.None)
+				if (serie.HasData == TSStatus.Undefined)
 				{
                     serie.Query(TSInformationType.Data);
 				}
@@ -516,11 +516,11 @@ namespace TSGrid
 		[DefaultValue(RenderingStyle.Dull)]
 		public RenderingStyle RenderStyle
 		{
-			// Read-only here. The style can be changed only on the grid itself.
 			get
 			{
 				return Grid.RenderStyle;
 			}
+			set { Grid.RenderStyle = value; }
 		}
 
 		#endregion

@@ -66,7 +66,7 @@ namespace TSSAdvancedUI
 				case SAComponentType.SaTransformed:
 				case SAComponentType.Sa:
 					return Color.Gray;
-				case SAComponentType.Original:
+				case SAComponentType.Y:
 					return Color.DarkGray;
 				case SAComponentType.NoisyIrrForecast:
 				case SAComponentType.NoisyIrrBackcast:

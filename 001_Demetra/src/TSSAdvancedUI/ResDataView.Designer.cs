@@ -56,7 +56,7 @@ namespace TSSAdvancedUI
             this.tsChart.TabIndex = 1;
             this.tsChart.Title = "";
             this.tsChart.ToolWindowLayout = false;
-            this.tsChart.TSToolTip = PrileRix.TSToolTipType.Disable;
+            this.tsChart.TSToolTip = PrileRix.TSToolTipType.None;
             this.tsChart.UpdateMode = PrileRix.TSUpdateMode.Manual;
             // 
             // nSplitter1
@@ -80,7 +80,7 @@ namespace TSSAdvancedUI
             this.tsGridView.Size = new System.Drawing.Size(330, 151);
             this.tsGridView.TabIndex = 3;
             this.tsGridView.ToolWindowLayout = false;
-            this.tsGridView.TSToolTip = PrileRix.TSToolTipType.Disable;
+            this.tsGridView.TSToolTip = PrileRix.TSToolTipType.None;
             // 
             // ResDataView
             // 

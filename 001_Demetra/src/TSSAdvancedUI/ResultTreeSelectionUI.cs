@@ -41,11 +41,11 @@ namespace TSSAdvancedUI
             {
                 TramoSeatsUI.BuildTree(nTreeView1, m_DisabledItems);
             }
-            else if (m_SaMethod == SA.SAProcessing.SAMethod.X12Arima)
+            else if (m_SaMethod == SA.SAProcessing.SAMethod.X12)
             {
                 X12UI.BuildTree(nTreeView1, m_DisabledItems);
             }
-            else if (m_SaMethod == SA.SAProcessing.SAMethod.X13Arima)
+            else if (m_SaMethod == SA.SAProcessing.SAMethod.X13)
             {
                 X13UI.BuildTree(nTreeView1, m_DisabledItems);
             }

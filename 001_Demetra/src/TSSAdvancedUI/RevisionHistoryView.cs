@@ -219,7 +219,7 @@ namespace TSSAdvancedUI
                     tsc.Title = m_info + ": first estimations.";
                     IList<TSData> revs = m_history.Select(m_info, from, end);
                     TSPeriodSelector sel = new TSPeriodSelector();
-                    sel.Between(new Day(from), new Day(end));
+                    sel.Between(new CylaTec.TimeSeries.Day(from), new CylaTec.TimeSeries.Day(end));
                     int last = revs.Count;
                     // Slot 0 is the red reference series, and slots 1 to revs.Count follow the
                     // order in which series are added to TSCollection.

@@ -519,7 +519,7 @@ namespace TSSAdvancedUI
 			this.tsChart.TabIndex = 9;
 			this.tsChart.ToolWindowLayout = false;
 			this.tsChart.TSToolTip = PrileRix.TSToolTipType.None;
-			this.tsChart.UpdateMode = PrileRix.TSUpdateMode.AppendFirst;
+			this.tsChart.UpdateMode = PrileRix.TSUpdateMode.Append;
             // 
             // SABatchUI
             // 
@@ -827,7 +827,7 @@ namespace TSSAdvancedUI
                 lvs.Text = "";
             else if (item.EstimationPolicy == EstimationPolicyType.Current)
                 lvs.Text = "Current";
-            else if (item.EstimationPolicy == EstimationPolicyType.Concurrent)
+            else if (item.EstimationPolicy == EstimationPolicyType.Complete)
                 lvs.Text = "Concurrent";
             else
                 lvs.Text = item.EstimationPolicy.ToString();
@@ -838,7 +838,7 @@ namespace TSSAdvancedUI
 
             switch (status)
             {
-                case SAItemStatus.New:
+                case SAItemStatus.Unprocessed:
                     c = Color.Gray;
                     break;
                 case SAItemStatus.Valid:
@@ -860,7 +860,7 @@ namespace TSSAdvancedUI
                 lvs.Text = item.Priority.ToString();
 
             // diagnostics
-            if (status == SAItemStatus.New)
+            if (status == SAItemStatus.Unprocessed)
             {
                 lvs = lv.SubItems[QUALITY];
                 lvs.BackColor = rsltList.BackColor;
@@ -893,7 +893,7 @@ namespace TSSAdvancedUI
                         back = Color.LightGray;
                         fore = Color.White;
                         break;
-                    case SAQuality.Default:
+                    case SAQuality.Undefined:
                         back = Color.Black;
                         fore = Color.White;
                         break;
@@ -2121,7 +2121,7 @@ namespace TSSAdvancedUI
 
             // The returned list is index-aligned with items. Update relies on that alignment to
             // swap each row in place.
-            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Concurrent);
+            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Complete);
             this.Update(items, newitems);
             if (m_autoRun)
                 this.RunSelection(newitems);
@@ -2145,7 +2145,7 @@ namespace TSSAdvancedUI
             if (MessageBox.Show("Are you sure you want to refresh the data?", "Demetra+", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                 return;
 
-            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.FreeOutliers);
+            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Outliers);
             this.Update(items, newitems);
             if (m_autoRun)
                 this.RunSelection(newitems);

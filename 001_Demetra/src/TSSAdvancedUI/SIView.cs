@@ -130,7 +130,7 @@ namespace TSSAdvancedUI
             if (ts == null)
                 return;
             // Load the data on demand when the series has not been loaded yet.
-            if (ts.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Nothing)
+            if (ts.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Undefined)
                 ts.Load(CylaTec.TimeSeries.SimpleTS.Series.TSInformationType.Data);
             // Only the seasonal view is shown here, without irregular or SI points.
             this.SetData(ts.TSData);

@@ -339,7 +339,7 @@ namespace TSSAdvancedUI
 			{
 				TSCHART.NLinearScaleConfigurator configurator = new TSCHART.NLinearScaleConfigurator();
 				configurator.SetPredefinedScaleStyle(TSCHART.PredefinedScaleStyle.Standard);
-				TSDOM.NNumericValueFormatter labelformatter = new TSDOM.NNumericValueFormatter(TSNDOM.NumericValueFormat.Percent); 
+				TSDOM.NNumericValueFormatter labelformatter = new TSDOM.NNumericValueFormatter(TSDOM.NumericValueFormat.Percent); 
 				if(m_info == TSANALYSIS.DiagnosticsInfo.Final || m_info == TSANALYSIS.DiagnosticsInfo.MCD)
 				    labelformatter = new TSDOM.NNumericValueFormatter("0.###");
 				configurator.LabelValueFormatter = labelformatter ; 

@@ -70,7 +70,7 @@ namespace TSSAdvancedUI
             this.tsList.TabIndex = 0;
             this.tsList.ToolWindowLayout = false;
             this.tsList.TSToolTip = PrileRix.TSToolTipType.SYSTEM;
-            this.tsList.UpdateMode = PrileRix.TSUpdateMode.NONE;
+            this.tsList.UpdateMode = PrileRix.TSUpdateMode.None;
             this.tsList.Changed += new PrileRix.TSControlEvent(this.tsList_Changed);
             // 
             // tsGrid
@@ -87,7 +87,7 @@ namespace TSSAdvancedUI
             this.tsGrid.TabIndex = 0;
             this.tsGrid.ToolWindowLayout = false;
             this.tsGrid.TSToolTip = PrileRix.TSToolTipType.SYSTEM;
-            this.tsGrid.UpdateMode = PrileRix.TSUpdateMode.NONE;
+            this.tsGrid.UpdateMode = PrileRix.TSUpdateMode.None;
             // 
             // TSListView
             // 

@@ -68,7 +68,7 @@ namespace TSSAdvancedUI
 
             List<TS> data = new List<TS>();
             // Falls back to the document series when the final results have no original series.
-            TS s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.O).ToString());
+            TS s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.Y).ToString());
             if (s != null)
             {
                 data.Add(s);
@@ -103,17 +103,17 @@ namespace TSSAdvancedUI
             }
 
             List<TS> data2 = new List<TS>();
-            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.CalendarEffect).ToString());
+            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.CAL).ToString());
             if (s != null)
             {
                 data2.Add(s);
             }
-            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.CalendarEffect, ComponentInformation.Forecast).ToString());
+            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.CAL, ComponentInformation.Forecast).ToString());
             if (s != null)
             {
                 data2.Add(s);
             }
-            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.OutlierEffect).ToString());
+            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.OTOT).ToString());
             if (s != null)
             {
                 data2.Add(s);
@@ -173,8 +173,8 @@ namespace TSSAdvancedUI
                 rsltPanel.Controls.Add(m_siView);
                 rsltPanel.ResumeLayout();
             }
-            TSData s = m_document.Results.Seats.Decomposition.Series(ComponentType.Seasonal, ComponentInformation.Series);
-            TSData i = m_document.Results.Seats.Decomposition.Series(ComponentType.Irregular, ComponentInformation.Series);
+            TSData s = m_document.Results.Seats.Decomposition.Series(ComponentType.Seasonal, ComponentInformation.Value);
+            TSData i = m_document.Results.Seats.Decomposition.Series(ComponentType.Irregular, ComponentInformation.Value);
             // Multiplicative decompositions are passed to the S-I view in log form.
             bool log = m_document.Results.Decomposition.Mode == DecompositionMode.Multiplicative;
             m_siView.SetData(s, i, log);

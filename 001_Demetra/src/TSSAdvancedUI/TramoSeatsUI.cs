@@ -94,7 +94,7 @@ namespace TSSAdvancedUI
         /// Revision policy used by the history views. It changes only through SetPolicy, which
         /// drops the processing built under the old policy.
         /// </summary>
-        private EstimationPolicyType m_policy = EstimationPolicyType.FixedParameters;
+        private EstimationPolicyType m_policy = EstimationPolicyType.Fixed;
 
         private UCArimaComponents m_cwkVew;
         private UCArimaFinals m_fwkView;
@@ -142,7 +142,7 @@ namespace TSSAdvancedUI
                 }
                 Monitor monitor = new Monitor();
                 Specification spec = monitor.Update(m_document.Specification, m_document.Results.PreProcessing.RegArima);
-                spec = monitor.NewSpecification(m_document.Specification, spec, null, EstimationPolicyType.FixedParameters);
+                spec = monitor.NewSpecification(m_document.Specification, spec, null, EstimationPolicyType.Fixed);
                 m_mprocessing = new MovingProcessing(new TramoSeatsProcessing(data, spec), data.Domain);
                 // The window length is known only after the processing exists, so the domain is
                 // checked a second time here.
@@ -229,7 +229,7 @@ namespace TSSAdvancedUI
             TSData s = null;
             if (info == DIAG_SPECTRAL_SA)
             {
-                s = m_document.Results.Decomposition.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Series);
+                s = m_document.Results.Decomposition.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Value);
                 SArimaModel m = m_document.Results.Seats.SArima;
                 if (m == null)
                 {
@@ -250,7 +250,7 @@ namespace TSSAdvancedUI
             }
             else if (info == DIAG_SPECTRAL_IRR)
             {
-                s = m_document.Results.Decomposition.Series(ComponentType.Irregular, ComponentInformation.Series);
+                s = m_document.Results.Decomposition.Series(ComponentType.Irregular, ComponentInformation.Value);
             }
             else if (info == DIAG_SPECTRAL_RES)
             {
@@ -701,7 +701,7 @@ namespace TSSAdvancedUI
         public void ShowVisibleNodesDlg()
         {
             ResultTreeSelectionUI rts = new ResultTreeSelectionUI();
-            rts.Init(SAMethod.Tramo, m_DisabledItems);
+            rts.Init(SAMethod.TramoSeats, m_DisabledItems);
             if (rts.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
             {
                 this.BuildTree();
@@ -903,7 +903,7 @@ namespace TSSAdvancedUI
             {
                 tsMonikerView.TS = m_document.TS;
             }
-            if (ev == TSDocumentEvent.SpecificationChanged)
+            if (ev == TSDocumentEvent.Spec)
             {
                 nSpec.Text = m_document.Specification.ToString();
             }
@@ -1102,7 +1102,7 @@ namespace TSSAdvancedUI
 
         private void nTramoMenu_Showing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            nRParameters.Checked = m_policy == EstimationPolicyType.FixedParameters;
+            nRParameters.Checked = m_policy == EstimationPolicyType.Fixed;
             nROutliers.Checked = m_policy == EstimationPolicyType.FreeParameters;
             nRComplete.Checked = m_policy == EstimationPolicyType.FixedAndAmendedParameters;
         }
@@ -1119,7 +1119,7 @@ namespace TSSAdvancedUI
 
         private void nRParameters_Click(object sender, CommandEventArgs e)
         {
-            SetPolicy(EstimationPolicyType.FixedParameters);
+            SetPolicy(EstimationPolicyType.Fixed);
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace TSSAdvancedUI
             this.tsChart.TabIndex = 14;
             this.tsChart.ToolWindowLayout = false;
             this.tsChart.TSToolTip = PrileRix.TSToolTipType.SYSTEM;
-            this.tsChart.UpdateMode = PrileRix.TSUpdateMode.APPEND;
+            this.tsChart.UpdateMode = PrileRix.TSUpdateMode.Append;
             // 
             // nSplitter1
             // 

@@ -137,7 +137,7 @@ namespace TSSAdvancedUI
         /// Parameters is the starting revision policy, and the policy menu shows it checked until
         /// the user picks another.
         /// </summary>
-        EstimationPolicyType m_policy = EstimationPolicyType.Parameters;
+        EstimationPolicyType m_policy = EstimationPolicyType.FreeParameters;
         private NCommand nRParameters;
         private NTreeView rsltNavigator;
         private NCommand rPolicy;
@@ -365,7 +365,7 @@ namespace TSSAdvancedUI
 
                 // The specification label is refreshed only on Specification events. A series
                 // change updates only the moniker view above.
-                if (ev == TSDocumentEvent.Specification)
+                if (ev == TSDocumentEvent.Spec)
                     nSpec.Text = m_document.Specification.ToString();
                 Clear();
                 DisplayResult();
@@ -615,7 +615,7 @@ namespace TSSAdvancedUI
 
         private void nRParameters_Click(object sender, CommandEventArgs e)
         {
-            SetPolicy(EstimationPolicyType.Parameters);
+            SetPolicy(EstimationPolicyType.FreeParameters);
         }
 
         /// <summary>
@@ -671,7 +671,7 @@ namespace TSSAdvancedUI
         /// </summary>
         private void nX12Menu_Showing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            nRParameters.Checked = m_policy == EstimationPolicyType.Parameters;
+            nRParameters.Checked = m_policy == EstimationPolicyType.FreeParameters;
             nROutliers.Checked = m_policy == EstimationPolicyType.Outliers;
             nRComplete.Checked = m_policy == EstimationPolicyType.Complete;
         }
@@ -914,7 +914,7 @@ namespace TSSAdvancedUI
                     spec = monitor.Update(m_document.Specification, m_document.Results.PreProcessing.RegArima);
                 // The policy here is always Parameters, whatever m_policy holds, so changing the
                 // revision policy never affects the stability views.
-                spec = monitor.NewSpecification(m_document.Specification, spec, null, EstimationPolicyType.Parameters);
+                spec = monitor.NewSpecification(m_document.Specification, spec, null, EstimationPolicyType.FreeParameters);
 
                 m_mprocessing = new MovingProcessing(new X12Processing(tsData, spec), tsData.Domain);
                 // A domain that passes the year test can still be shorter than the moving window.
@@ -1058,14 +1058,14 @@ namespace TSSAdvancedUI
             TSData data = null;
             if (info == DIAG_SPECTRAL_SA)
             {
-                data = m_document.Results.Decomposition.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Final);
+                data = m_document.Results.Decomposition.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Value);
                 // The node is labelled stationary, so the SA series is differenced before its
                 // spectrum is computed.
                 data = data.Delta(1, 1);
             }
             else if (info == DIAG_SPECTRAL_IRR)
             {
-                data = m_document.Results.Decomposition.Series(ComponentType.Irregular, ComponentInformation.Final);
+                data = m_document.Results.Decomposition.Series(ComponentType.Irregular, ComponentInformation.Value);
             }
             else if (info == DIAG_SPECTRAL_RES)
             {
@@ -1166,7 +1166,7 @@ namespace TSSAdvancedUI
             }
             List<TS> series = new List<TS>();
             TS cur = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.Original).ToString());
+                SAComponentType.Y).ToString());
             // If the final series has no original component, the document's input series is
             // charted instead. Other missing components are simply left out of the two chart
             // groups.
@@ -1193,15 +1193,15 @@ namespace TSSAdvancedUI
 
             List<TS> sies = new List<TS>();
             cur = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.SeasonallyAdjusted).ToString());
+                SAComponentType.SA).ToString());
             if (cur != null)
                 sies.Add(cur);
             ts = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.SeasonallyAdjusted, ComponentInformation.Forecast).ToString());
+                SAComponentType.SA, ComponentInformation.Forecast).ToString());
             if (ts != null)
                 sies.Add(ts);
             cur = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.Irregular).ToString());
+                SAComponentType.I).ToString());
             if (cur != null)
                 sies.Add(cur);
             m_mainCharts.Set(series, sies);

@@ -108,8 +108,8 @@ namespace TSSAdvancedUI {
 
       tsChart.TSCollection.Append(tss);
 
-      TSData irreg = m_document.Results.Series(SAComponentType.Irregular);
-      TSData sf = m_document.Results.Series(SAComponentType.SeasonalFactors);
+      TSData irreg = m_document.Results.Series(SAComponentType.I);
+      TSData sf = m_document.Results.Series(SAComponentType.S);
       // Display the seasonal-irregular results.
       siView.SetSIData(sf, irreg);
     }

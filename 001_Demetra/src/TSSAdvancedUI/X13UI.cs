@@ -282,7 +282,7 @@ namespace TSSAdvancedUI
 		}
 
 		private CylaTec.SeasonalAdjustment.EstimationPolicyType m_policy = 
-			CylaTec.SeasonalAdjustment.EstimationPolicyType.Parameters;
+			CylaTec.SeasonalAdjustment.EstimationPolicyType.FreeParameters;
 
 
 
@@ -610,7 +610,7 @@ namespace TSSAdvancedUI
 
 		private void nRParameters_Click(object sender, CommandEventArgs e)
 		{
-			SetPolicy(CylaTec.SeasonalAdjustment.EstimationPolicyType.Parameters);
+			SetPolicy(CylaTec.SeasonalAdjustment.EstimationPolicyType.FreeParameters);
 		}
 
 		/// <summary>
@@ -675,7 +675,7 @@ namespace TSSAdvancedUI
 		/// </summary>
 		private void nX13Menu_Showing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			nRParameters.Checked = (m_policy == CylaTec.SeasonalAdjustment.EstimationPolicyType.Parameters);
+			nRParameters.Checked = (m_policy == CylaTec.SeasonalAdjustment.EstimationPolicyType.FreeParameters);
 			nROutliers.Checked = (m_policy == CylaTec.SeasonalAdjustment.EstimationPolicyType.Outliers);
 			nRComplete.Checked = (m_policy == CylaTec.SeasonalAdjustment.EstimationPolicyType.Complete);
 		}
@@ -909,7 +909,7 @@ namespace TSSAdvancedUI
 			List<TS> mainTseries = new List<TS>();
 			// Falls back to the raw input series when the final SA series is not in the results,
 			// so the chart always has a first series.
-			TS sa = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.FinalSeries).ToString());
+			TS sa = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.SA).ToString());
 			if (sa != null) 
 			{
 				mainTseries.Add(sa);
@@ -920,14 +920,14 @@ namespace TSSAdvancedUI
 			}
 
 			TS varCy = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(
-				SAComponentType.CalendarAdjustedIrregular).ToString());
+				SAComponentType.CI).ToString());
 			if (varCy != null) 
 			{
 				mainTseries.Add(varCy);
 			}
 			
 			TS seasonal = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(
-				SAComponentType.FinalSeasonalFactors).ToString());
+				SAComponentType.S).ToString());
 			if (seasonal != null) 
 			{
 				mainTseries.Add(seasonal);
@@ -938,14 +938,14 @@ namespace TSSAdvancedUI
 			List<TS> factors = new List<TS>();
 
 			TS tde = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(
-				SAComponentType.TradingDayEffectFactors).ToString());
+				SAComponentType.TDE).ToString());
 			if (tde != null) 
 			{
 				factors.Add(tde);
 			}
 
 			TS hol = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(
-				SAComponentType.HolidayEffectFactors).ToString());
+				SAComponentType.MHE).ToString());
 			if (hol != null) 
 			{
 				factors.Add(hol);
@@ -1373,7 +1373,7 @@ namespace TSSAdvancedUI
 
 				CylaTec.SeasonalAdjustment.X13.Monitor mon = new CylaTec.SeasonalAdjustment.X13.Monitor();
 				CylaTec.SeasonalAdjustment.X13.Specification spec = mon.Update(m_document.Specification, m_document.Results.PreProcessing.RegArima);
-				spec = mon.NewSpecification(m_document.Specification, spec, null, CylaTec.SeasonalAdjustment.EstimationPolicyType.Parameters);
+				spec = mon.NewSpecification(m_document.Specification, spec, null, CylaTec.SeasonalAdjustment.EstimationPolicyType.FreeParameters);
 
 				m_mprocessing = new CylaTec.TimeSeries.SimpleTS.Analysis.MovingProcessing(
 					new CylaTec.SeasonalAdjustment.X13.X13Processing(data, spec),

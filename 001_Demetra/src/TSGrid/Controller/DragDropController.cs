@@ -47,7 +47,7 @@ namespace TSGrid.Controller {
                     int Index = 0;
                     // Column or row 0 is the header, so the series index is offset by one: index 3
                     // refers to TSCollection[2].
-                    if (Grid.Orientation == TSTableOrientation.TimeSeriesAsColumn) {
+                    if (Grid.Orientation == TSTableOrientation.Normal) {
                         Index = sender.Position.Column;
                     } else {
                         Index = sender.Position.Row;

@@ -29,9 +29,9 @@ namespace TSGrid.Single
 			grid.Rows.InsertRange(0, serie.TSData.LastPeriod.Year - serie.TSData.Start.Year + 2);
 			grid.FixedColumns = 1;
 			grid.FixedRows = 1;
-			grid[0, 0] = new Header();
+			grid[0, 0] = new SourceGrid.Cells.Header();
 			grid[0, 0].AddController(TSGrid.Controller.DragDropController.Instance);
-			if (grid.Chronology == EChronology.Seasonal)
+			if (grid.Chronology == Chronology.Ascending)
 			{
 				for (int n = grid.FixedColumns; n < grid.ColumnsCount; n++)
 				{
@@ -70,7 +70,7 @@ namespace TSGrid.Single
 		private void fillGrid(AbstractTSGrid grid, TS serie)
 		{
 			List<List<SourceGrid.Cells.Cell>> c = createCells(grid, serie);
-			if (grid.Chronology == EChronology.Seasonal)
+			if (grid.Chronology == Chronology.Ascending)
 			{
 				for (int i = grid.FixedRows; i < grid.RowsCount; i++)
 					for (int j = grid.FixedColumns; j < grid.ColumnsCount; j++)

@@ -43,7 +43,7 @@ namespace TSGrid.Single
 
             grid[0, 0] = cornerCell;
             cornerCell.AddController(DragDropController.Instance);
-            if (grid.Chronology == Chronology.Forward)
+            if (grid.Chronology == Chronology.Ascending)
             {
                 for (int i = grid.FixedColumns; i < grid.ColumnsCount; i++)
                 {
@@ -92,7 +92,7 @@ namespace TSGrid.Single
         private void fillGrid(AbstractTSGrid grid, TS serie)
         {
             List<List<Cell>> cells = createCells(grid, serie);
-            if (grid.Chronology == Chronology.Forward)
+            if (grid.Chronology == Chronology.Ascending)
             {
                 for (int colnum = grid.FixedColumns; colnum < grid.ColumnsCount; colnum++)
                 {
@@ -174,7 +174,7 @@ namespace TSGrid.Single
         public void Create(AbstractTSGrid grid, TSCollection collection)
         {
             grid.Clear();
-            if (collection.Count > 0 && collection[0].HasData == TSStatus.DataAvailable)
+            if (collection.Count > 0 && collection[0].HasData == TSStatus.Valid)
             {
                 makeHeaders(grid, collection[0]);
                 fillGrid(grid, collection[0]);
