@@ -72,7 +72,7 @@ namespace Demetra
             // 
             this.specSelectionControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.specSelectionControl1.Location = new System.Drawing.Point(0, 0);
-            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.X12Plus;
+            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.X12;
             this.specSelectionControl1.Name = "specSelectionControl1";
             this.specSelectionControl1.Size = new System.Drawing.Size(316, 420);
             this.specSelectionControl1.TabIndex = 0;

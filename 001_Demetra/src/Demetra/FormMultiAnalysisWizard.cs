@@ -350,11 +350,11 @@ namespace Demetra
             this.tsList.ShowHeader = false;
             this.tsList.Size = new System.Drawing.Size(121, 80);
             this.tsList.Sortable = false;
-            this.tsList.SortInfo = PrileRix.TSInfoType.None;
+            this.tsList.SortInfo = PrileRix.TSInfoType.Name;
             this.tsList.TabIndex = 1;
             this.tsList.ToolWindowLayout = false;
-            this.tsList.TSToolTip = PrileRix.TSToolTipType.AllInformation;
-            this.tsList.UpdateMode = PrileRix.TSUpdateMode.DisplayableData;
+            this.tsList.TSToolTip = PrileRix.TSToolTipType.Identifier;
+            this.tsList.UpdateMode = PrileRix.TSUpdateMode.Append;
             this.tsList.Changed += new PrileRix.TSControlEvent(this.tsList_Changed);
             // 
             // nuiPanel2

@@ -151,7 +151,7 @@ namespace Demetra {
                 m_rparams = new NCommand();
                     m_rparams.Properties.Text = "&Parameters";
                     m_rparams.Click +=delegate(object sender,CommandEventArgs e) {
-                         Refresh(EstimationPolicyType.LastParameters);
+                         Refresh(EstimationPolicyType.FreeParameters);
                     };
                 m_rloutliers = new NCommand();
                     m_rloutliers.Properties.Text = "&Last outliers (+params)";
@@ -166,7 +166,7 @@ namespace Demetra {
                 m_rarima = new NCommand();
                     m_rarima.Properties.Text = "&Arima and outliers (+params)";
                     m_rarima.Click +=delegate(object sender,CommandEventArgs e) {
-                        Refresh(EstimationPolicyType.FixedAutoRegressive);
+                        Refresh(EstimationPolicyType.Outliers_StochasticComponent);
                     };
                 m_rconcurrent = new NCommand();
                     m_rconcurrent.Properties.Text = "&Concurrent adjustment";
@@ -190,7 +190,7 @@ namespace Demetra {
                 m_rcurrent = new NCommand();
                     m_rcurrent.Properties.Text = "Current &adjustment (partial)";
                     m_rcurrent.Click +=delegate(object sender,CommandEventArgs e) {
-                        Refresh(EstimationPolicyType.NextPartialConcurrent);
+                        Refresh(EstimationPolicyType.UseForecasts);
                     };
                 m_ureports = new NCommand();
                     m_ureports.Properties.Text = "&Update reports";

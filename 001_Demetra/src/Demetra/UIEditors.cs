@@ -165,7 +165,7 @@ namespace Demetra
             {
                 // Reading this property records which method the result editor must display; the
                 // editor relies on this getter running just before it opens.
-                m_SaMethodforeditor = SAMethod.ModelTramoEstimation;
+                m_SaMethodforeditor = SAMethod.TramoSeats;
                 return m_NewDefaultDisabledResultsTramo;
             }
             set
@@ -181,7 +181,7 @@ namespace Demetra
         {
             get
             {
-                m_SaMethodforeditor = SAMethod.X12R;
+                m_SaMethodforeditor = SAMethod.X12;
                 return m_NewDefaultDisabledResultsX12;
             }
             set

@@ -53,7 +53,7 @@ namespace LORVOTRA
 
             switch (ts.HasData)
             {
-                case CylaTec.TimeSeries.SimpleTS.Series.TSStatus.DataNotLoaded:
+                case CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Undefined:
                     // A loading header is shown first and the query is then started; the view
                     // expects RedrawTS to run again with the loaded data.
                     SetData("LOADING " + m_tsDataFormatter.Header(ts), 0, null);

@@ -151,7 +151,7 @@ namespace LORVOTRA
             this.tsChart1.TabIndex = 0;
             this.tsChart1.ToolWindowLayout = false;
             this.tsChart1.TSToolTip = PrileRix.TSToolTipType.None;
-            this.tsChart1.UpdateMode = PrileRix.TSUpdateMode.Data;
+            this.tsChart1.UpdateMode = PrileRix.TSUpdateMode.Replace;
             // 
             // nTablePage
             // 
@@ -176,7 +176,7 @@ namespace LORVOTRA
             this.tsTableView.TabIndex = 1;
             this.tsTableView.ToolWindowLayout = false;
             this.tsTableView.TSToolTip = PrileRix.TSToolTipType.None;
-            this.tsTableView.UpdateMode = PrileRix.TSUpdateMode.Data;
+            this.tsTableView.UpdateMode = PrileRix.TSUpdateMode.Replace;
             // 
             // nPeriodogramPage
             // 

@@ -71,7 +71,7 @@ namespace LORVOTRA
             this.tsMonikerView1.TabIndex = 2;
             this.tsMonikerView1.ToolWindowLayout = false;
             this.tsMonikerView1.TS = null;
-            this.tsMonikerView1.TSToolTip = PrileRix.TSToolTipType.Auto;
+            this.tsMonikerView1.TSToolTip = PrileRix.TSToolTipType.Name;
             this.tsMonikerView1.ValueApparence = NPrileRix.Apparence.TextBox;
             this.tsMonikerView1.Changed += new PrileRix.TSControlEvent(this.tsMonikerView1_Changed);
             // 

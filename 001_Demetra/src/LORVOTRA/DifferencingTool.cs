@@ -40,7 +40,7 @@ namespace LORVOTRA
                     Reset();
                     return;
                 }
-                if (ts.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.NoData)
+                if (ts.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Undefined)
                     ts.Load(CylaTec.TimeSeries.SimpleTS.Series.TSInformationType.Data);
                 TSData data = ts.TSData;
                 if (data == null)

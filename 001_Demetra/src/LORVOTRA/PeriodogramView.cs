@@ -46,7 +46,7 @@ namespace LORVOTRA
 
 			switch(ts.HasData)
 			{
-				case TSData.TSStatus.DataLoading:
+				case TSData.TSStatus.Undefined:
 					// The header is shown with no data while loading; Query asks for the data, and
 					// a later redraw with DataOK fills the chart.
 					SetData("LOADING " + m_tsDataFormatter.Header(ts),0,null);

@@ -385,7 +385,7 @@ namespace NPrileRix
         /// </summary>
         public static NSeriesBase ShowStatus(this NSeriesBase s, TSStatus status)
         {
-            if (status == TSStatus.Loading) s.Name = "LOADING " + s.Name;
+            if (status == TSStatus.Undefined) s.Name = "LOADING " + s.Name;
             return s;
         }
 

@@ -572,7 +572,7 @@ namespace NPrileRix
                         TSPeriod start = data.Start;
                         // For an index-based selector, the start period is moved to the selector's
                         // first index, and points before it are skipped below.
-                        if (effectiveSelector.Type == TSPeriodSelectionType.IndexBased)
+                        if (effectiveSelector.Type == TSPeriodSelectionType.From)
                             start.Set(effectiveSelector.D0);
                         // The difference is clamped at zero so a start later than the data never
                         // gives a negative index. Non-finite growth values, such as those from a
@@ -590,7 +590,7 @@ namespace NPrileRix
                         break;
                     // A series that is not loaded gets an empty bar series and a legend item now.
                     // The query is expected to trigger a redraw once the data arrives.
-                    case TSStatus.NotLoaded:
+                    case TSStatus.Undefined:
                         ts.Query(TSInformationType.Data);
                         break;
 

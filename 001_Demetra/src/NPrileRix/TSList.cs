@@ -407,8 +407,8 @@ namespace NPrileRix
             item = nList.Items.Add(item);
             // Series with no data yet are asked for their name only, so the list can draw without
             // loading full data.
-            if (ts.HasData == TSStatus.EmptyQuery)
-                ts.Query(TSInformationType.Name);
+            if (ts.HasData == TSStatus.Undefined)
+                ts.Query(TSInformationType.Definition);
         }
 
         private void Add()
@@ -427,8 +427,8 @@ namespace NPrileRix
                 {
                     item.SubItems.Add(new ListViewItem.ListViewSubItem());
                 }
-                if (ts.HasData == TSStatus.EmptyQuery)
-                    ts.Query(TSInformationType.Name);
+                if (ts.HasData == TSStatus.Undefined)
+                    ts.Query(TSInformationType.Definition);
                 items[k++] = item;
             }            
             nList.Items.AddRange(items);            

@@ -77,8 +77,8 @@ namespace NPrileRix
             this.tsChart1.Size = new System.Drawing.Size(287, 199);
             this.tsChart1.TabIndex = 0;
             this.tsChart1.ToolWindowLayout = false;
-            this.tsChart1.TSToolTip = PrileRix.TSToolTipType.Self;
-            this.tsChart1.UpdateMode = PrileRix.TSUpdateMode.CollectionChanged;
+            this.tsChart1.TSToolTip = PrileRix.TSToolTipType.Name;
+            this.tsChart1.UpdateMode = PrileRix.TSUpdateMode.Replace;
             // 
             // nuiPanelLeftTop
             // 
@@ -111,7 +111,7 @@ namespace NPrileRix
             this.tsGridView1.Size = new System.Drawing.Size(269, 378);
             this.tsGridView1.TabIndex = 0;
             this.tsGridView1.ToolWindowLayout = false;
-            this.tsGridView1.TSToolTip = PrileRix.TSToolTipType.Self;
+            this.tsGridView1.TSToolTip = PrileRix.TSToolTipType.Name;
             // 
             // nuiPanelRight
             // 
@@ -173,7 +173,7 @@ namespace NPrileRix
             this.tsMonikerView.TabIndex = 5;
             this.tsMonikerView.ToolWindowLayout = false;
             this.tsMonikerView.TS = null;
-            this.tsMonikerView.TSToolTip = PrileRix.TSToolTipType.Self;
+            this.tsMonikerView.TSToolTip = PrileRix.TSToolTipType.Name;
             this.tsMonikerView.ValueApparence = Apparence.Label;
             // 
             // TSProperties

@@ -22,7 +22,7 @@ namespace NPrileRix
 			InitializeComponent();
 
 			tsChart1.TSCollection = tsGridView1.TSCollection = m_collection;
-			tsChart1.UpdateMode = tsGridView1.UpdateMode = TSUpdateMode.CollectionChanged;
+			tsChart1.UpdateMode = tsGridView1.UpdateMode = TSUpdateMode.Replace;
             // The formatter is read through a lambda on every use, so a later change to
             // m_tsDataFormatter reaches all three views without being assigned again.
             tsMonikerView.TSDataFormatter = tsChart1.TSDataFormatter = tsGridView1.TSDataFormatter = new ProviderTSDataFormatter(() => m_tsDataFormatter);
@@ -105,7 +105,7 @@ namespace NPrileRix
                 
                 // The tree is filled first, then data is requested. A series with no data shows
                 // its metadata and an empty statistics node until the query finishes.
-                if(ts.HasData == TSStatus.NoData)
+                if(ts.HasData == TSStatus.Undefined)
                     ts.Query(TSInformationType.Data);
             }
         }

@@ -121,7 +121,7 @@ namespace TSGrid
 			this.Controller.AddController(SourceGrid.Cells.Controllers.CellEventDispatcher.Default);
 			// These setters redraw. Redraw calls the abstract getBuilder and setSelectionMode, so
 			// the subclass overrides already run during this base constructor.
-			this.Orientation = TSTableOrientation.LeftDown;
+			this.Orientation = TSTableOrientation.Normal;
 			this.RenderStyle = RenderingStyle.Dull;
 		}
 
@@ -146,7 +146,7 @@ namespace TSGrid
 		//taken from TSTableToGrid:
 		public int GetYear(SourceGrid.CellContext context)
 		{
-			if (this.Orientation == TSTableOrientation.LeftDown)
+			if (this.Orientation == TSTableOrientation.Normal)
 			{
 				// Reads the year Tag from the period header. A header without a Tag yields 0.
 				return (int?)this[context.Position.Row, 0].Tag ?? 0;

@@ -9,7 +9,7 @@ namespace TSSAdvancedUI
         int m_freq = 1;
         int m_start = 1980;
         int m_length = 28;
-        CylaTec.TimeSeries.SimpleTS.Calendars.DayOfWeekType m_type = CylaTec.TimeSeries.SimpleTS.Calendars.DayOfWeekType.all;
+        CylaTec.TimeSeries.SimpleTS.Calendars.DayOfWeekType m_type = CylaTec.TimeSeries.SimpleTS.Calendars.DayOfWeekType.TradingDays;
         /// <summary>
         /// Each value is the number of periods per year; it is stored as that int.
         /// </summary>

@@ -23,14 +23,14 @@ namespace TSSAdvancedUI
 
 		public override Color ForeColor(TS series)
 		{
-			// None is kept when metadata is absent, so such series fall to the default black.
-			SAComponentType type = SAComponentType.None;
+			// Undefined is kept when metadata is absent, so such series fall to the default black.
+			SAComponentType type = SAComponentType.Undefined;
 			string value;
 
 			if (series.MetaData != null && series.MetaData.Dictionary.TryGetValue("SA.Cmp", out value))
 			{
 				// GetField resolves the metadata string as an enum member name, so it must match
-				// exactly in case and spelling; unknown names leave the type as None.
+				// exactly in case and spelling; unknown names leave the type as Undefined.
 				FieldInfo fi = type.GetType().GetField(value);
 				if (fi != null)
 					type = (SAComponentType)fi.GetValue(null);
@@ -40,21 +40,18 @@ namespace TSSAdvancedUI
 
 		public override DashStyle GetDashStyle(TS series)
 		{
-			ComponentInformation info = ComponentInformation.Actual;
+			ComponentInformation info = ComponentInformation.Value;
 			string value;
 			if (series.MetaData != null && series.MetaData.Dictionary.TryGetValue("SA.Info", out value))
 			{
-				// An unknown or misspelled name leaves the info as Actual, drawn solid.
+				// An unknown or misspelled name leaves the info as Value, drawn solid.
 				FieldInfo fi = typeof(ComponentInformation).GetField(value);
 				if (fi != null)
 					info = (ComponentInformation)fi.GetValue(null);
 			}
-			// Forecasts are dotted, while backcasts and log-transformed model values share the
-			// dashed style.
+			// Forecasts are dotted.
 			if (info == ComponentInformation.Forecast)
 				return DashStyle.Dot;
-			else if (info == ComponentInformation.Backcast || info == ComponentInformation.LogTransformedModel)
-				return DashStyle.Dash;
 			else
 				return DashStyle.Solid;
 		}
@@ -63,25 +60,16 @@ namespace TSSAdvancedUI
 		{
 			switch (type)
 			{
-				case SAComponentType.SaTransformed:
-				case SAComponentType.Sa:
+				case SAComponentType.SA:
 					return Color.Gray;
 				case SAComponentType.Y:
 					return Color.DarkGray;
-				case SAComponentType.NoisyIrrForecast:
-				case SAComponentType.NoisyIrrBackcast:
+				case SAComponentType.I:
 					return Color.MediumBlue;
-				case SAComponentType.IrregularForecast:
-				case SAComponentType.IrregularBackcast:
-					return Color.DeepSkyBlue;
-				case SAComponentType.TrendForecast:
-				case SAComponentType.TrendBackcast:
+				case SAComponentType.T:
 					return Color.Red;
-				case SAComponentType.TradingDayForecast:
-				case SAComponentType.TradingDayBackcast:
+				case SAComponentType.TDE:
 					return Color.Magenta;
-				// Plain trend, irregular and trading-day components are not listed, so they are
-				// drawn black too.
 				default:
 					return Color.Black;
 			}

@@ -57,7 +57,7 @@ namespace TSSAdvancedUI
             this.tsChart.Title = "";
             this.tsChart.ToolWindowLayout = false;
             this.tsChart.TSToolTip = PrileRix.TSToolTipType.None;
-            this.tsChart.UpdateMode = PrileRix.TSUpdateMode.Manual;
+            this.tsChart.UpdateMode = PrileRix.TSUpdateMode.None;
             // 
             // nSplitter1
             // 

@@ -56,7 +56,7 @@ namespace TSSAdvancedUI
 			ShowResults();
 		}
 
-        private DiagnosticsTarget m_target = DiagnosticsTarget.LastDiagonal;
+        private DiagnosticsTarget m_target = DiagnosticsTarget.Final;
 
         /// <summary>
         /// Gets or set the revisions to be shown : last diagonal, full diagonal or 
@@ -68,7 +68,7 @@ namespace TSSAdvancedUI
 			set { m_target = value; }
 		}
 
-        private DiagnosticsInfo m_diag = DiagnosticsInfo.Revision;
+        private DiagnosticsInfo m_diag = DiagnosticsInfo.RelativeDifference;
         /// <summary>
         /// Gets or sets the kind of revisions to be computed : absolute differences,
         /// relative revisions or ... to be defined
@@ -344,11 +344,11 @@ namespace TSSAdvancedUI
             document.AddColor(0xff, 0, 0);
             Paragraph p = new Paragraph();
             p.FontSize(9).Bold(true).Underline(true);
-            if (m_diag == DiagnosticsInfo.Revision)
+            if (m_diag == DiagnosticsInfo.RelativeDifference)
             {
                 p.Add("Relative differences");
             }
-            else if (m_diag == DiagnosticsInfo.Absolute)
+            else if (m_diag == DiagnosticsInfo.AbsoluteDifference)
             {
                 p.Add("Absolute differences");
             }
@@ -471,9 +471,8 @@ namespace TSSAdvancedUI
             for (int i = 0; i < len; ++i)
             {
                 double val = m_history.SeriesRevision(m_info, revs.Domain[i], m_diag);
-                // Relative kinds are scaled to percent. Absolute and Ratios values are kept as
-                // returned.
-                if (m_diag != DiagnosticsInfo.Absolute && m_diag != DiagnosticsInfo.Ratios)
+                // Relative kinds are scaled to percent; absolute differences are kept as returned.
+                if (m_diag != DiagnosticsInfo.AbsoluteDifference)
                 {
                     val = val * 100;
                 }

@@ -825,7 +825,7 @@ namespace TSSAdvancedUI
             lvs = lv.SubItems[ESTIMATION];
             if (item.EstimationSpecification == null)
                 lvs.Text = "";
-            else if (item.EstimationPolicy == EstimationPolicyType.Current)
+            else if (item.EstimationPolicy == EstimationPolicyType.UseForecasts)
                 lvs.Text = "Current";
             else if (item.EstimationPolicy == EstimationPolicyType.Complete)
                 lvs.Text = "Concurrent";
@@ -2157,7 +2157,7 @@ namespace TSSAdvancedUI
             if (MessageBox.Show("Are you sure you want to refresh the data?", "Demetra+", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                 return;
 
-            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.FreeArima);
+            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Outliers_StochasticComponent);
             this.Update(items, newitems);
             if (m_autoRun)
                 this.RunSelection(newitems);
@@ -2372,7 +2372,7 @@ namespace TSSAdvancedUI
             IList<SAItem> items = this.Selection;
             if (MessageBox.Show("Are you sure you want to refresh the data?", "Demetra+", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                 return;
-            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Current);
+            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.UseForecasts);
             this.Update(items, newitems);
             if (m_autoRun)
                 this.RunSelection(newitems);

@@ -32,7 +32,7 @@ namespace TSSAdvancedUI
 		private TSANALYSIS.SlidingSpans<TSSA.ISeasonalAdjustment> m_slidingspans = null;
 		private string                                      m_name               = null;
 		private double                                      m_threshold          = 3.0;
-		private TSANALYSIS.DiagnosticsInfo                  m_info               = TSANALYSIS.DiagnosticsInfo.Adjusted;
+		private TSANALYSIS.DiagnosticsInfo                  m_info               = TSANALYSIS.DiagnosticsInfo.RelativeDifference;
 
 		protected override void Dispose( bool disposing ) {
 			if( disposing )	{
@@ -97,8 +97,8 @@ namespace TSSAdvancedUI
 			this.dataChart.Size = new System.Drawing.Size( 470, 121 );
 			this.dataChart.TabIndex = 0;
 			this.dataChart.ToolWindowLayout = false;
-			this.dataChart.TSToolTip = PrileRix.TSToolTipType.Default;
-			this.dataChart.UpdateMode = PrileRix.TSUpdateMode.OnChange;
+			this.dataChart.TSToolTip = PrileRix.TSToolTipType.Name;
+			this.dataChart.UpdateMode = PrileRix.TSUpdateMode.Replace;
 			// 
 			// splitContainer2
 			// 
@@ -340,7 +340,7 @@ namespace TSSAdvancedUI
 				TSCHART.NLinearScaleConfigurator configurator = new TSCHART.NLinearScaleConfigurator();
 				configurator.SetPredefinedScaleStyle(TSCHART.PredefinedScaleStyle.Standard);
 				TSDOM.NNumericValueFormatter labelformatter = new TSDOM.NNumericValueFormatter(TSDOM.NumericValueFormat.Percent); 
-				if(m_info == TSANALYSIS.DiagnosticsInfo.Final || m_info == TSANALYSIS.DiagnosticsInfo.MCD)
+				if(m_info == TSANALYSIS.DiagnosticsInfo.AbsoluteDifference || m_info == TSANALYSIS.DiagnosticsInfo.PeriodToPeriodDifference)
 				    labelformatter = new TSDOM.NNumericValueFormatter("0.###");
 				configurator.LabelValueFormatter = labelformatter ; 
 				configurator.MajorGridStyle.SetShowAtWall(TSCHART.ChartWallType.Back, true); 

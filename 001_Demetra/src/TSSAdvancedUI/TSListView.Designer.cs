@@ -58,7 +58,7 @@ namespace TSSAdvancedUI
             this.tsList.AllowDrop = true;
             this.tsList.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tsList.Information = new PrileRix.TSInfoType[] {
-        PrileRix.TSInfoType.FullName};
+        PrileRix.TSInfoType.Identifier};
             this.tsList.Interactive = false;
             this.tsList.Location = new System.Drawing.Point(0, 0);
             this.tsList.MultiSelection = false;
@@ -66,10 +66,10 @@ namespace TSSAdvancedUI
             this.tsList.ShowHeader = false;
             this.tsList.Size = new System.Drawing.Size(100, 205);
             this.tsList.Sortable = false;
-            this.tsList.SortInfo = PrileRix.TSInfoType.FullName;
+            this.tsList.SortInfo = PrileRix.TSInfoType.Identifier;
             this.tsList.TabIndex = 0;
             this.tsList.ToolWindowLayout = false;
-            this.tsList.TSToolTip = PrileRix.TSToolTipType.SYSTEM;
+            this.tsList.TSToolTip = PrileRix.TSToolTipType.Name;
             this.tsList.UpdateMode = PrileRix.TSUpdateMode.None;
             this.tsList.Changed += new PrileRix.TSControlEvent(this.tsList_Changed);
             // 
@@ -86,7 +86,7 @@ namespace TSSAdvancedUI
             this.tsGrid.Size = new System.Drawing.Size(345, 205);
             this.tsGrid.TabIndex = 0;
             this.tsGrid.ToolWindowLayout = false;
-            this.tsGrid.TSToolTip = PrileRix.TSToolTipType.SYSTEM;
+            this.tsGrid.TSToolTip = PrileRix.TSToolTipType.Name;
             this.tsGrid.UpdateMode = PrileRix.TSUpdateMode.None;
             // 
             // TSListView

@@ -78,7 +78,7 @@ namespace TSSAdvancedUI
                 data.Add(m_document.TS);
             }
 
-            TS s1 = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.C, ComponentInformation.Forecast).ToString());
+            TS s1 = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.Y, ComponentInformation.Forecast).ToString());
             if (s1 != null)
             {
                 data.Add(s1);

@@ -1104,12 +1104,12 @@ namespace TSSAdvancedUI
         {
             nRParameters.Checked = m_policy == EstimationPolicyType.Fixed;
             nROutliers.Checked = m_policy == EstimationPolicyType.FreeParameters;
-            nRComplete.Checked = m_policy == EstimationPolicyType.FixedAndAmendedParameters;
+            nRComplete.Checked = m_policy == EstimationPolicyType.Complete;
         }
 
         private void nRComplete_Click(object sender, CommandEventArgs e)
         {
-            SetPolicy(EstimationPolicyType.FixedAndAmendedParameters);
+            SetPolicy(EstimationPolicyType.Complete);
         }
 
         private void nROutliers_Click(object sender, CommandEventArgs e)

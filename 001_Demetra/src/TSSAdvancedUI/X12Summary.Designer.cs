@@ -73,7 +73,7 @@ namespace TSSAdvancedUI
             this.tsChart.Size = new System.Drawing.Size(238, 58);
             this.tsChart.TabIndex = 14;
             this.tsChart.ToolWindowLayout = false;
-            this.tsChart.TSToolTip = PrileRix.TSToolTipType.SYSTEM;
+            this.tsChart.TSToolTip = PrileRix.TSToolTipType.Name;
             this.tsChart.UpdateMode = PrileRix.TSUpdateMode.Append;
             // 
             // nSplitter1

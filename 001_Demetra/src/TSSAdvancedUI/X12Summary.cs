@@ -73,8 +73,8 @@ namespace TSSAdvancedUI
         private void Changed(ITSDocument doc, TSDocumentEvent ev, object spec)
         {
             // Only events from the current document that carry a real change rebuild the view. A
-            // TSDocumentEvent.Nothing event leaves it as it is.
-            if ((doc == m_document) && !TSDocumentEvent.Nothing.Equals(ev))
+            // TSDocumentEvent.None event leaves it as it is.
+            if ((doc == m_document) && !TSDocumentEvent.None.Equals(ev))
             {
                 Clear();
                 DisplayResult();

@@ -775,7 +775,7 @@ namespace TSSAdvancedUI
                 // Additive results are compared by absolute differences and all others by relative
                 // ones. The info key chooses which series the history view plots.
                 m_historyView.DiagInfo = m_document.Results.Mode == DecompositionMode.Additive ? 
-                    DiagnosticsInfo.AbsoluteDifference : DiagnosticsInfo.QDifference;
+                    DiagnosticsInfo.AbsoluteDifference : DiagnosticsInfo.RelativeDifference;
                 m_historyView.Information = info;
                 m_historyView.SetHistory(m_history);
             }
@@ -872,7 +872,7 @@ namespace TSSAdvancedUI
             {
                 m_slidingSpanView.InfoName = "S";
                 if (rel)
-                    m_slidingSpanView.Info = DiagnosticsInfo.QDifference;
+                    m_slidingSpanView.Info = DiagnosticsInfo.RelativeDifference;
                 else
                     m_slidingSpanView.Info = DiagnosticsInfo.AbsoluteDifference;
             }
@@ -880,7 +880,7 @@ namespace TSSAdvancedUI
             {
                 m_slidingSpanView.InfoName = "TDE";
                 if (rel)
-                    m_slidingSpanView.Info = DiagnosticsInfo.QDifference;
+                    m_slidingSpanView.Info = DiagnosticsInfo.RelativeDifference;
                 else
                     m_slidingSpanView.Info = DiagnosticsInfo.AbsoluteDifference;
             }
@@ -888,9 +888,9 @@ namespace TSSAdvancedUI
             {
                 m_slidingSpanView.InfoName = "CSA";
                 if (rel)
-                    m_slidingSpanView.Info = DiagnosticsInfo.Q2Progression;
+                    m_slidingSpanView.Info = DiagnosticsInfo.PeriodToPeriodGrowthDifference;
                 else
-                    m_slidingSpanView.Info = DiagnosticsInfo.AbsoluteChange;
+                    m_slidingSpanView.Info = DiagnosticsInfo.PeriodToPeriodDifference;
             }
         }
 
@@ -1175,7 +1175,7 @@ namespace TSSAdvancedUI
             else
                 series.Add(m_document.TS);
             TS ts = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.Series, ComponentInformation.Forecast).ToString());
+                SAComponentType.Y, ComponentInformation.Forecast).ToString());
             if (ts != null)
                 series.Add(ts);
             cur = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
@@ -1484,7 +1484,7 @@ namespace TSSAdvancedUI
             this.tsMonikerView.TabIndex = 8;
             this.tsMonikerView.ToolWindowLayout = false;
             this.tsMonikerView.TS = null;
-            this.tsMonikerView.TSToolTip = PrileRix.TSToolTipType.Yes;
+            this.tsMonikerView.TSToolTip = PrileRix.TSToolTipType.Name;
             this.tsMonikerView.ValueApparence = NPrileRix.Apparence.Label;
             this.tsMonikerView.Changed += new PrileRix.TSControlEvent(this.tsMonikerView_Changed);
             // 

@@ -1260,12 +1260,12 @@ namespace TSSAdvancedUI
 				if (!isAdditive) 
 				{
 					m_slidingSpanView.Info =
-						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.DerivatedABS;
+						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.RelativeDifference;
 				}
 				else 
 				{
 					m_slidingSpanView.Info =
-						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.Derivated;
+						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.AbsoluteDifference;
 				}
 			}
 			else if (node == DIAG_SLIDINGSPANS_TD) 
@@ -1274,12 +1274,12 @@ namespace TSSAdvancedUI
 				if (!isAdditive) 
 				{
 					m_slidingSpanView.Info =
-						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.DerivatedABS;
+						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.RelativeDifference;
 				}
 				else 
 				{
 					m_slidingSpanView.Info =
-						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.Derivated;
+						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.AbsoluteDifference;
 				}
 			}
 			else if (node == DIAG_SLIDINGSPANS_GSA) 
@@ -1291,12 +1291,12 @@ namespace TSSAdvancedUI
 				if (!isAdditive) 
 				{
 					m_slidingSpanView.Info =
-						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.DerivatedLog;
+						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.PeriodToPeriodGrowthDifference;
 				}
 				else 
 				{
 					m_slidingSpanView.Info =
-						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.DerivatedDelta;
+						CylaTec.TimeSeries.SimpleTS.Analysis.DiagnosticsInfo.PeriodToPeriodDifference;
 				}
 			}
 		}
@@ -1323,7 +1323,7 @@ namespace TSSAdvancedUI
 			if (info == DIAG_SPECTRAL_SA)
 			{
 				data = m_document.Results.Decomposition.Series(
-					CylaTec.TimeSeries.SimpleTS.Data.ComponentType.SA,
+					CylaTec.TimeSeries.SimpleTS.Data.ComponentType.SeasonallyAdjusted,
 					CylaTec.TimeSeries.SimpleTS.Data.ComponentInformation.Value);
 				// The SA series is differenced before the spectrum is computed, which is why the
 				// node is labelled stationary.

@@ -104,7 +104,7 @@ namespace NTSBrowsers.LORSAVAN
 				}
 				// A null folder here addresses the provider's root folder itself.
 				TSMoniker tSMoniker = new TSMoniker (this.Provider.Source, folder);
-				TSCollectionInformation tSCollectionInformation = new TSCollectionInformation (tSMoniker, TSInformationType.Summary);
+				TSCollectionInformation tSCollectionInformation = new TSCollectionInformation (tSMoniker, TSInformationType.BaseInformation);
 				if(this.Provider.Get (tSCollectionInformation))
 				{
 					// Folders with no series get no "All series" node; since it is added after the
@@ -174,7 +174,7 @@ namespace NTSBrowsers.LORSAVAN
 			}
 			else
 			{
-				TSCollection tSCollection = this.CreateTSCollection (selectedNode, TSInformationType.Summary);
+				TSCollection tSCollection = this.CreateTSCollection (selectedNode, TSInformationType.BaseInformation);
 				if(tSCollection != null)
 				{
 					if(this.processTSCollection != null)
@@ -206,7 +206,7 @@ namespace NTSBrowsers.LORSAVAN
 			}
 			else
 			{
-				TSCollection tSCollection = this.CreateTSCollection (treeNode, TSInformationType.Summary);
+				TSCollection tSCollection = this.CreateTSCollection (treeNode, TSInformationType.BaseInformation);
 				if(tSCollection != null)
 				{
 					TSCollectionDataObject.DoDragDrop (this, tSCollection);
@@ -305,7 +305,7 @@ namespace NTSBrowsers.LORSAVAN
 		{
 			TreeNode node = e.Node;
 			TS tS = this.CreateTS (node, TSInformationType.Data);
-			TSCollection tSCollection = this.CreateTSCollection (node, TSInformationType.Summary);
+			TSCollection tSCollection = this.CreateTSCollection (node, TSInformationType.BaseInformation);
 			// Subscribers receive null when the node is a folder or a collection.
 			if(this.selectedTS != null)
 			{

@@ -135,14 +135,14 @@ namespace TSGrid.Adaptive
 		{
 			if (this.DisplayMode == DisplayMode.MultiTS)
 			{
-				if (this.Orientation == TSTableOrientation.LeftDown)
+				if (this.Orientation == TSTableOrientation.Normal)
 					return TSGrid.Multi.NormalBuilder.Instance;
 				else
 					return TSGrid.Multi.ReversedBuilder.Instance;
 			}
 			else
 			{
-				if (this.Orientation == TSTableOrientation.LeftDown)
+				if (this.Orientation == TSTableOrientation.Normal)
 					return TSGrid.Single.NormalBuilder.Instance;
 				else
 					return TSGrid.Single.ReversedBuilder.Instance;
@@ -153,7 +153,7 @@ namespace TSGrid.Adaptive
 		{
 			if (DisplayMode == DisplayMode.MultiTS)
 			{
-				if (Orientation == TSTableOrientation.LeftDown)
+				if (Orientation == TSTableOrientation.Normal)
 					this.SelectionMode = SourceGrid.GridSelectionMode.Column;
 				else
 					this.SelectionMode = SourceGrid.GridSelectionMode.Row;
@@ -181,7 +181,7 @@ namespace TSGrid.Adaptive
 
 			foreach (int idx in indexes)
 			{
-				if (this.Orientation == TSTableOrientation.LeftDown)
+				if (this.Orientation == TSTableOrientation.Normal)
 				{
 					// Grid position is the series index + 1 to skip the header. A series not in
 					// the collection gives IndexOf -1, which maps to index 0, the header.
@@ -201,7 +201,7 @@ namespace TSGrid.Adaptive
 				IList<TS> result = new List<TS>();
 				if (this.DisplayMode == Adaptive.DisplayMode.MultiTS)
 				{
-					if (this.Orientation == TSTableOrientation.LeftDown)
+					if (this.Orientation == TSTableOrientation.Normal)
 					{
 						foreach (int idx in this.Selection.GetSelectionRegion().GetColumnsIndex())
 						{

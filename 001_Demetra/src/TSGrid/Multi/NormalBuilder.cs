@@ -31,7 +31,7 @@ namespace TSGrid.Multi
 			grid[0, 0] = new Header();
 			grid[0, 0].AddController(DragDropController.Instance);
 
-			if (grid.Chronology == Chronology.Directed)
+			if (grid.Chronology == Chronology.Ascending)
 			{
 				for (int x = grid.FixedColumns; x < grid.ColumnsCount; x++)
 				{
@@ -78,7 +78,7 @@ namespace TSGrid.Multi
 		{
 			List<List<Cell>> cells = createCells(grid, table);
 
-			if (grid.Chronology == Chronology.Directed)
+			if (grid.Chronology == Chronology.Ascending)
 			{
 				for (int x = grid.FixedColumns; x < grid.ColumnsCount; x++)
 				{

@@ -35,7 +35,7 @@ namespace TSGrid.Multi
 			grid[0, 0] = new Header();
 			grid[0, 0].AddController(DragDropController.Instance);
 
-			if (grid.Chronology == Chronology.Directed)
+			if (grid.Chronology == Chronology.Ascending)
 			{
 				// Column y shows period Start + (y - 1). The Tag holds that period's year, which
 				// GetYear reads back.
@@ -87,7 +87,7 @@ namespace TSGrid.Multi
 		{
 			List<List<Cell>> cells = createCells(grid, table);
 
-			if (grid.Chronology == Chronology.Directed)
+			if (grid.Chronology == Chronology.Ascending)
 			{
 				for (int x = grid.FixedRows; x < grid.RowsCount; x++)
 				{

@@ -122,7 +122,7 @@ namespace TSGrid.Single
 			grid.Clear();
 			// Only the first series of the collection is shown, and only when its data is user
 			// defined; otherwise the grid is only cleared.
-			if (collection.Count > 0 && collection[0].HasData == TSStatus.UseDefinedData)
+			if (collection.Count > 0 && collection[0].HasData == TSStatus.Valid)
 			{
 				makeHeaders(grid, collection[0]);
 				fillGrid(grid, collection[0]);

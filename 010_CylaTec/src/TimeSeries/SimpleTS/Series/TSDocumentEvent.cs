@@ -8,6 +8,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
 		Name = 0,
 		Data = 1,
 		Spec = 2,
-		All = 3
+		All = 3,
+		None = 4
 	}
 }
