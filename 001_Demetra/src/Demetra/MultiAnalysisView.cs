@@ -1187,7 +1187,7 @@ namespace Demetra
             if (diagnostics != null)
             {
                 // maxbias, td_peak, seas_peak
-                Information<SADiagnostic> o = diagnostics.Search<SADiagnostic>("Basic checks", "Annual totals");
+                Information<SADiagnostic> o = diagnostics.Search<SADiagnostic>(new[] { "Basic checks", "Annual totals" });
                 // Max bias and the spectral peaks come from the item's diagnostics, not from the
                 // details set.
                 if (o != null)
@@ -1199,7 +1199,7 @@ namespace Demetra
                     cur.SubItems[MAXBIAS].Text = string.Empty;
                 }
 
-                o = diagnostics.Search<SADiagnostic>("Regarima residuals", "Spectral td peaks");
+                o = diagnostics.Search<SADiagnostic>(new[] { "Regarima residuals", "Spectral td peaks" });
                 if (o != null)
                 {
                     cur.SubItems[TD_PEAK].Text = o.Value.Value.ToString("f3", ci);
@@ -1209,7 +1209,7 @@ namespace Demetra
                     cur.SubItems[TD_PEAK].Text = string.Empty;
                 }
 
-                o = diagnostics.Search<SADiagnostic>("Regarima residuals", "Spectral seas peaks");
+                o = diagnostics.Search<SADiagnostic>(new[] { "Regarima residuals", "Spectral seas peaks" });
                 if (o != null)
                 {
                     cur.SubItems[S_PEAK].Text = o.Value.Value.ToString("f3", ci);
@@ -1219,7 +1219,7 @@ namespace Demetra
                     cur.SubItems[S_PEAK].Text = string.Empty;
                 }
 
-                o = diagnostics.Search<SADiagnostic>("Visual spectral analysis", "Spectral td peaks");
+                o = diagnostics.Search<SADiagnostic>(new[] { "Visual spectral analysis", "Spectral td peaks" });
                 if (o != null)
                 {
                     // The visual spectral checks show only a mark: OK when the diagnostic is used,
@@ -1231,7 +1231,7 @@ namespace Demetra
                     cur.SubItems[TD_VPEAK].Text = string.Empty;
                 }
 
-                o = diagnostics.Search<SADiagnostic>("Visual spectral analysis", "Spectral seas peaks");
+                o = diagnostics.Search<SADiagnostic>(new[] { "Visual spectral analysis", "Spectral seas peaks" });
                 if (o != null)
                 {
                     cur.SubItems[S_VPEAK].Text = o.Value.Quality == SAQuality.Undefined ? string.Empty : OK;
@@ -1257,7 +1257,7 @@ namespace Demetra
                 // cross-correlation (columns 11 to 13).
                 if (diagnostics != null)
                 {
-                    Information<SADiagnostic> o = diagnostics.Search<SADiagnostic>("Seats", "Seas variance");
+                    Information<SADiagnostic> o = diagnostics.Search<SADiagnostic>(new[] { "Seats", "Seas variance" });
                     if (o != null)
                     {
                         cur.SubItems[S_VAR].Text = o.Value.Value.ToString("f3");
@@ -1267,7 +1267,7 @@ namespace Demetra
                         cur.SubItems[S_VAR].Text = string.Empty;
                     }
 
-                    o = diagnostics.Search<SADiagnostic>("Seats", "Irregular variance");
+                    o = diagnostics.Search<SADiagnostic>(new[] { "Seats", "Irregular variance" });
                     if (o != null)
                     {
                         cur.SubItems[I_VAR].Text = o.Value.Value.ToString("f3");
@@ -1277,7 +1277,7 @@ namespace Demetra
                         cur.SubItems[I_VAR].Text = string.Empty;
                     }
 
-                    o = diagnostics.Search<SADiagnostic>("Seats", "Seas/irr cross-correlation");
+                    o = diagnostics.Search<SADiagnostic>(new[] { "Seats", "Seas/irr cross-correlation" });
                     if (o != null)
                     {
                         cur.SubItems[SI_CORR].Text = o.Value.Value.ToString("f3");
