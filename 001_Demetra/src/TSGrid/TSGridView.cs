@@ -34,6 +34,15 @@ namespace TSGrid
 		private Color _hoverColor;
 
 		/// <summary>
+		/// Builds the inner adaptive grid, then its context menu (init).
+		/// </summary>
+		public TSGridView()
+		{
+			InitializeComponent();
+			init();
+		}
+
+		/// <summary>
 		/// The designer container is disposed only on an explicit Dispose, not from the finalizer.
 		/// </summary>
 		protected override void Dispose( bool disposing )
