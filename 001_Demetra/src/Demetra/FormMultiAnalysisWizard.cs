@@ -350,11 +350,11 @@ namespace Demetra
             this.tsList.ShowHeader = false;
             this.tsList.Size = new System.Drawing.Size(121, 80);
             this.tsList.Sortable = false;
-            this.tsList.SortInfo = PrileRix.TSInfoType.None;
+            this.tsList.SortInfo = PrileRix.TSInfoType.Name;
             this.tsList.TabIndex = 1;
             this.tsList.ToolWindowLayout = false;
-            this.tsList.TSToolTip = PrileRix.TSToolTipType.AllInformation;
-            this.tsList.UpdateMode = PrileRix.TSUpdateMode.DisplayableData;
+            this.tsList.TSToolTip = PrileRix.TSToolTipType.Identifier;
+            this.tsList.UpdateMode = PrileRix.TSUpdateMode.Append;
             this.tsList.Changed += new PrileRix.TSControlEvent(this.tsList_Changed);
             // 
             // nuiPanel2
@@ -370,7 +370,7 @@ namespace Demetra
             // specSelectionControl1
             // 
             this.specSelectionControl1.Location = new System.Drawing.Point(534, 77);
-            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.NoMethod;
+            this.specSelectionControl1.Method = CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.Undefined;
             this.specSelectionControl1.Name = "specSelectionControl1";
             this.specSelectionControl1.Size = new System.Drawing.Size(174, 99);
             this.specSelectionControl1.Specification = null;

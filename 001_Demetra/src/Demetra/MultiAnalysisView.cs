@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
-using Demetra.Workspace;
 
 using CylaTec.RTFDocuments;
 using CylaTec.RTFDocuments.Implementation;
@@ -612,11 +611,11 @@ namespace Demetra
 
         private void DisplayTRSMatrix(int p)
         {
-            DisplayMainMatrix(SAMethod.Tramo, p);
-            DisplayCalendarMatrix(SAMethod.Tramo, p);
+            DisplayMainMatrix(SAMethod.TramoSeats, p);
+            DisplayCalendarMatrix(SAMethod.TramoSeats, p);
             DisplayTRSArmaMatrix(p);
-            DisplayOutliers(SAMethod.Tramo, p);
-            DisplayTestsMatrix(SAMethod.Tramo, p);
+            DisplayOutliers(SAMethod.TramoSeats, p);
+            DisplayTestsMatrix(SAMethod.TramoSeats, p);
         }
 
         /// <summary>
@@ -903,7 +902,7 @@ namespace Demetra
                     if (m_details.TryGetValue(item.Key, out cur))
                     {
                         lvi.Tag = item.Key;
-                        UpdateArma(lvi, SAMethod.Tramo, cur);
+                        UpdateArma(lvi, SAMethod.TramoSeats, cur);
                     }
                     items.Add(lvi);
                 }
@@ -943,7 +942,7 @@ namespace Demetra
         {
             // Pads to 16 + 1 cells for Tramo-Seats and 20 + 1 for X12, even when there is no arima
             // subset.
-            int n = method == SAMethod.Tramo ? ARMA_COL_TS.Length : ARMA_COL_X12.Length;
+            int n = method == SAMethod.TramoSeats ? ARMA_COL_TS.Length : ARMA_COL_X12.Length;
             for (int i = cur.SubItems.Count; i <= n; ++i)
                 cur.SubItems.Add(string.Empty);
 
@@ -955,7 +954,7 @@ namespace Demetra
             // same count, and one seasonal AR and one seasonal MA follow. For Tramo-Seats, regular
             // AR fills columns 1 to 6, regular MA 7 to 12, seasonal AR 13 and 14, seasonal MA 15
             // and 16.
-            int narp = method == SAMethod.Tramo ? 3 : 4;
+            int narp = method == SAMethod.TramoSeats ? 3 : 4;
             int narq = 1;
             for (int i = 0; i < narp; ++i)
             {
@@ -1188,7 +1187,7 @@ namespace Demetra
             if (diagnostics != null)
             {
                 // maxbias, td_peak, seas_peak
-                Information<SADiagnostic> o = diagnostics.Search<SADiagnostic>("Basic checks", "Annual totals");
+                Information<SADiagnostic> o = diagnostics.Search<SADiagnostic>(new[] { "Basic checks", "Annual totals" });
                 // Max bias and the spectral peaks come from the item's diagnostics, not from the
                 // details set.
                 if (o != null)
@@ -1200,7 +1199,7 @@ namespace Demetra
                     cur.SubItems[MAXBIAS].Text = string.Empty;
                 }
 
-                o = diagnostics.Search<SADiagnostic>("Regarima residuals", "Spectral td peaks");
+                o = diagnostics.Search<SADiagnostic>(new[] { "Regarima residuals", "Spectral td peaks" });
                 if (o != null)
                 {
                     cur.SubItems[TD_PEAK].Text = o.Value.Value.ToString("f3", ci);
@@ -1210,7 +1209,7 @@ namespace Demetra
                     cur.SubItems[TD_PEAK].Text = string.Empty;
                 }
 
-                o = diagnostics.Search<SADiagnostic>("Regarima residuals", "Spectral seas peaks");
+                o = diagnostics.Search<SADiagnostic>(new[] { "Regarima residuals", "Spectral seas peaks" });
                 if (o != null)
                 {
                     cur.SubItems[S_PEAK].Text = o.Value.Value.ToString("f3", ci);
@@ -1220,22 +1219,22 @@ namespace Demetra
                     cur.SubItems[S_PEAK].Text = string.Empty;
                 }
 
-                o = diagnostics.Search<SADiagnostic>("Visual spectral analysis", "Spectral td peaks");
+                o = diagnostics.Search<SADiagnostic>(new[] { "Visual spectral analysis", "Spectral td peaks" });
                 if (o != null)
                 {
                     // The visual spectral checks show only a mark: OK when the diagnostic is used,
                     // empty when its quality is Unused.
-                    cur.SubItems[TD_VPEAK].Text = o.Value.Quality == SAQuality.Unused ? string.Empty : OK;
+                    cur.SubItems[TD_VPEAK].Text = o.Value.Quality == SAQuality.Undefined ? string.Empty : OK;
                 }
                 else
                 {
                     cur.SubItems[TD_VPEAK].Text = string.Empty;
                 }
 
-                o = diagnostics.Search<SADiagnostic>("Visual spectral analysis", "Spectral seas peaks");
+                o = diagnostics.Search<SADiagnostic>(new[] { "Visual spectral analysis", "Spectral seas peaks" });
                 if (o != null)
                 {
-                    cur.SubItems[S_VPEAK].Text = o.Value.Quality == SAQuality.Unused ? string.Empty : OK;
+                    cur.SubItems[S_VPEAK].Text = o.Value.Quality == SAQuality.Undefined ? string.Empty : OK;
                 }
                 else
                 {
@@ -1252,13 +1251,13 @@ namespace Demetra
             }
 
             // tramo var stats : seats, irr	
-            if (m == SAMethod.Tramo)
+            if (m == SAMethod.TramoSeats)
             {
                 // Only Tramo-Seats fills the seasonal and irregular variance and the
                 // cross-correlation (columns 11 to 13).
                 if (diagnostics != null)
                 {
-                    Information<SADiagnostic> o = diagnostics.Search<SADiagnostic>("Seats", "Seas variance");
+                    Information<SADiagnostic> o = diagnostics.Search<SADiagnostic>(new[] { "Seats", "Seas variance" });
                     if (o != null)
                     {
                         cur.SubItems[S_VAR].Text = o.Value.Value.ToString("f3");
@@ -1268,7 +1267,7 @@ namespace Demetra
                         cur.SubItems[S_VAR].Text = string.Empty;
                     }
 
-                    o = diagnostics.Search<SADiagnostic>("Seats", "Irregular variance");
+                    o = diagnostics.Search<SADiagnostic>(new[] { "Seats", "Irregular variance" });
                     if (o != null)
                     {
                         cur.SubItems[I_VAR].Text = o.Value.Value.ToString("f3");
@@ -1278,7 +1277,7 @@ namespace Demetra
                         cur.SubItems[I_VAR].Text = string.Empty;
                     }
 
-                    o = diagnostics.Search<SADiagnostic>("Seats", "Seas/irr cross-correlation");
+                    o = diagnostics.Search<SADiagnostic>(new[] { "Seats", "Seas/irr cross-correlation" });
                     if (o != null)
                     {
                         cur.SubItems[SI_CORR].Text = o.Value.Value.ToString("f3");

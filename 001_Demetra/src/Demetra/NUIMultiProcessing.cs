@@ -4,12 +4,9 @@ using System.Text;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using TSSAdvancedUI.Windows;
 using CylaTec.SeasonalAdjustment;
-using CylaTec.SeasonalAdjustment.SAP;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using Nevron.UI.WinForm.Controls;
-using Nevron.UI.WinForm.Windows;
 using Nevron.UI.WinForm.Docking;
 using Nevron.GraphicsCore;
 using TSSAdvancedUI;
@@ -154,7 +151,7 @@ namespace Demetra {
                 m_rparams = new NCommand();
                     m_rparams.Properties.Text = "&Parameters";
                     m_rparams.Click +=delegate(object sender,CommandEventArgs e) {
-                         Refresh(EstimationPolicyType.LastParameters);
+                         Refresh(EstimationPolicyType.FreeParameters);
                     };
                 m_rloutliers = new NCommand();
                     m_rloutliers.Properties.Text = "&Last outliers (+params)";
@@ -164,17 +161,17 @@ namespace Demetra {
                 m_routliers = new NCommand();
                     m_routliers.Properties.Text = "All &outliers (+params)";
                     m_routliers.Click +=delegate(object sender,CommandEventArgs e) {
-                        Refresh(EstimationPolicyType.FreeOutliers);
+                        Refresh(EstimationPolicyType.Outliers);
                     };
                 m_rarima = new NCommand();
                     m_rarima.Properties.Text = "&Arima and outliers (+params)";
                     m_rarima.Click +=delegate(object sender,CommandEventArgs e) {
-                        Refresh(EstimationPolicyType.FixedAutoRegressive);
+                        Refresh(EstimationPolicyType.Outliers_StochasticComponent);
                     };
                 m_rconcurrent = new NCommand();
                     m_rconcurrent.Properties.Text = "&Concurrent adjustment";
                     m_rconcurrent.Click +=delegate(object sender,CommandEventArgs e) {
-                        Refresh(EstimationPolicyType.Concurrent);
+                        Refresh(EstimationPolicyType.Complete);
                     };
                 m_rpartialconcurrent = new NCommand();
                     m_rpartialconcurrent.Properties.Text = "&Partial concurrent adjustment";
@@ -182,7 +179,7 @@ namespace Demetra {
                         // Partial concurrent adjustment refreshes with the same policy as full
                         // concurrent adjustment; the finer choices are the sub-commands added
                         // below.
-                        Refresh(EstimationPolicyType.Concurrent);
+                        Refresh(EstimationPolicyType.Complete);
                     };
                     // These four sub-commands hang under the partial concurrent entry rather than
                     // directly under Refresh.
@@ -193,7 +190,7 @@ namespace Demetra {
                 m_rcurrent = new NCommand();
                     m_rcurrent.Properties.Text = "Current &adjustment (partial)";
                     m_rcurrent.Click +=delegate(object sender,CommandEventArgs e) {
-                        Refresh(EstimationPolicyType.NextPartialConcurrent);
+                        Refresh(EstimationPolicyType.UseForecasts);
                     };
                 m_ureports = new NCommand();
                     m_ureports.Properties.Text = "&Update reports";

@@ -11,7 +11,6 @@ using NPrileRix;
 using Nevron.Chart;
 using Nevron.Chart.WinForm;
 using Nevron.GraphicsCore;
-using Nevron.Presentation.WinForm;
 using Nevron.UI.WinForm.Controls;
 using Nevron.Dom;
 
@@ -54,13 +53,13 @@ namespace LORVOTRA
 
             switch (ts.HasData)
             {
-                case CylaTec.TimeSeries.SimpleTS.Series.TSStatus.DataNotLoaded:
+                case CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Undefined:
                     // A loading header is shown first and the query is then started; the view
                     // expects RedrawTS to run again with the loaded data.
                     SetData("LOADING " + m_tsDataFormatter.Header(ts), 0, null);
                     ts.Query(CylaTec.TimeSeries.SimpleTS.Series.TSInformationType.Data);
                     break;
-                case CylaTec.TimeSeries.SimpleTS.Series.TSStatus.DataLoaded:
+                case CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Valid:
                     SetData(m_tsDataFormatter.Header(ts), ts.TSData.Frequency, ts.TSData.Values);
                     break;
             }

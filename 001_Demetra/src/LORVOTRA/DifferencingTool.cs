@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using PrileRix;
 using CylaTec;
 using CylaTec.Data;
-using CylaTec.ModelBuilding;
-using CylaTec.SeriesDecomposition;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using Nevron.UI.WinForm.Controls;
@@ -42,7 +40,7 @@ namespace LORVOTRA
                     Reset();
                     return;
                 }
-                if (ts.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.NoData)
+                if (ts.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Undefined)
                     ts.Load(CylaTec.TimeSeries.SimpleTS.Series.TSInformationType.Data);
                 TSData data = ts.TSData;
                 if (data == null)

@@ -46,13 +46,13 @@ namespace LORVOTRA
 
 			switch(ts.HasData)
 			{
-				case TSData.TSStatus.DataLoading:
+				case TSData.TSStatus.Undefined:
 					// The header is shown with no data while loading; Query asks for the data, and
 					// a later redraw with DataOK fills the chart.
 					SetData("LOADING " + m_tsDataFormatter.Header(ts),0,null);
 					ts.Query(TSData.TSInformationType.Data);
                     break;
-				case TSData.TSStatus.DataOK:
+				case TSData.TSStatus.Valid:
 					SetData(m_tsDataFormatter.Header(ts),ts.TSData.Frequency,ts.TSData.Values);
                     break;
 			}
@@ -163,7 +163,7 @@ namespace LORVOTRA
 
 					// Upper 0.5% point of a chi-square with 2 degrees of freedom, drawn as a fixed
 					// horizontal line; it does not depend on the data.
-					double limit =  chi2.ProbabilityInverse(0.005,CylaTec.DStats.ProbabilityType.UpperTail);
+					double limit =  chi2.ProbabilityInverse(0.005,CylaTec.DStats.ProbabilityType.Upper);
 					SetAxisConstLines( limit);
 				}
 			}

@@ -15,10 +15,8 @@ using Nevron.UI;
 using CylaTec;
 using CylaTec.Data;
 using CylaTec.Fmt;
-using CylaTec.GeneralStat;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.TimeSeries.SimpleTS.Domain;
 using PrileRix;
 
 namespace NPrileRix {
@@ -292,7 +290,7 @@ namespace NPrileRix {
 			s.BorderStyle.Color = Color.FromArgb(255, s.BorderStyle.Color);
 			s.BorderStyle.Width = new NLength(1);
 			switch (ts.HasData) {
-				case TSStatus.Loaded:
+				case TSStatus.Valid:
 					TSData data = ts.TSData;
 					for (int i = 0; i < data.Domain.Length; ++i) {
 						// Non-finite values are skipped, so the line bridges the gaps. The

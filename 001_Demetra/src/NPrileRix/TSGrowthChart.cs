@@ -9,7 +9,6 @@ using System.ComponentModel;
 using CylaTec;
 using CylaTec.Data;
 using CylaTec.TimeSeries;
-using CylaTec.TimeSeries.SimpleTS.Core;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.Fmt;
@@ -324,6 +323,9 @@ namespace NPrileRix
             }
         }
 
+        public void ShowAll() { // ITSChart method, as in TSChart
+        }
+
         /// <summary>
         /// Visible the legend.
         /// </summary>
@@ -491,10 +493,10 @@ namespace NPrileRix
             var selector = new TSPeriodSelector();
             // Only series with loaded data decide the window. If none are loaded, the selector is
             // left at its default and selects everything.
-            if (col.Any(o => o.HasData == TSStatus.Ok))
+            if (col.Any(o => o.HasData == TSStatus.Valid))
             {
                 TSTable tbl = new TSTable();
-                foreach (TS ts in col.Where(o => o.HasData == TSStatus.Ok))
+                foreach (TS ts in col.Where(o => o.HasData == TSStatus.Valid))
                 {
                     // Leading and trailing missing values are removed so that a series padded with
                     // missing values does not push the last period later.
@@ -504,7 +506,7 @@ namespace NPrileRix
                 // Example: last period in 2023 with lastYears = 4 gives a start of 2019-01-01, so
                 // up to five calendar years are shown.
                 int year = tbl.Domain.LastPeriod.Year - lastYears;
-                selector.From(new Day(year, Month.January, 0));
+                selector.From(new CylaTec.TimeSeries.Day(year, Month.January, 0));
             }
             return selector;
         }
@@ -565,19 +567,19 @@ namespace NPrileRix
 
                 switch (ts.HasData)
                 {
-                    case TSStatus.Ok:
+                    case TSStatus.Valid:
                         TSData data = ComputeGrowthData(ts.TSData, m_kind, effectiveSelector);
                         TSPeriod start = data.Start;
                         // For an index-based selector, the start period is moved to the selector's
                         // first index, and points before it are skipped below.
-                        if (effectiveSelector.Type == TSPeriodSelectionType.IndexBased)
+                        if (effectiveSelector.Type == TSPeriodSelectionType.From)
                             start.Set(effectiveSelector.D0);
                         // The difference is clamped at zero so a start later than the data never
                         // gives a negative index. Non-finite growth values, such as those from a
                         // zero base period, are skipped, so a bar series can have gaps.
                         for (int i = Math.Max(0, data.Start - start); i < data.Domain.Length; i++)
                         {
-                            if (data[i].IsFinite())
+                            if (!double.IsNaN(data[i]) && !double.IsInfinity(data[i]))
                             {
                                 serie.XValues.Add(data.Domain[i].Middle);
                                 serie.Values.Add(data[i]);
@@ -588,7 +590,7 @@ namespace NPrileRix
                         break;
                     // A series that is not loaded gets an empty bar series and a legend item now.
                     // The query is expected to trigger a redraw once the data arrives.
-                    case TSStatus.NotLoaded:
+                    case TSStatus.Undefined:
                         ts.Query(TSInformationType.Data);
                         break;
 

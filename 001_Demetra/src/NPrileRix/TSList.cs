@@ -375,7 +375,7 @@ namespace NPrileRix
 
         private void nList_SelectedIndexChanged(object sender, EventArgs e)
         {
-            FireChanged(TSEvent.Selected);
+            FireChanged(TSEvent.Selection);
         }
         #endregion
 
@@ -407,8 +407,8 @@ namespace NPrileRix
             item = nList.Items.Add(item);
             // Series with no data yet are asked for their name only, so the list can draw without
             // loading full data.
-            if (ts.HasData == TSStatus.EmptyQuery)
-                ts.Query(TSInformationType.Name);
+            if (ts.HasData == TSStatus.Undefined)
+                ts.Query(TSInformationType.Definition);
         }
 
         private void Add()
@@ -427,8 +427,8 @@ namespace NPrileRix
                 {
                     item.SubItems.Add(new ListViewItem.ListViewSubItem());
                 }
-                if (ts.HasData == TSStatus.EmptyQuery)
-                    ts.Query(TSInformationType.Name);
+                if (ts.HasData == TSStatus.Undefined)
+                    ts.Query(TSInformationType.Definition);
                 items[k++] = item;
             }            
             nList.Items.AddRange(items);            
@@ -667,7 +667,7 @@ namespace NPrileRix
                 TSCollection uc = TSFactory.Instance.CreateTSCollection();
                 uc.Append(m_collection);
                 m_collection = uc;
-                FireChanged(TSEvent.DataChanged);
+                FireChanged(TSEvent.Content);
             }            
         }
 

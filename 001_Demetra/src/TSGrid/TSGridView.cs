@@ -34,6 +34,15 @@ namespace TSGrid
 		private Color _hoverColor;
 
 		/// <summary>
+		/// Builds the inner adaptive grid, then its context menu (init).
+		/// </summary>
+		public TSGridView()
+		{
+			InitializeComponent();
+			init();
+		}
+
+		/// <summary>
 		/// The designer container is disposed only on an explicit Dispose, not from the finalizer.
 		/// </summary>
 		protected override void Dispose( bool disposing )
@@ -75,7 +84,7 @@ namespace TSGrid
 			this._adaptiveTSGrid.TabIndex = 0;
 			this._adaptiveTSGrid.TabStop = true;
 			this._adaptiveTSGrid.ToolTipText = "";
-			this._adaptiveTSGrid.UpdateMode = PrileRix.TSUpdateMode.AppendNewData;
+			this._adaptiveTSGrid.UpdateMode = PrileRix.TSUpdateMode.Append;
 			// 
 			// TSGridView
 			// 
@@ -161,7 +170,7 @@ namespace TSGrid
 
 		private void Selection_SelectionChanged(object sender, SourceGrid.RangeRegionChangedEventArgs e)
 		{
-			FireChanged(TSEvent.Change);
+			FireChanged(TSEvent.Selection);
 		}
 
 		#region ContextMenu
@@ -419,7 +428,7 @@ namespace TSGrid
 			// arrives later is expected to trigger another redraw.
 			this.Grid.RedrawAll();
 
-			if (ts.HasData == TSStatus.None)
+			if (ts.HasData == TSStatus.Undefined)
 			{
                 ts.Query(TSInformationType.Data);
 			}
@@ -449,7 +458,7 @@ namespace TSGrid
             // not fetched again.
             foreach (TS serie in this.TSCollection)
             {
-				if (serie.HasData == TSStatus.None)
+				if (serie.HasData == TSStatus.Undefined)
 				{
                     serie.Query(TSInformationType.Data);
 				}
@@ -516,11 +525,11 @@ namespace TSGrid
 		[DefaultValue(RenderingStyle.Dull)]
 		public RenderingStyle RenderStyle
 		{
-			// Read-only here. The style can be changed only on the grid itself.
 			get
 			{
 				return Grid.RenderStyle;
 			}
+			set { Grid.RenderStyle = value; }
 		}
 
 		#endregion
@@ -582,7 +591,7 @@ namespace TSGrid
 
 		[Category("TSGridView")]
 		[Description("Defines how the grid will handle added data.")]
-		[DefaultValue(TSUpdateMode.AppendNewData)]
+		[DefaultValue(TSUpdateMode.Append)]
 		public override TSUpdateMode UpdateMode
 		{
 			get

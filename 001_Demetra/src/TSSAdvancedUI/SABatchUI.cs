@@ -19,6 +19,7 @@ using X12 = CylaTec.SeasonalAdjustment.X12;
 
 namespace TSSAdvancedUI
 {
+#if false // declared in SAItemChangedEvent.cs, SABatchEvent.cs and SABatchOperation.cs, which the handlers fit
     public delegate bool SAItemChangedEvent(SAItem item, SAItem oldItem);
     public delegate void SABatchEvent(SABatchOperation op);
 
@@ -37,6 +38,7 @@ namespace TSSAdvancedUI
         Refresh = 0x40
     }
 
+#endif
     public partial class SABatchUI : UserControl
     {
         /// <summary>
@@ -517,7 +519,7 @@ namespace TSSAdvancedUI
 			this.tsChart.TabIndex = 9;
 			this.tsChart.ToolWindowLayout = false;
 			this.tsChart.TSToolTip = PrileRix.TSToolTipType.None;
-			this.tsChart.UpdateMode = PrileRix.TSUpdateMode.AppendFirst;
+			this.tsChart.UpdateMode = PrileRix.TSUpdateMode.Append;
             // 
             // SABatchUI
             // 
@@ -823,9 +825,9 @@ namespace TSSAdvancedUI
             lvs = lv.SubItems[ESTIMATION];
             if (item.EstimationSpecification == null)
                 lvs.Text = "";
-            else if (item.EstimationPolicy == EstimationPolicyType.Current)
+            else if (item.EstimationPolicy == EstimationPolicyType.UseForecasts)
                 lvs.Text = "Current";
-            else if (item.EstimationPolicy == EstimationPolicyType.Concurrent)
+            else if (item.EstimationPolicy == EstimationPolicyType.Complete)
                 lvs.Text = "Concurrent";
             else
                 lvs.Text = item.EstimationPolicy.ToString();
@@ -836,7 +838,7 @@ namespace TSSAdvancedUI
 
             switch (status)
             {
-                case SAItemStatus.New:
+                case SAItemStatus.Unprocessed:
                     c = Color.Gray;
                     break;
                 case SAItemStatus.Valid:
@@ -858,7 +860,7 @@ namespace TSSAdvancedUI
                 lvs.Text = item.Priority.ToString();
 
             // diagnostics
-            if (status == SAItemStatus.New)
+            if (status == SAItemStatus.Unprocessed)
             {
                 lvs = lv.SubItems[QUALITY];
                 lvs.BackColor = rsltList.BackColor;
@@ -891,7 +893,7 @@ namespace TSSAdvancedUI
                         back = Color.LightGray;
                         fore = Color.White;
                         break;
-                    case SAQuality.Default:
+                    case SAQuality.Undefined:
                         back = Color.Black;
                         fore = Color.White;
                         break;
@@ -2119,7 +2121,7 @@ namespace TSSAdvancedUI
 
             // The returned list is index-aligned with items. Update relies on that alignment to
             // swap each row in place.
-            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Concurrent);
+            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Complete);
             this.Update(items, newitems);
             if (m_autoRun)
                 this.RunSelection(newitems);
@@ -2143,7 +2145,7 @@ namespace TSSAdvancedUI
             if (MessageBox.Show("Are you sure you want to refresh the data?", "Demetra+", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                 return;
 
-            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.FreeOutliers);
+            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Outliers);
             this.Update(items, newitems);
             if (m_autoRun)
                 this.RunSelection(newitems);
@@ -2155,7 +2157,7 @@ namespace TSSAdvancedUI
             if (MessageBox.Show("Are you sure you want to refresh the data?", "Demetra+", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                 return;
 
-            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.FreeArima);
+            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Outliers_StochasticComponent);
             this.Update(items, newitems);
             if (m_autoRun)
                 this.RunSelection(newitems);
@@ -2370,7 +2372,7 @@ namespace TSSAdvancedUI
             IList<SAItem> items = this.Selection;
             if (MessageBox.Show("Are you sure you want to refresh the data?", "Demetra+", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                 return;
-            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.Current);
+            IList<SAItem> newitems = m_processing.Refresh(items, EstimationPolicyType.UseForecasts);
             this.Update(items, newitems);
             if (m_autoRun)
                 this.RunSelection(newitems);

@@ -9,7 +9,6 @@ using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.TimeSeries.SimpleTS.Data;
-using CylaTec.TimeSeries.SimpleTS.TSRO;
 
 namespace TSSAdvancedUI {
   using NPrileRix;
@@ -109,8 +108,8 @@ namespace TSSAdvancedUI {
 
       tsChart.TSCollection.Append(tss);
 
-      TSData irreg = m_document.Results.Series(SAComponentType.Irregular);
-      TSData sf = m_document.Results.Series(SAComponentType.SeasonalFactors);
+      TSData irreg = m_document.Results.Series(SAComponentType.I);
+      TSData sf = m_document.Results.Series(SAComponentType.S);
       // Display the seasonal-irregular results.
       siView.SetSIData(sf, irreg);
     }

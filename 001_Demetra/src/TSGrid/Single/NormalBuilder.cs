@@ -29,9 +29,9 @@ namespace TSGrid.Single
 			grid.Rows.InsertRange(0, serie.TSData.LastPeriod.Year - serie.TSData.Start.Year + 2);
 			grid.FixedColumns = 1;
 			grid.FixedRows = 1;
-			grid[0, 0] = new Header();
+			grid[0, 0] = new SourceGrid.Cells.Header();
 			grid[0, 0].AddController(TSGrid.Controller.DragDropController.Instance);
-			if (grid.Chronology == EChronology.Seasonal)
+			if (grid.Chronology == Chronology.Ascending)
 			{
 				for (int n = grid.FixedColumns; n < grid.ColumnsCount; n++)
 				{
@@ -69,8 +69,8 @@ namespace TSGrid.Single
 
 		private void fillGrid(AbstractTSGrid grid, TS serie)
 		{
-			List<List<Cell>> c = createCells(grid, serie);
-			if (grid.Chronology == EChronology.Seasonal)
+			List<List<SourceGrid.Cells.Cell>> c = createCells(grid, serie);
+			if (grid.Chronology == Chronology.Ascending)
 			{
 				for (int i = grid.FixedRows; i < grid.RowsCount; i++)
 					for (int j = grid.FixedColumns; j < grid.ColumnsCount; j++)
@@ -84,9 +84,9 @@ namespace TSGrid.Single
 			}
 		}
 
-		private List<List<Cell>> createCells(AbstractTSGrid grid, TS serie)
+		private List<List<SourceGrid.Cells.Cell>> createCells(AbstractTSGrid grid, TS serie)
 		{
-			List<List<Cell>> l = new List<List<Cell>>();
+			List<List<SourceGrid.Cells.Cell>> l = new List<List<SourceGrid.Cells.Cell>>();
 			// Starting at minus the first period's position leaves empty cells before the series
 			// starts in its first year; for example a monthly series starting in March starts at
 			// -2, so January and February are blank.
@@ -95,16 +95,16 @@ namespace TSGrid.Single
 			t.Insert(0,serie.TSData);
 			for (int i = grid.FixedRows; i < grid.RowsCount; i++)
 			{
-				List<Cell> r=new List<Cell>();
+				List<SourceGrid.Cells.Cell> r=new List<SourceGrid.Cells.Cell>();
 				for (int j = grid.FixedColumns; j < grid.ColumnsCount; j++)
 				{
-					Cell cell=null;
+					SourceGrid.Cells.Cell cell=null;
 					// Cells before the start, after the end or holding data that is not valid stay
 					// empty.
 					if (position < 0 || position >= t.Domain.Length)
-						cell = new Cell();
+						cell = new SourceGrid.Cells.Cell();
 					else
-						cell = t.DataInfo(position, 0) == TableInfo.ValidData ? new Cell(t.Data(position, 0)) : new Cell();
+						cell = t.DataInfo(position, 0) == TableInfo.Valid ? new SourceGrid.Cells.Cell(t.Data(position, 0)) : new SourceGrid.Cells.Cell();
 					cell.View = grid.CellRenderer;
 					cell.AddController(TSGrid.Controller.TSGridCellController.Instance);
 					r.Add(cell);
@@ -122,7 +122,7 @@ namespace TSGrid.Single
 			grid.Clear();
 			// Only the first series of the collection is shown, and only when its data is user
 			// defined; otherwise the grid is only cleared.
-			if (collection.Count > 0 && collection[0].HasData == TSStatus.UseDefinedData)
+			if (collection.Count > 0 && collection[0].HasData == TSStatus.Valid)
 			{
 				makeHeaders(grid, collection[0]);
 				fillGrid(grid, collection[0]);
