@@ -254,16 +254,24 @@ namespace Tests.Providers
                 "</map></restretto>"));
             RESTfulWSProvider p = RESTfulWSProvider.Instance;
             p.Add(uri);
-            Restretto.Map map = p.GetMaps(uri).Single();
-            Assert.Equal("Main", map.Label);
-            Assert.Equal("Sub", map.Childs.Single().Label);
+            try
+            {
+                Restretto.Map map = p.GetMaps(uri).Single();
+                Assert.Equal("Main", map.Label);
+                Assert.Equal("Sub", map.Childs.Single().Label);
 
-            TSCollection c = TSFactory.Instance.CreateTSCollection(p.ToMoniker(uri, map), TSInformationType.All);
-            Assert.Equal(new[] { "First", "Second" }, c.Select(o => o.Moniker.Name));
-            AssertSeries(c[0].TSData, 12, 2000, 0, 1, 2, 3);
-            Assert.Equal("EUR", c[0].MetaData.Get("UNIT"));
-            TS t2 = TSFactory.Instance.CreateTS(new TSMoniker(p.Source, c[1].Moniker.Id), TSInformationType.Data);
-            AssertSeries(t2.TSData, 4, 2000, 1, 9, 10);
+                TSCollection c = TSFactory.Instance.CreateTSCollection(p.ToMoniker(uri, map), TSInformationType.All);
+                Assert.Equal(new[] { "First", "Second" }, c.Select(o => o.Moniker.Name));
+                AssertSeries(c[0].TSData, 12, 2000, 0, 1, 2, 3);
+                Assert.Equal("EUR", c[0].MetaData.Get("UNIT"));
+                TS t2 = TSFactory.Instance.CreateTS(new TSMoniker(p.Source, c[1].Moniker.Id), TSInformationType.Data);
+                AssertSeries(t2.TSData, 4, 2000, 1, 9, 10);
+            }
+            finally
+            {
+                // the provider is shared by the whole process (the desktop program's browser lists it)
+                p.Remove(uri);
+            }
         }
 
         [Fact]
