@@ -92,8 +92,8 @@ namespace TSTools
             this.tsInput.Size = new System.Drawing.Size(268, 155);
             this.tsInput.TabIndex = 0;
             this.tsInput.ToolWindowLayout = false;
-            this.tsInput.TSToolTip = PrileRix.TSToolTipType.TimeSeries;
-            this.tsInput.UpdateMode = PrileRix.TSUpdateMode.INTERVAL;
+            this.tsInput.TSToolTip = PrileRix.TSToolTipType.SmallChart;
+            this.tsInput.UpdateMode = PrileRix.TSUpdateMode.Replace;
             this.tsInput.Changed += new PrileRix.TSControlEvent(this.tsInput_Changed);
             // 
             // tsDel
@@ -114,8 +114,8 @@ namespace TSTools
             this.tsDel.Size = new System.Drawing.Size(268, 80);
             this.tsDel.TabIndex = 0;
             this.tsDel.ToolWindowLayout = false;
-            this.tsDel.TSToolTip = PrileRix.TSToolTipType.TimeSeries;
-            this.tsDel.UpdateMode = PrileRix.TSUpdateMode.ALWAYS;
+            this.tsDel.TSToolTip = PrileRix.TSToolTipType.SmallChart;
+            this.tsDel.UpdateMode = PrileRix.TSUpdateMode.Append;
             // 
             // algProperties
             // 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using NPrileRix;
 using CylaTec;
 using PrileRix;
-using PrileRix.SeriesCollection;
 using CylaTec.Benchmarking;
 using CylaTec.Benchmarking.Cholette;
 using CylaTec.SeasonalAdjustment;
@@ -24,9 +23,9 @@ namespace TSTools
 
 		private void tsInput_Changed(TSEvent ev, object sender)
 		{
-			// Status and pending notifications are skipped so that they do not start a
+			// Selection and display notifications are skipped so that they do not start a
 			// recalculation.
-			if (ev != TSEvent.CALCULATION_STATUS && ev != TSEvent.CALCULATION_PENDING)
+			if (ev != TSEvent.Display && ev != TSEvent.Selection)
 				calc();
 		}
 
@@ -96,7 +95,7 @@ namespace TSTools
 				if (tsInput.TSCollection.Count == 0)
 					return;
 				TS t = tsInput.TSCollection[0];
-				if (t.HasData == TSStatus.DataNotLoaded)
+				if (t.HasData == TSStatus.Undefined)
 					t.Load(TSInformationType.Data);
 				ISASpecification spec = Utilities.CreateSpec(m_props.SeasonalAdjustmentMethod, m_props.Specification, false);
 
@@ -144,7 +143,7 @@ namespace TSTools
 
 			// Benchmarks are the raw series' annual averages; for example, twelve monthly values
 			// averaging 100 give one yearly benchmark of 100.
-			TSData bsa = ben.Process(sa, s.ChangeFrequency(1, TSAggregationType.Aggregation_Average, true));
+			TSData bsa = ben.Process(sa, s.ChangeFrequency(1, TSAggregationType.Average, true));
 			return bsa;
 		}
 

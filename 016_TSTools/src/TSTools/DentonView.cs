@@ -29,8 +29,8 @@ namespace TSTools
     }
     private void tsInput_Changed(PrileRix.TSEvent ev, object sender)
     {
-      // Only events other than CurrentChanged and TSDataChanged trigger a recalculation.
-      if (ev != PrileRix.TSEvent.CurrentChanged && ev != PrileRix.TSEvent.TSDataChanged)
+      // Only events other than selection and content changes trigger a recalculation.
+      if (ev != PrileRix.TSEvent.Selection && ev != PrileRix.TSEvent.Content)
         calc();
     }
 
@@ -52,8 +52,8 @@ namespace TSTools
 
         CylaTec.TimeSeries.SimpleTS.Series.TS ts = tsInput.TSCollection[0];
 
-        if (ts.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.DataNotLoaded)
-          ts.Load(CylaTec.TimeSeries.SimpleTS.Series.TSInformationType.Both);
+        if (ts.HasData == CylaTec.TimeSeries.SimpleTS.Series.TSStatus.Undefined)
+          ts.Load(CylaTec.TimeSeries.SimpleTS.Series.TSInformationType.All);
 
         CylaTec.SeasonalAdjustment.ISASpecification spec = Utilities.CreateSpec(m_props.SeasonalAdjustmentMethod, m_props.Specification, false);
         CylaTec.SeasonalAdjustment.ISeasonalAdjustment sa = CylaTec.SeasonalAdjustment.SAProcessing.SAManager.Instance.Process(ts.TSData, null, spec);

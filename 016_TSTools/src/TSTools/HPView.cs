@@ -5,7 +5,6 @@ using System.ComponentModel;
 using NPrileRix;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using CylaTec.TimeSeries.SimpleTS.Analysis;
-using CylaTec.X12;
 
 namespace TSTools
 {
@@ -34,8 +33,8 @@ namespace TSTools
 
         private void tsInput_Changed(PrileRix.TSEvent ev, object sender)
         {
-            // Recalculate on every change event except TSABRUPT and TSBEGIN.
-            if (ev != PrileRix.TSEvent.TSABRUPT && ev != PrileRix.TSEvent.TSBEGIN)
+            // Recalculate on every change event except selection and display changes.
+            if (ev != PrileRix.TSEvent.Selection && ev != PrileRix.TSEvent.Display)
                 calc();
         }
 
@@ -68,7 +67,7 @@ namespace TSTools
                 TS input = tsInput.TSCollection[0];
 
                 // Ensure the data is available
-                if (input.HasData == TSStatus.NONE)
+                if (input.HasData == TSStatus.Undefined)
                     input.Load(TSInformationType.Data);
 
                 HodrickPrescott p = new HodrickPrescott();

@@ -9,19 +9,13 @@ using NPrileRix;
 
 using CylaTec;
 using CylaTec.Data;
-using CylaTec.Maths.LinAlgebra;
 using CylaTec.Stats;
-using CylaTec.Stats.Estimators;
-using CylaTec.MathFunction.Optimization;
-using CylaTec.MathFunction.RealFunctions;
 using CylaTec.Maths.RealFunctions;
 using PrileRix;
 
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
 using CylaTec.TimeSeries.SimpleTS.Series;
-using CylaTec.TimeSeries.Operators;
-using CylaTec.TimeSeries.TramoSeats;
 using CylaTec.RTFDocuments.Implementation;
 using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.SAProcessing;
@@ -674,7 +668,7 @@ namespace TSTools {
           aggs = aggs.ChangeFrequency(afreq, Utilities.Convert(m_props.AggregationType), true);
         }
 
-        TemporalDisaggregation.Litterman est = new TemporalDisaggregation.Litterman();
+        Litterman est = new Litterman();
         est.Const = m_props.Const;
         est.Trend= m_props.Trend;
         est.UseML = m_props.UseML;
@@ -703,7 +697,7 @@ namespace TSTools {
           if(m_props.PreAdjust && spec!=null) {
             ISeasonalAdjustment sa = SAManager.Instance.Process(reg, null, spec);
             if(sa != null) {
-              reg = sa.Series(SAComponentType.Final);
+              reg = sa.Series(SAComponentType.SA);
             }
           }
 
@@ -751,7 +745,7 @@ namespace TSTools {
         if(!m_props.PreAdjust && spec!=null) {
           ISeasonalAdjustment sa = SAManager.Instance.Process(dis, null, spec);
           if(sa != null) {
-            TSData final = sa.Series(SAComponentType.Final);
+            TSData final = sa.Series(SAComponentType.SA);
             if(final!=null) {
               TS resFinal = TSFactory.Instance.CreateTS();
               resFinal.Set(final);
@@ -770,7 +764,7 @@ namespace TSTools {
       }
     }
 
-    void display(TemporalDisaggregation.Litterman litterman) {
+    void display(Litterman litterman) {
       LittermanDocument doc = new LittermanDocument(litterman);
       StringWriter sw = new StringWriter();
       doc.Document.Write(sw);

@@ -20,10 +20,11 @@ namespace TSTools
             BasicConfigurator.Configure();
 
             TSToolsConfig dc = TSToolsConfig.FromDir(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddIns"));
-            // A provider that can't be created is logged by Register and skipped.
+            // Register loads the provider's assembly by path (without ".dll"), here beside the
+            // program; a provider that can't be created is logged and skipped.
             foreach (var assembly in dc.Providers)
                 foreach (string type in assembly)
-                    TSFactory.Instance.Register(assembly.Key, type);
+                    TSFactory.Instance.Register(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, assembly.Key), type);
 
             TSTools frm = new TSTools();
             frm.m_DemetraConfig = dc;

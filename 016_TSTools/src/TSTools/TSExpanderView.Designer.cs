@@ -85,8 +85,8 @@ namespace TSTools
             this.tsInput.Size = new System.Drawing.Size(220, 242);
             this.tsInput.TabIndex = 1;
             this.tsInput.ToolWindowLayout = false;
-            this.tsInput.TSToolTip = PrileRix.TSToolTipType.Value;
-            this.tsInput.UpdateMode = PrileRix.TSUpdateMode.MULTIPLE;
+            this.tsInput.TSToolTip = PrileRix.TSToolTipType.LastObs;
+            this.tsInput.UpdateMode = PrileRix.TSUpdateMode.Replace;
             this.tsInput.Changed += new PrileRix.TSControlEvent(this.tsInput_Changed);
             // 
             // TSExpanderView

@@ -43,7 +43,7 @@ namespace TSTools
                 Sum, Average, Last, First
             }
 
-            [DisplayName("Model"), DefaultValue(CylaTec.Benchmarking.TemporalDisaggregation.Model.Denton)]
+            [DisplayName("Model"), DefaultValue(CylaTec.Benchmarking.TemporalDisaggregation.Model.I1)]
             public CylaTec.Benchmarking.TemporalDisaggregation.Model Model
             {
                 get { return m_model; }
@@ -124,7 +124,7 @@ namespace TSTools
             /// as changed.
             /// </summary>
             private CylaTec.Benchmarking.TemporalDisaggregation.Model m_model =
-                CylaTec.Benchmarking.TemporalDisaggregation.Model.Denton;
+                CylaTec.Benchmarking.TemporalDisaggregation.Model.I1;
             private Aggregation m_agg = Aggregation.Average;
             private AFreq m_afreq = AFreq.Year;
             private NFreq m_nfreq = NFreq.Quarter;
@@ -139,8 +139,8 @@ namespace TSTools
 
         private void tsInput_Changed(PrileRix.TSEvent ev, object sender)
         {
-            // Additions and removals don't trigger a run; other chart changes do.
-            if (ev != PrileRix.TSEvent.ADD && ev != PrileRix.TSEvent.REMOVE)
+            // Selection and display changes don't trigger a run; other chart changes do.
+            if (ev != PrileRix.TSEvent.Selection && ev != PrileRix.TSEvent.Display)
                 calc();
         }
 

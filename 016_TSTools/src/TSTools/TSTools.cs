@@ -5,7 +5,6 @@ using PrileRix;
 using Nevron.UI;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
-using Nevron.System;
 
 namespace TSTools
 {

@@ -10,10 +10,8 @@ namespace TSTools
 {
     using TSProviders;
     using CylaTec.Fmt;
-    using CylaTec.TimeSeries.Repository;
     using CylaTec.TimeSeries.SimpleTS.Series;
     using PrileRix;
-    using PrileRix.ReadOnlyData;
 
     class TSToolsConfig
     {

@@ -12,6 +12,9 @@ using Specification = CylaTec.SeasonalAdjustment.ISASpecification;
 
 namespace TSTools
 {
+    using TramoSeats = CylaTec.SeasonalAdjustment.TramoSeats;
+    using X12 = CylaTec.SeasonalAdjustment.X12;
+
     class Utilities
     {
         /// <summary>
@@ -27,22 +30,22 @@ namespace TSTools
                 case Aggregation.Last:
                     return TSAggregationType.Last;
                 default:
-                    return TSAggregationType.Total;
+                    return TSAggregationType.Sum;
             }
         }
 
         /// <summary>
-        /// Anything that is not one of the two AKF options falls back to Fixed.
+        /// Anything that is not one of the two AKF options falls back to DKF.
         /// </summary>
         internal static SsfOption Convert(SsfDiffuseInitialization init) 
         {
             switch(init) {
                 case SsfDiffuseInitialization.DiffuseAKF:
-                    return SsfOption.DiffuseAKF;
+                    return SsfOption.AKF_Diffuse;
                 case SsfDiffuseInitialization.FixedAKF:
-                    return SsfOption.FixedAKF;
+                    return SsfOption.AKF_Fixed;
                 default:
-                    return SsfOption.Fixed;
+                    return SsfOption.DKF;
             }
         }
 
@@ -85,8 +88,8 @@ namespace TSTools
                             // The default types are cleared first, so only the two added here
                             // remain.
                             tss.Outlier.ClearTypes();
-                            tss.Outlier.Add(OutlierType.AdditiveOutlier);
-                            tss.Outlier.Add(OutlierType.TransitoryChange);
+                            tss.Outlier.Add(OutlierType.AO);
+                            tss.Outlier.Add(OutlierType.TC);
                         }
                     }
                     return tss;
@@ -118,8 +121,8 @@ namespace TSTools
                     if(xs != null && xs.Outlier != null) {
                         if(nols) {
                             xs.Outlier.ClearTypes();
-                            xs.Outlier.Add(OutlierType.AdditiveOutlier);
-                            xs.Outlier.Add(OutlierType.TransitoryChange);
+                            xs.Outlier.Add(OutlierType.AO);
+                            xs.Outlier.Add(OutlierType.TC);
                         }
                     }
                     return xs;
