@@ -139,6 +139,7 @@ namespace TSTools
 			copt.Bias = m_props.Bias;
 			copt.Lambda = m_props.Lambda;
 			copt.Ro = m_props.Ro;
+			copt.AggregationType = TSAggregationType.Average;
 			AbstractTSBenchmarking ben = copt as AbstractTSBenchmarking;
 
 			// Benchmarks are the raw series' annual averages; for example, twelve monthly values

@@ -120,7 +120,7 @@ namespace TSTools
         private class Properties
         {
             private Aggregation m_agg = Aggregation.Sum;
-            private bool m_cnt = true;
+            private bool m_cnt;
             private bool m_ltrend;
             private bool m_zeroinit;
             private bool m_diffuse;
@@ -130,7 +130,7 @@ namespace TSTools
             [Category("Model"), DisplayName("Aggregation type"), DefaultValue(Aggregation.Sum)]
             public Aggregation AggregationType { get { return m_agg; } set { m_agg = value; } }
 
-            [Category("Model"), DisplayName("Constant"), DefaultValue(true)]
+            [Category("Model"), DisplayName("Constant"), DefaultValue(false)]
             public bool Const { get { return m_cnt; } set { m_cnt = value; } }
 
             [Category("Model"), DisplayName("Linear trend"), DefaultValue(false)]
