@@ -317,6 +317,41 @@ namespace Tests.TSTools
         }
 
         /// <summary>
+        /// The main window's menu commands each open their own document: the containers numbered
+        /// per kind, the tools with their view.
+        /// </summary>
+        [Fact]
+        public void MenuCommandsOpenTheirDocuments()
+        {
+            OnSta(() =>
+            {
+                using (global::TSTools.TSTools form = new global::TSTools.TSTools())
+                {
+                    var docs = Field<Nevron.UI.WinForm.Docking.NDockManager>(form, "nDockManager1").DocumentManager;
+                    MethodInfo click = typeof(Nevron.UI.WinForm.Controls.NCommand).GetMethod("PerformClick", Private);
+                    var commands = new Dictionary<string, Type>
+                    {
+                        { "nList", typeof(TSList) }, { "nTable", typeof(TSGrid.TSGridView) }, { "nChart", typeof(TSChart) },
+                        // "nList " (trimmed) clicks List a second time
+                        { "nGrowth", typeof(TSGrowthChart) }, { "nList ", typeof(TSList) }, { "nChgFreq", typeof(ChangeFreqView) },
+                        { "nHP", typeof(HPView) }, { "nDenton", typeof(DentonView) }, { "nCholette", typeof(CholetteView) },
+                        { "nsaDenton", typeof(SABenchmarkingView) }, { "nExpander", typeof(TSExpanderView) }, { "nChowLin", typeof(ChowLinView) },
+                        { "nFernandez", typeof(FernandezView) }, { "nLitterman", typeof(LittermanView) }, { "diSA", typeof(SAAggregateView) },
+                        { "probitCommand", typeof(ProbitView) }, { "tramoRetroCmd", typeof(TramoRetropolationView) }
+                    };
+                    foreach (var c in commands)
+                    {
+                        click.Invoke(Field<object>(form, c.Key.Trim()), null);
+                        Assert.IsType(c.Value, docs.Documents.Last().Client);
+                    }
+                    Assert.Equal(commands.Count, docs.Documents.Length);
+                    Assert.Equal(new[] { "List-1", "Table-1", "Chart-1", "Growth chart-1", "List-2", "Change frequency" },
+                        docs.Documents.Take(6).Select(d => d.Text).ToArray());
+                }
+            });
+        }
+
+        /// <summary>
         /// A tool run with no series: nothing is computed, nothing thrown, the outputs stay empty.
         /// </summary>
         [Fact]
