@@ -129,7 +129,7 @@ namespace TSTools
             private DiscreteModelType m_model = DiscreteModelType.Logit;
             private bool m_cnt = true;
 
-            [Category("Model"), DisplayName("Model"), DefaultValue(DiscreteModelType.Logit)]
+            [Category("Model"), DisplayName("Distribution"), DefaultValue(DiscreteModelType.Logit)]
             public DiscreteModelType Model { get { return m_model; } set { m_model = value; } }
 
             [Category("Model"), DisplayName("Constant"), DefaultValue(true)]
