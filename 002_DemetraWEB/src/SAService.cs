@@ -36,7 +36,7 @@ namespace DemetraWEB
             if (sa == null)
                 return null;
 
-                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.B1);
+                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA);
                 if (ser == null)
                 return null;
             TSSXml.XmlTSData tss = new TSSXml.XmlTSData();
@@ -63,7 +63,7 @@ namespace DemetraWEB
             if (sa == null)
                 return null;
 
-            var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.B1);
+            var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA);
             if (ser == null)
                 return null;
             TSSXml.XmlTSData tss = new TSSXml.XmlTSData();
@@ -87,24 +87,24 @@ namespace DemetraWEB
 
                 var inset = xpr.Create();
                 var data = inset.Get<CylaTec.TimeSeries.SimpleTS.Data.TSData>("series").Value;
-                var spec = inset.Get<string>("method").Value;
+                var spec = inset.Get<string>("method")?.Value;
                 if (spec != null)
                     spec = spec.ToUpperInvariant();
                 else
                     spec = "TS[RSA0]";
 
                 var monitor = new CylaTec.SeasonalAdjustment.TramoSeats.Monitor();
-                var tsSpec = CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec);
+                var tsSpec = new CylaTec.SeasonalAdjustment.TramoSeats.Specification(CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec));
                 tsSpec.Estimate = new CylaTec.SeasonalAdjustment.TramoSeats.EstimateSpec();
                 tsSpec.Estimate.Tol = 1e-7;
                 var sa = monitor.Process(data, null, tsSpec);
                 if (sa == null)
                     return null;
 
-                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.B1);
-                var trend = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.C17);
-                var seasonal = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CC);
-                var irregular = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.E17);
+                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA);
+                var trend = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CT);
+                var seasonal = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CS);
+                var irregular = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CI);
                 if (ser == null)
                     return null;
 
@@ -138,7 +138,7 @@ namespace DemetraWEB
 
                 var inset = xpr.Create();
                 var data = inset.Get<CylaTec.TimeSeries.SimpleTS.Data.TSData>("series").Value;
-                var spec = inset.Get<string>("method").Value;
+                var spec = inset.Get<string>("method")?.Value;
                 if (spec != null)
                 {
                     spec = spec.ToUpperInvariant();
@@ -150,7 +150,7 @@ namespace DemetraWEB
                     spec = "X11";
 
                 var monitor = new CylaTec.SeasonalAdjustment.X12.Monitor();
-                var tsSpec = CylaTec.SeasonalAdjustment.X12.Specification.Create(spec);
+                var tsSpec = new CylaTec.SeasonalAdjustment.X12.Specification(CylaTec.SeasonalAdjustment.X12.Specification.Create(spec));
                 tsSpec.Estimate = new CylaTec.SeasonalAdjustment.LORSAVAN.EstimateSpec();
                 tsSpec.Estimate.Tol = 1e-7;
 
@@ -158,10 +158,10 @@ namespace DemetraWEB
                 if (sa == null)
                     return null;
 
-                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.B1);
-                var trend = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.C17);
-                var seasonal = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CC);
-                var irregular = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.E17);
+                var ser = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CSA);
+                var trend = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CT);
+                var seasonal = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CS);
+                var irregular = sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.CI);
 
                 var output = new CylaTec.Information.InformationSet();
                 if (ser != null)
@@ -214,7 +214,7 @@ namespace DemetraWEB
 
                 var inset = xpr.Create();
                 var data0 = inset.Get<CylaTec.TimeSeries.SimpleTS.Data.TSData>("series").Value;
-                var spec = inset.Get<string>("method").Value;
+                var spec = inset.Get<string>("method")?.Value;
                 if (spec != null)
                     spec = spec.ToUpperInvariant();
                 else
@@ -223,7 +223,7 @@ namespace DemetraWEB
                 var data = data0.Drop(0, 1);
 
                 var monitor = new CylaTec.SeasonalAdjustment.TramoSeats.Monitor();
-                var tsSpec = CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec);
+                var tsSpec = new CylaTec.SeasonalAdjustment.TramoSeats.Specification(CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec));
                 tsSpec.Estimate = new CylaTec.SeasonalAdjustment.TramoSeats.EstimateSpec();
                 tsSpec.Estimate.Tol = 1e-7;
                 tsSpec.Forecast = new CylaTec.SeasonalAdjustment.TramoSeats.ForecastSpec();
@@ -263,14 +263,14 @@ namespace DemetraWEB
 
                 var inset = xpr.Create();
                 var data = inset.Get<CylaTec.TimeSeries.SimpleTS.Data.TSData>("series").Value;
-                var spec = inset.Get<string>("method").Value;
+                var spec = inset.Get<string>("method")?.Value;
                 if (spec != null)
                     spec = spec.ToUpperInvariant();
                 else
                     spec = "TS[RSA0]";
 
                 var monitor = new CylaTec.SeasonalAdjustment.TramoSeats.Monitor();
-                var tsSpec = CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec);
+                var tsSpec = new CylaTec.SeasonalAdjustment.TramoSeats.Specification(CylaTec.SeasonalAdjustment.TramoSeats.Specification.Create(spec));
                 tsSpec.Estimate = new CylaTec.SeasonalAdjustment.TramoSeats.EstimateSpec();
                 tsSpec.Estimate.Tol = 1e-7;
                 var tramo = monitor.Preprocess(data, tsSpec);
