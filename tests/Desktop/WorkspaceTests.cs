@@ -147,6 +147,15 @@ namespace Tests.Desktop
             Wait(() => !WorkspaceFactory.ActiveWorkspace.IsDirty);
             Assert.Equal(2, Directory.GetFiles(Path.Combine(dir, "wks1", "TramoSeatsSpec")).Length);
             Assert.Equal(2, Workspace.LoadNew(file).tramoseatsSpecs.Length);
+
+            // Save As of a workspace read from disk carries its (not loaded) elements' files to the new folder
+            string copy = Path.Combine(dir, "wks1b.xml");
+            app.Click("Workspace", "Save AS");
+            AnswerFileDialog(copy);
+            Wait(() => WorkspaceFactory.ActiveWorkspace.Filename == copy && !WorkspaceFactory.ActiveWorkspace.IsDirty);
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(dir, "wks1b", "TramoSeatsSpec")).Length);
+            Assert.Single(Directory.GetFiles(Path.Combine(dir, "wks1b", "TramoSeatsDoc")));
+            Assert.Single(Directory.GetFiles(Path.Combine(dir, "wks1b", "SAProcessing")));
         }
 
         /// <summary>Clicks a command of the workspace tree's context menu on the node, as a right click does.</summary>
