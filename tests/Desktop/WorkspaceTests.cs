@@ -98,6 +98,14 @@ namespace Tests.Desktop
             });
         }
 
+        /// <summary>
+        /// Workspace > New gives an empty workspace; with a specification, a Tramo-Seats document and a processing
+        /// (added through the workspace methods that the program's New/Add-to-workspace commands call), Save As
+        /// (its file dialog answered) writes the workspace file and one element file per item; New puts it into
+        /// Recent Workspaces, whose item opens it again with its tree (specifications, single and multi
+        /// processing, calendars, user variables); Save writes a later change into the same folder, and Save As
+        /// of the opened workspace carries its element files to the new folder.
+        /// </summary>
         [Fact]
         public void NewSaveAsOpenFromRecentListAndSave()
         {
