@@ -40,6 +40,8 @@ namespace TSGrid
 		{
 			InitializeComponent();
 			init();
+			// the grid shows the view's own collection, the one its change events are filtered on
+			TSCollection = m_collection;
 		}
 
 		/// <summary>
