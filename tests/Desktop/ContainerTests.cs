@@ -80,12 +80,6 @@ namespace Tests.Desktop
                 .Invoke(app.Form.Browsers, new object[] { ts }));
         }
 
-        void Shot(string name)
-        {
-            for (int i = 0; i < 10; ++i) { app.Invoke(() => Application.DoEvents()); Thread.Sleep(100); }
-            System.Diagnostics.Process.Start("import", "-window root /tmp/shot-" + name.Replace(" ", "") + ".png").WaitForExit();
-        }
-
         /// <summary>Points drawn by the charts inside the control: one count per series with points.</summary>
         static int[] Points(Control root)
         {
@@ -211,9 +205,16 @@ namespace Tests.Desktop
                 string[] formats = app.Invoke(() => Clipboard.GetDataObject().GetFormats());
                 Assert.Subset(new System.Collections.Generic.HashSet<string>(formats),
                     new System.Collections.Generic.HashSet<string> { DataFormats.Text, TSSFormats.XmlFmt, TSSFormats.ExcelFmt });
-                string text = app.Invoke(() => (string)Clipboard.GetDataObject().GetData(DataFormats.Text));
-                Assert.Contains("alpha", text);
-                Assert.Contains("beta", text);
+                foreach (string f in new[] { DataFormats.Text, TSSFormats.XmlFmt, TSSFormats.ExcelFmt })
+                {
+                    object data = app.Invoke(() => Clipboard.GetDataObject().GetData(f));
+                    System.IO.Stream stream = data as System.IO.Stream;
+                    if (stream != null)
+                        stream.Seek(0, System.IO.SeekOrigin.Begin);
+                    string payload = stream != null ? new System.IO.StreamReader(stream).ReadToEnd() : Convert.ToString(data);
+                    Assert.Contains("alpha", payload);
+                    Assert.Contains("beta", payload);
+                }
 
                 to = Open("Tools", "Container", "Grid");
                 TSGrid.TSGridView target = (TSGrid.TSGridView)to.Client;
@@ -247,8 +248,6 @@ namespace Tests.Desktop
                     Select(a);
                     app.Invoke(() => Application.DoEvents());
                     Assert.NotEmpty(app.Invoke(() => Points(tool)));
-                    app.Invoke(() => tool.Size = new System.Drawing.Size(500, 400));
-                    Shot(t[0]);
                     if (t[0] == "TS Properties")
                         Assert.Contains("Number of observations: 108", app.Invoke(() => DemetraApp.All(tool).OfType<TreeView>()
                             .SelectMany(v => v.Nodes.Cast<TreeNode>()).SelectMany(n => n.Nodes.Cast<TreeNode>()).Select(n => n.Text).ToArray()));
@@ -277,8 +276,6 @@ namespace Tests.Desktop
                     Select(a);
                     app.Invoke(() => Application.DoEvents());
                     Assert.NotEmpty(app.Invoke(() => Points(tool)));
-                    app.Invoke(() => tool.Size = new System.Drawing.Size(500, 400));
-                    Shot(t[0]);
                     if (t[0] == "Differencing")
                     {
                         LORVOTRA.DifferencingTool d = app.Invoke(() => DemetraApp.All(tool).OfType<LORVOTRA.DifferencingTool>().Single());
