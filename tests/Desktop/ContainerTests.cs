@@ -111,6 +111,22 @@ namespace Tests.Desktop
             return tool;
         }
 
+        /// <summary>
+        /// Reads on the window's thread until the value is done (10 s at most) and returns the last read: series changes
+        /// reach the views through the series factory's notifications, which may come later on that thread.
+        /// </summary>
+        T Soon<T>(Func<T> read, Func<T, bool> done)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(10);
+            T v = app.Invoke(read);
+            while (!done(v) && DateTime.Now < deadline)
+            {
+                Thread.Sleep(100);
+                v = app.Invoke(read);
+            }
+            return v;
+        }
+
         static string Cell(SourceGrid.Grid g, int r, int c)
         {
             return g[r, c] == null || g[r, c].Value == null ? null : g[r, c].Value.ToString();
@@ -137,18 +153,18 @@ namespace Tests.Desktop
                     {
                         case "Grid":
                             SourceGrid.Grid g = (SourceGrid.Grid)view.Presentation;
-                            Assert.Equal(new[] { "alpha", "beta", "109" }, app.Invoke(() => new[] { Cell(g, 0, 1), Cell(g, 0, 2), g.RowsCount.ToString() }));
+                            Assert.Equal(new[] { "alpha", "beta", "109" }, Soon(() => new[] { Cell(g, 0, 1), Cell(g, 0, 2), g.RowsCount.ToString() }, v => v[0] != null));
                             Assert.Equal(a.TSData[0].ToString(), app.Invoke(() => Cell(g, 1, 1)));
                             break;
                         case "List":
-                            Assert.Equal(new[] { "alpha", "beta" }, app.Invoke(() => DemetraApp.All(view).OfType<ListView>().Single()
-                                .Items.Cast<ListViewItem>().Select(i => ((TS)i.Tag).Moniker.Name).ToArray()));
+                            Assert.Equal(new[] { "alpha", "beta" }, Soon(() => DemetraApp.All(view).OfType<ListView>().Single()
+                                .Items.Cast<ListViewItem>().Select(i => ((TS)i.Tag).Moniker.Name).ToArray(), v => v.Length == 2));
                             break;
                         case "Chart":
-                            Assert.Equal(new[] { 108, 108 }, app.Invoke(() => Points(view)));
+                            Assert.Equal(new[] { 108, 108 }, Soon(() => Points(view), v => v.Length == 2));
                             break;
                         default:
-                            Assert.NotEmpty(app.Invoke(() => Points(view)));
+                            Assert.NotEmpty(Soon(() => Points(view), v => v.Length > 0));
                             break;
                     }
                 }
@@ -172,13 +188,14 @@ namespace Tests.Desktop
                 TSGrid.TSGridView view = (TSGrid.TSGridView)doc.Client;
                 SourceGrid.Grid g = (SourceGrid.Grid)view.Presentation;
                 app.Invoke(() => Drop(g, new TSCollectionDataObject(Collection(a, b))));
+                Soon(() => g.RowsCount, v => v > 0);
                 app.Click("Grid", "Transpose");
                 app.Invoke(() => Application.DoEvents());
-                Assert.Equal(new[] { "alpha", "beta", a.TSData.Domain.Start.ToString() }, app.Invoke(() => new[] { Cell(g, 1, 0), Cell(g, 2, 0), Cell(g, 0, 1) }));
+                Assert.Equal(new[] { "alpha", "beta", a.TSData.Domain.Start.ToString() }, Soon(() => new[] { Cell(g, 1, 0), Cell(g, 2, 0), Cell(g, 0, 1) }, v => v[0] == "alpha"));
                 app.Click("Grid", "Reverse chronology");
                 app.Invoke(() => Application.DoEvents());
                 Assert.Equal(new[] { a.TSData.Domain.LastPeriod.ToString(), a.TSData[107].ToString(), b.TSData[107].ToString() },
-                    app.Invoke(() => new[] { Cell(g, 0, 1), Cell(g, 1, 1), Cell(g, 2, 1) }));
+                    Soon(() => new[] { Cell(g, 0, 1), Cell(g, 1, 1), Cell(g, 2, 1) }, v => v[0] == a.TSData.Domain.LastPeriod.ToString()));
             }
             finally
             {
@@ -220,7 +237,7 @@ namespace Tests.Desktop
                 TSGrid.TSGridView target = (TSGrid.TSGridView)to.Client;
                 app.Click("Grid", "Paste");
                 app.Invoke(() => Application.DoEvents());
-                Assert.Equal(new[] { "alpha", "beta" }, app.Invoke(() => target.TSCollection.Select(t => t.Moniker.Name).ToArray()));
+                Assert.Equal(new[] { "alpha", "beta" }, Soon(() => target.TSCollection.Select(t => t.Moniker.Name).ToArray(), v => v.Length == 2));
                 Assert.Equal(b.TSData.Values.InternalStorage(), app.Invoke(() => target.TSCollection[1].TSData.Values.InternalStorage()));
             }
             finally
@@ -247,16 +264,18 @@ namespace Tests.Desktop
                 {
                     Select(a);
                     app.Invoke(() => Application.DoEvents());
-                    Assert.NotEmpty(app.Invoke(() => Points(tool)));
+                    Assert.NotEmpty(Soon(() => Points(tool), v => v.Length > 0));
                     if (t[0] == "TS Properties")
-                        Assert.Contains("Number of observations: 108", app.Invoke(() => DemetraApp.All(tool).OfType<TreeView>()
-                            .SelectMany(v => v.Nodes.Cast<TreeNode>()).SelectMany(n => n.Nodes.Cast<TreeNode>()).Select(n => n.Text).ToArray()));
+                        Assert.Contains("Number of observations: 108", Soon(() => DemetraApp.All(tool).OfType<TreeView>()
+                            .SelectMany(v => v.Nodes.Cast<TreeNode>()).SelectMany(n => n.Nodes.Cast<TreeNode>()).Select(n => n.Text).ToArray(),
+                            v => v.Contains("Number of observations: 108")));
                 }
                 finally
                 {
                     app.Invoke(() => tool.Close());
                 }
             }
+            Select(null);
         }
 
         /// <summary>
@@ -275,11 +294,11 @@ namespace Tests.Desktop
                 {
                     Select(a);
                     app.Invoke(() => Application.DoEvents());
-                    Assert.NotEmpty(app.Invoke(() => Points(tool)));
+                    Assert.NotEmpty(Soon(() => Points(tool), v => v.Length > 0));
                     if (t[0] == "Differencing")
                     {
                         LORVOTRA.DifferencingTool d = app.Invoke(() => DemetraApp.All(tool).OfType<LORVOTRA.DifferencingTool>().Single());
-                        Assert.NotNull(app.Invoke(() => d.DifferencedSeries));
+                        Assert.NotNull(Soon(() => d.DifferencedSeries, v => v != null));
                     }
                 }
                 finally
@@ -287,6 +306,7 @@ namespace Tests.Desktop
                     app.Invoke(() => tool.Close());
                 }
             }
+            Select(null);
         }
     }
 }
