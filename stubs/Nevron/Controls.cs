@@ -187,9 +187,11 @@ namespace Nevron.UI.WinForm.Controls
 		public int OffsetY { get; set; }
 	}
 
-	public class NRichTextLabel : Label
+	public class NRichTextLabel : Label, ISupportInitialize
 	{
 		public NRichTextLabel() { AutoSize = false; }
+		public void BeginInit() { }
+		public void EndInit() { }
 		public NRichTextItem Item { get; } = new NRichTextItem();
 		public NShadowInfo ShadowInfo { get; } = new NShadowInfo();
 	}

@@ -29,9 +29,9 @@ namespace Demetra
             ListViewItem item;
             foreach (Reflection.Assembly ass in AppDomain.CurrentDomain.GetAssemblies())
             {
-                // Location is an empty string for dynamic or in-memory assemblies, so that row
-                // shows a blank location cell.
-                item = new ListViewItem(new string[] { ass.GetName().Name, ass.GetName().Version.ToString(), ass.Location } );
+                // Location is an empty string for in-memory assemblies and not supported for dynamic
+                // ones, so those rows show a blank location cell.
+                item = new ListViewItem(new string[] { ass.GetName().Name, ass.GetName().Version.ToString(), ass.IsDynamic ? "" : ass.Location } );
                 nListViewAss.Items.Add(item);
             }
             Reflection.Assembly assembly = Reflection.Assembly.GetExecutingAssembly();
