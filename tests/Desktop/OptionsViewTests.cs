@@ -84,6 +84,9 @@ namespace Tests.Desktop
                     X12Spec.Default = oldX12;
                     Set(txt, "m_Enabled", oldEnabled);
                     app.Form.InitBrowser();
+                    // the groups were changed in place: set again so that the save writes them
+                    foreach (string name in new[] { "DefaultDirectories", "DefaultSpecifications", "BrowsersSettings" })
+                        SettingsType.GetProperty(name).SetValue(settings, Get(settings, name));
                     SettingsType.GetMethod("Save").Invoke(settings, null);
                 });
             }
