@@ -122,7 +122,12 @@ namespace Nevron.UI.WinForm.Controls
 		void Sync()
 		{
 			if (Context != null) { m_enabled = Context.Enabled; m_checked = Context.Checked; }
-			foreach (var item in m_items) Apply(item);
+			foreach (var item in m_items.ToArray())
+			{
+				// a toolbar button whose first sub-commands come later (a starred list) becomes a drop-down
+				if (HasDropDown && !(item is ToolStripDropDownItem) && item.Owner is NToolbar) ((NToolbar)item.Owner).Rebuild();
+				else Apply(item);
+			}
 		}
 
 		internal virtual void Apply(ToolStripItem item)

@@ -90,9 +90,11 @@ namespace Restretto
 			return ts == null ? null : ToTS(ts, view);
 		}
 
+		/// <summary>A document that can't be read is reported as a web client reports an unreachable service.</summary>
 		private XDocument Load()
 		{
-			return XDocument.Load(uri.IsFile ? uri.LocalPath : uri.AbsoluteUri);
+			try { return XDocument.Load(uri.IsFile ? uri.LocalPath : uri.AbsoluteUri); }
+			catch (System.IO.IOException e) { throw new System.Net.WebException(e.Message, e); }
 		}
 
 		private static Map ToMap(XElement e)

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using TSProviders;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using PrileRix;
+using CylaTec.Fmt;
 
 namespace NTSBrowsers {
 	/// <summary>
@@ -80,6 +81,7 @@ namespace NTSBrowsers {
 			// One starred entry is built per saved id; an id that fails to parse still shows as an
 			// entry, labelled with the raw id and doing nothing when run.
 			starredCmd.Contexts.AddRange(settings.StarredIds.Select(o => createContext(o)).ToArray());
+			simplifyCmd.SetChecked(settings.SimplifyTree);
 
 			refreshTree();
 		}
@@ -400,6 +402,31 @@ namespace NTSBrowsers {
 				return ((Id)node.Tag).Tail();
 			}
 			return base.GetUid(node);
+		}
+
+		private TSMoniker ToMoniker(Id id) {
+			return ((IDataSourceProvider<DS>)provider).ToMoniker(id);
+		}
+
+		// A leaf is a series, any other node with an id the collection of the series below it.
+		protected override void treeView_AfterSelect(object sender, TreeViewEventArgs e) {
+			base.treeView_AfterSelect(sender, e);
+			if (!(e.Node.Tag is Id)) return;
+			if (e.Node.IsLeaf()) fireSelectedTS(e.Node.GetTS(ToMoniker));
+			else fireSelectedTSCollection(e.Node.GetTSCollection(ToMoniker));
+		}
+
+		protected override void treeView_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e) {
+			if (!(e.Node.Tag is Id)) return;
+			if (e.Node.IsLeaf()) fireProcessTS(e.Node.GetTS(ToMoniker));
+			else fireProcessTSCollection(e.Node.GetTSCollection(ToMoniker));
+		}
+
+		protected override void treeView_ItemDrag(object sender, ItemDragEventArgs e) {
+			TreeNode node = e.Item as TreeNode;
+			if (node == null || !(node.Tag is Id)) return;
+			if (node.IsLeaf()) TSCollectionDataObject.DoDragDrop(treeView, node.GetTS(ToMoniker));
+			else TSCollectionDataObject.DoDragDrop(treeView, node.GetTSCollection(ToMoniker));
 		}
 	}
 }

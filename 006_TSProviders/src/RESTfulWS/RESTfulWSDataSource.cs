@@ -7,6 +7,7 @@ namespace TSProviders.RESTfulWS
 
     internal class RESTfulWSDataSource
     {
+        private static readonly log4net.ILog LOGGER = log4net.LogManager.GetLogger(typeof(RESTfulWSDataSource));
         private readonly Restretto.RestrettoClient sc;
 
         public static RESTfulWSDataSource Create(Uri uri)
@@ -25,19 +26,36 @@ namespace TSProviders.RESTfulWS
         public IList<Restretto.Map> ListMaps()
         {
             // Passes -1 as the list limit; it is handed through to the client unchanged.
-            return sc.ListMaps(-1);
+            return Read(() => sc.ListMaps(-1), new List<Restretto.Map>());
         }
 
         public IList<Restretto.TimeSeries> ListTsByMap(string mapid, Restretto.View view)
         {
             // Lists the series of one map starting at offset 0 with limit -1, and with an empty
             // array as the last argument.
-            return sc.ListTSs(view, 0, -1, mapid, new string[0]);
+            return Read(() => sc.ListTSs(view, 0, -1, mapid, new string[0]), new List<Restretto.TimeSeries>());
         }
 
         public Restretto.TimeSeries GetTS(string id, Restretto.View view)
         {
-            return sc.GetTS(id, view);
+            return Read(() => sc.GetTS(id, view), null);
+        }
+
+        /// <summary>
+        /// An unreachable service (the client's WebException) is logged and read as nothing: no maps,
+        /// no series.
+        /// </summary>
+        private T Read<T>(Func<T> call, T nothing)
+        {
+            try
+            {
+                return call();
+            }
+            catch (System.Net.WebException e)
+            {
+                LOGGER.WarnFormat("Can't read '{0}': {1}", Uri, e.Message);
+                return nothing;
+            }
         }
 
         /// <summary>

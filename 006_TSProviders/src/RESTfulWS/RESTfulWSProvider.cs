@@ -91,7 +91,11 @@ namespace TSProviders.RESTfulWS {
             View view = GetView(tsInfo.Type);
             Action<TSInformation, TimeSeries> extractionAction = GetAction(tsInfo.Type);
             TimeSeries ts = ds.GetTS(id[2], view);
-                
+            if (ts == null)
+            {
+                return false;
+            }
+
             extractionAction(tsInfo, ts);
             return true;
         }
