@@ -103,7 +103,10 @@ namespace Tests.Desktop
             try
             {
                 AddSource<TSProviders.FileNameProperties>(excel, p => p.URL = xlsx);
-                TreeNode root = app.Invoke(() => tree.Nodes.Cast<TreeNode>().Single());
+                // the provider is shared by the process: other sources may stand beside this one
+                string label = Path.GetFileName(xlsx);
+                Func<TreeNode> Root = () => tree.Nodes.Cast<TreeNode>().SingleOrDefault(o => o.Text.StartsWith(label + " ("));
+                TreeNode root = app.Invoke(Root);
                 Assert.Equal(new[] { "A", "B" }, app.Invoke(() => Nodes(root.Nodes).Cast<TreeNode>().Where(o => o.Nodes.Count == 0).Select(o => o.Text).ToArray()));
                 Assert.Equal(1, app.Invoke(() => Find(tree, "A").Level - 1));
                 Select(tree, "B");
@@ -114,16 +117,15 @@ namespace Tests.Desktop
                 Command(excel, "Simplify tree");
                 Assert.Equal(2, app.Invoke(() => Find(tree, "A").Level));
 
-                root = app.Invoke(() => tree.Nodes[0]);
+                root = app.Invoke(Root);
                 app.Invoke(() => OnRootImage(tree, root));
                 Assert.Equal(ExtCollectionController<string, TSProviders.FileNameProperties>.IMG_STAR, app.Invoke(() => root.ImageKey));
-                string label = app.Invoke(() => root.Text.Substring(0, root.Text.LastIndexOf(" (")));
                 app.Invoke(() => tree.SelectedNode = root);
                 Command(excel, "Remove");
-                Assert.Equal(0, app.Invoke(() => tree.Nodes.Count));
+                Assert.Null(app.Invoke(Root));
                 Command(excel, label);
-                Assert.Equal(1, app.Invoke(() => tree.Nodes.Count));
-                root = app.Invoke(() => tree.Nodes[0]);
+                root = app.Invoke(Root);
+                Assert.NotNull(root);
                 app.Invoke(() => OnRootImage(tree, root));
                 Assert.Equal(ExtCollectionController<string, TSProviders.FileNameProperties>.IMG_STAR_EMPTY, app.Invoke(() => root.ImageKey));
                 Command(excel, "Clear");
@@ -172,7 +174,7 @@ namespace Tests.Desktop
                 }
             }
 
-            string sdmx = Write("compact.xml",
+            string sdmx = Write(Path.GetFileName(dir) + ".xml",
                 "<CompactData><DataSet>" +
                 "<Series FREQ=\"Q\" GEO=\"BE\"><Obs TIME_PERIOD=\"2001-01-01\" OBS_VALUE=\"1\"/><Obs TIME_PERIOD=\"2001-04-01\" OBS_VALUE=\"2\"/><Obs TIME_PERIOD=\"2001-07-01\" OBS_VALUE=\"3\"/></Series>" +
                 "<Series FREQ=\"Q\" GEO=\"NL\"><Obs TIME_PERIOD=\"2001-01-01\" OBS_VALUE=\"4\"/><Obs TIME_PERIOD=\"2001-04-01\" OBS_VALUE=\"5\"/></Series>" +
@@ -182,7 +184,7 @@ namespace Tests.Desktop
             {
                 AddSource<NTSBrowsers.Sdmx.SdmxDataSourceProperties>(sdmxBrowser, p => p.File = sdmx);
                 tree = app.Invoke(() => DemetraApp.All(sdmxBrowser).OfType<TreeView>().Single());
-                string[] leaves = app.Invoke(() => Nodes(tree.Nodes).Cast<TreeNode>().Where(o => o.Level > 0 && o.Nodes.Count == 0).Select(o => o.Text).ToArray());
+                string[] leaves = app.Invoke(() => Nodes(Find(tree, Path.GetFileName(sdmx) + " (2)").Nodes).Cast<TreeNode>().Where(o => o.Nodes.Count == 0).Select(o => o.Text).ToArray());
                 Assert.Equal(2, leaves.Length);
                 Select(tree, leaves[1]);
                 AssertShown(leaves[1], 4, 5);
@@ -191,6 +193,199 @@ namespace Tests.Desktop
             {
                 SdmxProvider.Instance.Clear();
                 Restore(SdmxProvider.Instance.Source, sdmxOn);
+            }
+        }
+
+        /// <summary>
+        /// Txt and Xml open a file from their Open command (the open-file dialog): the tree lists the file's
+        /// collections and series, and a selected series shows in TS Properties.
+        /// </summary>
+        [Fact]
+        public void TxtAndXmlBrowsersOpenAFileAndShowASelectedSeries()
+        {
+            string txt = Write("t.txt", "date\tA\tB\r\n2001-01-01\t1\t10\r\n2001-02-01\t2\t20\r\n2001-03-01\t3\t30\r\n");
+            NTSBrowsers.Txt.TxtBrowser txtBrowser = Browser<NTSBrowsers.Txt.TxtBrowser>(TxtProvider.G_SOURCE, out bool txtOn);
+            try
+            {
+                Command(txtBrowser, "Open", false);
+                AnswerOpenDialog(txt);
+                TreeView tree = app.Invoke(() => DemetraApp.All(txtBrowser).OfType<TreeView>().Single());
+                Select(tree, "B");
+                AssertShown("B", 10, 20, 30);
+            }
+            finally
+            {
+                Restore(TxtProvider.G_SOURCE, txtOn);
+            }
+
+            string xml = Write("wk.xml",
+                "<tsworkspace xmlns=\"ec/cylatec.core\"><timeseries>" +
+                "<tscollection name=\"first\"><ts name=\"x\"><tsdata pstart=\"2\" ystart=\"2000\" freq=\"12\"><data>1 2 3</data></tsdata></ts>" +
+                "<ts name=\"y\"><tsdata pstart=\"1\" ystart=\"2001\" freq=\"4\"><data>4 5</data></tsdata></ts></tscollection>" +
+                "<tscollection name=\"second\"><ts name=\"z\"><tsdata pstart=\"1\" ystart=\"1990\" freq=\"1\"><data>6 7</data></tsdata></ts></tscollection>" +
+                "</timeseries></tsworkspace>");
+            XmlBrowser xmlBrowser = Browser<XmlBrowser>(XmlProvider.G_SOURCE, out bool xmlOn);
+            try
+            {
+                Command(xmlBrowser, "Open", false);
+                AnswerOpenDialog(xml);
+                TreeView tree = app.Invoke(() => DemetraApp.All(xmlBrowser).OfType<TreeView>().Single());
+                Assert.NotNull(app.Invoke(() => Find(tree, "z")));
+                Select(tree, "y");
+                AssertShown("y", 4, 5);
+            }
+            finally
+            {
+                app.Invoke(() => xmlBrowser.Properties = XmlProvider.Instance.Configuration);
+                Restore(XmlProvider.G_SOURCE, xmlOn);
+            }
+        }
+
+        /// <summary>
+        /// TSW and LORSAVAN list the folder set in their properties (as Tools > Options sets it): its subfolders,
+        /// each with an "All series" node over its files' series; a selected series shows in TS Properties.
+        /// </summary>
+        [Fact]
+        public void TswAndLorsavanBrowsersListTheirFolderAndShowASelectedSeries()
+        {
+            Write(Path.Combine("tsw", "q.tsw"), "Quarterly\n5 1999 3 4\n1 2 3\n4 5\n");
+            Write(Path.Combine("tsw", "m.tsw"), "Monthly\n3 2000 1 12\n7 8 9\n");
+            NTSBrowsers.TSW.TSWBrowser tsw = Browser<NTSBrowsers.TSW.TSWBrowser>(TSWProvider.G_SOURCE, out bool tswOn);
+            TSWProviderConfiguration tswOld = TSWProvider.Instance.Configuration;
+            try
+            {
+                app.Invoke(() => tsw.Properties = new TSWProviderConfiguration { Folder = dir });
+                TreeView tree = app.Invoke(() => DemetraApp.All(tsw).OfType<TreeView>().Single());
+                Assert.Equal(new[] { "Monthly", "Quarterly" }, app.Invoke(() => Find(tree, "All series").Nodes.Cast<TreeNode>().Select(o => o.Text).OrderBy(o => o).ToArray()));
+                Select(tree, "Quarterly");
+                AssertShown("Quarterly", 1, 2, 3, 4, 5);
+            }
+            finally
+            {
+                app.Invoke(() => tsw.Properties = tswOld);
+                Restore(TSWProvider.G_SOURCE, tswOn);
+            }
+
+            Write(Path.Combine("cb", "out.dat"), "date value\n200011 1.5\n200012 2.5\n200101 3.5\n");
+            NTSBrowsers.LORSAVAN.LORSAVANBrowser lorsavan = Browser<NTSBrowsers.LORSAVAN.LORSAVANBrowser>(LORSAVANProvider.G_SOURCE, out bool lorsavanOn);
+            LORSAVANProviderConfiguration lorsavanOld = LORSAVANProvider.Instance.Configuration;
+            try
+            {
+                app.Invoke(() => lorsavan.Properties = new LORSAVANProviderConfiguration { Folder = dir });
+                TreeView tree = app.Invoke(() => DemetraApp.All(lorsavan).OfType<TreeView>().Single());
+                string name = Path.Combine("cb", "out.dat");
+                Select(tree, name);
+                AssertShown(name, 1.5, 2.5, 3.5);
+            }
+            finally
+            {
+                app.Invoke(() => lorsavan.Properties = lorsavanOld);
+                Restore(LORSAVANProvider.G_SOURCE, lorsavanOn);
+            }
+        }
+
+        private void DoubleClick(TreeView tree, TreeNode node)
+        {
+            tree.SelectedNode = node;
+            typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 30, node.Bounds.Y + 2) });
+        }
+
+        private string Service()
+        {
+            return Write("service.xml",
+                "<restretto><map id=\"M1\" label=\"Main\"><map id=\"M11\" label=\"Sub\"/>" +
+                "<ts id=\"T1\" label=\"First\" freq=\"12\"><obs period=\"24000\" value=\"1\"/><obs period=\"24001\" value=\"2\"/><obs period=\"24002\" value=\"3\"/></ts>" +
+                "<ts id=\"T2\" label=\"Second\" freq=\"4\"><obs period=\"8001\" value=\"9\"/><obs period=\"8002\" value=\"10\"/></ts>" +
+                "</map></restretto>");
+        }
+
+        /// <summary>
+        /// RESTfulWS (the client over file://): Add (the properties dialog) lists the service's maps, a
+        /// double-clicked map lists its series, a selected series shows in TS Properties; Remove and Clear empty
+        /// the tree.
+        /// </summary>
+        [Fact]
+        public void RestfulBrowserListsAMapsSeriesAndShowsASelectedOne()
+        {
+            Uri uri = new Uri(Service());
+            NTSBrowsers.RESTfulWS.RESTfulWSBrowser rest = Browser<NTSBrowsers.RESTfulWS.RESTfulWSBrowser>(RESTfulWSProvider.Instance.Source, out bool restOn);
+            try
+            {
+                AddSource<NTSBrowsers.RESTfulWS.RESTfulWSProperties>(rest, p => p.Uri = uri);
+                TreeView tree = app.Invoke(() => DemetraApp.All(rest).OfType<TreeView>().Single());
+                ListView list = app.Invoke(() => DemetraApp.All(rest).OfType<ListView>().Single());
+                Assert.Equal(new[] { "Main", "Sub" }, app.Invoke(() => Nodes(Find(tree, uri.ToString()).Nodes).Cast<TreeNode>().Select(o => o.Text).ToArray()));
+                app.Invoke(() => DoubleClick(tree, Find(tree, "Main")));
+                Assert.Equal(new[] { "First", "Second" }, app.Invoke(() => list.Items.Cast<ListViewItem>().Select(o => o.Text).ToArray()));
+                app.Invoke(() => list.Items[1].Selected = true);
+                AssertShown("Second", 9, 10);
+
+                app.Invoke(() => tree.SelectedNode = Find(tree, uri.ToString()));
+                Command(rest, "Remove");
+                Assert.Null(app.Invoke(() => Find(tree, uri.ToString())));
+                AddSource<NTSBrowsers.RESTfulWS.RESTfulWSProperties>(rest, p => p.Uri = uri);
+                Assert.NotNull(app.Invoke(() => Find(tree, uri.ToString())));
+                Command(rest, "Clear");
+                Assert.Equal(0, app.Invoke(() => tree.Nodes.Count));
+            }
+            finally
+            {
+                RESTfulWSProvider.Instance.Clear();
+                Restore(RESTfulWSProvider.Instance.Source, restOn);
+            }
+        }
+
+        /// <summary>
+        /// Sources whose file is gone: a LORSAVAN series selected after its file went away shows the
+        /// provider's invalid status (its name, no values); a RESTful service whose file is gone lists no series, the
+        /// browsers built anew (as at the next start or after Options) show its source without maps, and the
+        /// program goes on.
+        /// </summary>
+        [Fact]
+        public void GoneSourcesShowTheProvidersInvalidStatusAndTheProgramGoesOn()
+        {
+            Write(Path.Combine("cb", "gone.dat"), "date value\n200011 1.5\n200012 2.5\n");
+            NTSBrowsers.LORSAVAN.LORSAVANBrowser lorsavan = Browser<NTSBrowsers.LORSAVAN.LORSAVANBrowser>(LORSAVANProvider.G_SOURCE, out bool lorsavanOn);
+            LORSAVANProviderConfiguration lorsavanOld = LORSAVANProvider.Instance.Configuration;
+            try
+            {
+                app.Invoke(() => lorsavan.Properties = new LORSAVANProviderConfiguration { Folder = dir });
+                File.Delete(Path.Combine(dir, "cb", "gone.dat"));
+                TreeView tree = app.Invoke(() => DemetraApp.All(lorsavan).OfType<TreeView>().Single());
+                Select(tree, Path.Combine("cb", "gone.dat"));
+                NPrileRix.TSProperties panel = app.Invoke(() => DemetraApp.All(app.Form).OfType<NPrileRix.TSProperties>().Single());
+                Assert.Equal(TSStatus.Invalid, app.Invoke(() => panel.TS.HasData));
+                Assert.Contains(Path.Combine("cb", "gone.dat"), app.Invoke(() => DemetraApp.All(panel).Select(o => o.Text).ToArray()));
+                Assert.Equal(0, app.Invoke(() => DemetraApp.All(panel).OfType<NChartControl>().First().Charts[0].Series.Cast<Nevron.Chart.NSeries>().Sum(o => o.Values.Count)));
+            }
+            finally
+            {
+                app.Invoke(() => lorsavan.Properties = lorsavanOld);
+                Restore(LORSAVANProvider.G_SOURCE, lorsavanOn);
+            }
+
+            string file = Service();
+            Uri uri = new Uri(file);
+            NTSBrowsers.RESTfulWS.RESTfulWSBrowser rest = Browser<NTSBrowsers.RESTfulWS.RESTfulWSBrowser>(RESTfulWSProvider.Instance.Source, out bool restOn);
+            try
+            {
+                AddSource<NTSBrowsers.RESTfulWS.RESTfulWSProperties>(rest, p => p.Uri = uri);
+                File.Delete(file);
+                TreeView tree = app.Invoke(() => DemetraApp.All(rest).OfType<TreeView>().Single());
+                ListView list = app.Invoke(() => DemetraApp.All(rest).OfType<ListView>().Single());
+                app.Invoke(() => DoubleClick(tree, Find(tree, "Main")));
+                Assert.Equal(new[] { "No data" }, app.Invoke(() => list.Items.Cast<ListViewItem>().Select(o => o.Text).ToArray()));
+
+                app.Invoke(() => app.Form.InitBrowser());
+                rest = app.Invoke(() => app.Form.Browsers.Items.OfType<NTSBrowsers.RESTfulWS.RESTfulWSBrowser>().Single());
+                tree = app.Invoke(() => DemetraApp.All(rest).OfType<TreeView>().Single());
+                Assert.Equal(0, app.Invoke(() => Find(tree, uri.ToString()).Nodes.Count));
+            }
+            finally
+            {
+                RESTfulWSProvider.Instance.Clear();
+                Restore(RESTfulWSProvider.Instance.Source, restOn);
             }
         }
 
@@ -274,6 +469,16 @@ namespace Tests.Desktop
                         editor.Text = row.PropertyDescriptor.Converter.ConvertToString(row.PropertyDescriptor.GetValue(form.Properties));
                 DemetraApp.All(form).OfType<Button>().Single(o => o.Text == "Add datasource").PerformClick();
             });
+            WaitClosed(form);
+        }
+
+        /// <summary>Waits until the dialog is closed and the command that showed it has gone on to its end.</summary>
+        private void WaitClosed(Form dialog)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(30);
+            while (app.Invoke(() => dialog.Visible) && DateTime.Now < deadline)
+                Thread.Sleep(50);
+            Thread.Sleep(200);
             app.Invoke(() => { });
         }
 
@@ -293,7 +498,7 @@ namespace Tests.Desktop
                 DemetraApp.All(dialog).First(o => o.GetType() == typeof(ComboBox) && ((ComboBox)o).DropDownStyle == ComboBoxStyle.DropDown).Text = file;
                 DemetraApp.All(dialog).OfType<Button>().Single(o => o.Text == "Open").PerformClick();
             });
-            app.Invoke(() => { });
+            WaitClosed(dialog);
         }
 
         private static TreeNode Find(TreeView tree, string text)
@@ -327,7 +532,8 @@ namespace Tests.Desktop
         {
             NPrileRix.TSProperties panel = app.Invoke(() => DemetraApp.All(app.Form).OfType<NPrileRix.TSProperties>().Single());
             DateTime deadline = DateTime.Now.AddSeconds(20);
-            while (DateTime.Now < deadline && app.Invoke(() => panel.TS == null || panel.TS.HasData != TSStatus.Valid))
+            while (DateTime.Now < deadline && app.Invoke(() => panel.TS == null || panel.TS.HasData != TSStatus.Valid
+                || !DemetraApp.All(DemetraApp.All(panel).OfType<NPrileRix.TSMonikerView>().Single()).Any(o => o.Text == name)))
                 Thread.Sleep(100);
             app.Invoke(() =>
             {

@@ -60,8 +60,11 @@ namespace NTSBrowsers {
                     item.SelectedTSCollection -= browsers.browser_SelectedTSCollection;
                 }
                 // Handlers are removed before the references are dropped. Clearing the tabs
-                // removes every page of the tab control.
+                // removes every page of the tab control; the dropped browsers are disposed, so
+                // their trees no longer take their providers' events.
+                var pages = browsers.nTabControl1.TabPages.Cast<NTabPage>().ToArray();
                 browsers.nTabControl1.TabPages.Clear();
+                foreach (var page in pages) page.Dispose();
                 data.Clear();
             }
 
