@@ -49,6 +49,10 @@ namespace Tests.Providers
 
         public void Dispose()
         {
+            // the sources read on demand stay in the shared providers, which the desktop program's browsers list
+            SdmxProvider.Instance.Clear();
+            ExcelProvider.Instance.Clear();
+            OdbcProvider.Instance.Clear();
             try { Directory.Delete(dir, true); } catch { }
         }
 
