@@ -288,7 +288,8 @@ namespace Nevron.Chart
 
 	public class NScale
 	{
-		public List<NScaleLevel> Levels { get; } = new List<NScaleLevel> { new NScaleLevel(), new NScaleLevel() };
+		// four levels: the views put their custom labels on Levels[3]
+		public List<NScaleLevel> Levels { get; } = new List<NScaleLevel> { new NScaleLevel(), new NScaleLevel(), new NScaleLevel(), new NScaleLevel() };
 	}
 
 	public class NAxisView { }
