@@ -40,6 +40,8 @@
  *    regression effects go back into the final tables: AO, TC and user regressors into the
  *    irregular (D13), LS and ramps into the trend (D12), SO, seasonal and holiday regressors
  *    into the combined seasonal factors (D16); D11 is the series less (divided by) D16;
+ *  - no extreme values: the C tables repeat the plain decomposition of B1 (weights C17 of 1) and
+ *    the E tables (E1, E2, E3) equal the original series, D11 and D13;
  *  - forecasts (A1a, and the next year of D10 and D16): the last trend growth per period carried
  *    forward, with the seasonal factors of the period.
  * The numeric routines it shares with ctrslib.c (interpolation, differencing, trend, seasonal
@@ -56,7 +58,8 @@
 enum { PDTRAN = 2, PDMEAN = 3, PDOTLR = 6, PDOTHR = 8, PDARMA = 9, PDXFLT = 11, PDIOTL = 20, PDIMDL = 22 };
 /* table codes of the dictionary of Results.cs */
 enum { T_A1 = 1002, T_A1A = 123, T_B1 = 1010, T_D8 = 1116, T_D10 = 1125, T_D11 = 1132, T_D12 = 1135,
-       T_D13 = 1141, T_D16 = 1150 };
+       T_D13 = 1141, T_D16 = 1150, T_C1 = 1087, T_C10 = 1124, T_C11 = 1131, T_C13 = 1140, T_C17 = 1145,
+       T_C20 = 1147, T_E1 = 1089, T_E2 = 1094, T_E3 = 1096 };
 /* C2Net.OutlierType */
 enum { O_AO = 1, O_LS = 2, O_TC = 3, O_SO = 4, O_RP = 5 };
 /* UserType (X12/X12Enums.cs) */
@@ -570,6 +573,17 @@ int CRun(int preprocess)
     TABLE(T_D11, mul ? x[t] / D16[t] : x[t] - D16[t]);
     TABLE(T_D12, D12[t]);
     TABLE(T_D13, mul ? x[t] / (D12[t] * D16[t]) : x[t] - D12[t] - D16[t]);
+    /* C (second pass) and E (corrected for extremes) tables: the plain method finds no extreme values,
+       so the weights are 1 and the tables are the plain decomposition's */
+    TABLE(T_C1, B1[t]);
+    TABLE(T_C10, S[t]);
+    TABLE(T_C11, mul ? B1[t] / S[t] : B1[t] - S[t]);
+    TABLE(T_C13, I[t]);
+    TABLE(T_C17, 1.0);
+    TABLE(T_C20, mul ? 1.0 : 0.0);
+    TABLE(T_E1, x[t]);
+    TABLE(T_E2, mul ? x[t] / D16[t] : x[t] - D16[t]);
+    TABLE(T_E3, mul ? x[t] / (D12[t] * D16[t]) : x[t] - D12[t] - D16[t]);
 #undef TABLE
     if (preprocess && nfcst > 0) {
         /* forecasts: the trend growth of the last year carried forward, with the seasonal factors */
