@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CylaTec.TimeSeries.SimpleTS.Data;
+using CylaTec.TimeSeries.SimpleTS.Series;
+using Nevron.UI.WinForm.Controls;
+using Xunit;
+
+namespace Tests.Desktop
+{
+    /// <summary>
+    /// Seasonal adjustment > Single analysis: New and the wizard open a TramoSeats or X12 document, a series dropped on
+    /// it or picked in the wizard is processed, and the result tree shows its views.
+    /// </summary>
+    [Collection("Desktop")]
+    public class SingleAnalysisTests
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+        readonly DemetraApp app;
+
+        public SingleAnalysisTests(DemetraApp app)
+        {
+            this.app = app;
+        }
+
+        /// <summary>A positive monthly series from January 2000: trend, seasonal wave and noise.</summary>
+        static TS Series(string name, int years)
+        {
+            double[] x = new double[12 * years];
+            Random r = new Random(7);
+            for (int i = 0; i < x.Length; ++i)
+                x[i] = 100 + 0.3 * i + 8 * Math.Sin(2 * Math.PI * i / 12) + r.NextDouble();
+            return TSFactory.Instance.CreateTS(new TSMoniker(null, null, name + "-" + Guid.NewGuid().ToString("N")), null, new TSData(new TSPeriod(12, 2000, 0), x));
+        }
+
+        static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        static object Call(object o, string name, params object[] args)
+        {
+            Type t = o as Type ?? o.GetType();
+            return t.GetMethod(name, Any).Invoke(o is Type ? null : o, args);
+        }
+
+        static object Workspace()
+        {
+            return typeof(Demetra.Form1).Assembly.GetType("Demetra.WorkspaceFactory").GetProperty("ActiveWorkspace").GetValue(null);
+        }
+
+        /// <summary>Seasonal adjustment > Single analysis > New; without a default specification, the choice dialog
+        /// is answered with the TramoSeats RSA5 one.</summary>
+        NUIDocument New()
+        {
+            int n = app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Length);
+            app.Click("Seasonal adjustment", "Single analysis", "New");
+            DateTime deadline = DateTime.Now.AddSeconds(30);
+            while (DateTime.Now < deadline && app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Length) == n)
+            {
+                Demetra.SpecChoiceDlg dlg = Application.OpenForms.OfType<Demetra.SpecChoiceDlg>().FirstOrDefault(f => f.Visible);
+                if (dlg != null)
+                    app.Invoke(() =>
+                    {
+                        ((RadioButton)Field(dlg, "nRadioButtonTramo")).Checked = true;
+                        ListBox specs = (ListBox)Field(dlg, "specList");
+                        specs.SelectedIndex = specs.Items.IndexOf("RSA5");
+                        ((Button)Field(dlg, "okBn")).PerformClick();
+                    });
+                Thread.Sleep(100);
+            }
+            return app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Last());
+        }
+
+        /// <summary>Drops the series on the document's result tree, as a drag from a browser does.</summary>
+        void Drop(NUIDocument doc, TS ts)
+        {
+            app.Invoke(() =>
+            {
+                object tree = Field(doc.Client, "rsltNavigator");
+                DragEventArgs e = new DragEventArgs(new CylaTec.Fmt.TSCollectionDataObject(ts), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+                Call(doc.Client, "rsltNavigator_DragDrop", tree, e);
+            });
+        }
+
+        /// <summary>Selects the node of the result tree and returns the view shown in the result panel (its text
+        /// for a text view).</summary>
+        KeyValuePair<string, string> Show(NUIDocument doc, string node)
+        {
+            return app.Invoke(() =>
+            {
+                TreeView tree = (TreeView)Field(doc.Client, "rsltNavigator");
+                Control panel = (Control)Field(doc.Client, "rsltPanel");
+                tree.SelectedNode = tree.Nodes.Find(node, true).Single();
+                Application.DoEvents();
+                Control v = panel.Controls.Cast<Control>().First(c => c.Visible);
+                return new KeyValuePair<string, string>(v.GetType().Name, v is RichTextBox ? v.Text : "");
+            });
+        }
+
+        void AssertViews(NUIDocument doc, Dictionary<string, string> views)
+        {
+            foreach (KeyValuePair<string, string> kv in views)
+            {
+                KeyValuePair<string, string> shown = Show(doc, kv.Key);
+                if (kv.Value.StartsWith("text:"))
+                {
+                    Assert.True(shown.Key == "NRichTextBox" || shown.Key == "RichTextBox", kv.Key + " shows " + shown.Key);
+                    Assert.Contains(kv.Value.Substring(5), shown.Value);
+                }
+                else
+                    Assert.True(kv.Value == shown.Key, kv.Key + " shows " + shown.Key + " " + shown.Value);
+            }
+        }
+
+        void Close(NUIDocument doc)
+        {
+            app.Invoke(() => app.Form.DockManager.DocumentManager.RemoveDocument(doc));
+        }
+
+        static string LogText(Control form)
+        {
+            return DemetraApp.All(form).OfType<Demetra.LogControl>().Single().Controls.OfType<RichTextBox>().First().Text;
+        }
+
+        /// <summary>
+        /// New opens a TramoSeats document of the default specification; a dropped series is processed and each
+        /// main node of the result tree shows its view: the decomposition charts, the ARIMA model, residuals,
+        /// the UCARIMA (Wiener-Kolmogorov) views, the spectra, revision history, sliding spans and stability.
+        /// </summary>
+        [Fact]
+        public void NewTramoSeatsDocumentShowsTheResultViewsOfADroppedSeries()
+        {
+            NUIDocument doc = New();
+            try
+            {
+                Assert.IsType<TSSAdvancedUI.TramoSeatsUI>(doc.Client);
+                Drop(doc, Series("ts", 9));
+                AssertViews(doc, new Dictionary<string, string>
+                {
+                    { "mainSummary", "TramoSeatsSummary" }, { "mainCharts", "DecompositionView" }, { "mainTable", "TSGridView" },
+                    { "siRatio", "SIView" }, { "preprocessingSummary", "text:Estimation span" }, { "arimaView", "SArimaView" },
+                    { "resData", "ResDataView" }, { "resStats", "text:Analysis of the residuals" }, { "resDistribution", "ResDistribution" },
+                    { "decompSummary", "text:Model" }, { "decompComponents", "UCArimaComponents" }, { "decompFinalEstimators", "UCArimaFinals" },
+                    { "decompPreliminaryEstimators", "UCArimaPreliminaries" }, { "decompErrors", "UCArimaErrors" },
+                    { "diagSeas", "text:stable seasonality" }, { "resSpectrum", "TSSpectrum" }, { "irrSpectrum", "TSSpectrum" },
+                    { "saSpectrum", "TSSpectrum" }, { "saHistory", "RevisionHistoryView" }, { "trendHistory", "RevisionHistoryView" },
+                    { "slidingSpans", "text:Sliding spans summary" }, { "seasSliding", "SlidingSpanView" }, { "gsaSliding", "SlidingSpanView" },
+                    { "arimaStability", "StabilityView" },
+                });
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
+        /// <summary>
+        /// The wizard: a series picked in its browsers, X12 as the method, an existing specification (RSA5c); Finish
+        /// opens the X12 document with the results, whose tree shows the X-11 tables and quality measures besides
+        /// the common views.
+        /// </summary>
+        [Fact]
+        public void WizardOpensAnX12DocumentOfThePickedSeries()
+        {
+            app.Click("Seasonal adjustment", "Single analysis", "Wizard");
+            Demetra.FormSingleAnalysisWizard w = DemetraApp.WaitForm<Demetra.FormSingleAnalysisWizard>();
+            Assert.NotNull(w);
+            int n = app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Length);
+            TS ts = Series("wiz", 9);
+            app.Invoke(() =>
+            {
+                Call(Field(w, "TsBrowsers"), "browser_SelectedTS", ts);
+                ListView steps = (ListView)Field(w, "taskList");
+                steps.Items[1].Selected = true;
+                ((RadioButton)Field(w, "nRadioButtonX12")).Checked = true;
+                steps.Items[2].Selected = true;
+                object specs = Field(w, "specSelectionControl1");
+                ((RadioButton)Field(specs, "nRadioButtonExistingSpec")).Checked = true;
+                ComboBox list = (ComboBox)Field(specs, "specList");
+                list.SelectedIndex = list.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf("RSA5c");
+                steps.Items[3].Selected = true;
+                ((Button)Field(w, "nOK")).PerformClick();
+            });
+            Assert.True(app.Invoke(() => w.IsDisposed || !w.Visible));
+            NUIDocument doc = app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Last());
+            try
+            {
+                Assert.Equal(n + 1, app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Length));
+                Assert.IsType<TSSAdvancedUI.X12UI>(doc.Client);
+                Assert.Same(ts, ((CylaTec.SeasonalAdjustment.SAProcessing.X12Document)Field(doc.Client, "m_document")).TS);
+                AssertViews(doc, new Dictionary<string, string>
+                {
+                    { "mainSummary", "X12Summary" }, { "mainCharts", "DecompositionView" }, { "mainTable", "TSGridView" },
+                    { "siRatio", "SIView" }, { "preprocessingSummary", "text:Estimation span" }, { "arimaView", "SArimaView" },
+                    { "resData", "ResDataView" }, { "resDistribution", "ResDistribution" }, { "aTable", "TSListView" },
+                    { "bTable", "TSListView" }, { "cTable", "TSListView" }, { "dTable", "TSListView" }, { "eTable", "TSListView" },
+                    { "fTables", "text:Quality measures" }, { "diagSeas", "text:stable seasonality" }, { "resSpectrum", "TSSpectrum" },
+                    { "saSpectrum", "TSSpectrum" }, { "saHistory", "RevisionHistoryView" }, { "slidingSpans", "text:Sliding spans summary" },
+                    { "seasSliding", "SlidingSpanView" }, { "arimaStability", "StabilityView" },
+                });
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+    }
+}
