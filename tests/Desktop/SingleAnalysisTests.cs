@@ -208,5 +208,163 @@ namespace Tests.Desktop
                 Close(doc);
             }
         }
-    }
+    
+        /// <summary>
+        /// Document > Specification > Current specification opens the specification dialog of the active document;
+        /// a change applied there (no transformation in place of the log) is processed again and the result views
+        /// show the new results.
+        /// </summary>
+        [Fact]
+        public void SpecificationAppliedFromTheDialogRefreshesTheResults()
+        {
+            NUIDocument doc = New();
+            try
+            {
+                Drop(doc, Series("spec", 9));
+                Assert.Contains("log-transformed", Show(doc, "preprocessingSummary").Value);
+                string name = app.Invoke(() => doc.Text);
+                app.Click(name, "Specification", "Current specification");
+                PrileRix.TramoSeats.TramoSeatsSpecDlg dlg = DemetraApp.WaitForm<PrileRix.TramoSeats.TramoSeatsSpecDlg>();
+                Assert.NotNull(dlg);
+                app.Invoke(() =>
+                {
+                    object transform = Field(Field(dlg, "specUI"), "m_transform");
+                    transform.GetType().GetProperty("Function").SetValue(transform, CylaTec.TransformationFunction.None);
+                    ((Button)Field(dlg, "okBn")).PerformClick();
+                    ((Button)Field(dlg, "cancelBn")).PerformClick();
+                });
+                KeyValuePair<string, string> summary = Show(doc, "preprocessingSummary");
+                Assert.Contains("Estimation span", summary.Value);
+                Assert.DoesNotContain("log-transformed", summary.Value);
+                Assert.Equal("DecompositionView", Show(doc, "mainCharts").Key);
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
+        /// <summary>
+        /// Document > Add to workspace puts the document in the workspace, where the workspace tree lists it, and
+        /// locks it; the command is then disabled. (The test takes it out of the workspace again.)
+        /// </summary>
+        [Fact]
+        public void AddToWorkspaceListsTheDocumentInTheWorkspaceTree()
+        {
+            NUIDocument doc = New();
+            object ws = Workspace();
+            object added = null;
+            try
+            {
+                Drop(doc, Series("add", 9));
+                string name = app.Invoke(() => doc.Text);
+                app.Click(name, "Add to workspace");
+                DateTime deadline = DateTime.Now.AddSeconds(10);
+                System.Collections.IEnumerable docs = (System.Collections.IEnumerable)ws.GetType().GetProperty("TramoSeatsDocuments").GetValue(ws);
+                while (added == null && DateTime.Now < deadline)
+                {
+                    Thread.Sleep(100);
+                    added = app.Invoke(() => docs.Cast<object>().FirstOrDefault(d => d.GetType().GetProperty("Document").GetValue(d) == doc));
+                }
+                Assert.NotNull(added);
+                TreeView tree = app.Invoke(() => DemetraApp.All(app.Form).OfType<Demetra.WorkspaceControl>().Single().Controls.OfType<TreeView>().First());
+                Assert.Contains(name, app.Invoke(() => AllNodes(tree.Nodes).Select(t => t.Text).ToList()));
+                Assert.True(((CylaTec.TimeSeries.SimpleTS.Series.ITSDocument)Field(doc.Client, "m_document")).IsLocked);
+                Assert.False(app.MenuItem(name, "Add to workspace").Enabled);
+            }
+            finally
+            {
+                Close(doc);
+                if (added != null)
+                    app.Invoke(() => ws.GetType().GetMethod("Remove", new[] { added.GetType() }).Invoke(ws, new[] { added }));
+                app.Invoke(() => Call(ws, "ResetDirty"));
+            }
+        }
+
+        /// <summary>
+        /// A series too short for TramoSeats (two years; three are needed): the code's error goes to the Logs panel
+        /// and the document says the processing is invalid; the program goes on and a longer series dropped on the
+        /// same document is processed.
+        /// </summary>
+        [Fact]
+        public void TooShortASeriesLogsTheErrorAndTheProgramGoesOn()
+        {
+            NUIDocument doc = New();
+            try
+            {
+                TS ts = Series("short", 2);
+                Drop(doc, ts);
+                KeyValuePair<string, string> shown = Show(doc, "mainSummary");
+                Assert.Contains("Invalid processing", shown.Value);
+                Assert.Contains(ts.Moniker.Name + ": Not enough observations", app.Invoke(() => LogText(app.Form)));
+                Drop(doc, Series("long", 9));
+                Assert.Equal("TramoSeatsSummary", Show(doc, "mainSummary").Key);
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
+        /// <summary>
+        /// The details of an item of a processing (a double click on it in a Multi-processing document) show the
+        /// item's specification beside its results: TramoSeatsDetails or X12Details, after the default
+        /// specification's method, with the result tree of a single analysis.
+        /// </summary>
+        [Fact]
+        public void ItemDetailsShowTheResultsOfTheItem()
+        {
+            Close(New());
+            int n = app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Length);
+            app.Click("Seasonal adjustment", "Multi-processing", "New");
+            DateTime deadline = DateTime.Now.AddSeconds(30);
+            while (DateTime.Now < deadline && app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Length) == n)
+                Thread.Sleep(100);
+            NUIDocument doc = app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Last());
+            Form details = null;
+            try
+            {
+                object batch = Field(doc.Client, "processingUI");
+                ListView items = (ListView)Field(batch, "rsltList");
+                app.Invoke(() =>
+                {
+                    DragEventArgs e = new DragEventArgs(new CylaTec.Fmt.TSCollectionDataObject(Series("item", 9)), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+                    Call(batch, "rsltList_DragDrop", items, e);
+                    items.Items[0].Selected = true;
+                    items.Items[0].Focused = true;
+                    Call(batch, "rsltList_DoubleClick", items, EventArgs.Empty);
+                });
+                details = (Form)Field(batch, "m_details");
+                Assert.NotNull(details);
+                Control d = app.Invoke(() => details.Controls[0]);
+                Assert.Contains(d.GetType().Name, new[] { "TramoSeatsDetails", "X12Details" });
+                Control ui = app.Invoke(() => DemetraApp.All(d).First(c => c is TSSAdvancedUI.TramoSeatsUI || c is TSSAdvancedUI.X12UI));
+                NUIDocument view = new NUIDocument("details", -1, ui);
+                Assert.Equal("DecompositionView", Show(view, "mainCharts").Key);
+                Assert.Equal("SArimaView", Show(view, "arimaView").Key);
+                Assert.Contains(app.Invoke(() => DemetraApp.All(d).OfType<PropertyGrid>().Count()), new[] { 1 });
+            }
+            finally
+            {
+                if (details != null)
+                    app.Invoke(() => details.Close());
+                // the processing is not in the workspace: closing it asks whether to add it (No)
+                app.Form.BeginInvoke(new Action(() => app.Form.DockManager.DocumentManager.RemoveDocument(doc)));
+                Form box = null;
+                for (DateTime end = DateTime.Now.AddSeconds(30); box == null && DateTime.Now < end; Thread.Sleep(100))
+                    box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox") && f.Visible);
+                box.Invoke(new Action(() => box.DialogResult = DialogResult.No));
+            }
+        }
+
+        static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode n in nodes)
+            {
+                yield return n;
+                foreach (TreeNode c in AllNodes(n.Nodes))
+                    yield return c;
+            }
+        }
+}
 }
