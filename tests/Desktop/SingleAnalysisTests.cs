@@ -116,6 +116,17 @@ namespace Tests.Desktop
             }
         }
 
+        /// <summary>The names of the series of the decomposition charts (both charts) of the document.</summary>
+        List<string> Charted(NUIDocument doc)
+        {
+            Show(doc, "mainCharts");
+            return app.Invoke(() =>
+            {
+                Control view = DemetraApp.All(doc.Client).First(c => c is TSSAdvancedUI.DecompositionView);
+                return DemetraApp.All(view).OfType<NPrileRix.TSChart>().SelectMany(c => c.TSCollection).Select(t => t.Moniker.Name).ToList();
+            });
+        }
+
         void Close(NUIDocument doc)
         {
             app.Invoke(() => app.Form.DockManager.DocumentManager.RemoveDocument(doc));
@@ -151,6 +162,7 @@ namespace Tests.Desktop
                     { "slidingSpans", "text:Sliding spans summary" }, { "seasSliding", "SlidingSpanView" }, { "gsaSliding", "SlidingSpanView" },
                     { "arimaStability", "StabilityView" },
                 });
+                Assert.Subset(new HashSet<string>(Charted(doc)), new HashSet<string> { "Original series", "Final seasonally adjusted series", "Final irregular component" });
             }
             finally
             {
@@ -202,6 +214,7 @@ namespace Tests.Desktop
                     { "saSpectrum", "TSSpectrum" }, { "saHistory", "RevisionHistoryView" }, { "slidingSpans", "text:Sliding spans summary" },
                     { "seasSliding", "SlidingSpanView" }, { "arimaStability", "StabilityView" },
                 });
+                Assert.Subset(new HashSet<string>(Charted(doc)), new HashSet<string> { "Original series", "Final trend component", "Final seasonally adjusted series" });
             }
             finally
             {

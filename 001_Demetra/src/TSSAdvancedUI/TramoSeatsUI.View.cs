@@ -84,19 +84,19 @@ namespace TSSAdvancedUI
                 data.Add(s1);
             }
             
-            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.SA).ToString());
+            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.CSA).ToString());
             if (s != null)
             {
                 data.Add(s);
             }
 
-            s1 = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.SA, ComponentInformation.Forecast).ToString());
+            s1 = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.CSA, ComponentInformation.Forecast).ToString());
             if (s1 != null)
             {
                 data.Add(s1);
             }
 
-            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.I).ToString());
+            s = m_document.FinalSeries.Search(SASeriesInfo.GetInfo(SAComponentType.CI).ToString());
             if (s != null)
             {
                 data.Add(s);

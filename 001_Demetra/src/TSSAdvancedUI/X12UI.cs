@@ -1179,29 +1179,29 @@ namespace TSSAdvancedUI
             if (ts != null)
                 series.Add(ts);
             cur = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.T).ToString());
+                SAComponentType.CT).ToString());
             if (cur != null)
                 series.Add(cur);
             ts = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.T, ComponentInformation.Forecast).ToString());
+                SAComponentType.CT, ComponentInformation.Forecast).ToString());
             if (ts != null)
                 series.Add(ts);
             cur = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.I).ToString());
+                SAComponentType.CI).ToString());
             if (cur != null)
                 series.Add(cur);
 
             List<TS> sies = new List<TS>();
             cur = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.SA).ToString());
+                SAComponentType.CSA).ToString());
             if (cur != null)
                 sies.Add(cur);
             ts = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.SA, ComponentInformation.Forecast).ToString());
+                SAComponentType.CSA, ComponentInformation.Forecast).ToString());
             if (ts != null)
                 sies.Add(ts);
             cur = m_document.FinalSeries.Search(CylaTec.SeasonalAdjustment.SASeriesInfo.GetInfo(
-                SAComponentType.I).ToString());
+                SAComponentType.CI).ToString());
             if (cur != null)
                 sies.Add(cur);
             m_mainCharts.Set(series, sies);
