@@ -241,8 +241,8 @@ namespace Nevron.UI.WinForm.Controls
 
 	public static class NUIManager
 	{
-		/// <summary>The application's first open form.</summary>
-		public static Form MainWindow { get { return Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null; } }
+		/// <summary>The application's first open form of the calling (UI) thread.</summary>
+		public static Form MainWindow { get { return Application.OpenForms.Cast<Form>().FirstOrDefault(f => !f.IsDisposed && !f.InvokeRequired); } }
 		public static ColorScheme DefaultColorScheme { get; set; }
 		public static NFrameAppearance FrameAppearance { get; set; }
 		public static NMenuOptions MenuOptions { get; } = new NMenuOptions();

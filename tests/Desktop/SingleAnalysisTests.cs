@@ -52,10 +52,12 @@ namespace Tests.Desktop
             return typeof(Demetra.Form1).Assembly.GetType("Demetra.WorkspaceFactory").GetProperty("ActiveWorkspace").GetValue(null);
         }
 
-        /// <summary>Seasonal adjustment > Single analysis > New; without a default specification, the choice dialog
-        /// is answered with the TramoSeats RSA5 one.</summary>
+        /// <summary>Seasonal adjustment > Single analysis > New without a default specification in the workspace: the
+        /// choice dialog is answered with the TramoSeats RSA5 one.</summary>
         NUIDocument New()
         {
+            object ws = Workspace();
+            app.Invoke(() => ws.GetType().GetMethod("SetDefaultSpec").MakeGenericMethod(typeof(CylaTec.SeasonalAdjustment.TramoSeats.Specification)).Invoke(ws, new object[] { null }));
             int n = app.Invoke(() => app.Form.DockManager.DocumentManager.Documents.Length);
             app.Click("Seasonal adjustment", "Single analysis", "New");
             DateTime deadline = DateTime.Now.AddSeconds(30);
@@ -90,10 +92,15 @@ namespace Tests.Desktop
         /// for a text view).</summary>
         KeyValuePair<string, string> Show(NUIDocument doc, string node)
         {
+            return Show(doc.Client, node);
+        }
+
+        KeyValuePair<string, string> Show(Control ui, string node)
+        {
             return app.Invoke(() =>
             {
-                TreeView tree = (TreeView)Field(doc.Client, "rsltNavigator");
-                Control panel = (Control)Field(doc.Client, "rsltPanel");
+                TreeView tree = (TreeView)Field(ui, "rsltNavigator");
+                Control panel = (Control)Field(ui, "rsltPanel");
                 tree.SelectedNode = tree.Nodes.Find(node, true).Single();
                 Application.DoEvents();
                 Control v = panel.Controls.Cast<Control>().First(c => c.Visible);
@@ -352,10 +359,9 @@ namespace Tests.Desktop
                 Control d = app.Invoke(() => details.Controls[0]);
                 Assert.Contains(d.GetType().Name, new[] { "TramoSeatsDetails", "X12Details" });
                 Control ui = app.Invoke(() => DemetraApp.All(d).First(c => c is TSSAdvancedUI.TramoSeatsUI || c is TSSAdvancedUI.X12UI));
-                NUIDocument view = new NUIDocument("details", -1, ui);
-                Assert.Equal("DecompositionView", Show(view, "mainCharts").Key);
-                Assert.Equal("SArimaView", Show(view, "arimaView").Key);
-                Assert.Contains(app.Invoke(() => DemetraApp.All(d).OfType<PropertyGrid>().Count()), new[] { 1 });
+                Assert.Equal("DecompositionView", Show(ui, "mainCharts").Key);
+                Assert.Equal("SArimaView", Show(ui, "arimaView").Key);
+                Assert.Single(app.Invoke(() => DemetraApp.All(d).OfType<PropertyGrid>().ToList()));
             }
             finally
             {
@@ -366,7 +372,8 @@ namespace Tests.Desktop
                 Form box = null;
                 for (DateTime end = DateTime.Now.AddSeconds(30); box == null && DateTime.Now < end; Thread.Sleep(100))
                     box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox") && f.Visible);
-                box.Invoke(new Action(() => box.DialogResult = DialogResult.No));
+                if (box != null)
+                    box.Invoke(new Action(() => box.DialogResult = DialogResult.No));
             }
         }
 
@@ -379,5 +386,5 @@ namespace Tests.Desktop
                     yield return c;
             }
         }
-}
+    }
 }
