@@ -6,6 +6,7 @@ using CylaTec.TimeSeries.SimpleTS.Analysis;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
+using CylaTec.TimeSeries.SimpleTS.Series;
 using Xunit;
 
 namespace Tests.Core
@@ -97,6 +98,49 @@ namespace Tests.Core
             TSPeriodSelector all = new TSPeriodSelector();
             all.All();
             Assert.Equal(q, q.Select(all));
+        }
+    }
+
+    /// <summary>
+    /// In the desktop program's collection: the program closes the factory (and its event pump) when it exits.
+    /// </summary>
+    [Collection("Desktop")]
+    public class EventPumpTests
+    {
+        /// <summary>
+        /// The factory's event pump goes on after a listener throws: the failing notification is not handed out
+        /// again and the next one reaches the listeners.
+        /// </summary>
+        [Fact]
+        public void EventPumpGoesOnAfterAListenerThrows()
+        {
+            TSCollection first = TSFactory.Instance.CreateTSCollection(), second = TSFactory.Instance.CreateTSCollection();
+            List<TSCollection> seen = new List<TSCollection>();
+            TSCollectionUpdate record = (c, type, sender) => { if (c == first || c == second) lock (seen) seen.Add(c); };
+            TSCollectionUpdate fail = (c, type, sender) => { if (c == first) throw new InvalidOperationException(); };
+            TSFactory.Instance.TSCollectionChanged += record;
+            TSFactory.Instance.TSCollectionChanged += fail;
+            try
+            {
+                // from a thread of its own: on the factory's thread the listeners are called inline
+                System.Threading.Thread t = new System.Threading.Thread(() =>
+                {
+                    TSFactory.Instance.Notify(first, TSInformationType.Data, this);
+                    TSFactory.Instance.Notify(second, TSInformationType.Data, this);
+                });
+                t.Start();
+                t.Join();
+                DateTime deadline = DateTime.Now.AddSeconds(10);
+                while (DateTime.Now < deadline && !seen.Contains(second))
+                    System.Threading.Thread.Sleep(20);
+                lock (seen)
+                    Assert.Equal(new[] { first, second }, seen);
+            }
+            finally
+            {
+                TSFactory.Instance.TSCollectionChanged -= fail;
+                TSFactory.Instance.TSCollectionChanged -= record;
+            }
         }
     }
 }

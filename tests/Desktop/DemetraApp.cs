@@ -101,8 +101,8 @@ namespace Tests.Desktop
         public void Click(params string[] path)
         {
             ToolStripMenuItem item = MenuItem(path);
+            // no DoEvents here: pumping X events off the program's thread takes the ones its own waits need
             Form.BeginInvoke(new Action(() => item.PerformClick()));
-            Application.DoEvents();
         }
 
         /// <summary>Waits for an open form of the type (a dialog or a document window).</summary>

@@ -1124,6 +1124,8 @@ namespace Demetra
         {
             FormSingleAnalysisWizard dlg = new FormSingleAnalysisWizard(WorkspaceFactory.ActiveWorkspace.Context);
             dlg.ShowDialog(this);
+            // a closed dialog is not disposed by ShowDialog: its series views would go on taking the factory's events
+            dlg.Dispose();
         }
 
         public NDockManager DockManager

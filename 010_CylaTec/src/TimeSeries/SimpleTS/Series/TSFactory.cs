@@ -246,12 +246,16 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
 							// Gui code will have to invoke to the correct thread to update the gui.
 							if( cn!=null && g_instance.TSCollectionChanged!=null ) g_instance.TSCollectionChanged(cn.c, cn.type, cn.sender);
 							if( n!=null && g_instance.TSChanged!=null ) g_instance.TSChanged(n.s, n.type, n.sender);
+						}
+						catch{}
+						finally
+						{
 							// Dequeued only after the handlers ran, matching the Peek in
-							// NextTSNotification and NextTSCollectionNotification.
+							// NextTSNotification and NextTSCollectionNotification; a handler that
+							// throws does not keep its notification in the queue.
 							if( cn!=null ) Instance.DequeueTSCollectionNotification();
 							if( n!=null ) Instance.DequeueTSNotification();
 						}
-						catch{}
 					}
 				}
 				catch(ThreadInterruptedException)
