@@ -62,25 +62,173 @@ namespace Tests.Desktop
             Assert.Equal(new[] { "wa", "wb", "wc" }, Column(rows, 0));
             Assert.All(Column(rows, 3), s => Assert.Equal("Valid", s));
             app.Click("MultiWizard", "Priority", "Level-based");
-            Assert.All(Column(rows, 4), s => Assert.True(int.Parse(s) >= 0));
-            Shot("m2");
+            Assert.Equal(new[] { "3", "6", "10" }, Column(rows, 4));
+            app.Click("MultiWizard", "Priority", "Log-based");
+            Assert.Equal(new[] { "8", "9", "10" }, Column(rows, 4));
             Assert.Contains(WorkspaceProcessings(), n => n.StartsWith("MultiWizard"));
             Close(doc);
         }
 
-        #region helpers
-        static void Shot(string name) { Thread.Sleep(1000); System.Diagnostics.Process.Start("import", "-window root /tmp/" + name + ".png").WaitForExit(); }
+        /// <summary>
+        /// New, series dropped on the item list, Run; Edit > Copy then Paste adds copies of the selected items,
+        /// Edit > Delete (answered Yes) removes the selected one, Edit > Cut moves one to the clipboard; Refresh >
+        /// Concurrent adjustment and Current adjustment (answered OK) re-run the items under their policy.
+        /// </summary>
+        [Fact]
+        public void NewProcessingTakesDroppedSeriesAndItsEditAndRefreshCommandsWork()
+        {
+            // a drop takes the workspace's default specification: RSA5 made Active in the workspace tree
+            bool setDefault = TSSAdvancedUI.SABatchUI.DefaultSpecification == null;
+            if (setDefault)
+                TreeCommand("Active", "Specifications", "TramoSeats", "RSA5");
+            app.Click("Seasonal adjustment", "Multi-processing", "New");
+            NUIDocument doc = WaitDocument(null);
+            string name = doc.Text;
+            ListView rows = Rows(doc);
+            app.Invoke(() => Drop(rows, Series("na", "nb", "nc")));
+            Assert.Equal(new[] { "Unprocessed", "Unprocessed", "Unprocessed" }, Column(rows, 3));
+            app.Click(name, "Run");
+            WaitProcessed(doc);
+            Assert.All(Column(rows, 3), s => Assert.Equal("Valid", s));
 
-        /// <summary>Monthly series over ten years (trend, seasonal wave, noise), one per name.</summary>
+            Select(rows, 0, 1);
+            app.Click(name, "Edit", "Copy");
+            app.Click(name, "Edit", "Paste");
+            Assert.Equal(new[] { "na", "nb", "nc", "na", "nb" }, Column(rows, 0));
+            Select(rows, 2);
+            app.Click(name, "Edit", "Delete");
+            Answer("Yes");
+            Assert.Equal(new[] { "na", "nb", "na", "nb" }, Column(rows, 0));
+
+            app.Click(name, "Refresh", "Concurrent adjustment");
+            Answer("OK");
+            WaitProcessed(doc);
+            Assert.All(Column(rows, 2), s => Assert.Equal("Concurrent", s));
+            Assert.All(Column(rows, 3), s => Assert.Equal("Valid", s));
+            app.Click(name, "Refresh", "Current adjustment (partial)");
+            Answer("OK");
+            WaitProcessed(doc);
+            Assert.All(Column(rows, 2), s => Assert.Equal("Current", s));
+            Shot("m3");
+            app.Click(name, "Refresh", "Partial concurrent adjustment", "Parameters");
+            Answer("OK");
+            WaitProcessed(doc);
+            Assert.All(Column(rows, 2), s => Assert.Equal("FreeParameters", s));
+
+            Select(rows, 0);
+            app.Click(name, "Edit", "Cut");
+            Answer("Yes");
+            Assert.Equal(new[] { "nb", "na", "nb" }, Column(rows, 0));
+            app.Invoke(() => Clipboard.Clear());
+            Close(doc);
+            Answer("No");
+            if (setDefault)
+                TreeCommand("Active", "Specifications", "TramoSeats", "RSA5");
+        }
+
+        /// <summary>
+        /// A processed document: Generate output with Csv, Csv matrix, Text and Excel checked and a folder
+        /// each writes their files there (the output window closes once done); Add to workspace lists it in
+        /// the tree; a change then Save writes its XML beside the workspace's and shows "Saved:" again.
+        /// </summary>
+        [Fact]
+        public void ProcessingGeneratesItsOutputsAndIsAddedToTheWorkspaceAndSaved()
+        {
+            string tmp = Path.Combine(Path.GetTempPath(), "mp-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(tmp);
+            try
+            {
+                app.Click("Seasonal adjustment", "Multi-processing", "Wizard");
+                Demetra.FormMultiAnalysisWizard w = DemetraApp.WaitForm<Demetra.FormMultiAnalysisWizard>();
+                w.Invoke(new Action(() =>
+                {
+                    Drop(DemetraApp.All(DemetraApp.All(w).OfType<NPrileRix.TSList>().First()).OfType<ListView>().First(), Series("oa", "ob"));
+                    ListView steps = Field<ListView>(w, "taskList");
+                    steps.Items[1].Selected = true;
+                    Field<RadioButton>(w, "nRadioButtonX12").Checked = true;
+                    steps.Items[2].Selected = true;
+                    Field<RadioButton>(Field<Control>(w, "specSelectionControl1"), "nRadioButtonExistingSpec").Checked = true;
+                    steps.Items[3].Selected = true;
+                    steps.Items[4].Selected = true;
+                    Field<TextBox>(w, "nameTB").Text = "MultiOut";
+                    Field<Button>(w, "nOK").PerformClick();
+                }));
+                NUIDocument doc = WaitDocument("MultiOut");
+                WaitProcessed(doc);
+
+                Assert.DoesNotContain(WorkspaceProcessings(), n => n.StartsWith("MultiOut"));
+                app.Click("MultiOut", "Add to workspace");
+                Assert.Contains(WorkspaceProcessings(), n => n.StartsWith("MultiOut"));
+
+                app.Click("MultiOut", "Generate output");
+                Form f = WaitForm("FormOutput");
+                string[] outputs = { "Csv", "Csv matrix", "Txt series", "Excel" };
+                f.Invoke(new Action(() =>
+                {
+                    // each output checked, its folder typed in its properties
+                    CheckedListBox list = Field<CheckedListBox>(f, "m_list");
+                    for (int i = 0; i < list.Items.Count; ++i)
+                    {
+                        string name = (string)list.Items[i];
+                        list.SetItemChecked(i, outputs.Contains(name));
+                        if (outputs.Contains(name))
+                        {
+                            list.SelectedIndex = i;
+                            object cfg = Field<PropertyGrid>(f, "m_grid").SelectedObject;
+                            cfg.GetType().GetProperty("Folder").SetValue(cfg, Path.Combine(tmp, name));
+                        }
+                    }
+                    ((Button)f.AcceptButton).PerformClick();
+                }));
+                // the output window shows each output's progress and closes once all are written: the
+                // workspace tree then shows the processing's Output state
+                DateTime deadline = DateTime.Now.AddSeconds(60);
+                while (DateTime.Now < deadline && !WorkspaceProcessings().Contains("MultiOut (Output)"))
+                    Thread.Sleep(200);
+                Assert.Contains("MultiOut (Output)", WorkspaceProcessings());
+                Assert.Equal(new[] { "MultiOut_i.csv", "MultiOut_s.csv", "MultiOut_sa.csv", "MultiOut_t.csv", "MultiOut_y.csv", "MultiOut_ycal.csv" },
+                    Files(Path.Combine(tmp, "Csv")));
+                Assert.Equal(3, File.ReadAllLines(Path.Combine(tmp, "Csv matrix", "MultiOut_m.csv")).Length);
+                Assert.Equal(new[] { "oao.dta", "oas.dta", "oasa.dta", "obo.dta", "obs.dta", "obsa.dta" }, Files(Path.Combine(tmp, "Txt series")));
+                Assert.Equal(new[] { "MultiOut.xls" }, Files(Path.Combine(tmp, "Excel")));
+
+                // Save writes the processing beside its saved workspace, once it has changed
+                object workspace = typeof(Demetra.Form1).Assembly.GetType("Demetra.WorkspaceFactory").GetProperty("ActiveWorkspace").GetValue(null);
+                app.Invoke(() => workspace.GetType().GetMethod("SaveAs").Invoke(workspace, new object[] { Path.Combine(tmp, "ws", "mpws.xml") }));
+                string file = Directory.GetFiles(Path.Combine(tmp, "ws"), "MultiOut*", SearchOption.AllDirectories).Single();
+                ToolStripItem label = Field<ToolStripItem>(Field<Control>(doc.Client, "processingUI"), "timestampLabel");
+                Assert.StartsWith("Saved:", app.Invoke(() => label.Text));
+                DateTime saved = File.GetLastWriteTimeUtc(file);
+                app.Click("MultiOut", "Priority", "Log-based");
+                Thread.Sleep(1100);
+                app.Click("MultiOut", "Save");
+                Assert.StartsWith("Saved:", app.Invoke(() => label.Text));
+                Assert.True(File.GetLastWriteTimeUtc(file) > saved);
+                Assert.Contains("MultiOut (Saved)", WorkspaceProcessings());
+                Close(doc);
+                app.Click("Workspace", "New");
+            }
+            finally
+            {
+                Directory.Delete(tmp, true);
+            }
+        }
+
+        #region helpers
+        static void Shot(string name) { Thread.Sleep(1000); System.Diagnostics.Process.Start("import", "-window root /tmp/mp-" + name + ".png").WaitForExit(); }
+
+        /// <summary>Monthly series over ten years (trend, seasonal wave, noise), one per name, at levels 100, 200, ...</summary>
         static TSCollectionDataObject Series(params string[] names)
         {
             TSCollection coll = TSFactory.Instance.CreateTSCollection(new TSMoniker(null, null, "sel"), null, new TS[0]);
             Random rnd = new Random(names.Length);
+            int level = 0;
             foreach (string name in names)
             {
                 double[] d = new double[120];
+                level += 100;
                 for (int i = 0; i < d.Length; ++i)
-                    d[i] = 100 + 0.3 * i + 8 * Math.Sin(2 * Math.PI * i / 12) + rnd.NextDouble();
+                    d[i] = level + 0.3 * i + 8 * Math.Sin(2 * Math.PI * i / 12) + rnd.NextDouble();
                 coll.Add(TSFactory.Instance.CreateTS(new TSMoniker(null, null, name), null, new TSData(12, 2001, 0, d)));
             }
             return new TSCollectionDataObject(coll);
@@ -92,6 +240,24 @@ namespace Tests.Desktop
             DragEventArgs e = new DragEventArgs(data, 0, 10, 10, DragDropEffects.Copy, DragDropEffects.Copy);
             Method(target, "OnDragEnter").Invoke(target, new object[] { e });
             Method(target, "OnDragDrop").Invoke(target, new object[] { e });
+        }
+
+        static string[] Files(string folder)
+        {
+            return Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(n => n).ToArray();
+        }
+
+        static Form WaitForm(string type)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(30);
+            while (DateTime.Now < deadline)
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(o => o.GetType().Name == type && o.IsHandleCreated && o.Visible);
+                if (f != null)
+                    return f;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("no " + type);
         }
 
         static MethodInfo Method(object o, string name)
@@ -117,6 +283,28 @@ namespace Tests.Desktop
                 .Where(n => n.Text == "Multi-processing").SelectMany(n => n.Nodes.Cast<TreeNode>()).Select(n => n.Text).ToArray());
         }
 
+        /// <summary>Selects the node at the path in the Workspace panel's tree and clicks the command of its context menu.</summary>
+        void TreeCommand(string label, params string[] path)
+        {
+            app.Invoke(() =>
+            {
+                TreeView tree = DemetraApp.All(app.Form).OfType<TreeView>().First(t => Nodes(t.Nodes).Any(n => n.Text == "Multi-processing"));
+                TreeNodeCollection nodes = tree.Nodes[0].Nodes;
+                TreeNode node = null;
+                foreach (string p in path)
+                {
+                    node = nodes.Cast<TreeNode>().First(n => n.Text == p);
+                    nodes = node.Nodes;
+                }
+                tree.SelectedNode = node;
+                ContextMenuStrip menu = Field<ContextMenuStrip>(tree.Parent, "nContextMenu1");
+                menu.Show(tree, 10, 10);
+                ToolStripItem item = menu.Items.Cast<ToolStripItem>().First(i => DemetraApp.Label(i) == label);
+                menu.Close();
+                item.PerformClick();
+            });
+        }
+
         static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
         {
             foreach (TreeNode n in nodes)
@@ -137,11 +325,12 @@ namespace Tests.Desktop
             DateTime deadline = DateTime.Now.AddSeconds(30);
             while (DateTime.Now < deadline)
             {
-                NUIDocument d = app.Invoke(() => Documents().Documents.FirstOrDefault(x => x.Text == text));
+                NUIDocument d = app.Invoke(() => text == null ? Documents().ActiveDocument as NUIDocument : Documents().Documents.FirstOrDefault(x => x.Text == text));
                 if (d != null)
                     return d;
                 Thread.Sleep(100);
             }
+            Shot("nodoc");
             throw new TimeoutException("no document " + text);
         }
 
@@ -181,6 +370,10 @@ namespace Tests.Desktop
                 if (box != null)
                 {
                     box.Invoke(new Action(() => DemetraApp.All(box).OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick()));
+                    // the code after the box goes on once the box's own loop has ended
+                    while (!box.IsDisposed && box.Visible)
+                        Thread.Sleep(50);
+                    Thread.Sleep(500);
                     return;
                 }
                 Thread.Sleep(100);
@@ -188,9 +381,20 @@ namespace Tests.Desktop
             throw new TimeoutException("no message box");
         }
 
+        void Select(ListView rows, params int[] idx)
+        {
+            app.Invoke(() =>
+            {
+                foreach (ListViewItem r in rows.Items)
+                    r.Selected = idx.Contains(r.Index);
+            });
+        }
+
         void Close(NUIDocument doc)
         {
-            app.Invoke(() => Documents().RemoveDocument(doc));
+            // closing may ask a question (a box on the window's thread): the caller answers it
+            app.Form.BeginInvoke(new Action(() => Documents().RemoveDocument(doc)));
+            Thread.Sleep(300);
         }
 
         #endregion

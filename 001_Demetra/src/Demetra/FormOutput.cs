@@ -13,6 +13,8 @@ namespace Demetra
 		private readonly CheckedListBox m_list = new CheckedListBox();
 		private readonly PropertyGrid m_grid = new PropertyGrid();
 		private readonly List<ISAOutputFactory> m_factories = new List<ISAOutputFactory>();
+		// the properties edited in the grid, one per factory (a factory hands out a copy of its own)
+		private readonly List<object> m_properties = new List<object>();
 		private readonly List<ISAOutputInstance> m_output = new List<ISAOutputInstance>();
 
 		public FormOutput()
@@ -25,6 +27,7 @@ namespace Demetra
 				if (!f.IsAvailable)
 					continue;
 				m_factories.Add(f);
+				m_properties.Add(f.Properties);
 				m_list.Items.Add(f.Name, f.IsEnabled);
 			}
 			m_list.Dock = DockStyle.Left;
@@ -33,7 +36,7 @@ namespace Demetra
 			m_list.SelectedIndexChanged += delegate
 			{
 				int i = m_list.SelectedIndex;
-				m_grid.SelectedObject = i < 0 ? null : m_factories[i].Properties;
+				m_grid.SelectedObject = i < 0 ? null : m_properties[i];
 			};
 			m_grid.Dock = DockStyle.Fill;
 			FlowLayoutPanel buttons = new FlowLayoutPanel();
@@ -73,7 +76,10 @@ namespace Demetra
 					bool on = m_list.GetItemChecked(i);
 					m_factories[i].IsEnabled = on;
 					if (on)
-						m_output.Add(m_factories[i].Create(m_factories[i].Properties));
+					{
+						m_factories[i].Properties = m_properties[i];
+						m_output.Add(m_factories[i].Create(m_properties[i]));
+					}
 				}
 			}
 			base.OnFormClosed(e);
