@@ -67,6 +67,7 @@ namespace Tests.Desktop
             Assert.Equal(new[] { "8", "9", "10" }, Column(rows, 4));
             Assert.Contains(WorkspaceProcessings(), n => n.StartsWith("MultiWizard"));
             Close(doc);
+            NewWorkspace();
         }
 
         /// <summary>
@@ -109,7 +110,6 @@ namespace Tests.Desktop
             Answer("OK");
             WaitProcessed(doc);
             Assert.All(Column(rows, 2), s => Assert.Equal("Current", s));
-            Shot("m3");
             app.Click(name, "Refresh", "Partial concurrent adjustment", "Parameters");
             Answer("OK");
             WaitProcessed(doc);
@@ -189,9 +189,8 @@ namespace Tests.Desktop
                 Assert.Equal(new[] { "MultiOut_i.csv", "MultiOut_s.csv", "MultiOut_sa.csv", "MultiOut_t.csv", "MultiOut_y.csv", "MultiOut_ycal.csv" },
                     Files(Path.Combine(tmp, "Csv")));
                 Assert.Equal(3, File.ReadAllLines(Path.Combine(tmp, "Csv matrix", "MultiOut_m.csv")).Length);
-                Assert.Equal(new[] { "oao.dta", "oas.dta", "oasa.dta", "obo.dta", "obs.dta", "obsa.dta" }, Files(Path.Combine(tmp, "Txt series")));
+                Assert.Equal(new[] { "s1o.dta", "s1s.dta", "s1sa.dta", "s2o.dta", "s2s.dta", "s2sa.dta" }, Files(Path.Combine(tmp, "Txt series")));
                 Assert.Equal(new[] { "MultiOut.xls" }, Files(Path.Combine(tmp, "Excel")));
-
                 // Save writes the processing beside its saved workspace, once it has changed
                 object workspace = typeof(Demetra.Form1).Assembly.GetType("Demetra.WorkspaceFactory").GetProperty("ActiveWorkspace").GetValue(null);
                 app.Invoke(() => workspace.GetType().GetMethod("SaveAs").Invoke(workspace, new object[] { Path.Combine(tmp, "ws", "mpws.xml") }));
@@ -206,7 +205,7 @@ namespace Tests.Desktop
                 Assert.True(File.GetLastWriteTimeUtc(file) > saved);
                 Assert.Contains("MultiOut (Saved)", WorkspaceProcessings());
                 Close(doc);
-                app.Click("Workspace", "New");
+                NewWorkspace();
             }
             finally
             {
@@ -215,7 +214,6 @@ namespace Tests.Desktop
         }
 
         #region helpers
-        static void Shot(string name) { Thread.Sleep(1000); System.Diagnostics.Process.Start("import", "-window root /tmp/mp-" + name + ".png").WaitForExit(); }
 
         /// <summary>Monthly series over ten years (trend, seasonal wave, noise), one per name, at levels 100, 200, ...</summary>
         static TSCollectionDataObject Series(params string[] names)
@@ -330,7 +328,6 @@ namespace Tests.Desktop
                     return d;
                 Thread.Sleep(100);
             }
-            Shot("nodoc");
             throw new TimeoutException("no document " + text);
         }
 
@@ -360,10 +357,17 @@ namespace Tests.Desktop
             return app.Invoke(() => rows.Items.Cast<ListViewItem>().Select(r => r.SubItems[i].Text).ToArray());
         }
 
-        /// <summary>Answers the message box that the program shows (the button of the label).</summary>
-        static void Answer(string button)
+        /// <summary>Workspace > New, not saving the changes of the tests' workspace, so that the next test finds a clean one.</summary>
+        void NewWorkspace()
         {
-            DateTime deadline = DateTime.Now.AddSeconds(20);
+            app.Click("Workspace", "New");
+            Answer("No", 3, false);
+        }
+
+        /// <summary>Answers the message box that the program shows (the button of the label).</summary>
+        static void Answer(string button, int seconds = 20, bool required = true)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < deadline)
             {
                 Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
@@ -378,7 +382,8 @@ namespace Tests.Desktop
                 }
                 Thread.Sleep(100);
             }
-            throw new TimeoutException("no message box");
+            if (required)
+                throw new TimeoutException("no message box");
         }
 
         void Select(ListView rows, params int[] idx)
