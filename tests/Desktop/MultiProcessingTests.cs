@@ -31,8 +31,8 @@ namespace Tests.Desktop
 
         /// <summary>
         /// The wizard: series dropped on its selection, method, specification, items, then the finishing step
-        /// (name, Add to workspace, Execute): the document opens, runs, and each row shows the Valid status;
-        /// Priority > Level-based fills the priority column.
+        /// (name, Add to workspace, Execute): the document opens in the workspace, runs, and each row shows the
+        /// Valid status; Priority > Level-based and Log-based fill the priority column from the series' levels.
         /// </summary>
         [Fact]
         public void WizardBuildsAProcessingThatRunsAndShowsStatusAndPriority()
@@ -73,7 +73,8 @@ namespace Tests.Desktop
         /// <summary>
         /// New, series dropped on the item list, Run; Edit > Copy then Paste adds copies of the selected items,
         /// Edit > Delete (answered Yes) removes the selected one, Edit > Cut moves one to the clipboard; Refresh >
-        /// Concurrent adjustment and Current adjustment (answered OK) re-run the items under their policy.
+        /// Concurrent adjustment, Current adjustment and Partial concurrent > Parameters (answered OK) re-run the
+        /// items under their policy.
         /// </summary>
         [Fact]
         public void NewProcessingTakesDroppedSeriesAndItsEditAndRefreshCommandsWork()
@@ -127,9 +128,10 @@ namespace Tests.Desktop
         }
 
         /// <summary>
-        /// A processed document: Generate output with Csv, Csv matrix, Text and Excel checked and a folder
-        /// each writes their files there (the output window closes once done); Add to workspace lists it in
-        /// the tree; a change then Save writes its XML beside the workspace's and shows "Saved:" again.
+        /// A processed document: Add to workspace lists it in the tree; Generate output with Csv, Csv matrix,
+        /// Txt series and Excel checked, each with a folder typed in its properties, writes their files there
+        /// (the output window closes once done); once the workspace is saved, a change then Save rewrites the
+        /// processing's XML beside it and the tree shows it Saved.
         /// </summary>
         [Fact]
         public void ProcessingGeneratesItsOutputsAndIsAddedToTheWorkspaceAndSaved()
