@@ -188,6 +188,10 @@ namespace Tests.Desktop
                 while (DateTime.Now < deadline && !WorkspaceProcessings().Contains("MultiOut (Output)"))
                     Thread.Sleep(200);
                 Assert.Contains("MultiOut (Output)", WorkspaceProcessings());
+                // the window closes once every item is handed on: an output may still be writing its files (at its End)
+                while (DateTime.Now < deadline && outputs.Any(o => !Directory.Exists(Path.Combine(tmp, o)) || Files(Path.Combine(tmp, o)).Length < (o == "Csv matrix" || o == "Excel" ? 1 : 6)))
+                    Thread.Sleep(200);
+                Thread.Sleep(500);
                 Assert.Equal(new[] { "MultiOut_i.csv", "MultiOut_s.csv", "MultiOut_sa.csv", "MultiOut_t.csv", "MultiOut_y.csv", "MultiOut_ycal.csv" },
                     Files(Path.Combine(tmp, "Csv")));
                 Assert.Equal(3, File.ReadAllLines(Path.Combine(tmp, "Csv matrix", "MultiOut_m.csv")).Length);

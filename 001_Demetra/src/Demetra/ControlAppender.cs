@@ -33,12 +33,20 @@ namespace Demetra
 
         /// <summary>
         /// Every control update goes through here, so an exception from a subclass or its control
-        /// drops only that one event and never reaches log4net.
+        /// drops only that one event and never reaches log4net. An event logged on another thread is
+        /// shown on the control's own thread, without waiting for it (log4net holds its lock here, and
+        /// the control's thread may be logging too).
         /// </summary>
         protected override void Append(LoggingEvent LoggingEvent)
         {
             try
             {
+                if (control.InvokeRequired)
+                {
+                    LoggingEvent.Fix = FixFlags.Partial;
+                    control.BeginInvoke(new System.Action(() => Append(LoggingEvent)));
+                    return;
+                }
                 UpdateControl(LoggingEvent);
             }
 
