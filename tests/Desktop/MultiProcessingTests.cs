@@ -381,7 +381,7 @@ namespace Tests.Desktop
                 {
                     box.Invoke(new Action(() => DemetraApp.All(box).OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick()));
                     // the code after the box goes on once the box's own loop has ended
-                    while (!box.IsDisposed && box.Visible)
+                    while (!box.IsDisposed && box.Visible && DateTime.Now < deadline.AddSeconds(10))
                         Thread.Sleep(50);
                     Thread.Sleep(500);
                     return;

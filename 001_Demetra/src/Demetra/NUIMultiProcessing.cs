@@ -73,6 +73,7 @@ namespace Demetra {
                     // execution.
                     FormMultiAnalysisWizard f = new FormMultiAnalysisWizard(txt, WorkspaceFactory.ActiveWorkspace.Context);
                     f.ShowDialog(Form1.Current());
+                    f.Dispose();
                     if (f.Items.Count != 0)
                         m_processing.Add(f.Items);
                     if (f.Execute)
@@ -240,6 +241,8 @@ namespace Demetra {
             if (bwizard) {
                 FormMultiAnalysisWizard f = new FormMultiAnalysisWizard(null, WorkspaceFactory.ActiveWorkspace.Context);
                 f.ShowDialog(Form1.Current());
+                // a closed dialog is not disposed by ShowDialog: its series views would go on taking the factory's events
+                f.Dispose();
                 if (f.Items.Count != 0) {
                     p.AddRange(f.Items);
                     // Documents built from the wizard are created non-interactive, which disables
@@ -250,8 +253,9 @@ namespace Demetra {
                             nui.AddToWorkspace();
                     // nui comes straight from Create, which always returns a new document, so it
                     // is not null here.
+                    // started once the caller has shown the document: its views are then updated on their own thread
                     if (f.Execute)
-                        nui.m_processing.Start();
+                        Form1.Current().BeginInvoke(new Func<bool>(nui.m_processing.Start));
                     return nui;
                 }
                 else
