@@ -228,7 +228,42 @@ namespace Tests.Desktop
                 Close(doc);
             }
         }
-    
+
+        /// <summary>
+        /// Document > Specification > Current specification opens the specification dialog of the active document;
+        /// a change applied there (no transformation in place of the log) is processed again and the result views
+        /// show the new results.
+        /// </summary>
+        [Fact]
+        public void SpecificationAppliedFromTheDialogRefreshesTheResults()
+        {
+            NUIDocument doc = New();
+            try
+            {
+                Drop(doc, Series("spec", 9));
+                Assert.Contains("log-transformed", Show(doc, "preprocessingSummary").Value);
+                string name = app.Invoke(() => doc.Text);
+                app.Click(name, "Specification", "Current specification");
+                PrileRix.TramoSeats.TramoSeatsSpecDlg dlg = DemetraApp.WaitForm<PrileRix.TramoSeats.TramoSeatsSpecDlg>();
+                Assert.NotNull(dlg);
+                app.Invoke(() =>
+                {
+                    object transform = Field(Field(dlg, "specUI"), "m_transform");
+                    transform.GetType().GetProperty("Function").SetValue(transform, CylaTec.TransformationFunction.None);
+                    ((Button)Field(dlg, "okBn")).PerformClick();
+                    ((Button)Field(dlg, "cancelBn")).PerformClick();
+                });
+                KeyValuePair<string, string> summary = Show(doc, "preprocessingSummary");
+                Assert.Contains("Estimation span", summary.Value);
+                Assert.DoesNotContain("log-transformed", summary.Value);
+                Assert.Equal("DecompositionView", Show(doc, "mainCharts").Key);
+            }
+            finally
+            {
+                Close(doc);
+            }
+        }
+
         /// <summary>
         /// Document > Add to workspace puts the document in the workspace, where the workspace tree lists it, and
         /// locks it; the command is then disabled. (The test takes it out of the workspace again.)
