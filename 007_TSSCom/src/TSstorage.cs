@@ -341,7 +341,7 @@ namespace TSSCom
 
 
         public TS()
-        { m_instance = NBTPS.TSFactory.Instance.CreateTS(); }
+        { m_instance = NBTPS.TSFactory.Instance.CreateTS(new NBTPS.TSMoniker(), new CylaTec.MetaData(), null); }
 
         internal TS(NBTPS.TS instance)
         {
@@ -722,7 +722,7 @@ namespace TSSCom
 
         object ICalendarDictionary.Item(string name)
         {
-            return m_instance[name];
+            return GregorianCalendarFactory.Create(m_instance[name]);
         }
 
         int ICalendarDictionary.Count
