@@ -45,14 +45,14 @@ namespace TSSCom
 			if (instance == null)
 				return null;
 
-			DefaultCalendarProvider cal0 = instance as DefaultCalendarProvider;
-			if (cal0 != null)
-				return null;
-		
 			NationalCalendarProvider cal1 = instance as NationalCalendarProvider;
 			if (cal1 != null)
 				return new NationalCalendar(new CylaTec.TimeSeries.SimpleTS.Calendars.NationalCalendar(cal1.Events), cal1.UseLongTermMeanCorrection);
 
+			DefaultCalendarProvider cal0 = instance as DefaultCalendarProvider;
+			if (cal0 != null)
+				return null;
+		
 			ChainedCalendarProvider cal2 = instance as ChainedCalendarProvider;
 			if (cal2 != null)
 				return new ChainedCalendar(cal2);

@@ -294,6 +294,10 @@ namespace Tests.Api
             ITSDomain dom = Monthly(24).Domain;
             IGregorianCalendarFactory factory = new GregorianCalendarFactory();
             ITSDataDictionary withHolidays = factory.CreateCalendar(cal, dom, DayOfWeekType.TradingDays, LengthOfPeriodType.None);
+            // a composite calendar with the national one as its only member gives the same variables
+            ICompositeCalendar composite = new TSSCom.CompositeCalendar();
+            composite.Add(cal, 1);
+            ITSDataDictionary viaComposite = factory.CreateCalendar(composite, dom, DayOfWeekType.TradingDays, LengthOfPeriodType.None);
             cal.Clear();
             ITSDataDictionary plain = factory.CreateCalendar(cal, dom, DayOfWeekType.TradingDays, LengthOfPeriodType.None);
             Assert.Equal(6, withHolidays.Count);
@@ -302,6 +306,7 @@ namespace Tests.Api
             ITSData mon = withHolidays.Item(DayOfWeek.Monday.ToString()), mon0 = plain.Item(DayOfWeek.Monday.ToString());
             Assert.Equal(mon0[11] - 2, mon[11], 9);
             Assert.Equal(mon0[10], mon[10], 9);
+            Assert.Equal(mon[11], viaComposite.Item(DayOfWeek.Monday.ToString())[11], 9);
             // in 2001 it is a Tuesday: the Tuesday variable loses two, the others one
             ITSData tue = withHolidays.Item(DayOfWeek.Tuesday.ToString()), tue0 = plain.Item(DayOfWeek.Tuesday.ToString());
             Assert.Equal(tue0[23] - 2, tue[23], 9);
