@@ -1175,6 +1175,7 @@ namespace TSSCom.X12
                 p.Regression = RegressionSpec.Create(spec.Regression);
                 p.Transform = TransformSpec.Create(spec.Transform);
                 p.X11 = X11Spec.Create(spec.X11);
+                p.Basic = BasicSpec.Create(spec.Basic);
                 return p;
             }
         }

@@ -152,6 +152,13 @@ namespace Tests.Api
             Assert.NotNull(x11.DTable("D10"));
             Assert.Null(x11.DTable("nothing"));
             Assert.NotNull(rslt.Preprocessing);
+            // a span set in the specification limits the run: the results start at its start
+            ITSPeriodSelection from = new TSSCom.PeriodSelection();
+            from.From(new DateTime(2002, 1, 1));
+            spec.Basic.Span = from;
+            ITSData span = monitor.Process(s, spec).Decomposition.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Value);
+            Assert.Equal(2002, span.FirstYear);
+            Assert.Equal(s.Length - 24, span.Length);
         }
 
         [Fact]
