@@ -95,7 +95,7 @@ namespace CylaTec.TSOutputs
 			List<string> all = new List<string>();
 			RegItem reg = obj as RegItem;
 			StatisticalTest test = obj as StatisticalTest;
-			if (n > 1 && obj is SADiagnostic)
+			if (obj is SADiagnostic)
 			{
 				SADiagnostic diag = (SADiagnostic)obj;
 				all.Add(diag.Quality.ToString());

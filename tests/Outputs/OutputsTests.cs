@@ -4,6 +4,7 @@ using System.Data.Odbc;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.TimeSeries.SimpleTS.Data;
@@ -76,6 +77,27 @@ namespace Tests.Outputs
             }
         }
 
+        /// <summary>
+        /// Sends the items to the outputs at once, one monitor each, as the desktop's Generate output does,
+        /// and waits for every monitor to raise Finished.
+        /// </summary>
+        static void Monitor(List<SAItem> items, params ISAOutputInstance[] outputs)
+        {
+            using (CountdownEvent finished = new CountdownEvent(outputs.Length))
+            {
+                SAOutputMonitor[] monitors = outputs.Select(o => new SAOutputMonitor(o) { Moniker = new TSMoniker("ws", "run") }).ToArray();
+                foreach (SAOutputMonitor m in monitors)
+                {
+                    items.ForEach(m.Add);
+                    m.Finished += (f, sender) => finished.Signal();
+                }
+                foreach (SAOutputMonitor m in monitors)
+                    m.Run();
+                Assert.True(finished.Wait(TimeSpan.FromMinutes(2)));
+                Assert.All(monitors, m => Assert.Equal(0, m.RemainingItemsCount));
+            }
+        }
+
         static string[] Fields(string line)
         {
             return line.Split(CsvInformationFormatter.Comma);
@@ -125,18 +147,18 @@ namespace Tests.Outputs
         public void CsvMatrixOutputWritesOneRowPerItemWithTheConfiguredStatistics()
         {
             CsvMatrixOutputConfiguration cfg = new CsvMatrixOutputConfiguration { Folder = tmp };
-            cfg.Items = new[] { "series", "arima.bq", "residuals.lb", "residuals.lb:2", "diagnostics.basic checks.definition:2", "outliers.out(1):3" };
+            cfg.Items = new[] { "series", "arima.bq", "residuals.lb", "residuals.lb:2", "diagnostics.basic checks.definition:2", "diagnostics.visual spectral analysis.spectral seas peaks", "outliers.out(1):3" };
             Run(Items(2), new TSMoniker("ws", "run"), new CsvMatrixOutputFactory(cfg));
 
             string[] lines = File.ReadAllLines(Path.Combine(tmp, "run_m.csv"));
             Assert.Equal(3, lines.Length);
             // ":n" items take n columns, the name over the first.
-            Assert.Equal(new[] { "series", "arima.bq", "residuals.lb", "residuals.lb", "", "diagnostics.basic checks.definition", "", "outliers.out(1)", "", "" },
+            Assert.Equal(new[] { "series", "arima.bq", "residuals.lb", "residuals.lb", "", "diagnostics.basic checks.definition", "", "diagnostics.visual spectral analysis.spectral seas peaks", "outliers.out(1)", "", "" },
                 Fields(lines[0]));
             for (int i = 0; i < 2; ++i)
             {
                 string[] row = Fields(lines[1 + i]);
-                Assert.Equal(10, row.Length);
+                Assert.Equal(11, row.Length);
                 Assert.Equal("src.s" + i, row[0]);
                 Assert.Equal("1", row[1]);
                 // A test: its value alone, or value and p-value.
@@ -144,10 +166,11 @@ namespace Tests.Outputs
                 Assert.InRange(double.Parse(row[2], CultureInfo.CurrentCulture) / lb, 0.999, 1.001);
                 double p = double.Parse(row[4], CultureInfo.CurrentCulture);
                 Assert.InRange(p, 0, 1);
-                // A diagnostic: quality, then value; an item the results lack leaves its columns empty.
+                // A diagnostic: quality, then value, or its quality alone; an item the results lack leaves its columns empty.
                 Assert.Contains(row[5], Enum.GetNames(typeof(SAQuality)));
                 Assert.True(double.TryParse(row[6], NumberStyles.Float, CultureInfo.CurrentCulture, out double v));
-                Assert.Equal(new[] { "", "", "" }, row.Skip(7).ToArray());
+                Assert.Contains(row[7], Enum.GetNames(typeof(SAQuality)));
+                Assert.Equal(new[] { "", "", "" }, row.Skip(8).ToArray());
             }
         }
 
@@ -254,6 +277,25 @@ namespace Tests.Outputs
             Run(Items(1), new TSMoniker("ws", "run"), odbc, new CsvMatrixOutputFactory(bad), new TxtOutputFactory(good));
             Assert.Equal(3, Directory.GetFiles(Path.Combine(tmp, "txt")).Length);
             Assert.False(File.Exists(Path.Combine(file, "sub", "run_m.csv")));
+        }
+
+        [Fact]
+        public void OutputsRunAtOnceOnUnprocessedItemsEachGetEveryItem()
+        {
+            Monitor(Items(6), new CsvMatrixOutputFactory(new CsvMatrixOutputConfiguration { Folder = tmp }).Create(null),
+                new TxtOutputFactory(new TxtSAOutputConfiguration { Folder = Path.Combine(tmp, "txt") }).Create(null));
+            Assert.Equal(1 + 6, File.ReadAllLines(Path.Combine(tmp, "run_m.csv")).Length);
+            Assert.Equal(3 * 6, Directory.GetFiles(Path.Combine(tmp, "txt")).Length);
+        }
+
+        [Fact]
+        public void OutputsWhoseFolderCantBeWrittenEndTheirRun()
+        {
+            // A folder under a plain file: the csv output fails in End, the spreadsheet output in Start.
+            string file = Path.Combine(tmp, "file");
+            File.WriteAllText(file, "");
+            Monitor(Items(1), new CsvOutputFactory(new CsvSAOutputConfiguration { Folder = Path.Combine(file, "csv") }).Create(null),
+                new SpreadsheetOutputFactory(new SpreadsheetOutputConfiguration { Folder = Path.Combine(file, "xls") }).Create(null));
         }
 
         [Fact]

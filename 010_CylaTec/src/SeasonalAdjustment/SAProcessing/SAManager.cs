@@ -76,7 +76,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 		{
 			ISeasonalAdjustment rslts;
 			// The lock covers only the lookup. Two threads missing the same key both run Process,
-			// and the second Add throws because Dictionary.Add rejects a duplicate key.
+			// and the later one replaces the cached result.
 			lock (m_rslts)
 				if (m_rslts.TryGetValue(item.Key, out rslts))
 					return rslts;
@@ -88,7 +88,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 				return null;
 
 			if (m_useCache) lock (m_rslts)
-				m_rslts.Add(item.Key, rslts);
+				m_rslts[item.Key] = rslts;
 
 			return rslts;
 		}
@@ -106,9 +106,8 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 			// Unlike Result, a null result is cached here; later calls return null from the cache
 			// without retrying, and IsComputed reports true.
 			rslts = Process(item.TSData, item.Series.Moniker.Name, item.EstimationSpecification);
-			// Add throws if another thread cached the same key since the lookup above.
 			if (m_useCache) lock (m_rslts)
-				m_rslts.Add(item.Key, rslts);
+				m_rslts[item.Key] = rslts;
 
 			return rslts;
 		}

@@ -2,16 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using CylaTec.TimeSeries.SimpleTS.Series;
+using log4net;
 
 namespace CylaTec.SeasonalAdjustment.SAProcessing
 {
     /// <summary>
     /// Sends queued items to one output on a background thread: Started is raised before the
     /// output is started, Processing after each item, Finished once the output is ended. Items
-    /// whose processing fails are skipped.
+    /// whose processing fails are skipped and, like an output that fails to start or end, logged.
     /// </summary>
     public class SAOutputMonitor : IDisposable
     {
+        private static readonly ILog LOGGER = LogManager.GetLogger(typeof(SAOutputMonitor));
         private readonly ISAOutputInstance m_factory;
         private readonly Queue<SAItem> m_items = new Queue<SAItem>();
         private TSMoniker m_moniker;
@@ -95,7 +97,14 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
         private void Execute()
         {
             Raise(Started);
-            m_factory.Start(m_moniker);
+            try
+            {
+                m_factory.Start(m_moniker);
+            }
+            catch (Exception ex)
+            {
+                LOGGER.Error(ex);
+            }
             while (!m_stop)
             {
                 SAItem item;
@@ -111,8 +120,9 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
                     if (rslts != null)
                         m_factory.Process(item.Series, item.EstimationSpecification, rslts);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    LOGGER.Error(ex);
                 }
                 lock (m_items)
                 {
@@ -121,7 +131,14 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
                 }
                 Raise(Processing);
             }
-            m_factory.End(m_moniker);
+            try
+            {
+                m_factory.End(m_moniker);
+            }
+            catch (Exception ex)
+            {
+                LOGGER.Error(ex);
+            }
             Raise(Finished);
         }
     }
