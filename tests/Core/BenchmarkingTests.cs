@@ -3,6 +3,7 @@ using CylaTec.Benchmarking;
 using CylaTec.Benchmarking.Cholette;
 using CylaTec.Benchmarking.Denton;
 using CylaTec.Benchmarking.TemporalDisaggregation;
+using CylaTec.Data;
 using CylaTec.Eco.Cycle;
 using CylaTec.Eco.Probit;
 using CylaTec.Maths.Matrices;
@@ -50,6 +51,19 @@ namespace Tests.Core
                 Assert.Equal(target[i], agg[i], decimals);
         }
 
+        /// <summary>
+        /// Standard errors of a disaggregated series are positive and of the size of the
+        /// residuals: below the series' own standard deviation and not far below the residual
+        /// standard error.
+        /// </summary>
+        static void AssertStdeOfResidualSize(TSData series, TSData stde, double ser)
+        {
+            double sd = new DescriptiveStatistics(series.Values).Stdev;
+            Assert.Equal(series.Length, stde.Length);
+            for (int i = 0; i < stde.Length; ++i)
+                Assert.InRange(stde[i], 0.1 * ser, sd);
+        }
+
         [Fact]
         public void DentonResultSumsToAnnualTargets()
         {
@@ -79,6 +93,14 @@ namespace Tests.Core
             TSData target = AnnualTargets(s, 6);
             TSData r = new TSCholette().Process(s, target);
             AssertAggregatesTo(target, r, 6);
+            // with the additive bias correction the path is the series shifted by a few percent
+            TSCholette additive = new TSCholette();
+            additive.Ro = 0.8;
+            additive.Bias = TSCholette.BiasCorrection.Additive;
+            r = additive.Process(s, target);
+            AssertAggregatesTo(target, r, 6);
+            for (int i = 0; i < s.Length; ++i)
+                Assert.InRange(r[i] / s[i], 1.0, 1.07);
         }
 
         [Fact]
@@ -103,6 +125,7 @@ namespace Tests.Core
             Assert.True(cl.Process(y, regs));
             AssertAggregatesTo(y, cl.DisaggregatedSeries, 4);
             Assert.InRange(cl.Ro, -1.0, 1.0);
+            AssertStdeOfResidualSize(cl.DisaggregatedSeries, cl.DisaggregatedSeriesStde, cl.Likelihood.Ser);
         }
 
         [Fact]
@@ -113,6 +136,7 @@ namespace Tests.Core
             Assert.True(f.Process(y, 4, 0));
             AssertAggregatesTo(y, f.DisaggregatedSeries, 4);
             Assert.Equal(40, f.DisaggregatedSeries.Length);
+            AssertStdeOfResidualSize(f.DisaggregatedSeries, f.DisaggregatedSeriesStde, f.Likelihood.Ser);
         }
 
         [Fact]
@@ -122,6 +146,7 @@ namespace Tests.Core
             Litterman l = new Litterman();
             Assert.True(l.Process(y, 4, 0));
             AssertAggregatesTo(y, l.DisaggregatedSeries, 4);
+            AssertStdeOfResidualSize(l.DisaggregatedSeries, l.DisaggregatedSeriesStde, l.Likelihood.Ser);
         }
 
         [Fact]

@@ -25,13 +25,13 @@ namespace CylaTec.Benchmarking.Cholette
 		private double ro_;
 
 		/// <summary>
-		/// Rescales s so that its yearly sums match the target on the target's domain; with None
-		/// the input comes back unchanged.
+		/// Rescales (multiplicative) or shifts (additive) s so that its total on the target's domain
+		/// matches the target's total; with None the input comes back unchanged.
 		/// </summary>
 		private TSData correctBias(TSData s, TSData target)
 		{
 			if (bias_ == BiasCorrection.None) return s;
-			TSData chgFreq = s.ChangeFrequency(1, TSAggregationType.Sum, true);
+			TSData chgFreq = s.ChangeFrequency(1, AggregationType, true);
 			chgFreq = chgFreq.FitToDomain(target.Domain);
 			if (bias_ == BiasCorrection.Multiplicative) {
 				// Multiplicative correction scales every value by the ratio of totals, e.g. target
@@ -39,13 +39,15 @@ namespace CylaTec.Benchmarking.Cholette
 				return s * (new TSDataBlock(target).Data.Sum() /
 				            new TSDataBlock(chgFreq).Data.Sum());
 			} else {
+				// Additive correction shifts every value by the difference of totals spread over
+				// its periods, e.g. 40 over 2 years of quarters adds 5 to each quarter.
 				double diff = new TSDataBlock(target).Data.Sum() -
 				              new TSDataBlock(chgFreq).Data.Sum();
 				if (AggregationType != TSAggregationType.Sum)
-					return s * (diff * target.Length);
+					return s + diff / target.Length;
 				int f1 = s.Frequency;
 				int f2 = target.Frequency;
-				return s * (diff * target.Length * f1 / f2);
+				return s + diff * f2 / (target.Length * f1);
 			}
 		}
 

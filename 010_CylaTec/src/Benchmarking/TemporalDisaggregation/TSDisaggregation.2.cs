@@ -31,7 +31,8 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
 
         /// <summary>
         /// The high-frequency value at t is z(t)'a(t), where z(t) holds the measurement of the
-        /// underlying model (starting at offset in the state) and the regressors at t.
+        /// underlying model (starting at offset in the state) and the regressors at t. The smoothed
+        /// variances are those of the unit-variance model, so they are scaled by the estimated sigma^2.
         /// </summary>
         private void CalcSeries( ISsf ssf, int offset) {
             SsfData data = new SsfData( m_data.hY, null);
@@ -72,7 +73,7 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
                     z.Range( offset+ms, r).Copy( x.Row(t));
                 m_yl[t] = sr.A(t).Dot(z);
                 if( m_vyl != null)
-                    m_vyl[t] = sr.ZVariance( t, z);
+                    m_vyl[t] = sr.ZVariance( t, z) * m_ll.Sigma;
             }
         }
     }
