@@ -228,6 +228,11 @@ namespace Tests.TSTools
             TSData dis = res[0].TSData;
             Assert.Equal(4, dis.Frequency);
             YearlyEqual(q, dis, TSAggregationType.Sum, 1e-6);
+            // the bounds are 1.9 standard errors, of the size of the residuals: within the series' spread
+            TSData half = Find(res, "UBound").TSData - dis;
+            double sd = new CylaTec.Data.DescriptiveStatistics(q.Values).Stdev;
+            for (int i = 0; i < half.Length; ++i)
+                Assert.InRange(half[i], 0, sd);
             Assert.NotEqual("", Field<Control>(view, "rsltsTB").Text);
         }
 

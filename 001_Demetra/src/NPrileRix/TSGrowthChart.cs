@@ -96,6 +96,10 @@ namespace NPrileRix
         public TSGrowthChart()
         {
             this.InitializeComponent();
+            // The header added here is the one IDX_MAIN_LABEL refers to, and it starts hidden to
+            // match ShowTitle's default; it is made before Load so a host can set Title at once.
+            NContentPanel label = (NContentPanel)this.nChartControl.Labels.AddHeader("Title");
+            label.Visible = false;
             this.Presentation.DragDrop += base.Presentation_DragDrop;
             this.Presentation.DragEnter += base.Presentation_DragEnter;
             this.Presentation.DragOver += base.Presentation_DragOver;
@@ -464,11 +468,6 @@ namespace NPrileRix
             axis.ScaleConfigurator = NevronHelper.CreateLinearScale(new NNumericValueFormatter(NumericValueFormat.Percent));
 
             chart.PaintCallback = new CustomPaintCallback(this);
-
-            // The header added here is the one IDX_MAIN_LABEL refers to, and it starts hidden to
-            // match ShowTitle's default.
-            NContentPanel label = (NContentPanel)this.nChartControl.Labels.AddHeader("Title");
-            label.Visible = false;
 
             NLegend legend = nChartControl.Legends[IDX_MAIN_LEGEND];
             legend.VerticalBorderStyle.Width = legend.HorizontalBorderStyle.Width = new NLength(0, NGraphicsUnit.Pixel);

@@ -364,6 +364,7 @@ namespace TSTools {
       this.lowfreqGrowth.ShowAxis = false;
       this.lowfreqGrowth.Size = new Size(389, 132);
       this.lowfreqGrowth.TabIndex = 0;
+      this.lowfreqGrowth.Title = "Title";
       this.lowfreqGrowth.ToolWindowLayout = false;
       this.lowfreqGrowth.TSToolTip = TSToolTipType.None;
       this.lowfreqGrowth.UpdateMode = TSUpdateMode.Replace;

@@ -189,7 +189,10 @@ namespace TSTools
 
             public double Penalty(RC r)
             {
-                throw new NotSupportedException();
+                double p = 0;
+                for (int i = 0; i < m_blocks.Length; ++i)
+                    p += m_blocks[i].Penalty(r.Range(i * m_len, (i + 1) * m_len));
+                return p;
             }
         }
 
@@ -270,7 +273,19 @@ namespace TSTools
 
             public Matrix BAB(CylaTec.Benchmarking.Cholette.IVariance var)
             {
-                throw new NotSupportedException();
+                int dim = SDim;
+                Matrix bab = new Matrix(dim, dim);
+                for (int i = 0; i < dim; ++i)
+                    for (int j = 0; j <= i; ++j)
+                    {
+                        double d = 0;
+                        foreach (int k in Items(i))
+                            foreach (int l in Items(j))
+                                d += var.V(k, l);
+                        bab[i, j] = d;
+                        bab[j, i] = d;
+                    }
+                return bab;
             }
         }
 
