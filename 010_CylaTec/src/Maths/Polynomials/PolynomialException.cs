@@ -14,6 +14,13 @@ namespace CylaTec.Maths.Polynomials {
       /// </summary>
       private const String g_origin = "Polynomial";
       /// <summary>
+      /// Shared by every instance. The single-string constructor passes its argument as a key to
+      /// GetString on this manager, so callers should pass one of the key constants below rather
+      /// than message text. The localized string found for that key becomes the message.
+      /// </summary>
+      private static readonly ResourceManager g_rmgr =
+          new ResourceManager("CylaTec.Maths.Properties.Resources", Assembly.GetCallingAssembly());
+      /// <summary>
       /// This is for exceptions associated with conjugate operations.
       /// </summary>
       public const String Conjugate = "p_err_conj";
@@ -30,11 +37,11 @@ namespace CylaTec.Maths.Polynomials {
       /// </summary>
       public PolynomialException() : base(g_origin) { }
       /// <summary>
-      /// This creates a PolynomialException given a message key (one of the constants above,
-      /// looked up in Properties.Resources) or a message
+      /// This creates a PolynomialException given a general message (must exist in localized
+      /// resource file "Properties.Resources"
       /// </summary>
       /// <param name="msg">The specific condition to throw an exception.</param>
-      public PolynomialException(String msg) : base(g_origin, CylaTec.Maths.Properties.Resources.GetString(msg)) { }
+      public PolynomialException(String msg) : base(g_origin, g_rmgr.GetString(msg)) { }
       /// <summary>
       /// This creates a polynomial exception from an internal exception.
       /// </summary>
