@@ -8,6 +8,10 @@ using CylaTec.TimeSeries.SimpleTS.Regression;
 
 namespace PrileRix
 {
+#if false // declared in Interfaces.cs
+	public delegate void OutliersSelection();
+
+#endif
 	public class OutliersPicker : UserControl
 	{
 		private IContainer components;
