@@ -99,7 +99,6 @@ namespace LORVOTRA
 			NevronHelper.MainChart(nChartControl1).Series.Clear();
 			NevronHelper.MainChart(nChartControl1).Axis(StandardAxis.PrimaryX).Stripes.Clear();
 			NevronHelper.MainChart(nChartControl1).Axis(StandardAxis.PrimaryY).ConstLines.Clear();
-			nChartControl1.Refresh();
 
 			if(name != null)
 			{
@@ -110,7 +109,10 @@ namespace LORVOTRA
 				nChartControl1.Labels[0].Visible = false;
 			
 			if(data == null)
+			{
+				nChartControl1.Refresh();
 				return;
+			}
 
 			try
 			{
@@ -173,6 +175,8 @@ namespace LORVOTRA
 				// on the chart; m_periodogram may already be set, so copy can still produce data.
 				m_eps = 0.01;
 			}
+			// AutoRefresh is off: the chart is drawn once title and curve are set
+			nChartControl1.Refresh();
 		}
 
 		private void SetAxisConstLines(double val)

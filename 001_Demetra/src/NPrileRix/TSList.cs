@@ -63,6 +63,7 @@ namespace NPrileRix
             this.nList.BackColor = System.Drawing.Color.FromArgb(245, 245, 245);
             this.nList.Dock = System.Windows.Forms.DockStyle.Fill;
             this.nList.ForeColor = System.Drawing.Color.FromArgb(0, 0, 0);
+            this.nList.FullRowSelect = true;
             this.nList.ItemCustomDraw = false;
             this.nList.Location = new System.Drawing.Point(0, 0);
             this.nList.Name = "nList";
@@ -324,10 +325,15 @@ namespace NPrileRix
                     // Column 0 always gets text, an empty string when the info is null, so the
                     // selection colours still cover the cell.
                     string text = TSInfoTool.GetInfo(ts, m_info[0]) ?? string.Empty;
-                    // Selected rows swap foreground and background colours to show the highlight.
+                    // Selected rows swap foreground and background colours to show the highlight; the
+                    // background is filled first (Mono's TextRenderer paints no background colour).
                     if (e.Item.Selected)
+                    {
+                        using (Brush b = new SolidBrush(nList.ForeColor))
+                            e.Graphics.FillRectangle(b, e.Bounds);
                         TextRenderer.DrawText(e.Graphics, text,
                           nList.Font, e.Bounds, nList.BackColor, nList.ForeColor, TextFormatFlags.WordEllipsis);
+                    }
                     else
                         TextRenderer.DrawText(e.Graphics, text,
                           nList.Font, e.Bounds, nList.ForeColor, nList.BackColor, TextFormatFlags.WordEllipsis);

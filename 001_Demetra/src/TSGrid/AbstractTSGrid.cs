@@ -83,6 +83,8 @@ namespace TSGrid
 		{
 			get { return ClassicHeaderRenderer.Instance; }
 		}
+		/// <summary>Formats this grid's values (its view's TSDataFormatter); the shared cell renderers ask the grid they paint.</summary>
+		internal System.Func<double, string> FormatDelegate { get; set; }
 		internal CellRenderer CellRenderer
 		{
 			get

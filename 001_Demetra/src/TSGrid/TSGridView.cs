@@ -42,6 +42,7 @@ namespace TSGrid
 			init();
 			// the grid shows the view's own collection, the one its change events are filtered on
 			TSCollection = m_collection;
+			Grid.FormatDelegate = d => TSDataFormatter.Format(d);
 		}
 
 		/// <summary>

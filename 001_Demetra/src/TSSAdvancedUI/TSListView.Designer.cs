@@ -58,7 +58,7 @@ namespace TSSAdvancedUI
             this.tsList.AllowDrop = true;
             this.tsList.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tsList.Information = new PrileRix.TSInfoType[] {
-        PrileRix.TSInfoType.Identifier};
+        PrileRix.TSInfoType.Name};
             this.tsList.Interactive = false;
             this.tsList.Location = new System.Drawing.Point(0, 0);
             this.tsList.MultiSelection = false;

@@ -29,7 +29,7 @@ namespace TSGrid.Renderer
             // view, so ints or decimals bypass the format delegate.
             if (context.Value is double)
             {
-                ElementText.Value = FormatDelegate((double)context.Value);
+                ElementText.Value = (((AbstractTSGrid)context.Grid).FormatDelegate ?? FormatDelegate)((double)context.Value);
             }
         }
 
