@@ -89,6 +89,16 @@ namespace Tests.Desktop
                 .Select(s => s.Values.Count).Where(n => n > 0).ToArray();
         }
 
+        /// <summary>For each periodogram inside the control: the top of the y range its chart was last painted with
+        /// (the chart keeps it; an empty chart is painted 0..1) and the top of its curve.</summary>
+        static double[][] PeriodogramTops(Control root)
+        {
+            FieldInfo painted = typeof(Nevron.Chart.NChart).GetField("YRange", BindingFlags.NonPublic | BindingFlags.Instance);
+            return DemetraApp.All(root).OfType<LORVOTRA.PeriodogramView>().Select(p => ((Nevron.Chart.WinForm.NChartControl)p.Presentation).Charts[0])
+                .Select(c => new[] { ((Nevron.GraphicsCore.NRange1DD)painted.GetValue(c)).End,
+                    c.Series.Cast<Nevron.Chart.NSeries>().SelectMany(s => s.Values.Cast<double>()).DefaultIfEmpty(double.NaN).Max() }).ToArray();
+        }
+
         /// <summary>Opens the tool from Tools > Tool Window, connects it to the browsers and returns it.</summary>
         Demetra.DemetraTool OpenTool(string caption, params string[] path)
         {
@@ -280,7 +290,7 @@ namespace Tests.Desktop
 
         /// <summary>
         /// Tools > Tool Window > Spectral analysis (Periodogram, Auto-regressive spectrum) and Differencing compute on the
-        /// series a browser selects.
+        /// series a browser selects; the periodograms (that of Differencing too) are drawn with it at once, not on a resize.
         /// </summary>
         [Fact]
         public void SpectralToolsComputeOnSelectedSeries()
@@ -295,6 +305,12 @@ namespace Tests.Desktop
                     Select(a);
                     app.Invoke(() => Application.DoEvents());
                     Assert.NotEmpty(Soon(() => Points(tool), v => v.Length > 0));
+                    if (t[0] != "Auto-Regressive Spectrum")
+                    {
+                        double[][] tops = Soon(() => PeriodogramTops(tool), v => v.Length > 0 && v.All(p => p[0] == p[1]));
+                        Assert.NotEmpty(tops);
+                        Assert.All(tops, p => Assert.Equal(p[1], p[0]));
+                    }
                     if (t[0] == "Differencing")
                     {
                         LORVOTRA.DifferencingTool d = app.Invoke(() => DemetraApp.All(tool).OfType<LORVOTRA.DifferencingTool>().Single());

@@ -108,6 +108,27 @@ namespace Tests.Desktop
             });
         }
 
+        /// <summary>Selects the node of the result tree and returns the view shown in the result panel.</summary>
+        Control Shown(NUIDocument doc, string node)
+        {
+            Show(doc, node);
+            return app.Invoke(() => ((Control)Field(doc.Client, "rsltPanel")).Controls.Cast<Control>().First(c => c.Visible));
+        }
+
+        /// <summary>The first value in the grid of the view and the text the grid paints for it.</summary>
+        KeyValuePair<double, string> FirstValue(Control view)
+        {
+            return app.Invoke(() =>
+            {
+                SourceGrid.Grid g = DemetraApp.All(view).OfType<SourceGrid.Grid>().First();
+                SourceGrid.Position at = (from r in Enumerable.Range(0, g.RowsCount) from c in Enumerable.Range(0, g.ColumnsCount)
+                                          where g[r, c] != null && g[r, c].Value is double select new SourceGrid.Position(r, c)).First();
+                SourceGrid.Cells.Views.Cell painter = g[at.Row, at.Column].View;
+                typeof(SourceGrid.Cells.Views.Cell).GetMethod("PrepareVisualElementText", Any).Invoke(painter, new object[] { new SourceGrid.CellContext(g, at) });
+                return new KeyValuePair<double, string>((double)g[at.Row, at.Column].Value, painter.ElementText.Value);
+            });
+        }
+
         void AssertViews(NUIDocument doc, Dictionary<string, string> views)
         {
             foreach (KeyValuePair<string, string> kv in views)
@@ -170,6 +191,11 @@ namespace Tests.Desktop
                     { "arimaStability", "StabilityView" },
                 });
                 Assert.Subset(new HashSet<string>(Charted(doc)), new HashSet<string> { "Original series", "Final seasonally adjusted series", "Final irregular component" });
+                // the grids show their values in their view's format: the main table in G6, the residuals in F3
+                KeyValuePair<double, string> value = FirstValue(Shown(doc, "mainTable"));
+                Assert.Equal(value.Key.ToString("G6"), value.Value);
+                value = FirstValue(Shown(doc, "resData"));
+                Assert.Equal(value.Key.ToString("F3"), value.Value);
             }
             finally
             {
@@ -222,6 +248,23 @@ namespace Tests.Desktop
                     { "seasSliding", "SlidingSpanView" }, { "arimaStability", "StabilityView" },
                 });
                 Assert.Subset(new HashSet<string>(Charted(doc)), new HashSet<string> { "Original series", "Final trend component", "Final seasonally adjusted series" });
+                // the main table shows its values in G6; the D-tables view lists the tables by name and shows the one
+                // selected (the first, then the one clicked) in its grid, in G5
+                KeyValuePair<double, string> value = FirstValue(Shown(doc, "mainTable"));
+                Assert.Equal(value.Key.ToString("G6"), value.Value);
+                Control tables = Shown(doc, "dTable");
+                NPrileRix.TSList list = app.Invoke(() => DemetraApp.All(tables).OfType<NPrileRix.TSList>().Single());
+                ListView rows = app.Invoke(() => (ListView)list.Presentation);
+                Assert.Subset(new HashSet<string>(app.Invoke(() => rows.Items.Cast<ListViewItem>().Select(i => PrileRix.TSInfoTool.GetInfo((TS)i.Tag, list.Information[0])).ToList())),
+                    new HashSet<string> { "D10", "D11", "D12", "D13" });
+                value = FirstValue(tables);
+                Assert.Equal(value.Key.ToString("G5"), value.Value);
+                app.Invoke(() =>
+                {
+                    rows.Items.Cast<ListViewItem>().First(i => ((TS)i.Tag).Moniker.Name == "D11").Selected = true;
+                    Application.DoEvents();
+                });
+                Assert.Equal("D11", app.Invoke(() => DemetraApp.All(tables).OfType<TSGrid.TSGridView>().Single().TSCollection.Single().Moniker.Name));
             }
             finally
             {
