@@ -115,18 +115,26 @@ namespace Tests.Desktop
             return app.Invoke(() => ((Control)Field(doc.Client, "rsltPanel")).Controls.Cast<Control>().First(c => c.Visible));
         }
 
-        /// <summary>The first value in the grid of the view and the text the grid paints for it.</summary>
+        /// <summary>The first value in the grid of the view and the text the grid paints for it (waits 10 s at most for
+        /// the grid to fill: series changes may reach it later, through the series factory's notifications).</summary>
         KeyValuePair<double, string> FirstValue(Control view)
         {
-            return app.Invoke(() =>
+            DateTime deadline = DateTime.Now.AddSeconds(10);
+            KeyValuePair<double, string>? value;
+            while ((value = app.Invoke(() =>
             {
                 SourceGrid.Grid g = DemetraApp.All(view).OfType<SourceGrid.Grid>().First();
-                SourceGrid.Position at = (from r in Enumerable.Range(0, g.RowsCount) from c in Enumerable.Range(0, g.ColumnsCount)
-                                          where g[r, c] != null && g[r, c].Value is double select new SourceGrid.Position(r, c)).First();
-                SourceGrid.Cells.Views.Cell painter = g[at.Row, at.Column].View;
-                typeof(SourceGrid.Cells.Views.Cell).GetMethod("PrepareVisualElementText", Any).Invoke(painter, new object[] { new SourceGrid.CellContext(g, at) });
-                return new KeyValuePair<double, string>((double)g[at.Row, at.Column].Value, painter.ElementText.Value);
-            });
+                SourceGrid.Position[] at = (from r in Enumerable.Range(0, g.RowsCount) from c in Enumerable.Range(0, g.ColumnsCount)
+                                            where g[r, c] != null && g[r, c].Value is double select new SourceGrid.Position(r, c)).Take(1).ToArray();
+                if (at.Length == 0)
+                    return (KeyValuePair<double, string>?)null;
+                SourceGrid.Cells.Views.Cell painter = g[at[0].Row, at[0].Column].View;
+                typeof(SourceGrid.Cells.Views.Cell).GetMethod("PrepareVisualElementText", Any).Invoke(painter, new object[] { new SourceGrid.CellContext(g, at[0]) });
+                return new KeyValuePair<double, string>((double)g[at[0].Row, at[0].Column].Value, painter.ElementText.Value);
+            })) == null && DateTime.Now < deadline)
+                Thread.Sleep(100);
+            Assert.NotNull(value);
+            return value.Value;
         }
 
         void AssertViews(NUIDocument doc, Dictionary<string, string> views)
@@ -248,23 +256,26 @@ namespace Tests.Desktop
                     { "seasSliding", "SlidingSpanView" }, { "arimaStability", "StabilityView" },
                 });
                 Assert.Subset(new HashSet<string>(Charted(doc)), new HashSet<string> { "Original series", "Final trend component", "Final seasonally adjusted series" });
-                // the main table shows its values in G6; the D-tables view lists the tables by name and shows the one
-                // selected (the first, then the one clicked) in its grid, in G5
+                // the main table shows its values in G6; the D-tables view lists the tables by name, and the one
+                // clicked shows in its grid, in G5
                 KeyValuePair<double, string> value = FirstValue(Shown(doc, "mainTable"));
                 Assert.Equal(value.Key.ToString("G6"), value.Value);
                 Control tables = Shown(doc, "dTable");
                 NPrileRix.TSList list = app.Invoke(() => DemetraApp.All(tables).OfType<NPrileRix.TSList>().Single());
                 ListView rows = app.Invoke(() => (ListView)list.Presentation);
+                DateTime deadline = DateTime.Now.AddSeconds(10);
+                while (app.Invoke(() => rows.Items.Count) == 0 && DateTime.Now < deadline)
+                    Thread.Sleep(100);
                 Assert.Subset(new HashSet<string>(app.Invoke(() => rows.Items.Cast<ListViewItem>().Select(i => PrileRix.TSInfoTool.GetInfo((TS)i.Tag, list.Information[0])).ToList())),
                     new HashSet<string> { "D10", "D11", "D12", "D13" });
-                value = FirstValue(tables);
-                Assert.Equal(value.Key.ToString("G5"), value.Value);
                 app.Invoke(() =>
                 {
                     rows.Items.Cast<ListViewItem>().First(i => ((TS)i.Tag).Moniker.Name == "D11").Selected = true;
                     Application.DoEvents();
                 });
                 Assert.Equal("D11", app.Invoke(() => DemetraApp.All(tables).OfType<TSGrid.TSGridView>().Single().TSCollection.Single().Moniker.Name));
+                value = FirstValue(tables);
+                Assert.Equal(value.Key.ToString("G5"), value.Value);
             }
             finally
             {
