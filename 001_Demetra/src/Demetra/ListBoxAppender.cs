@@ -81,6 +81,8 @@ namespace Demetra
             Rectangle textBounds = new Rectangle(bounds.X, bounds.Y,
                         bounds.Width - icon.Width, bounds.Height / 2 - textSpacing);
             e.Graphics.DrawString(wle.LoggerName, headerFont, headerBrush, textBounds, formatter);
+            // disposed here, on the window thread: left to the finalizer, Mono's font deletion races the drawing
+            headerFont.Dispose();
 
             // string detail
             formatter.LineAlignment = StringAlignment.Near;

@@ -74,23 +74,26 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 		/// </summary>
 		public ISeasonalAdjustment Result(SAItem item)
 		{
-			ISeasonalAdjustment rslts;
-			// The lock covers only the lookup. Two threads missing the same key both run Process,
-			// and the later one replaces the cached result.
-			lock (m_rslts)
-				if (m_rslts.TryGetValue(item.Key, out rslts))
-					return rslts;
+			lock (item)
+			{
+				ISeasonalAdjustment rslts;
+				// One thread at a time computes an item (the engines don't take the same item twice at
+				// once); the others wait and find it in the cache.
+				lock (m_rslts)
+					if (m_rslts.TryGetValue(item.Key, out rslts))
+						return rslts;
 
-			// Runs outside the lock so a long adjustment does not block other cache readers.
-			rslts = Process(item.TSData, item.Series.Moniker.Name, item.EstimationSpecification);
-			// A null result is not cached, so a failing item is processed again on every call.
-			if (rslts == null)
-				return null;
+				// Runs outside the lock so a long adjustment does not block other cache readers.
+				rslts = Process(item.TSData, item.Series.Moniker.Name, item.EstimationSpecification);
+				// A null result is not cached, so a failing item is processed again on every call.
+				if (rslts == null)
+					return null;
 
-			if (m_useCache) lock (m_rslts)
-				m_rslts[item.Key] = rslts;
+				if (m_useCache) lock (m_rslts)
+					m_rslts[item.Key] = rslts;
 
-			return rslts;
+				return rslts;
+			}
 		}
 
 		/// <summary>
@@ -98,18 +101,21 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 		/// </summary>
 		public ISeasonalAdjustment Process(SAItem item)
 		{
-			ISeasonalAdjustment rslts;
-			lock (m_rslts)
-				if (m_rslts.TryGetValue(item.Key, out rslts))
-					return rslts;
+			lock (item)
+			{
+				ISeasonalAdjustment rslts;
+				lock (m_rslts)
+					if (m_rslts.TryGetValue(item.Key, out rslts))
+						return rslts;
 
-			// Unlike Result, a null result is cached here; later calls return null from the cache
-			// without retrying, and IsComputed reports true.
-			rslts = Process(item.TSData, item.Series.Moniker.Name, item.EstimationSpecification);
-			if (m_useCache) lock (m_rslts)
-				m_rslts[item.Key] = rslts;
+				// Unlike Result, a null result is cached here; later calls return null from the cache
+				// without retrying, and IsComputed reports true.
+				rslts = Process(item.TSData, item.Series.Moniker.Name, item.EstimationSpecification);
+				if (m_useCache) lock (m_rslts)
+					m_rslts[item.Key] = rslts;
 
-			return rslts;
+				return rslts;
+			}
 		}
 
 		/// <summary>
