@@ -412,7 +412,7 @@ namespace TSSCom
 
         public TSCollection()
         {
-            m_instance = NBTPS.TSFactory.Instance.CreateTSCollection();
+            m_instance = NBTPS.TSFactory.Instance.CreateTSCollection(new NBTPS.TSMoniker(), new CylaTec.MetaData(), null);
         }
 
         internal TSCollection( NBTPS.TSCollection instance )

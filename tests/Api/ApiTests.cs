@@ -81,6 +81,15 @@ namespace Tests.Api
             ITSDataTransformation log = new TSSCom.LogTransformation();
             ITSData back = log.Converse.Transform(log.Transform(s));
             Assert.Equal(s[20], back[20], 9);
+            // a caller-made series and collection take metadata
+            ITS t = new TSSCom.TS();
+            t.TSData = s;
+            t.MetaData.Set("owner", "me");
+            ITSCollection c = new TSSCom.TSCollection();
+            c.MetaData.Set("owner", "us");
+            c.Add(t);
+            Assert.Equal("me", c[0].MetaData.Item("owner"));
+            Assert.Equal("us", c.MetaData.Item("owner"));
         }
 
         [Fact]

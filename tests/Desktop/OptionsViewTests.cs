@@ -138,6 +138,14 @@ namespace Tests.Desktop
                 Assert.True(app.MenuItem("Window", items.First(i => i.EndsWith(" List"))).Checked);
                 app.Click("Window", chartItem);
                 Assert.True(WaitFor(() => docs.ActiveDocument == chart));
+                // closing it (not the last tab) leaves the next one active: its page shown, its menu in the menu bar
+                NUIDocument next = docs.Documents.Last();
+                app.Invoke(() => docs.RemoveDocument(chart));
+                Assert.Same(next, app.Invoke(() => docs.ActiveDocument));
+                Assert.True(app.Invoke(() => next.Client.Parent.Visible));
+                string[] menus = app.Invoke(() => DemetraApp.All(app.Form).OfType<MenuStrip>().First().Items.Cast<ToolStripItem>().Where(i => i.Available).Select(DemetraApp.Label).ToArray());
+                Assert.Contains("List", menus);
+                Assert.DoesNotContain("Chart", menus);
 
                 app.Click("Window", "Floating");
                 Assert.True(WaitFor(() => app.MenuItem("Window", "Floating").Checked));

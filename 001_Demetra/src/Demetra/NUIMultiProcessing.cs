@@ -137,6 +137,7 @@ namespace Demetra {
                             Notify(processing, WKState.Output);
                         });
                     }
+                    f.Dispose();
                 };
             m_save = new NCommand();
                 m_save.Properties.Text = "&Save";

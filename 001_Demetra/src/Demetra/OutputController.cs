@@ -172,7 +172,8 @@ namespace Demetra
             // border.
             SetBounds(0, 0, 0, 20 * m_monitors.Count + (Size.Height - ClientSize.Height), BoundsSpecified.Height);
             // start all monitors
-            foreach (SAOutputMonitor monitor in m_monitors)
+            // over a copy: the last monitor may finish at once, and then Finish clears the list
+            foreach (SAOutputMonitor monitor in m_monitors.ToArray())
                 monitor.Run();
         }
 
