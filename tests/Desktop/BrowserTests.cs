@@ -356,6 +356,9 @@ namespace Tests.Desktop
                 Select(tree, Path.Combine("cb", "gone.dat"));
                 NPrileRix.TSProperties panel = app.Invoke(() => DemetraApp.All(app.Form).OfType<NPrileRix.TSProperties>().Single());
                 Assert.Equal(TSStatus.Invalid, app.Invoke(() => panel.TS.HasData));
+                // the name is drawn on the series' change notification, which may come later
+                for (DateTime end = DateTime.Now.AddSeconds(20); DateTime.Now < end && !app.Invoke(() => DemetraApp.All(panel).Any(o => o.Text == Path.Combine("cb", "gone.dat"))); )
+                    Thread.Sleep(100);
                 Assert.Contains(Path.Combine("cb", "gone.dat"), app.Invoke(() => DemetraApp.All(panel).Select(o => o.Text).ToArray()));
                 Assert.Equal(0, app.Invoke(() => DemetraApp.All(panel).OfType<NChartControl>().First().Charts[0].Series.Cast<Nevron.Chart.NSeries>().Sum(o => o.Values.Count)));
             }
