@@ -239,9 +239,10 @@ namespace CylaTec.Xml
 
 			if (folder != null)
 			{
+				folder = folder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 				if (folder.Length < file.Length)
 				{
-					if (file.Substring(0, folder.Length) == folder)
+					if (file.Substring(0, folder.Length) == folder && (file[folder.Length] == Path.DirectorySeparatorChar || file[folder.Length] == Path.AltDirectorySeparatorChar))
 					{
 						raw = false;
 						// The +1 skips the separator that follows the folder.
@@ -291,9 +292,10 @@ namespace CylaTec.Xml
 
 			if (folder != null)
 			{
+				folder = folder.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 				if (folder.Length < file.Length)
 				{
-					if (file.Substring(0, folder.Length) == folder)
+					if (file.Substring(0, folder.Length) == folder && (file[folder.Length] == Path.DirectorySeparatorChar || file[folder.Length] == Path.AltDirectorySeparatorChar))
 					{
 						raw = false;
 						file = file.Substring(folder.Length + 1);
