@@ -209,8 +209,12 @@ namespace Demetra
 			// from opening.
 			if (this.Element == null)
 				return false;
-			// Each call creates a new window; unlike the X12 version, an already open document is
-			// not activated but opened again, and Document points to the newest window.
+			// An already open window is brought to front instead of creating a second one.
+			if (IsOpen)
+			{
+				WorkspaceFactory.DocumentManager.ActiveDocument=Document;
+				return true;
+			}
 			NUIDocument doc=NUITramoSeats.Create(Name, Element);
 			if (doc != null)
 			{
