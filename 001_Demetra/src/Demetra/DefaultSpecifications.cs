@@ -129,7 +129,7 @@ namespace Demetra
                 if (x12Xml != null)
                 {
                     CylaTec.SeasonalAdjustment.X12.Specification spec = new CylaTec.SeasonalAdjustment.X12.Specification();
-                    x12Xml.Copy(spec);
+                    x12Xml.CopyTo(spec);
                     CylaTec.SeasonalAdjustment.X12.Specification specTest;
                     if (CylaTec.SeasonalAdjustment.X12.Specification.IsSystem(spec, out specTest))
                     {
