@@ -79,8 +79,8 @@ namespace Demetra
         }
 
         /// <summary>
-        /// Returns null when the type is neither a usable singleton nor creatable as a T; callers
-        /// get that null in their sequence.
+        /// Returns null when the type is neither a usable singleton nor creatable as a T;
+        /// Instanciate leaves that null out of its sequence.
         /// </summary>
         public static T Instantiate<T>(Type type) where T: class
         {
@@ -112,7 +112,16 @@ namespace Demetra
             
             // instanciate
             if (res == null)
-                res = Activator.CreateInstance(type) as T;
+            {
+                try
+                {
+                    res = Activator.CreateInstance(type) as T;
+                }
+                catch (MissingMethodException)
+                {
+                    return null;
+                }
+            }
             if (res == null)
                 return null;
             return res;
@@ -284,7 +293,7 @@ namespace Demetra
 
         public static IEnumerable<T> Instanciate<T>(this IEnumerable<Type> types) where T: class
         {
-            return types.Select(o => DemetraConfig.Instantiate<T>(o));
+            return types.Select(o => DemetraConfig.Instantiate<T>(o)).Where(o => o != null);
         }
     }
 }
