@@ -572,10 +572,19 @@ namespace Demetra
 
             // Setting Checked raises CheckedChanged, which runs MethodChanged, so the default
             // method also resets the later steps.
-            if (Properties.Settings.Default.DefaultSpecifications.m_SAMethod == CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.TramoSeats)
-                nRadioButtonTramo.Checked = true;
-            else if (Properties.Settings.Default.DefaultSpecifications.m_SAMethod == CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.X12)
-                nRadioButtonX12.Checked = true;
+            // When the radio is already checked no event is raised, so MethodChanged is called directly.
+            if (Properties.Settings.Default.DefaultSpecifications.m_SAMethod == CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.TramoSeats) {
+                if (nRadioButtonTramo.Checked)
+                    MethodChanged();
+                else
+                    nRadioButtonTramo.Checked = true;
+            }
+            else if (Properties.Settings.Default.DefaultSpecifications.m_SAMethod == CylaTec.SeasonalAdjustment.SAProcessing.SAMethod.X12) {
+                if (nRadioButtonX12.Checked)
+                    MethodChanged();
+                else
+                    nRadioButtonX12.Checked = true;
+            }
         }
 
         private void Spec() {
