@@ -51,7 +51,7 @@ namespace Demetra
                 item.Text = level.DisplayName;
                 levelComboBox.Items.Add(item);
             }
-            levelComboBox.SelectedItem = appender.Threshold;
+            SelectLevel(appender.Threshold);
             // Attaches this appender to the root logger, so events from every logger reach the
             // box.
             log4net.Config.BasicConfigurator.Configure(appender);
@@ -113,11 +113,22 @@ namespace Demetra
 
         private void levelComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            Level l = (Level)levelComboBox.SelectedItem;
+            Level l = (Level)((NListBoxItem)levelComboBox.SelectedItem).Tag;
             if (appender.Threshold != l)
             {
                 Threshold = l;
             }
+        }
+
+        /// <summary>
+        /// The items are NListBoxItem wrappers that hold their level in Tag, so the item is found
+        /// by the level's name.
+        /// </summary>
+        private void SelectLevel(Level level)
+        {
+            for (int i = 0; i < levelComboBox.Items.Count; ++i)
+                if (((Level)levelComboBox.Items[i].Tag).Name == level.Name)
+                    levelComboBox.SelectedIndex = i;
         }
 
         /// <summary>
@@ -145,7 +156,7 @@ namespace Demetra
                     return;
                 }
                 appender.Threshold = value ?? LogManager.GetRepository().Threshold;
-                levelComboBox.SelectedItem = appender.Threshold;
+                SelectLevel(appender.Threshold);
                 EventHelper.Fire(this.ThresholdChanged, LOGGER, this);
             }
         }
@@ -195,7 +206,8 @@ namespace Demetra
 
         private void nameComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            filter.LoggerToMatch = nameComboBox.SelectedItem.ToString();
+            if (nameComboBox.SelectedItem != null)
+                filter.LoggerToMatch = nameComboBox.SelectedItem.ToString();
         }
         #endregion
         /// <summary>
