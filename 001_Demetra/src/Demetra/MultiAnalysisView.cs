@@ -436,6 +436,8 @@ namespace Demetra
             // when none exist at all.
             if (m_tsreports.Count == 0 || m_x12reports.Count == 0)
             {
+                m_tsreports.Clear();
+                m_x12reports.Clear();
                 MakeReports();
                 DisplaySummaries();
             }
@@ -482,6 +484,7 @@ namespace Demetra
             // The summary reports aggregate over all items, so a single changed item invalidates
             // all of them.
             m_x12reports.Clear();
+            analysisTree.Nodes.Clear();
 
             int oldkey = olditem.Key;
             int newkey = newitem.Key;
@@ -895,7 +898,7 @@ namespace Demetra
             {
 
                 CylaTec.SeasonalAdjustment.TramoSeats.Specification spec = item.PointSpecification as CylaTec.SeasonalAdjustment.TramoSeats.Specification;
-                if (spec != null && item.TSData.Frequency == p)
+                if (spec != null && item.TSData != null && item.TSData.Frequency == p)
                 {
                     ListViewItem lvi = new ListViewItem(item.Series.Moniker.Name);
                     InformationSet cur;
@@ -921,7 +924,7 @@ namespace Demetra
             foreach (SAItem item in Processing.Items())
             {
                 CylaTec.SeasonalAdjustment.X12.Specification spec = item.PointSpecification as CylaTec.SeasonalAdjustment.X12.Specification;
-                if (spec != null && item.TSData.Frequency == p)
+                if (spec != null && item.TSData != null && item.TSData.Frequency == p)
                 {
                     ListViewItem lvi = new ListViewItem(item.Series.Moniker.Name);
                     InformationSet cur;
