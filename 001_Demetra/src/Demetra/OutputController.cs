@@ -134,7 +134,8 @@ namespace Demetra
             // open.
             if (!CanStop() && (MessageBox.Show("Output not competely generated. Close anyway ?", "Warning", MessageBoxButtons.YesNo) != DialogResult.Yes))
                 e.Cancel = true;
-            ClearMonitors();
+            else
+                ClearMonitors();
         }
 
         private void OutputController_Load(object sender, EventArgs e)
