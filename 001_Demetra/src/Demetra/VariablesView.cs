@@ -485,6 +485,10 @@ namespace Demetra
 
         public void Clear()
         {
+            string[] names = this.m_variables.Names();
+            if (names != null)
+                foreach (string name in names)
+                    this.m_variables.Remove(this.m_variables[name]);
             this.nList.Items.Clear();
         }
 
