@@ -353,9 +353,8 @@ namespace Demetra
                     //UPDATE THE CONTEXT (calendars and variables)
                     proc.SetContext(WorkspaceFactory.ActiveWorkspace.Context);
                     //UPDATE THE MONIKER
-                    TSMoniker moniker = new TSMoniker(WorkspaceFactory.ActiveWorkspace.Name, this.Name, null);
-                    // this.Name is this control's own Name property ("WorkspaceControl" in the
-                    // designer), not the loaded file's name.
+                    TSMoniker moniker = new TSMoniker(WorkspaceFactory.ActiveWorkspace.Name, fileName, null);
+                    // fileName here is the loaded file's name, without its folder and extension.
                     proc.Moniker = moniker;
                     // ResetDirty runs after SetContext and the moniker assignment, so it also
                     // covers the changes those two steps made to the processing.
