@@ -106,7 +106,9 @@ namespace LORVOTRA
                 ((NXYScatterSeries)pSeries).XValues.Add(i + 1);
                 pSeries.Values.Add(acgf[i]);
             }
-            m_data.Add(new NamedItem<double[]>(name, (double[])acgf.Clone()));
+            double[] values = new double[m_n];
+            Array.Copy(acgf, values, m_n);
+            m_data.Add(new NamedItem<double[]>(name, values));
             nChartControl1.Refresh();
         }
 
