@@ -50,6 +50,8 @@ namespace LORVOTRA
                 }
                 if (Calc(ts.Moniker.Name, data.CleanExtremities()))
                     ShowResults(ts.Moniker.Name);
+                else
+                    Reset();
             }
             finally
             {
