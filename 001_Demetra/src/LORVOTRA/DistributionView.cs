@@ -237,6 +237,8 @@ namespace LORVOTRA
 				axisView.Range = new NRange1DD(dlb,drb);
 				NevronHelper.MainChart(nChartControl1).Axis(StandardAxis.PrimaryX).View = axisView;
 			}
+			else
+				NevronHelper.MainChart(nChartControl1).Axis(StandardAxis.PrimaryX).View = new NRangeAxisView(new NRange1DD(dlb, drb));
 
 			NLineSeries density = NevronHelper.CreateLineSerie(NevronHelper.MainChart(nChartControl1), true, false, Color.Red, 3);
 			// Tracks both the curve and the bars, so the Y axis fits whichever is taller.
