@@ -294,12 +294,11 @@ namespace NPrileRix {
 					TSData data = ts.TSData;
 					for (int i = 0; i < data.Domain.Length; ++i) {
 						// Non-finite values are skipped, so the line bridges the gaps. The
-						// interactivity style is still keyed by the domain index i, not by the
-						// position of the added point.
+						// interactivity style is keyed by the position of the added point.
 						if (DescriptiveStatistics.IsFinite(data[i])) {
 							s.XValues.Add(data.Domain[i].Middle);
 							s.Values.Add(data[i]);
-							s.InteractivityStyles.Add(i, new NInteractivityStyle(
+							s.InteractivityStyles.Add(s.Values.Count - 1, new NInteractivityStyle(
 								m_tsDataFormatter.Format(data.Domain[i]) + ":" + m_tsDataFormatter.Format(data[i])));
 						}
 					}
