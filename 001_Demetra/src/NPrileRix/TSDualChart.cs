@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using Nevron.GraphicsCore;
 using Nevron.Chart;
@@ -112,12 +113,14 @@ namespace NPrileRix
 
 		/// <summary>
 		/// Runs before the selected series leave the collection, so IndexOf still finds them. Each
-		/// sub-chart index at or after the removed one moves down by one so it keeps pointing at
-		/// the same series, e.g. sub {2, 5} with series 3 removed gives {2, 4}.
+		/// sub-chart index after the removed one moves down by one so it keeps pointing at
+		/// the same series, and the removed one's own index is dropped, e.g. sub {2, 5} with
+		/// series 3 removed gives {2, 4}. The selected series are taken from the highest index
+		/// down, so each shift leaves the lower indices still to be handled unchanged.
 		/// </summary>
 		protected void removeCmd_Executing(object sender, CommandContextCancelEventArgs e)
 		{
-			foreach(TS ts in Selection)
+			foreach(TS ts in Selection.OrderByDescending(o => m_collection.Elements().IndexOf(o)))
 			{
 				int idx = m_collection.Elements().IndexOf(ts);
 				List<int> list = new List<int>();
@@ -125,9 +128,11 @@ namespace NPrileRix
 					if(idx <= i)
 						list.Add(i);
 				foreach(int i in list)
-				{
 					_subTSs.Remove(i);
-					_subTSs.Add(i-1);
+				foreach(int i in list)
+				{
+					if(idx < i)
+						_subTSs.Add(i-1);
 				}
 			}
 		}
