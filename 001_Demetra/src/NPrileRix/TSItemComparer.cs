@@ -64,16 +64,22 @@ namespace NPrileRix
                     res = Compare(x.Moniker.Id, y.Moniker.Id);
                     break;
                 case TSInfoType.Frequency:
-                    // When either series has no data they count as equal, so these rows keep no
-                    // set order among the others.
+                    // When either series has no data, a series without data sorts after one with
+                    // data, as null strings do.
                     if (x.TSData == null || y.TSData==null)
-                        return 0;
+                    {
+                        res = (x.TSData == null ? 1 : 0) - (y.TSData == null ? 1 : 0);
+                        break;
+                    }
                     int ixf = x.TSData.Frequency;
                     res = (ixf.CompareTo(y.TSData.Frequency));
                     break;
                 case TSInfoType.Start:
                     if (x.TSData == null || y.TSData == null)
-                        return 0;
+                    {
+                        res = (x.TSData == null ? 1 : 0) - (y.TSData == null ? 1 : 0);
+                        break;
+                    }
                     // Periods are compared by their first day, so series of different frequency
                     // still order by calendar time.
                     CylaTec.TimeSeries.Day xday = x.TSData.Start.FirstDay;                    
@@ -81,12 +87,18 @@ namespace NPrileRix
                     break;
                 case TSInfoType.End:
                     if (x.TSData == null || y.TSData == null)
-                        return 0;
+                    {
+                        res = (x.TSData == null ? 1 : 0) - (y.TSData == null ? 1 : 0);
+                        break;
+                    }
                     res = x.TSData.End.FirstDay.CompareTo(y.TSData.End.FirstDay);                    
                     break;
                 case TSInfoType.Length:
                     if (x.TSData == null || y.TSData == null)
-                        return 0;
+                    {
+                        res = (x.TSData == null ? 1 : 0) - (y.TSData == null ? 1 : 0);
+                        break;
+                    }
                     res = (x.TSData.Length.CompareTo(y.TSData.Length));
                     break;                
                 default:
