@@ -213,7 +213,7 @@ namespace NPrileRix
             m_removeall.SetEnabled(!lok);
 
             bool sel = nList.SelectedItems.Count > 0;            
-            m_remove.SetEnabled(sel);            
+            m_remove.SetEnabled(sel && !lok);            
             m_copy.SetEnabled(sel);
             // Enabled whenever the clipboard holds any data object; the format is not checked
             // here.
