@@ -342,9 +342,9 @@ namespace NTSBrowsers {
 		#region Static functions used in construction
 		private static void Simplify(TreeNode node) {
 			// A node with one child that is not a leaf takes that child's children in its place,
-			// recursively, so single-child chains collapse. A node with no children at all would
-			// make Nodes[0] throw.
-			if (node.Nodes.Count <= 1 && !node.Nodes[0].IsLeaf()) {
+			// recursively, so single-child chains collapse. A node with no children at all is
+			// left as it is.
+			if (node.Nodes.Count == 1 && !node.Nodes[0].IsLeaf()) {
 				TreeNode child = node.Nodes[0];
 				Simplify(child);
 				node.Nodes.Clear();
