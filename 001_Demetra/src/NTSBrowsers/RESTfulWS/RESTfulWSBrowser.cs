@@ -21,6 +21,7 @@ namespace NTSBrowsers.RESTfulWS {
         private readonly RESTfulWSProvider provider;
         private readonly ExtCollectionController<Uri, RESTfulWSProperties> controller;
         private RESTfulWSDataSourceIdFactory factory = RESTfulWSDataSourceIdFactory.Instance;
+        private Uri listUri;
 
         public RESTfulWSBrowser() {
             InitializeComponent();
@@ -138,7 +139,8 @@ namespace NTSBrowsers.RESTfulWS {
 
             nListView1.Items.Clear();
 
-            nListView1.Items.AddRange(provider.GetTimeSeries(CurrentUri, (Map)e.Node.Tag).Select(create).ToArray());
+            listUri = CurrentUri;
+            nListView1.Items.AddRange(provider.GetTimeSeries(listUri, (Map)e.Node.Tag).Select(create).ToArray());
             // An empty result disables the list before the untagged "No data" row is added, so
             // that row cannot be selected or opened as a series.
             nListView1.Enabled = nListView1.Items.Count > 0;
@@ -212,7 +214,7 @@ namespace NTSBrowsers.RESTfulWS {
             // The moniker is built only when someone listens for the event.
             if (SelectedTS != null) {
                 TimeSeries ts = (TimeSeries)nListView1.SelectedItems[0].Tag;
-                SelectedTS(TSFactory.Instance.CreateTS(provider.ToMoniker(CurrentUri, ts), TSInformationType.Data));
+                SelectedTS(TSFactory.Instance.CreateTS(provider.ToMoniker(listUri, ts), TSInformationType.Data));
             }
         }
 
@@ -221,7 +223,7 @@ namespace NTSBrowsers.RESTfulWS {
             // Rows whose Tag is not a TimeSeries, such as the "No data" row, start no drag.
             TimeSeries ts = e.Item is System.Windows.Forms.ListViewItem ? ((System.Windows.Forms.ListViewItem)e.Item).Tag as TimeSeries : null;
             if (ts != null) {
-                TSCollectionDataObject.DoDragDrop(nListView1, TSFactory.Instance.CreateTS(provider.ToMoniker(CurrentUri, ts), TSInformationType.Data));
+                TSCollectionDataObject.DoDragDrop(nListView1, TSFactory.Instance.CreateTS(provider.ToMoniker(listUri, ts), TSInformationType.Data));
             }
         }
 
@@ -229,7 +231,7 @@ namespace NTSBrowsers.RESTfulWS {
             if (nListView1.SelectedItems.Count == 0) return;
             if (ProcessTS != null) {
                 TimeSeries ts = (TimeSeries)nListView1.SelectedItems[0].Tag;
-                ProcessTS(TSFactory.Instance.CreateTS(provider.ToMoniker(CurrentUri, ts), TSInformationType.Data));
+                ProcessTS(TSFactory.Instance.CreateTS(provider.ToMoniker(listUri, ts), TSInformationType.Data));
             }
         }
     }
