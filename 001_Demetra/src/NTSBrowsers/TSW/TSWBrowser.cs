@@ -304,14 +304,15 @@ namespace NTSBrowsers.TSW
 			TreeNode node = e.Node;
 			TS tS = this.CreateTS (node, TSInformationType.Data);
 			TSCollection tSCollection = this.CreateTSCollection (node, TSInformationType.BaseInformation);
-			// Subscribers receive null when the node is a folder or a collection.
+			// Series subscribers receive null when the node is a folder or a collection; collection
+			// subscribers receive null when it is a folder or a series.
 			if(this.selectedTS != null)
 			{
 				this.selectedTS (tS);
 			}
 			if(this.selectedTSCollection != null)
 			{
-				this.selectedTSCollection (null);
+				this.selectedTSCollection (tSCollection);
 			}
 		}
 	}
