@@ -191,7 +191,7 @@ namespace NTSBrowsers.Txt
 
         /// <summary>
         /// A file under the provider folder is named relative to it. With folder "C:\data" and file
-        /// "C:\data\a.txt", the moniker gets "a.txt"; the +1 skips the separator. The prefix test
+        /// "C:\data\a.txt", the moniker gets "a.txt"; the separator is skipped. The prefix test
         /// is exact and case-sensitive.
         /// </summary>
         private TSWorkspace Load(string file)
@@ -199,9 +199,12 @@ namespace NTSBrowsers.Txt
             string folder = CylaTec.Txt.TxtProvider.Instance.Folder;
             if (folder != null)
             {
-                if (folder.Length < file.Length && file.Substring(0, folder.Length) == folder)
+                string prefix = folder;
+                if (!prefix.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) && !prefix.EndsWith(System.IO.Path.AltDirectorySeparatorChar.ToString()))
+                    prefix += System.IO.Path.DirectorySeparatorChar;
+                if (prefix.Length < file.Length && file.Substring(0, prefix.Length) == prefix)
                 {
-                    file = file.Substring(folder.Length + 1);
+                    file = file.Substring(prefix.Length);
                 }
             }
 
