@@ -207,14 +207,16 @@ namespace TSGrid.Adaptive
 						{
 							// Subtracting 1 turns a grid column or row back into a collection
 							// index, past the header.
-							result.Add(this.TSCollection[idx - 1]);
+							if (idx > 0)
+								result.Add(this.TSCollection[idx - 1]);
 						}
 					}
 					else
 					{
 						foreach (int idx in this.Selection.GetSelectionRegion().GetRowsIndex())
 						{
-							result.Add(this.TSCollection[idx - 1]);
+							if (idx > 0)
+								result.Add(this.TSCollection[idx - 1]);
 						}
 					}
 				}
