@@ -1251,7 +1251,7 @@ namespace TSSAdvancedUI
         {
             // The splitter position is stored as a ratio so later resizes keep the user's
             // proportion rather than a fixed pixel size.
-            double y = nSplitter1.Location.Y;
+            double y = tsChart.Height;
             m_sh = y / this.Size.Height;
         }
 
