@@ -373,14 +373,16 @@ namespace TSSAdvancedUI
                     {
                         series.XValues.Add(xv);
                         series.Values.Add(data[i]);
-                        series1.XValues.Add(xv);
                         series4.XValues.Add(year);
                         series4.Values.Add(data[i]);
-                        series5.XValues.Add(year);
                         // The irregular value is looked up by the period's date, not by position,
-                        // so seas and irr may cover different spans. The index returned by Search
-                        // is used without a check.
+                        // so seas and irr may cover different spans. Periods that irr does not
+                        // cover get no SI point.
                         int index = irr.Domain.Search(rator.Current.Period(i));
+                        if (index < 0)
+                            continue;
+                        series1.XValues.Add(xv);
+                        series5.XValues.Add(year);
                         // With Mul the SI point is seasonal times irregular, and with Add it is
                         // seasonal plus irregular. With None (SetSIData) irr already holds SI
                         // values and is plotted as is.
