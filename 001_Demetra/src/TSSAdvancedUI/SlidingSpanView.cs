@@ -251,9 +251,9 @@ namespace TSSAdvancedUI
 				return;
 			}
 
-			// Clear does not redraw the histogram. ShowDistribution refreshes it once the new
-			// series is added.
-			Clear();
+			// Reset redraws the emptied histogram, so no old histogram stays on screen when
+			// nothing new is shown. ShowDistribution refreshes it again once the new series is added.
+			Reset();
 
 			TSDATA.TSData data  = m_slidingspans.Statistics(m_name,m_info);
 			// There is nothing to plot when the statistics are null or every value is missing. The
