@@ -133,7 +133,7 @@ namespace TSSAdvancedUI
             // define the data labels
             string[] dataLables = new string[m_items.Count];
             // Throws if there are no items; the empty case returns above.
-            int numberpts = m_items[0].Data.Length - 1;
+            int numberpts = (m_items[0].Data ?? m_items[0].SmoothedData).Length - 1;
             for (int i2 = 0; i2 < m_items.Count; i2++)
             {
                     dataLables[i2] = m_items[i2].Name;
@@ -160,8 +160,7 @@ namespace TSSAdvancedUI
                     NLineSeries s1 = null;
                     NLineSeries s2 = null;
                     NLineSeries s3 = null;
-                    // x carries on across the raw and smoothed loops of one item; it is not reset
-                    // between them.
+                    // x is reset to the slot start before the smoothed loop of one item.
                     double x =minx;
                     
                     if (m_items[i].Data != null)
@@ -219,6 +218,7 @@ namespace TSSAdvancedUI
                         smoothScatterSeries.DataLabelStyle.Visible = false;
                         smoothScatterSeries.BorderStyle.Color = System.Drawing.Color.Blue;
                         s3 = (NLineSeries)smoothScatterSeries.Clone();
+                        x = minx;
                         for (int j2 = 0; j2 < m_items[i].SmoothedData.Count(); j2++)
                         {
                             smoothScatterSeries.XValues.Add(x);
