@@ -148,6 +148,7 @@ namespace TSSAdvancedUI
                 // checked a second time here.
                 if (dom.Length < m_mprocessing.WindowLength)
                 {
+                    m_mprocessing = null;
                     throw new TSException("Not enough information to compute history");
                 }
             }
