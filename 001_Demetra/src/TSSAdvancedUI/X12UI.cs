@@ -918,9 +918,12 @@ namespace TSSAdvancedUI
 
                 m_mprocessing = new MovingProcessing(new X12Processing(tsData, spec), tsData.Domain);
                 // A domain that passes the year test can still be shorter than the moving window.
-                // Here m_mprocessing is already assigned when this throws.
+                // Here m_mprocessing is dropped again before this throws.
                 if (dom.Length < m_mprocessing.WindowLength)
+                {
+                    m_mprocessing = null;
                     throw new TSException("Not enough information to compute history");
+                }
             }
         }
 
