@@ -63,6 +63,7 @@ namespace TSSAdvancedUI
             // Kept as a separate clone, so later edits to the shown specification leave untouched
             // the snapshot that Restore returns to.
             m_curspec = (X13Specification)spec.Clone();
+            spec = (X13Specification)spec.Clone();
             x13UI.Document.Set(itemTS, spec);
 
             specProps.SelectedObject = new SpecProperties(spec, itemTS.TSData.Domain);
