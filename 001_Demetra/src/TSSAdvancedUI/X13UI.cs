@@ -387,9 +387,9 @@ namespace TSSAdvancedUI
 					rsltPanel.ResumeLayout();
 				}
 
-				// The value passed to Clean depends on the decomposition mode: 0 for
-				// multiplicative, 1 otherwise.
-				double zvalue = m_document.Results.Mode == DecompositionMode.Multiplicative ? 0.0 : +1d;
+				// The value passed to Clean depends on the decomposition mode: 1 for
+				// multiplicative, 0 otherwise.
+				double zvalue = m_document.Results.Mode == DecompositionMode.Multiplicative ? 1.0 : 0.0;
 			
 				if (node == MAIN_TABLE) 
 				{
