@@ -57,6 +57,7 @@ namespace OfficeInteropSA
         readonly Workbook workbook;
         readonly XlFileFormat fileFormat;
         private string fileName;
+        private bool closed;
 
         public OfficeInteropBook(CultureInfo ci, Workbook workbook, XlFileFormat fileFormat, string fileName)
         {
@@ -73,10 +74,12 @@ namespace OfficeInteropSA
 
         public ISheet CreateSheet(int index)
         {
-            // The index argument is not passed on, so the new sheet goes where Excel places it by
-            // default.
-            var sheet = (Worksheet)workbook.Sheets.InvokeMethod(ci, "Add",
-                Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+            // The new sheet is placed before the sheet now at the index (index 0 as 1, the first
+            // sheet), or after the last sheet when the index is past the end.
+            var sheets = workbook.Sheets;
+            var sheet = index <= sheets.Count
+                ? (Worksheet)sheets.InvokeMethod(ci, "Add", sheets[Math.Max(index, 1)], Missing.Value, Missing.Value, Missing.Value)
+                : (Worksheet)sheets.InvokeMethod(ci, "Add", Missing.Value, sheets[sheets.Count], Missing.Value, Missing.Value);
             return new OfficeInteropSheet(ci, sheet);
         }
 
@@ -92,24 +95,31 @@ namespace OfficeInteropSA
 
         public int IndexOf(string sheetName)
         {
-            // Looking up a name that does not exist is left to Excel's indexer to handle.
-            var w = ((Worksheet)workbook.Sheets[sheetName]);
-            return w != null ? w.Index : -1;
+            // Sheets are searched by name, so a name that does not exist gives -1.
+            foreach (object s in workbook.Sheets)
+            {
+                var w = s as Worksheet;
+                if (w != null && string.Equals(w.Name, sheetName, StringComparison.OrdinalIgnoreCase))
+                    return w.Index;
+            }
+            return -1;
         }
 
         public void Close()
         {
+            if (closed)
+                return;
             workbook.InvokeMethod(ci, "SaveAs", fileName, fileFormat, Missing.Value,
                 Missing.Value, false, false, XlSaveAsAccessMode.xlNoChange, Missing.Value, Missing.Value,
                 Missing.Value, Missing.Value, Missing.Value);
             // Closes without saving again, since SaveAs has already written the file.
             workbook.InvokeMethod(ci, "Close", false, Missing.Value, false);
+            closed = true;
         }
 
         public void Dispose()
         {
-            // Disposing a book always saves it first, so Dispose after Close saves and closes
-            // twice.
+            // Disposing a book saves it first unless it has already been closed.
             Close();
             ExcelTools.ReleaseRCM(workbook);
         }
@@ -194,7 +204,8 @@ namespace OfficeInteropSA
                 // The last cell of the range is the start plus the size minus one, e.g. start row
                 // 2 with 3 rows ends on row 4.
                 var end = SheetHelper.GetCellName(start.Row + rows - 1, start.Column + columns - 1);
-                var rangeValues = (object[,])sheet.Range[CellHelper.GetName(start), end].Value2;
+                object rangeValue = sheet.Range[CellHelper.GetName(start), end].Value2;
+                var rangeValues = rangeValue as object[,] ?? new object[,] { { rangeValue } };
                 // Value2 returns an array whose lower bounds are not assumed to be zero, so
                 // indexing is shifted by the actual bounds.
                 var rowBase = rangeValues.GetLowerBound(0);
@@ -202,7 +213,7 @@ namespace OfficeInteropSA
                 var values = new CellValue[rows, columns];
                 for (var i = 0; i < rows; ++i)
                     for (var j = 0; j < columns; ++j)
-                        values[i,j] = CellValue.Label(rangeValues[i + rowBase, j + columnBase].ToString());
+                        values[i,j] = CellValue.Label(Convert.ToString(rangeValues[i + rowBase, j + columnBase]));
                 return values;
             }
             set
@@ -253,7 +264,7 @@ namespace OfficeInteropSA
 
         public CellValue Value
         {
-            get { return CellValue.Label(TMP.ToString()); }
+            get { return CellValue.Label(Convert.ToString(TMP)); }
             set { TMP = value.Value; }
         }
 

@@ -215,6 +215,11 @@ namespace Microsoft.Office.Interop.Excel
         {
             Items.Remove(sheet);
         }
+
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return Items.GetEnumerator();
+        }
     }
 
     public class Worksheet
