@@ -11,7 +11,7 @@ namespace Spreadsheet;
 public struct CellStyle
 {
     private const string key = @"([\w-]+)";
-    private const string value = @"""?(\w+[\s\w]*)""?";
+    private const string value = @"""?(\w+(?:\s+\w+)*)""?";
     private static readonly string keyValue = string.Format("{0}\\s*:\\s*{1}", key, value);
 
     /// <summary>
