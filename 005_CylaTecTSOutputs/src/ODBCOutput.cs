@@ -63,6 +63,13 @@ namespace CylaTec.TSOutputs
 
 		public void Clear(TSMoniker id)
 		{
+			DataTable table = new DataTable();
+			SelectSeries(id).Fill(table);
+			foreach (DataRow row in table.Rows)
+			{
+				DeleteModel((int) row[0]);
+				DeleteObservations((int) row[0]);
+			}
 			DeleteSeries(id);
 		}
 
