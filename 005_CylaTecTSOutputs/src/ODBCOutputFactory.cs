@@ -73,11 +73,11 @@ namespace CylaTec.TSOutputs
 			if (config == null)
 				return null;
 
-			// The probe instance is disposed here, so a returned output is an already disposed
-			// object; null means the DSN could not be opened.
-			using (ODBCOutput output = new ODBCOutput(config))
-				if (output.IsAvailable)
-					return output;
+			// An unavailable probe instance is disposed here; null means the DSN could not be opened.
+			ODBCOutput output = new ODBCOutput(config);
+			if (output.IsAvailable)
+				return output;
+			output.Dispose();
 			return null;
 		}
 
