@@ -389,8 +389,9 @@ namespace CylaTec.TSOutputs
 							TSTable table2 = new TSTable();
 							foreach (DefaultSummary summary in m_summaries)
 							{
-								names2.Add(name(summary));
 								var data = GetData(summary);
+								if (data.Count > 0)
+									names2.Add(name(summary));
 								foreach (KeyValuePair<string, TSData> kvp in data)
 								{
 									headers2.Add(kvp.Key);
