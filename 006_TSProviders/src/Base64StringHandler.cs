@@ -2,8 +2,8 @@ using System;
 
 namespace TSProviders {
 	/// <summary>
-	/// Parts are Base64 of UTF-16 text joined by '/'. Base64 output contains '/' itself, so Split
-	/// cuts inside encoded parts.
+	/// Parts are Base64 of UTF-16 text joined by '/'. A '/' inside an encoded part is written as '_'
+	/// so that Split only cuts at separators.
 	/// </summary>
 	public class Base64StringHandler : IStringHandler {
 		private const char SEP = '/';
@@ -29,11 +29,11 @@ namespace TSProviders {
 		protected Base64StringHandler() { }
 
 		public string Aggregate(string[] o) {
-			return StringHandlerHelper.Aggregate(o, EncodeTo64, SEP);
+			return StringHandlerHelper.Aggregate(o, s => EncodeTo64(s).Replace('/', '_'), SEP);
 		}
 
 		public string[] Split(string o) {
-			return StringHandlerHelper.Split(o, DecodeFrom64, SEP);
+			return StringHandlerHelper.Split(o, s => DecodeFrom64(s.Replace('_', '/')), SEP);
 		}
 	}
 }
