@@ -309,6 +309,7 @@ namespace CylaTec.Txt {
                 if (value != null) {
                     m_fmt = value.DateFormat;
                     SubFolder = value.Folder;
+                    m_cache.Clear();
                 }
             }
         }
