@@ -19,7 +19,7 @@ namespace TSProviders.Odbc {
             Func<DbDataReader, DateTime?> f = ByType(r.GetFieldType(index), index, dateTimeParser);
             // A null check is wrapped around the reader only when the schema says the column
             // allows nulls.
-            if (!r.GetSchemaTable().Columns[index].AllowDBNull) {
+            if (false.Equals(r.GetSchemaTable().Rows[index]["AllowDBNull"])) {
                 return f;
             } else {
                 return delegate(DbDataReader o) { return o.IsDBNull(index) ? (DateTime?) null : f(o); };
@@ -46,7 +46,7 @@ namespace TSProviders.Odbc {
         /// </summary>
         public static Func<DbDataReader, Double?> ToDouble(this DbDataReader r, int index, Func<String, Double?> doubleParser) {
             Func<DbDataReader, Double?> f = ByType(r.GetFieldType(index), index, doubleParser);
-            if (!r.GetSchemaTable().Columns[index].AllowDBNull) {
+            if (false.Equals(r.GetSchemaTable().Rows[index]["AllowDBNull"])) {
                 return f;
             } else {
                 return delegate(DbDataReader o) { return o.IsDBNull(index) ? (Double?) null : f(o); };
