@@ -181,11 +181,14 @@ namespace TSProviders.Odbc {
                 return null;
             }
 
-            if (!dataSources.ContainsKey(dsid))
+            // Add checks for the id under the lock and fires Added only when it was missing.
+            Add(dsid);
+            OdbcDataSource ds;
+            lock (dataSources)
             {
-                Add(dsid);
+                dataSources.TryGetValue(dsid, out ds);
             }
-            return dataSources[dsid];
+            return ds;
         }
 
 
