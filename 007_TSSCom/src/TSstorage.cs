@@ -606,7 +606,7 @@ namespace TSSCom
 
         void ITSDataDictionary.Set(string name, ITSData value)
         {
-            TSData t = new TSData(TSData.Create((value)));
+            TSData t = value == null ? null : new TSData(TSData.Create((value)));
             m_instance[name] = t;
         }
 
