@@ -102,7 +102,7 @@ namespace TSSCom
                     spec.AutoModel = new AutoModelSpec();
                     spec.AutoModel.IsEnabled = true;
                     break;
-                // Orders (P D Q)(BP BD BQ): Stationary (3 0 1)(0 0 0), Seasonal (3 0 1)(0 1 1),
+                // Orders (P D Q)(BP BD BQ): Stationary (3 0 1)(0 0 1), Seasonal (3 0 1)(0 1 1),
                 // Airline (0 1 1)(0 1 1).
                 case RetropolationModel.Stationary:
                     spec.Arima = new ArimaSpec();
@@ -111,7 +111,7 @@ namespace TSSCom
                     spec.Arima.Q = 1;
                     spec.Arima.BP = 0;
                     spec.Arima.BD = 0;
-                    spec.Arima.BQ = 0;
+                    spec.Arima.BQ = 1;
                     spec.Arima.MeanCorrection = m_mu;
                     break;
                 case RetropolationModel.Seasonal:
