@@ -58,9 +58,8 @@ namespace CylaTec.Arima
                 // 1. Calcul de S(1/B;X) for I = Q
                 try
                 {
-                    // Allocated before the solve, so a failed solve still leaves m_c non-null but
-                    // not filled.
-                    m_c = new double[rank + 1];
+                    // Filled locally and stored in m_c only once the solve has succeeded.
+                    double[] cache = new double[rank + 1];
 
                     RationalFunction fun = new RationalFunction(m_ma, m_ar);
                     // expanding with series we obtain the first Q coefficients
@@ -98,7 +97,8 @@ namespace CylaTec.Arima
 
                     // 5. Result
                     for (int r = 0; r < max; r++)
-                        m_c[r] = sols[r] * m_var;
+                        cache[r] = sols[r] * m_var;
+                    m_c = cache;
                 }
                 catch (MatrixException)
                 {
