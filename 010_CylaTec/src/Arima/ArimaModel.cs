@@ -325,7 +325,7 @@ namespace CylaTec.Arima{
 			if(ur != null){
 				ur.Mul(m_delta);
 			}
-			return Promote(m_bar, new BFilter(0), null, m_bma, m_var, m_sma);
+			return Promote(m_bar, new BFilter(0), null, m_bma, m_var, m_sma == null ? null : new SFilter(m_sma));
 		}
 
 		public static ArimaModel Add(ArimaModel l, IArimaModel r){
