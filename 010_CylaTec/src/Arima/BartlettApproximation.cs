@@ -161,9 +161,9 @@ namespace CylaTec.Arima
 				s2+=a1*b1+rh1*rg3-2.0*rh2*(a1*rg3+rh3*b2)+rh2*rh2*
 					(rh4*rh4+0.5*a1*a1+0.5*b1*b1);
 			}
-			// The divisor shrinks with the lag. A k >= samplesize gives a zero or negative
+			// The divisor shrinks with the absolute lag. A |k| >= samplesize gives a zero or negative
 			// divisor.
-			return Math.Sqrt(s2/(samplesize-k));
+			return Math.Sqrt(s2/(samplesize-Math.Abs(k)));
 		}
 
 		/// <summary>
