@@ -48,7 +48,7 @@ namespace CylaTec.Arima.Estimation
         }
 
         /// <summary>
-        /// Setting Y does not clear the cached model, so DModel may still reflect the old series.
+        /// Setting Y clears the cached model, so DModel is rebuilt from the new series.
         /// </summary>
         public double[] Y
         {
@@ -59,6 +59,7 @@ namespace CylaTec.Arima.Estimation
             set
             {
                 m_y = value;
+                m_dregs = null;
             }
         }
 
