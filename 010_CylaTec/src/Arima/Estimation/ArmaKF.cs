@@ -427,8 +427,13 @@ namespace CylaTec.Arima.Estimation
 				if (!noreg.IsEmpty) 
 				{
 					RC diag = hh.RDiagonal;
-					// noreg indexes the R diagonal of the reduced matrix here as well.
-					for (int i = 0; i < noreg.Length; ++i) logdet += 2.0*Math.Log(Math.Abs(diag[noreg[i]]));
+					// noreg entries are mapped to their positions among the nonzero columns of the
+					// reduced matrix.
+					for (int i = 0; i < noreg.Length; ++i)
+					{
+						int pos = noreg2.IndexOf(noreg[i]);
+						if (pos >= 0) logdet += 2.0*Math.Log(Math.Abs(diag[pos]));
+					}
 				}
 				ll.Set(ssr,logdet,N-orgnvar);
 				ll.SetRes(r);
