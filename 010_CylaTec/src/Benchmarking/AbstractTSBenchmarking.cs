@@ -66,7 +66,7 @@ namespace CylaTec.Benchmarking
 		{
 			// The constraints are met when every difference between the constraint and the
 			// aggregated series is zero within m_eps times their standard deviation.
-			TSData df = constraints - s.ChangeFrequency(1, m_type, true);
+			TSData df = constraints - s.ChangeFrequency(constraints.Frequency, m_type, true);
 			DescriptiveStatistics st = new DescriptiveStatistics(df.Values);
 			return st.IsZero(m_eps*st.Stdev);
 		}
@@ -120,7 +120,7 @@ namespace CylaTec.Benchmarking
 			if (j < 0) 
 				return null;
 
-			for (int i=0; i<agg.Length;) 
+			for (int i=0; i<agg.Length && j<dest.Length;) 
 			{
 				dest[j] = agg[i++];
 				j += conv;
