@@ -78,9 +78,9 @@ namespace CylaTec.Benchmarking.Denton
         public double A(int i, int j)
         {
             if (i == j)
-                return m_z[i] * m_z[i];
+                return m_z[j];
             if (i == j + 1)
-                return -m_z[i] * m_z[j];
+                return -m_z[j];
             return 0;
         }
 
