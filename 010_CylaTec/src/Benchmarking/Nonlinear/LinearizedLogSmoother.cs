@@ -48,6 +48,9 @@ namespace CylaTec.Benchmarking.Nonlinear
 				double avg=m_y[end]/m_c;
 				for (int j=0; j<m_c; j++) approx[end-j]=avg;
 			}
+			// positions after the last complete period take the average of that period
+			for (int i=approx.Length-approx.Length%m_c; i>=m_c && i<approx.Length; i++)
+				approx[i]=approx[i-1];
 
 			double[] corr=new double[approx.Length];
 			m_lssf=NonLinearSsf.LinearApproximation(new RC(corr), new RC(approx));
