@@ -92,6 +92,7 @@ namespace CylaTec.Benchmarking.Nonlinear
 				} 
 				else
 				{
+					startIdx++;
 					break;
 				}
 			}
@@ -100,11 +101,14 @@ namespace CylaTec.Benchmarking.Nonlinear
 			{
 				linIt[startIdx++] = 1;
 			}
+			// The approximation is of the benchmarked series itself: each ratio times the indicator.
+			for (int i=0; i<linIt.Length; i++)
+				linIt[i]*=m_data[i];
 
 			// The linearisation fills this array; after cumulation it corrects the observed
 			// totals. NaN (missing) totals stay missing.
 			double[] states = new double[linIt.Length]; // all 0
-			m_lssf = (LinearizedLogSsf<S>)NonLinearSsf.LinearApproximation(new RC(states), new RC(m_data));
+			m_lssf = (LinearizedLogSsf<S>)NonLinearSsf.LinearApproximation(new RC(states), new RC(linIt));
 			Cumulator c = new Cumulator(m_c);
 			c.Transform(states);
 			m_yc = (double[])m_y.Clone();
