@@ -84,8 +84,8 @@ namespace CylaTec.Benchmarking.Ssf
             else
             {
                 lm[0, 0] = 1 - k[0];
-                lm[0, 1] = -k[0];
-                lm[1, 0] = 1 - k[1];
+                lm[0, 1] = 1 - k[0];
+                lm[1, 0] = -k[1];
                 lm[1, 1] = 1 - k[1];
             }
         }
