@@ -82,13 +82,13 @@ namespace CylaTec.Benchmarking.Ssf
 		public override bool HasZ(int pos, int v)
 		{
 			// Series measurements exist only on block-closing periods, while constraint
-			// measurements exist only on the other periods.
+			// measurements exist on every period.
 			bool isquarterly = ((pos + 1) % m_c == 0);//last qter
 			if (v < m_nvars)
 				// is this time aritmetic or quartrely
 				return isquarterly;
 			// not of those is not
-			return !isquarterly;
+			return true;
 		}
 
 		public override void Z(int pos, int v, RC z)
