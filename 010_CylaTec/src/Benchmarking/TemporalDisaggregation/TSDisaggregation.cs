@@ -224,8 +224,8 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
                 m_bConverged=s.Minimize( m_fn, m_fn.Evaluate(m_mapper.Map(m_ssf)));
                 m_hessian = s.Curvature;
             
-                SsfFunctionInstance<Disaggregation<S>> fi = (SsfFunctionInstance<Disaggregation<S>>)s.Result;
-                m_ssfrslt = (S)fi.Ssf.InternalSsf;
+                SsfFunctionInstance<S> fi = (SsfFunctionInstance<S>)s.Result;
+                m_ssfrslt = fi.Ssf;
                 m_ll = fi.Likelihood;
 
                 return;
@@ -264,8 +264,8 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
                 m_bConverged=s.Minimize( m_fn, m_fn.Evaluate(m_mapper.Map(m_ssf)));
                 m_hessian = s.Curvature;
             
-                SsfFunctionInstance<Disaggregation<S>> fi = (SsfFunctionInstance<Disaggregation<S>>)s.Result;
-                m_ssfrslt = (S)fi.Ssf.InternalSsf;
+                SsfFunctionInstance<S> fi = (SsfFunctionInstance<S>)s.Result;
+                m_ssfrslt = fi.Ssf;
                 m_ll = fi.Likelihood;
 
                 return;
