@@ -28,9 +28,9 @@ namespace CylaTec.DStats
 		{
 			get
 			{
-				// Throws for df ≤ 2, even though the mean df is finite there.
-				if (m_df <= 2)
-					throw new DStatException("Expectation not defined for df <= 2","Chi2");
+				// The mean df is finite for every df >= 1.
+				if (m_df < 1)
+					throw new DStatException("Expectation not defined for df < 1","Chi2");
 				return m_df;
 			}
 		}
@@ -39,8 +39,8 @@ namespace CylaTec.DStats
 		{
 			get
 			{
-				if (m_df <= 2)
-					throw new DStatException("Variance not defined for df <= 2","Chi2");
+				if (m_df < 1)
+					throw new DStatException("Variance not defined for df < 1","Chi2");
 				return m_df*2.0;
 			}
 		}
