@@ -43,7 +43,7 @@ namespace CylaTec.DStats
 
 				// Variance 2*k2²*(k1+k2-2) / (k1*(k2-2)²*(k2-4)), defined only for k2 > 4.
 				double t1 = 2.0* m_k2 * m_k2 * (m_k1+m_k2-2);
-				double t2 = m_k1 * (m_k2-2) * (m_k2-2) * (m_k2-4);
+				double t2 = (double)m_k1 * (m_k2-2) * (m_k2-2) * (m_k2-4);
 				return t1/t2;
 			}
 		}
