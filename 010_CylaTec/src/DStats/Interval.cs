@@ -42,8 +42,8 @@ namespace CylaTec.DStats
 
 		public bool IsEmpty
 		{
-			// Returns true when the bounds differ, so an interval with equal bounds reports false.
-			get { return m_r0 != m_r1; }
+			// Returns true when the bounds are equal, so an interval with differing bounds reports false.
+			get { return m_r0 == m_r1; }
 		} 
 		#endregion
 	}
