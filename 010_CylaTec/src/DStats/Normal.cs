@@ -150,7 +150,7 @@ namespace CylaTec.DStats
                 a = temp;
             }
 
-            Interval rc = new Interval(b * m_stdev + m_m, a * m_stdev + m_m);
+            Interval rc = new Interval(b, a);
 
             return rc;
         }
@@ -169,7 +169,7 @@ namespace CylaTec.DStats
                 a = temp;
             }
 
-            Interval rc = new Interval(b * m_stdev + m_m, a * m_stdev + m_m);
+            Interval rc = new Interval(b, a);
 
             return rc;
         }
