@@ -196,8 +196,8 @@ namespace CylaTec.DStats
 				throw new SpecFuncException("SpecialFunctions.CumulativePoisson",
 				    "x must be positive and lambda must be >= 1"
 				);
-			// The arguments go to CIncGamma as (lambda, x).
-			return CIncGamma(lambda, x);
+			// The arguments go to CIncGamma as (x, lambda).
+			return CIncGamma(x, lambda);
 		}
 
 		//======================================================================
@@ -476,13 +476,21 @@ namespace CylaTec.DStats
 			if (k<maxk/2)
 			{
 				double temp = HyperGeometricDensity(n, m, l, 0);
+				double term = temp;
 				for (int i=1; i<= k; i++)
-					temp = temp + temp*((m-k+1)*(l-k+1))/((k)*(n-m-l+k));
+				{
+					term = term*((m-i+1)*(l-i+1))/((i)*(n-m-l+i));
+					temp = temp + term;
+				}
 				return temp;
 			}
 			double temp1 = HyperGeometricDensity(n, m, l, maxk);
+			double term1 = temp1;
 			for(int j=(int)maxk-1; j>(int)k; j--)
-				temp1 = temp1 + temp1/((m-k+1)*(l-k+1))/((k)*(n-m-l+k));
+			{
+				term1 = term1*((j+1)*(n-m-l+j+1))/((m-j)*(l-j));
+				temp1 = temp1 + term1;
+			}
 			return (1-temp1);
 		}
 
