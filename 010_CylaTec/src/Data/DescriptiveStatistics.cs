@@ -107,7 +107,7 @@ namespace CylaTec.Data
             {
                 // Once the sorted copy exists it holds only finite values in ascending order, so
                 // its last element is the maximum without another scan.
-                if (m_datac != null)
+                if (m_datac != null && m_datac.Length > 0)
                     return m_datac[m_datac.Length - 1];
                 int n = m_data.Length;
                 // With no finite value the scan returns double.MinValue rather than NaN.
@@ -129,7 +129,7 @@ namespace CylaTec.Data
         {
             get
             {
-                if (m_datac != null)
+                if (m_datac != null && m_datac.Length > 0)
                     return m_datac[0];
                 int n = m_data.Length;
                 // With no finite value the scan returns double.MaxValue rather than NaN.
@@ -405,7 +405,7 @@ namespace CylaTec.Data
         /// <param name="val">The val.</param>
         public bool IsGreater(double val)
         {
-            if (m_datac != null)
+            if (m_datac != null && m_datac.Length > 0)
                 return m_datac[0] > val;
             else
             {
@@ -426,7 +426,7 @@ namespace CylaTec.Data
         /// <returns></returns>
         public bool IsZero(double eps)
         {
-            if (m_datac != null)
+            if (m_datac != null && m_datac.Length > 0)
                 return m_datac[0] >= -eps && m_datac[m_datac.Length - 1] <= eps;
             else
             {
@@ -448,7 +448,7 @@ namespace CylaTec.Data
         /// <returns></returns>
         public bool IsGreaterOrEqual(double val)
         {
-            if (m_datac != null)
+            if (m_datac != null && m_datac.Length > 0)
                 return m_datac[0] >= val;
             else
             {
@@ -468,7 +468,7 @@ namespace CylaTec.Data
         /// </summary>
         public bool IsSmaller(double val)
         {
-            if (m_datac != null)
+            if (m_datac != null && m_datac.Length > 0)
                 return m_datac[m_datac.Length - 1] < val;
             else
             {
@@ -487,7 +487,7 @@ namespace CylaTec.Data
         /// </summary>
         public bool IsSmallerOrEqual(double val)
         {
-            if (m_datac != null)
+            if (m_datac != null && m_datac.Length > 0)
                 return m_datac[m_datac.Length - 1] <= val;
             else
             {
@@ -509,7 +509,7 @@ namespace CylaTec.Data
         {
             get
             {
-                if (m_datac != null)
+                if (m_datac != null && m_datac.Length > 0)
                     if (m_datac[0] > 0 || m_datac[m_datac.Length - 1] < 0)
                         return false;
                 int i = 0;
