@@ -122,8 +122,8 @@ namespace CylaTec.Data
             {
                 if (m_data != null)
                 {
-                    // Uses Length - 1, whereas calcp spaces its frequencies by 2π/Length.
-                    return Math.PI * 2 / (m_data.Length - 1);
+                    // Matches calcp, which spaces its frequencies by 2π/Length.
+                    return Math.PI * 2 / m_data.Length;
                 }
                 else
                 {
@@ -214,7 +214,7 @@ namespace CylaTec.Data
             }
             int n = m_data.Length;
 
-            int nSpec = (n + 1) / 2;
+            int nSpec = n / 2 + 1;
             m_p = new double[nSpec];
 
             double angle = 2.0 * Math.PI / n;
@@ -226,7 +226,7 @@ namespace CylaTec.Data
             double sinsqr = 0.0;
             double cossqr = 0.0;
 
-            for (int j = 1; j < n / 2; j++)
+            for (int j = 1; j < (n + 1) / 2; j++)
             {
                 double xx = x;
                 double yy = y;
@@ -255,9 +255,9 @@ namespace CylaTec.Data
                 m_p[j] = (sinsqr * sinsqr + cossqr * cossqr) * 2.0 / (m_n * m_y2);
 
             }
-            // For odd n, (n + 1)/2 slots leave the last one for frequency π, where the sum reduces
-            // to alternating signs. For even n, that slot holds the last regular frequency.
-            if (n + 1 == 2 * nSpec)
+            // For even n, n/2 + 1 slots leave the last one for frequency π, where the sum reduces
+            // to alternating signs. For odd n, that slot holds the last regular frequency.
+            if (n == 2 * (nSpec - 1))
             {
                 // do the highest frequency
                 sinsqr = 0.0;
@@ -327,7 +327,7 @@ namespace CylaTec.Data
                 sum = 0.0;
                 double val = 0.0;
                 double val2 = 0;
-                for (int j = -i; j < nw; j++)
+                for (int j = -i; j < nw && j <= m - i; j++)
                 {
                     double f = m_w[Math.Abs(j)];
                     val  += m_p[i + j] * f;
