@@ -161,15 +161,15 @@ namespace CylaTec.Data
         {
             if (m_inc == 1)
             {
-                // A unit stride uses Array.Copy. Otherwise the loop below uses <, so it assumes a
-                // positive stride.
+                // A unit stride uses Array.Copy. Otherwise the loop below steps by the stride
+                // until it reaches the end.
                 Array.Copy(m_data, m_beg, buffer, start, m_end - m_beg);
             }
             else
             {
                 int n1 = m_beg;
                 int n2 = start;
-                while (n1 < m_end)
+                while (n1 != m_end)
                 {
                     buffer[n2] = m_data[n1];
                     n1 += m_inc;
@@ -279,7 +279,7 @@ namespace CylaTec.Data
             else
             {
                 int n = m_beg;
-                while(n < n0)
+                while(n != n0)
                 {
                     m_data[n] = m_data[n + m_inc];
                     res += m_data[n];
