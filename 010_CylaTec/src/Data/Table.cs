@@ -105,9 +105,9 @@ namespace CylaTec.Data
         /// </summary>
         public bool IsEmpty
         {
-            // The data array is always allocated by both constructors, so this is false even for a
-            // 0×0 table.
-            get { return m_data == null; }
+            // The data array is always allocated by both constructors, so emptiness is judged by the
+            // row and column counts.
+            get { return m_nrows == 0 || m_ncols == 0; }
         }
 
         /// <summary>
