@@ -578,7 +578,7 @@ namespace CylaTec.Data
 
 		public void Set(double d)
 		{
-			m_nm=0;
+			m_nm = DescriptiveStatistics.IsFinite(d) ? 0 : m_vals.Length;
 			for(int i=0; i<m_vals.Length; i++)
 				m_vals[i] = d;			
 		}
