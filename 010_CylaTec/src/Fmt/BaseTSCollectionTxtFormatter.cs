@@ -123,9 +123,9 @@ namespace CylaTec.Fmt
                             else
                             {
                                 // Each '#' is an optional digit, so trailing zeros are dropped.
-                                // For example, a precision of 2 gives "#.##", and 3.10 is written
+                                // For example, a precision of 2 gives "0.##", and 3.10 is written
                                 // as "3.1".
-                                string s = "#.";
+                                string s = "0.";
                                 for (int z = 0; z < m_precision; z++)
                                 {
                                     s = s + "#";
@@ -206,7 +206,7 @@ namespace CylaTec.Fmt
                             }
                             else
                             {
-                                string s = "#.";
+                                string s = "0.";
                                 for (int k = 0; k < m_precision; k++)
                                 {
                                     s = s + "#";
@@ -784,9 +784,8 @@ namespace CylaTec.Fmt
                             bisdt = true;
                             try
                             {
-                                // This column path parses with the current culture rather than
-                                // cultureinfo, unlike the row path.
-                                ddt = Convert.ToDateTime(st);
+                                // This column path parses with cultureinfo, like the row path.
+                                ddt = DateTime.Parse(st, cultureinfo);
                             }
                             catch (Exception)
                             {
