@@ -11,7 +11,7 @@ namespace CylaTec.Maths.Lapack {
     public sealed class Dpotf2 : DLapack {
         /// <summary>
         /// Returns 0 on success, or j+1 when the leading minor of order j+1 is not positive
-        /// definite. In that case the negative pivot is left in a(j,j). Argument errors throw
+        /// definite. In that case the non-positive pivot is left in a(j,j). Argument errors throw
         /// Xerbla with the argument position.
         /// </summary>
         public static int fn(UPLO uplo, int n, double[] a, int ia, int lda) {
@@ -40,9 +40,9 @@ namespace CylaTec.Maths.Lapack {
             int j1 = ia; //a(1, j)
             while (j < n) {
                 // The pivot is a(j,j) minus the squared norm of the j entries above it in column
-                // j. A zero pivot is accepted and then divides by zero in the scaling below.
+                // j. A pivot that is not positive stops the factorization.
                 double l_ajj = a[j0] - Ddot.fn(j, a, j1, 1, a, j1, 1);
-                if (l_ajj < 0.0) {
+                if (l_ajj <= 0.0 || double.IsNaN(l_ajj)) {
                     a[j0] = l_ajj;
                     return j + 1;
                 }
@@ -79,7 +79,7 @@ namespace CylaTec.Maths.Lapack {
 
             while (j < n) {
                 double l_ajj = a[j0] - Ddot.fn(j, a, j1, lda, a, j1, lda);
-                if (l_ajj < 0.0) {
+                if (l_ajj <= 0.0 || double.IsNaN(l_ajj)) {
                     a[j0] = l_ajj;
                     return j + 1;
                 }
