@@ -34,9 +34,8 @@ namespace CylaTec.Maths.LinearFilters{
                     double zero2=(-a-delta)/2.0;
                     return (1.0/Math.Abs(zero1)>nmax && 1.0/Math.Abs(zero2)>nmax);
                 }else if (delta==0.0){
-                    // With a double root the reciprocal modulus is 2/|a|; here a itself is used,
-                    // so a negative a fails.
-                    return (2.0/a>nmax);
+                    // With a double root the reciprocal modulus is 2/|a|.
+                    return (2.0/Math.Abs(a)>nmax);
                 }else{
                     // Complex roots of x² + a·x + b have modulus sqrt(b), so both roots in z have
                     // modulus 1/sqrt(b).
