@@ -207,8 +207,8 @@ namespace CylaTec.Maths.Matrices
         
             // Wraps the first column as r0..r(n-1), r(n-2)..r1 and zero-pads X, so the first n
             // outputs equal T x. For n = 3: L = 4, N = 4, R = r0 r1 r2 r1.
-            int loc = n - 2;
-            i = n;
+            int loc = n - 1;
+            i = N - n + 1;
             while(loc > 0)
                 R[i++] = (Complex)m_r[loc--];
 
