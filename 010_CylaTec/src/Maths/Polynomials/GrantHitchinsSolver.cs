@@ -155,8 +155,9 @@ namespace CylaTec.Maths.Polynomials {
             }
             else
             {
-                m_x = rez[0];
-                m_y = imz[0] + 2.0 * eps;
+                int last = Math.Min(n, rez.Length) - 1;
+                m_x = rez[last];
+                m_y = imz[last] + 2.0 * eps;
                 reentry = false;
             }
             if (!search(a, n, eps))
@@ -579,10 +580,10 @@ namespace CylaTec.Maths.Polynomials {
                     {
                         m_roots[i] = Complex.Cart(rez[i], imz[i]);
                     }
-                    // The remainder holds only the leading coefficient p[Degree] as a constant;
+                    // The remainder holds only the leading nonzero coefficient p[n] as a constant;
                     // the roots and this value together describe p.
                     m_remainder = new Polynomial(0);
-                    m_remainder[0] = p[p.Degree];
+                    m_remainder[0] = p[n];
                     return true;
                 }
                 return false;
