@@ -19,7 +19,7 @@ namespace CylaTec.Maths.Polynomials {
       /// than message text. The localized string found for that key becomes the message.
       /// </summary>
       private static readonly ResourceManager g_rmgr =
-          new ResourceManager("CylaTec.Maths.Properties.Resources", Assembly.GetCallingAssembly());
+          new ResourceManager("CylaTec.Maths.Properties.Resources", typeof(PolynomialException).Assembly);
       /// <summary>
       /// This is for exceptions associated with conjugate operations.
       /// </summary>
