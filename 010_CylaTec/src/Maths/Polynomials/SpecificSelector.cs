@@ -67,6 +67,8 @@ namespace CylaTec.Maths.Polynomials {
         public override bool Accept(Complex root) {
             // A root is accepted as soon as it matches any target within the tolerance, so
             // duplicate target roots make no difference.
+            if (m_roots == null)
+                return false;
             foreach (Complex c in m_roots)
                 if (root.Equals(c, m_epsilon))
                     return true;
