@@ -59,11 +59,11 @@ namespace CylaTec.Maths.Polynomials
         public void AddOnly(int num, int div)
         {
             // Smallest i with i*i >= num, used to size the divisor buffer; for num = 12, i = 4 and
-            // the buffer holds 5 entries.
+            // the buffer holds 8 entries.
             int i = 2;
             while (i * i < num)
                 i++;
-            int[] divs = new int[i + 1];
+            int[] divs = new int[2 * i];
 
             int cur = IntUtilities.Divisors(num, divs);
             int ic = 0;
