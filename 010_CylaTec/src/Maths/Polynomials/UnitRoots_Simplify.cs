@@ -111,9 +111,10 @@ namespace CylaTec.Maths.Polynomials
                     int newcommon = 1;
                     foreach (int x in candidates)
                         newcommon *= x;
-                    // If the dependent denominators need more than the common divisor, step1 stops
-                    // and keeps what it has moved so far.
-                    if (common % newcommon != 0)
+                    // If the dependent denominators need more than the common divisor, or one of
+                    // them is that divisor (the move would change nothing), step1 stops and keeps
+                    // what it has moved so far.
+                    if (common % newcommon != 0 || candidates.Contains(common))
                         return;
 
                     // tell m_common the new divisor and remove both the
