@@ -214,6 +214,7 @@ namespace CylaTec.Maths.RealFunctions.BFGS
                 // For example, with 4 parameters the value is 0.5.
                 m_falpha = 1.0 / Math.Sqrt((Double)nd);
                 m_f = m_ftry.Value;
+                m_fprev = m_f;
                 CalcGrad(m_g);
             }
             // B0 initiated to I
@@ -489,7 +490,7 @@ namespace CylaTec.Maths.RealFunctions.BFGS
                         }
                     }
                 }
-                Update();
+                m_bUpdated = Update() && m_bdirty >= m_bminiter;
             }
             return true;
         }
@@ -515,7 +516,8 @@ namespace CylaTec.Maths.RealFunctions.BFGS
             else if (test == 2)
             {
                 double de = new RC(m_g).Nrm2();
-                bool r = (de / Math.Abs(m_fprev) < m_geps);
+                double den = Math.Abs(m_fprev);
+                bool r = (den > 0.0 ? de / den < m_geps : de < m_geps);
                 if (r)
                     test = 1;
                 return r;
