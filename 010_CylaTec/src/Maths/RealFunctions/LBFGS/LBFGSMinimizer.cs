@@ -75,6 +75,7 @@ namespace CylaTec.Maths.RealFunctions.LBFGS
 				}
 				catch
 				{//error happens during the minimization
+					return false;
 				}
 				m_niter++;
 			}
@@ -83,7 +84,7 @@ namespace CylaTec.Maths.RealFunctions.LBFGS
 			while (m_niter == 1 || (Math.Abs(f-fold) > Math.Abs(f)*m_eps
 				&& m_niter <= m_maxiter));
 
-			// Always returns true.
+			// Returns true when the loop ends without an error.
 			return true;
 		}
 
