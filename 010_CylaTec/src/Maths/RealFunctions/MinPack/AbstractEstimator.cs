@@ -121,7 +121,7 @@ namespace CylaTec.Maths.RealFunctions.MinPack
             UpdateJacobian();
 
             int n = problem.MeasurementsCount;
-            int m = problem.ParametersCount;
+            int m = m_cols;
             int lm = m * n;
 
             // extract the upper triangular matrix
@@ -163,7 +163,7 @@ namespace CylaTec.Maths.RealFunctions.MinPack
         public double[] GuessParametersErrors(IEstimationProblem problem)
         {
             int n = problem.MeasurementsCount;
-            int m = problem.ParametersCount;
+            int m = problem.UnboundParametersCount;
 
             // At least one degree of freedom, n > m, is needed for the residual scale factor.
             if (n <= m)
@@ -173,6 +173,10 @@ namespace CylaTec.Maths.RealFunctions.MinPack
             double[] errors = new double[m];
             double c = Math.Sqrt(ChiSquare(problem) / (n - m));
             Matrix covariance = Covariance(problem);
+            if (covariance == null)
+            {
+                throw new FunctionException("unable to compute covariances: singular problem");
+            }
             RC diagonal = covariance.Diagonal();
             for (int i = 0; i < errors.Length; i++)
             {
