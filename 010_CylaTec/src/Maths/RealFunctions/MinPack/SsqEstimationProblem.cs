@@ -111,11 +111,12 @@ namespace CylaTec.Maths.RealFunctions.MinPack
         }
 
         /// <summary>
-        /// Reads from the evaluated instance without forcing calc, so it needs a prior evaluation;
-        /// m_ftry is null after a parameter change.
+        /// Reads from the evaluated instance, evaluating first if a parameter change dropped it.
         /// </summary>
         public double GetParameterEstimate(int idx)
         {
+            if (m_ftry == null)
+                calc();
             return m_ftry.Parameters[idx];
         }
 
