@@ -540,8 +540,13 @@ namespace CylaTec.Maths.RealFunctions
 			}
 			catch (MatrixException)
 			{
-				// A failed decomposition counts as a rejected step but leaves lambda unchanged, so
-				// the same system is solved again until the iteration limit.
+				// A failed decomposition counts as a rejected step and raises lambda, so the
+				// damping rows make the next system solvable.
+				m_obj1 = System.Double.MaxValue;
+				if (m_curlambda == 0.0)
+					m_curlambda = m_lambda;
+				else
+					m_curlambda *= m_istep;
 				return false;
 			}
 			dpar /= 2.0;
