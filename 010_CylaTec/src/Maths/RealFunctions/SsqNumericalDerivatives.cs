@@ -107,9 +107,9 @@ namespace CylaTec.Maths.RealFunctions
 				double[] dYp = new double[m_ecur.Length];
 				for (int j = 0; j < m_ecur.Length; j++)
 				{
-					// Forward difference; a zero step would divide by zero, yielding infinity or
-					// NaN.
-					dYp[j] = (ep[j] - m_ecur[j])/m_eps[i];
+					// Forward difference; a zero step gives a zero derivative for this
+					// parameter.
+					dYp[j] = m_eps[i] == 0 ? 0 : (ep[j] - m_ecur[j])/m_eps[i];
 					dS += (m_ecur[j])*(dYp[j]);
 				}
 				// The gradient of the sum of e squared is 2 * sum(e * de/dx).
