@@ -64,10 +64,10 @@ namespace CylaTec.RTFDocuments.Implementation
                 {
                     m_si = s;
                 }
-                else if (output.Mode == DecompositionMode.Multiplicative)
+                else if (output.Mode != DecompositionMode.Additive)
                 {
-                    // A multiplicative decomposition rebuilds SI as a product and any other mode
-                    // as a sum, e.g. S=1.02 and I=0.99 give 1.0098 under multiplicative.
+                    // Every mode except additive rebuilds SI as a product, and additive as a sum,
+                    // e.g. S=1.02 and I=0.99 give 1.0098 under multiplicative.
                     m_si = s * i;
                 }
                 else
@@ -76,9 +76,7 @@ namespace CylaTec.RTFDocuments.Implementation
                 }
             }
             
-            // The flag is true for every mode except Additive, so a mode that is neither additive
-            // nor multiplicative is tested like the multiplicative case here, yet SI was built
-            // from it as a sum.
+            // The flag is true for every mode except Additive, matching how SI was built above.
             m_stests = new CombinedSeasonalityTest(m_si, output.Mode != DecompositionMode.Additive);
             m_ftest = new FriedmanTest(m_si,true);                        
             // Selects the number formats for the current decomposition mode; S_FMT and VAL_FMT are
