@@ -470,7 +470,10 @@ namespace CylaTec.SArima.Estimation
             n.Data = filt;
 
             if (!n.IsSuccessful)
+            {
                 m_ok = false;
+                return;
+            }
 
             // copy the ma results back to the original model
             for( int i=n.m_pi.Length-1, j=m_pi.Length-1; i >= 0; i--, j--)
