@@ -157,8 +157,9 @@ namespace CylaTec.SArima
 		public bool AdjustSpecification()
 		{
 			bool adjusted = false;
+			int p = m_spec.P, bp = m_spec.BP, q = m_spec.Q;
 			// Trailing zero coefficients are dropped from each polynomial; the count goes down
-			// once for each zero found in the range.
+			// once for each trailing zero.
 			for(int i = m_spec.P; i > 0; --i)
 			{
 				if(Phi(i) == 0)
@@ -166,29 +167,45 @@ namespace CylaTec.SArima
 					--m_spec.P;
 					adjusted = true;
 				}
+				else
+				{
+					break;
+				}
 			}
 			for(int i = m_spec.BP; i > 0; --i)
 			{
-				if(BPhi(i) == 0)
+				if(m_params[p + i - 1] == 0)
 				{
 					--m_spec.BP;
 					adjusted = true;
 				}
+				else
+				{
+					break;
+				}
 			}
 			for(int i = m_spec.Q; i > 0; --i)
 			{
-				if(Theta(i) == 0)
+				if(m_params[p + bp + i - 1] == 0)
 				{
 					--m_spec.Q;
 					adjusted = true;
 				}
+				else
+				{
+					break;
+				}
 			}
 			for(int i = m_spec.BQ; i > 0; --i)
 			{
-				if(BTheta(i) == 0)
+				if(m_params[p + bp + q + i - 1] == 0)
 				{
 					--m_spec.BQ;
 					adjusted = true;
+				}
+				else
+				{
+					break;
 				}
 			}
 			if(adjusted)
@@ -197,9 +214,9 @@ namespace CylaTec.SArima
 				int i = 0, n = 0;
 				for(; i < m_params.Length; ++i)
 				{
-					// The compacted array keeps every nonzero parameter in order, with both
-					// trailing and interior zeros removed.
-					if(m_params[i] != 0)
+					// The compacted array keeps every parameter within the reduced orders, in
+					// order, with only the trailing zeros removed.
+					if(i < m_spec.P || (i >= p && i < p + m_spec.BP) || (i >= p + bp && i < p + bp + m_spec.Q) || (i >= p + bp + q && i < p + bp + q + m_spec.BQ))
 					{
 						newParameters[n++] = m_params[i];
 					}
