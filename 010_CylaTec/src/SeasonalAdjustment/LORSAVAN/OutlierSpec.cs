@@ -195,9 +195,9 @@ namespace CylaTec.SeasonalAdjustment.LORSAVAN
         /// </summary>
         public bool IsDefault
         {
-            // m_span is set by every constructor and the Span setter never stores null, so this
-            // test is false for instances built here.
-            get { return m_tc == DEF_TCRATE && m_span == null && m_types.Count == 0 && m_method == OutliersDetectionMethod.AddOne; }
+            // m_span is set by every constructor and the Span setter never stores null, so the
+            // span is compared with a freshly built selector covering all periods.
+            get { return m_tc == DEF_TCRATE && TSPeriodSelector.Equals(m_span, new TSPeriodSelector()) && m_types.Count == 0 && m_method == OutliersDetectionMethod.AddOne; }
         }
         
         #region ICloneable Members
