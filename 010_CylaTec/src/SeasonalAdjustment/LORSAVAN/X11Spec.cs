@@ -132,11 +132,10 @@ namespace CylaTec.SeasonalAdjustment.LORSAVAN {
                 return true;
             }
 
-            // For equal lengths this checks membership only, not position. So {A, B} equals {B,
-            // A}, and {A, A} equals {A, B}.
+            // For equal lengths the filters are compared position by position.
             if (r.Length != l.Length) return false;
             for (int i = 0; i < l.Length; ++i) {
-                if (!r.Contains(l[i])) return false;
+                if (r[i] != l[i]) return false;
             }
             return true;
         }
