@@ -78,8 +78,9 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 				CylaTec.TimeSeries.SimpleTS.Data.TSDomain emptyDomain = preprocessing.RegArima.Y.OriginalData.Domain;
 				SArimaStochasticComponent stsDef = preprocessing.RegArima.StochasticComponent;
 				FillTransformation(preprocessing.RegArima.Y, info);
-				// stsDef is dereferenced here, before the null check below.
-				FillResiduals(preprocessing.Residuals, stsDef.Arima.ParametersCount, emptyDomain.Frequency, info);
+				// stsDef is dereferenced here, so it is checked first.
+				if (stsDef != null)
+					FillResiduals(preprocessing.Residuals, stsDef.Arima.ParametersCount, emptyDomain.Frequency, info);
 				FillLikelihood(preprocessing.Likelihood, info);
 
 				if (stsDef!=null)
