@@ -115,6 +115,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
                 {
                     // With no cutoff, the first year is dropped from the domain passed as the
                     // outlier span.
+                    if (item.Series.TSData == null) { result.Add(item); continue; }
                     TSDomain dm = item.Series.TSData.Domain;
                     if (outliersCutoff != null) dm = dm.Select(outliersCutoff);
                     else dm = dm.Drop(0, dm.Frequency);
@@ -153,7 +154,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
         }
        
         /// <summary>
-        /// Items whose series has no data are skipped here, unlike the list overload.
+        /// Items whose series has no data are skipped here, as in the list overload.
         /// </summary>
         public void Refresh(TSPeriodSelector outliersCutoff)
         {
