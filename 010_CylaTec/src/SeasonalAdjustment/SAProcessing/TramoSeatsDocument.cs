@@ -288,7 +288,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
                 {
                     // first elt. in decomposition is last obs. of orig. data 
                     // to align correctly, we drop that item
-                    d = d.Drop(0, d.Length - d.Frequency);
+                    d = d.Drop(1, 0);
                 }
                 m_finals[i].Set(d);
             }
