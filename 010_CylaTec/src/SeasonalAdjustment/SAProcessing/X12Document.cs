@@ -46,6 +46,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
             if (doc.m_spec != null)
                 m_spec = (Specification)doc.Specification.Clone();
             m_rslts = doc.m_rslts;
+            if (m_rslts != null) UpdateCollections();
         }
 
         /// <summary>
@@ -358,7 +359,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
             
             // Regressors are appended, not replaced; they are only cleared by ClearCollections, so
             // calling this twice without clearing duplicates them.
-            if ( m_spec.Basic.UsePreprocessing)
+            if ( m_spec != null && m_spec.Basic.UsePreprocessing)
             {
                 //extend by one period
                 CylaTec.TimeSeries.SimpleTS.Data.TSDomain estimationDom = TS.TSData.Domain.Select(m_spec.Basic.Span);
@@ -413,7 +414,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
         object
         Clone()
         {
-            X12Document n = new X12Document();
+            X12Document n = new X12Document(this);
             return n;
         }
 
