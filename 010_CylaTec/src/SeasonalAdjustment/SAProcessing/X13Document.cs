@@ -169,9 +169,9 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 
                 TSDomain domain = TS.TSData.Domain;
 
-                // With no transform the full data domain is used; otherwise it is restricted to
+                // With no basic settings the full data domain is used; otherwise it is restricted to
                 // the span of the basic settings.
-                if (m_spec.Transform == null)
+                if (m_spec.Basic == null)
                 {
                     return domain;
                 }
