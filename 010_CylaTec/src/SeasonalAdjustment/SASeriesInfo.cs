@@ -90,9 +90,8 @@ namespace CylaTec.SeasonalAdjustment
 		public SASeriesInfo(string name, string description)
 		{
 			Name = name;
-			// Description is assigned before Component here, so the setter still sees Undefined
-			// and stores the value; this is the only public constructor that goes through the
-			// setter.
+			// A user series is not a system one, so the setter stores the value; this is the only
+			// public constructor that goes through the setter.
 			Description = description;
 			Component = SAComponentType.Undefined;
 			m_info = ComponentInformation.Value;
@@ -153,9 +152,9 @@ namespace CylaTec.SeasonalAdjustment
 			}
 			set
 			{
-				// Only user series, those with Component Undefined, accept a new description; for
-				// known components the set is silently ignored.
-				if (Component == SAComponentType.Undefined)
+				// Only user series, those without the system flag, accept a new description; for
+				// system components the set is silently ignored.
+				if (!m_system)
 					m_description = value;
 			}
 		}
@@ -171,7 +170,7 @@ namespace CylaTec.SeasonalAdjustment
 			}
 			set
 			{
-				// Unlike Description, this guard tests the system flag, so a user series built
+				// As for Description, this guard tests the system flag, so a user series built
 				// with a defined Component can still take a comment.
 				if (!m_system)
 					m_comment = value;
