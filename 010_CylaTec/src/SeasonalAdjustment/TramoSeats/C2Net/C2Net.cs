@@ -164,9 +164,9 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.C2Net {
                 // Unnamed regressors get names series1, series2 and so on; the counter advances
                 // only for unnamed ones.
                 if (name == null) name = "series" + ++cnt;
-                // Each char is cast to sbyte and no terminator is appended, so the buffer is
-                // exactly name.Length bytes. Non-ASCII characters are truncated.
-                sbyte[] nm = new sbyte[name.Length];
+                // Each char is cast to sbyte and a zero terminator follows, so the buffer is
+                // name.Length + 1 bytes. Non-ASCII characters are truncated.
+                sbyte[] nm = new sbyte[name.Length + 1];
                 for (int i = 0; i < name.Length; i++) nm[i] = (sbyte)name[i];
                 fixed (sbyte* nmPtr = nm)
                 fixed (double* ptr = item.Data) {
