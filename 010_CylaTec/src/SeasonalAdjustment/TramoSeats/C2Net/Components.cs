@@ -201,14 +201,15 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.C2Net
 			{ // irr
 				irregular = new TSData(start, values);
 			}
+			if (values == null) values = CmpSeries(Cmp.Transitory);
 			// make the product of transitory and irregular (all seasonality left
 			if (mul)
 			{ // mul case
 				// product of irregular and transitory
 				TSData irr = Mul(transitory,irregular);
 
-				// values still holds the irregular array here; if it is null while the transitory
-				// is not, the forecast length test below fails.
+				// values holds the irregular array here, or the transitory array when the
+				// irregular is missing; the forecast length test below uses it.
 				if (irr != null)
 				{
 					// Mul has already divided both factors by 100, so multiplying by cbase puts
