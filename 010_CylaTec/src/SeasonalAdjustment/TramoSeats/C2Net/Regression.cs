@@ -44,10 +44,10 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.C2Net {
                     return true;
                 case EntryCode.RInterpSE:
                     allocn( size );
-                    // The standard errors are written in reverse order: buffer[0] goes to the last
-                    // missing value.
+                    // The standard errors are written in the same order as the values: buffer[0]
+                    // goes to the first missing value.
                     for( int i = 0, j = size - 1; i < size; ++i, --j ) {
-                        m_missings[j].se = buffer[i];
+                        m_missings[i].se = buffer[i];
                     }
                     return true;
                 case EntryCode.InterpPos:
