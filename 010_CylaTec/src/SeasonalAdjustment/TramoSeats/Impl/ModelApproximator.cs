@@ -160,6 +160,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl {
 		private void clear() {
 			m_gls = null;
 			m_am = null;
+			m_fixed = false;
 		}
 
 		internal SArimaModel approximate(SArimaModel cur) {
@@ -218,6 +219,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl {
 		private SArimaSpecification app_c(SArimaSpecification spec) {
 			// Lowers the regular MA order by one but never below 1: Q = 1 stays 1 and Q = 3
 			// becomes 2.
+			m_status = 'B';
 			spec.Q = Math.Max(spec.Q - 1, 1);
 			return spec;
 		}
@@ -537,6 +539,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl {
 			RegArimaModel<SArimaModel> rm = new RegArimaModel<SArimaModel>(arima, m_data);
 			rm.MeanCorrection = m_mean;
 			m_gls = new RegArimaEstimation<SArimaModel>(rm, rm.Likelihood());
+			m_fixed = true;
 		}
 
 		/// <summary>
