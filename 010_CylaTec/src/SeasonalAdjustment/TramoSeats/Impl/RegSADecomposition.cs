@@ -150,9 +150,12 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl
                     }
                     meanI /= (Ni);
                     ssi.Values.Div(meanI);
-                    // irrf is not null-checked here as seasf is above, so an irregular value
-                    // series without a forecast series throws.
-                    irrf.Values.Div(meanI);
+                    // irrf is null-checked here as seasf is above, so an irregular value
+                    // series without a forecast series is handled.
+                    if (irrf != null)
+                    {
+                        irrf.Values.Div(meanI);
+                    }
                 }
 
                 // Add the products of the means...
@@ -180,7 +183,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl
                 }
             }
             // Reconstruct the rest....
-            for (int i = 0; i < serf.Domain.Length; i++)
+            for (int i = 0; serf != null && i < serf.Domain.Length; i++)
             {
                 double value = 0.0;
                 if (trdf != null)
