@@ -12,13 +12,13 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl
         #region ctors
 
         /// <summary>
-        /// Log models give a multiplicative decomposition, otherwise an additive one. ucm is not
-        /// stored.
+        /// Log models give a multiplicative decomposition, otherwise an additive one. ucm is
+        /// stored as the unobserved-components model.
         /// </summary>
         internal TramoSeatsDecomposition(TramoSeatsModel model, UCModel ucm, bool mean) :
             base(model.IsLog?DecompositionMode.Multiplicative:DecompositionMode.Additive)
         {
-            
+            UCModel = ucm;
             m_model = model;
             m_mean = mean;
         }
