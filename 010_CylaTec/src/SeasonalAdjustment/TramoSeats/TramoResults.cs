@@ -247,7 +247,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
                                 }
                                 else if( def0.Type == TimeSeries.SimpleTS.Regression.OutlierType.TC )
                                 {
-                                    vpre = new TransitoryChange(def0.Position);
+                                    vpre = new TransitoryChange(def0.Position, spec.Outlier.DeltaTC);
                                 }
                                 if( vpre != null )
                                 {
