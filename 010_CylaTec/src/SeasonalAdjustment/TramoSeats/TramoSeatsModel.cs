@@ -178,9 +178,9 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
 		public double MaxBias { get { return Core.MaxBias; } set { Core.MaxBias = value; } }
 		/// <summary>
 		/// The external flag is inverted: ForceModel true is written as 0 and ForceModel false as
-		/// 1, and any non-zero value read back means ForceModel is true.
+		/// 1, and a zero value read back means ForceModel is true.
 		/// </summary>
 		[TramoSeats(IParam.NOADMISS, SeatsSpec.DEF_FORCE?0:1)]
-		public int NoAdmiss { get { return Core.ForceModel ? 0 : 1; } set { Core.ForceModel= (value != 0); } }
+		public int NoAdmiss { get { return Core.ForceModel ? 0 : 1; } set { Core.ForceModel= (value == 0); } }
 	}
 }
