@@ -126,11 +126,11 @@ namespace CylaTec.SeasonalAdjustment.X11
 
 			reN.Coefficient = -sum;
 			double bvar = 0;
-			// The summed covariance covers all seven coefficients, leap included.
+			// The summed covariance covers the six day coefficients only, leap excluded.
 			Matrix bvare = cl.BVar(true, 0);
-			for (int i=0;i<bvare.RowsCount;i++)
+			for (int i=0;i<6;i++)
 			{
-				for (int j=0;j<bvare.ColumnsCount;j++)
+				for (int j=0;j<6;j++)
 				{
 					bvar += bvare[i,j];
 				}
