@@ -107,7 +107,7 @@ namespace CylaTec.SeasonalAdjustment.X11
 			//
 			// Complete years are adjusted
 			//
-			int inc = xs.Frequency-xs.Start;
+			int inc = (xs.Frequency-xs.Start) % xs.Frequency;
 			// The leading partial year is dropped: with quarterly data starting at position 1, inc
 			// = 3 and the result starts three periods later.
 			System.DateTime first = xs.m_frequency.Add(xs.FirstPeriod, inc);
