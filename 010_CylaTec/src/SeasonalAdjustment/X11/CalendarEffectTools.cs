@@ -715,9 +715,9 @@ namespace CylaTec.SeasonalAdjustment.X11
 		{
 			get
 			{
-				// Without a priori trading days this is 90, the real length of a non-leap first
+				// Without a priori trading days this is 91, the real length of a leap first
 				// quarter.
-				return (!m_bAprioriTD ? m_ndays[15] : m_meanday[22]);
+				return (!m_bAprioriTD ? m_ndays[22] : m_meanday[22]);
 			}
 		}
 		
