@@ -41,9 +41,9 @@ namespace CylaTec.SeasonalAdjustment.X11
 				return ISR_VALUE.ISR_NONE;
 			}
 
-			// Moving seasonality counts as present when its p-value is at or above the FM
-			// threshold, as the code stands.
-			bool bisrPresent = m_pfm >= m_thfm;
+			// Moving seasonality counts as present when its p-value is below the FM
+			// threshold.
+			bool bisrPresent = m_pfm < m_thfm;
 
 			// Example: FS=14, FM=2 gives na=0.5 and nb≈0.43.
 			double na = 7.0 / m_fs;
