@@ -598,9 +598,9 @@ namespace CylaTec.SeasonalAdjustment.X11
             
             if (m_params.TradingDayRegression == true)
             {                
-                // Reads B18 when a priori trading-day values exist, and B16 otherwise. The chosen
+                // Reads B18 with a multiplicative model, and B16 otherwise. The chosen
                 // table must have been produced in step B.
-                X11Series b18 = m_params.HasAprioriTD == true ? m_bres.Table("B18") : m_bres.Table("B16");
+                X11Series b18 = m_params.Multiplicative == true ? m_bres.Table("B18") : m_bres.Table("B16");
 
                 // Irregular values beyond 2.5 are excluded from the final regression using the
                 // step B coefficients. They are listed in C14.
@@ -958,7 +958,7 @@ namespace CylaTec.SeasonalAdjustment.X11
                     {
                         //if filter not found, slide the series one year at a time
                         int num_years = ctstarslices.Count / ctstarslices.Frequency;
-                        // Drops the oldest year on each round until five years remain. For
+                        // Drops the most recent year on each round until five years remain. For
                         // example, 9 years gives at most 4 more rounds, and each failed round adds
                         // one to m_rmsrounds. The count therefore equals the total number of
                         // global RMS evaluations tried.
@@ -966,8 +966,8 @@ namespace CylaTec.SeasonalAdjustment.X11
                         {
                             //slice one year
                             --num_years;
-                            // The series is cut from the start by one Frequency of observations,
-                            // so the most recent complete years are kept.
+                            // The series is cut from the end by one Frequency of observations,
+                            // so the oldest complete years are kept.
                             ctstarslices = ctstarslices.Shrink(0, ctstarslices.Frequency); 
                             
                             X11Series stardatatmp = ctstarslices.ApplyFilter(fair, FilterApplication.FA_Period, new NullEndPoints());
