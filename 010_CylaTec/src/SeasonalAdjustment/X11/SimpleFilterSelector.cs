@@ -7,8 +7,8 @@ namespace CylaTec.SeasonalAdjustment.X11
 			// Quarterly ratios are scaled by 3 so one threshold serves both frequencies.
 			if(frequency == 4) r*=3;
 			int terms = (frequency == 12) ? 9 : 5;
-			// Quarterly data always gets 5 terms here; only monthly switches between 9 and 13.
-			if(r >= 1.0) terms = (frequency == 12) ? 13 : 5;
+			// Quarterly data switches between 5 and 7 terms; monthly switches between 9 and 13.
+			if(r >= 1.0) terms = (frequency == 12) ? 13 : 7;
 
 			return new HendersonFilter(terms);
 		}
