@@ -165,7 +165,7 @@ namespace CylaTec.SeasonalAdjustment.X11
 		/// </summary>
 		public virtual void ApplyTo(IDataBlock bin, IDataBlock bout, int shift)
 		{
-			for (int i = 0,o=m_midpoint; i < bin.Count-2*m_midpoint; i ++,o ++)
+			for (int i = 0,o=m_midpoint; i < bin.Count-Math.Max(2*m_midpoint, m_c.Length-1); i ++,o ++)
 			{
 				for (int j=0,k=i; j < m_c.Length; j ++,k ++)
 					bout[o-shift] += bin[k]*m_c[j];
@@ -816,7 +816,7 @@ namespace CylaTec.SeasonalAdjustment.X11
 		{
 			FilterChain fc = new FilterChain();
 
-			if (x11 && length == 2)
+			if (x11 && length == 5)
 			{
 				for (int i=0; i < midpoint; i ++)
 					fc.Add(MusgraveFilter.X11MusgraveFilter(midpoint, i));
@@ -975,16 +975,15 @@ namespace CylaTec.SeasonalAdjustment.X11
 			m_5x1 = new MovingAverage5x1();
 			m_5x0 = new MovingAverage5x0();
 
-			// Built from the one-array constructor, so lower and upper both equal length/2 instead
-			// of 8 and the filter's own index.
-			m_8x0 = new ASymmetricFilter(new double[] {.02222, .04444, .06667, .06667, .16, .16, .16, .16, .16});
-			m_8x1 = new ASymmetricFilter(new double[] {.0222, .04444, .06667, .06667, .06667, .14667, .14667, .14667, .14667, .14667});
-			m_8x2 = new ASymmetricFilter(new double[] {.02223, .04444, .06667, .06667, .06667, .06667, .13333, .13333, .13333, .13333, 0.13333});
-			m_8x3 = new ASymmetricFilter(new double[] {.02221, .04444, .06667, .06667, .06667, .06667, .06667, .12, .12, .12, .12, .12});
-			m_8x4 = new ASymmetricFilter(new double[] {.02219, .04444, .06667, .06667, .06667, .06667, .06667, .06667, .10667, .10667, .10667, .10667, .10667});
-			m_8x5 = new ASymmetricFilter(new double[] {.02222, .04444, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .09333, .09333, .09333, .09333, .09333});
-			m_8x6 = new ASymmetricFilter(new double[] {.0222, .04444, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .08, .08, .08, .08, .08});
-			m_8x7 = new ASymmetricFilter(new double[] {.0222, .04444, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .07111, .07111, .07111, .07111, .04889});
+			// Lower is the filter's own index and upper is 8, as for the other end filters.
+			m_8x0 = new ASymmetricFilter(new double[] {.02222, .04444, .06667, .06667, .16, .16, .16, .16, .16},0,8);
+			m_8x1 = new ASymmetricFilter(new double[] {.0222, .04444, .06667, .06667, .06667, .14667, .14667, .14667, .14667, .14667},1,8);
+			m_8x2 = new ASymmetricFilter(new double[] {.02223, .04444, .06667, .06667, .06667, .06667, .13333, .13333, .13333, .13333, 0.13333},2,8);
+			m_8x3 = new ASymmetricFilter(new double[] {.02221, .04444, .06667, .06667, .06667, .06667, .06667, .12, .12, .12, .12, .12},3,8);
+			m_8x4 = new ASymmetricFilter(new double[] {.02219, .04444, .06667, .06667, .06667, .06667, .06667, .06667, .10667, .10667, .10667, .10667, .10667},4,8);
+			m_8x5 = new ASymmetricFilter(new double[] {.02222, .04444, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .09333, .09333, .09333, .09333, .09333},5,8);
+			m_8x6 = new ASymmetricFilter(new double[] {.0222, .04444, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .08, .08, .08, .08, .08},6,8);
+			m_8x7 = new ASymmetricFilter(new double[] {.0222, .04444, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .06667, .07111, .07111, .07111, .07111, .04889},7,8);
 
 			m_fc1 = new FilterChain();
 			m_fc1.Add(m_1x0);
