@@ -109,7 +109,7 @@ namespace CylaTec.SeasonalAdjustment.X11
 
 			// The window is the w days before Easter, cut off at March 31, so the weight is the
 			// share of the window that falls in March.
-			DateTime dt=new DateTime(m_firstyear,3,31);
+			DateTime dt=new DateTime(m_firstyear,4,1);
 			for(int m=0 ; m<m_ny ; ++m)
 			{
             DateTime edate=EasterCalculator.Easter(m_firstyear+m);
@@ -117,8 +117,8 @@ namespace CylaTec.SeasonalAdjustment.X11
 
             DateTime ldate=((edate < dt) ? edate : dt );
             TimeSpan ts=ldate-sdate;
-            // Example with w=5: Easter on April 2 gives a window from March 28, 3 days up to March
-            // 31, and a weight of 0.6.
+            // Example with w=5: Easter on April 2 gives a window from March 28, 4 days up to and
+            // including March 31, and a weight of 0.8.
             int days=Math.Max(ts.Days,0);
             m_wi[m]=(double)days / (double)m_w;
             dt=dt.AddYears(1);
