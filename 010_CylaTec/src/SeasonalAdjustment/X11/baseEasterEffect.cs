@@ -56,6 +56,7 @@ namespace CylaTec.SeasonalAdjustment.X11{
 				m_series = value;
 				m_ny = m_series.NYears;
 				m_firstyear = m_series.FirstPeriod.Year;
+				m_dfy = false;
 				// When the series starts after March, the first year lacks the March/April pair
 				// and is dropped.
 				if(m_series.Start > 3){
