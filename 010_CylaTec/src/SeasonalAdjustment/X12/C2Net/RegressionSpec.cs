@@ -199,9 +199,9 @@ namespace CylaTec.SeasonalAdjustment.X12.C2Net
 			int nr = *i -1 ;
 			if (nr < 0 || nr >= rs.outliers.Count) return;
 			string str = rs.outliers[nr];
-			// Characters are narrowed to single bytes and no terminator is written; the string
-			// must fit in the buffer.
-			for (int ii = 0; ii < str.Length; ++ii)
+			// Characters are narrowed to single bytes and no terminator is written; a longer
+			// string is cut at the buffer length.
+			for (int ii = 0; ii < str.Length && ii < len; ++ii)
 				outlierstrg[ii] = (sbyte)str[ii];
 		}
 
