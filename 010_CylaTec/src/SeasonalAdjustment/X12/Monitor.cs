@@ -238,13 +238,13 @@ namespace CylaTec.SeasonalAdjustment.X12
 				{
 					nspec.Arima=new ArimaSpec(defspec.Arima);
 				}
-				else
+				else if (nspec.Arima!=null)
 				{
 					nspec.Arima.ClearParameters();
 				}
 			}
 			// Fixed keeps the current ARIMA parameters and marks them as fixed.
-			if (policy==EstimationPolicyType.Fixed)
+			if (policy==EstimationPolicyType.Fixed && nspec.Arima!=null)
 			{
 				nspec.Arima.SetParameterType(ParameterType.Fixed);
 			}
@@ -331,6 +331,8 @@ namespace CylaTec.SeasonalAdjustment.X12
 				IList<MovingHolidaySpec> specs=spec.Regression.MovingHolidays;
 				if (specs!=null)
 				{
+					specs=new List<MovingHolidaySpec>(specs);
+					spec.Regression.ClearMovingHolidays();
 					for(int i=0; i<specs.Count; ++i)
 					{
 						if (specs[i].AICTest != RegressionTestType.None)
@@ -338,10 +340,9 @@ namespace CylaTec.SeasonalAdjustment.X12
 							specs[i].AICTest=RegressionTestType.None;
 							if (specs[i].Type==MovingHolidayType.Easter)
 							{
-								// The list is cleared and rebuilt while it is being iterated.
+								// The list is rebuilt from a copy taken before the loop.
 								// Easter is added back only when the model kept it, with the
 								// duration the model used.
-								spec.Regression.ClearMovingHolidays();
 								RegressionItemSelection<EasterVariable> easters=regarima.X.Select<EasterVariable>();
 								if (easters.ItemsCount>0)
 								{
@@ -353,6 +354,10 @@ namespace CylaTec.SeasonalAdjustment.X12
 							{
 								spec.Regression.Add(specs[i]);
 							}
+						}
+						else
+						{
+							spec.Regression.Add(specs[i]);
 						}
 					}
 				}
