@@ -80,8 +80,8 @@ namespace CylaTec.SeasonalAdjustment.X12
         {
             //this function adjusts the tables to correspond to the specific values of n and calls the constructor
 
-            var rs = xs.gmean;
-            var ri = xi.gmean;
+            var rs = (double[])xs.gabsmean.Clone();
+            var ri = (double[])xi.gabsmean.Clone();
             var freq = xs.TSData.Frequency;
             var ns = new int[freq];
 
