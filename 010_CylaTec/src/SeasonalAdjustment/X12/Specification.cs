@@ -260,7 +260,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          {
             return new Specification(RSA5c);
          }
-         else if ((name == Specification.N_DEFAULT && Specification.Default != null))
+         else if ((name == Specification.N_DEFAULT || name == Specification.N_DDEFAULT) && Specification.Default != null)
          {
             return new Specification(Specification.Default);
          }
