@@ -136,7 +136,7 @@ namespace CylaTec.SeasonalAdjustment.X12
 
         public double MStatistic(int i)
         {
-            if (m_QStats == null || i >= m_QStats.Length - 2)
+            if (m_QStats == null || i < 1 || i > m_QStats.Length - 2)
                 return 0;
             return m_QStats[i-1];
         }
