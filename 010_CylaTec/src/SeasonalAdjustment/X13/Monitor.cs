@@ -117,8 +117,8 @@ namespace  CylaTec.SeasonalAdjustment.X13
 			// Any exception is logged at debug level and turned into a null result.
 			try
 			{
-                // The span restriction is only applied when a transform section is also present.
-                if (spec.Transform != null && spec.Basic.Span != null)
+                // The span restriction is applied whenever the basic section gives one.
+                if (spec.Basic != null && spec.Basic.Span != null)
                     s = s.Select(spec.Basic.Span);
 
 				RegArimaPreProcessing mPreprocess = PreProcess(s, spec);
@@ -367,6 +367,7 @@ namespace  CylaTec.SeasonalAdjustment.X13
 				MovingHolidaySpec[] mArray = spec.Regression.MovingHolidays;
 				if (mArray != null)
 				{
+					spec.Regression.ClearMovingHolidays();
 					for (int i = 0; i < mArray.Length; i++)
 					{
 						if (mArray[i].AICTest != RegressionTestType.None)
@@ -374,7 +375,6 @@ namespace  CylaTec.SeasonalAdjustment.X13
 							mArray[i].AICTest = RegressionTestType.None;
 							if (mArray[i].Type == MovingHolidayType.Easter)
 							{
-								spec.Regression.ClearMovingHolidays();
 								RegressionItemSelection<EasterVariable> easterSel = regarima.X.Select<EasterVariable>();
 								if (easterSel.ItemsCount > 0)
 								{
@@ -386,6 +386,10 @@ namespace  CylaTec.SeasonalAdjustment.X13
 							{
 								spec.Regression.Add(mArray[i]);
 							}
+						}
+						else
+						{
+							spec.Regression.Add(mArray[i]);
 						}
 					}
 				}
