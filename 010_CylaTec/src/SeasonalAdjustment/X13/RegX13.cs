@@ -265,8 +265,8 @@ namespace CylaTec.SeasonalAdjustment.X13
 
             mEstimation.arima = outliersDetector.Model.Arima;
 
-            mEstimation.DoEstimation(BuildMonitor());
-            m_curestimation = mEstimation;
+            if (mEstimation.DoEstimation(BuildMonitor()))
+                m_curestimation = mEstimation;
            
 
         }
@@ -371,8 +371,8 @@ namespace CylaTec.SeasonalAdjustment.X13
         {
             if (spec.Function != TransformationFunction.Auto)
             {
-                DoEstimation(data, spec);
-                m_stats.Add(spec.Function == TransformationFunction.Log ?
+                if (DoEstimation(data, spec))
+                    m_stats.Add(spec.Function == TransformationFunction.Log ?
                     "Log" : "Level", m_curestimation.stats);
                 return;
             }
