@@ -35,6 +35,16 @@ namespace CylaTec.SeasonalAdjustment.LORSAVAN {
 			return new ForecastSpec(this);
 		}
 
+		public bool Equals(ForecastSpec other) {
+			return other != null && m_maxlead == other.m_maxlead && m_maxback == other.m_maxback
+				&& m_exclude == other.m_exclude && m_probability == other.m_probability;
+		}
+
+		public static bool Equals(ForecastSpec l, ForecastSpec r) {
+			if (Object.ReferenceEquals(l, r)) return true;
+			return l != null && l.Equals(r);
+		}
+
 		private int m_maxlead = DEF_MAXLEAD;
 		private int m_maxback;
 		private int m_exclude;

@@ -282,10 +282,11 @@ private string m_version="1.0";
 			// trivial base cases
 			if (other==null) return false;
 			if ((object)other==(object)this) return true;
-			// Version, context and forecast settings take no part in equality; the static Equals
+			// Version and context take no part in equality; the static Equals
 			// helpers take the nullable parts as two arguments.
 			return m_basic.Equals(other.m_basic) &&
 				LORSAVAN.EstimateSpec.Equals(m_estimate,other.m_estimate) &&
+				LORSAVAN.ForecastSpec.Equals(m_fcast,other.m_fcast) &&
 				LORSAVAN.OutlierSpec.Equals(m_outliers,other.m_outliers) &&
 				LORSAVAN.RegressionSpec.Equals(m_regression,other.m_regression) &&
 				LORSAVAN.TransformSpec.Equals(m_transform,other.m_transform) &&
