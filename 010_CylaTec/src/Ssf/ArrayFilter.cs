@@ -149,7 +149,7 @@ namespace CylaTec.Ssf
                 {
                     int[] RE = new int[_tres];
 
-                    this.m_ssf.R(0, new SubArray<int>(RE));
+                    this.m_ssf.R(pos, new SubArray<int>(RE));
 
                     int nT = this.m_r - _tres;
 
@@ -170,6 +170,7 @@ namespace CylaTec.Ssf
                         else
                         {
                             this.m_Res.Row(RE[i]).Copy(this.m_Res.Row(nT + i));
+                            this.m_Res.Row(nT + i).Set(0.0);
                         }
                     }
                 }
