@@ -80,6 +80,7 @@ namespace CylaTec.Ssf.Bsm
 				{
 					m_seasVar = 0.0;
 					m_seasUsed = false;
+					CalcCmpsIndexes();
 				}
 			}
 		}
