@@ -141,9 +141,9 @@ namespace CylaTec.Ssf.ExtendedSsf
             RCIterator it = lm.Rows();
             do
             {
-                // Each row gets the inner Z times k[i]*e(t), which is k[i] times this model's Z;
+                // Each row gets minus the inner Z times k[i]*e(t), which is -k[i] times this model's Z;
                 // the do-while assumes at least one row.
-                m_ssf.XpZd(pos, it.Current, k[it.Position] * tmp);
+                m_ssf.XpZd(pos, it.Current, -k[it.Position] * tmp);
             } while (it.Next());
         }
 
