@@ -217,12 +217,15 @@ namespace CylaTec.Ssf
 			int count = Count;
 			int ocount = ObsCount();
 
-			// When nothing is missing or cleaning is not asked, the full array is returned,
-			// including unused tail slots in the raw case.
+			// When nothing is missing or cleaning is not asked, the first Count entries are returned.
 			if ( count == ocount || ! clean )
 			{
 				if ( ! studentized )
-					return (double[])m_e.Clone();
+				{
+					double[] raw = new double[count];
+					Array.Copy( m_e, raw, count );
+					return raw;
+				}
 
 				double[] res = new double[count];
 				for ( int i = 0; i < count; i++ ) 
