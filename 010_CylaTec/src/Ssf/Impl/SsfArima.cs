@@ -111,7 +111,7 @@ namespace CylaTec.Ssf.Impl
 					t.Model = m;
 					return true;
 				}
-				return true;
+				return false;
 			}
 
 			#endregion
