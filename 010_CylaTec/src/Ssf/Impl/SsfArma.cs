@@ -197,7 +197,7 @@ namespace CylaTec.Ssf.Impl
 			}
 
 			/// <summary>
-			/// Returns true even when the inner mapping fails; the model is replaced only on
+			/// Returns false when the inner mapping fails; the model is replaced only on
 			/// success.
 			/// </summary>
 			public bool Map(IRParametersSet p, SsfArma t)
@@ -208,7 +208,7 @@ namespace CylaTec.Ssf.Impl
 					t.Model = mdl;
 					return true;
 				}
-				return true;
+				return false;
 			}
 
 			public ParamValidation Validate(IRWParametersSet ioparams)
