@@ -765,9 +765,9 @@ namespace CylaTec.Ssf.Impl
 		/// </summary>
 		public int TransitionResDim
 		{
-			// Counts a trend column even when the trend variance is zero, whereas W then fills
-			// only m_ncmps columns.
-			get { return m_ncmps + 1; }
+			// Counts a trend column only when the trend variance is nonzero, matching the
+			// columns that W fills.
+			get { return m_tvar != 0.0 ? m_ncmps + 1 : m_ncmps; }
 		}
 
 		/// <summary>
