@@ -15,9 +15,9 @@ namespace CylaTec.Ssf
 			
 			int dim = nr < nc ? nr : nc;
 			if (dim > maxRow) dim = maxRow;
-			// When rows limit the size, the last row needs no reflection because nothing right of
-			// it in later rows is reduced.
-			if (dim == nr) --dim;
+			// When columns limit the size, the last row needs no reflection because nothing lies
+			// right of its diagonal.
+			if (dim == nc) --dim;
 			double [] V = new double[nc]; // buffer for one column
 			for (int iC = 0; iC < dim; ++iC)
 			{
