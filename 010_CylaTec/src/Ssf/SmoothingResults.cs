@@ -255,10 +255,10 @@ namespace CylaTec.Ssf
 		/// <returns>a variance vector. Null is returned if condition on Z is not satisfied or if array is not available</returns>
 		public double[] ZVariance(RC z)
 		{
-			// A z with exactly one nonzero element reuses the single-component path. The weight
-			// itself is then ignored, so this shortcut is exact only when that element is 1.
+			// A z whose only nonzero element is 1 reuses the single-component path. Other
+			// weights take the full weighted path below.
 			int nz = check(z);
-			if (nz >= 0)
+			if (nz >= 0 && z[nz] == 1)
 			{
 				return ComponentVar(nz);
 			}
@@ -286,10 +286,10 @@ namespace CylaTec.Ssf
 		/// <returns>sum z[j]*smoothedstate[i][j]; j=1,R.</returns>
 		public double[] ZComponent(RC z)
 		{
-			// Same shortcut as ZVariance: a single nonzero weight returns the raw component,
-			// unscaled.
+			// Same shortcut as ZVariance: a single nonzero weight of 1 returns the raw component.
+			// Other weights take the full weighted path below.
 			int nz = check(z);
-			if (nz >= 0)
+			if (nz >= 0 && z[nz] == 1)
 			{
 				return Component(nz);
 			}
