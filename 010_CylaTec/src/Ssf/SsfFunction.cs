@@ -72,11 +72,11 @@ namespace CylaTec.Ssf
         }
 
         /// <summary>
-        /// Unlike the other accessors, this one has no null check for a failed mapping.
+        /// Like the other accessors, this one reports an empty residual vector for a failed mapping.
         /// </summary>
         public double[] E
         {
-            get { return m_ll.E(); }
+            get { return m_ll != null ? m_ll.E() : new double[0]; }
         }
         #endregion
 
