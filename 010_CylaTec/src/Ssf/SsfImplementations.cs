@@ -325,9 +325,9 @@ namespace CylaTec.Ssf
                 {
                     for (int j = 0; j <= i; j++)
                     {
-                        // Only the lower triangle is written when R is used; the upper triangle of
-                        // qm keeps its previous contents.
+                        // The lower triangle of q is scattered and mirrored so qm stays symmetric.
                         qm[m_R[i], m_R[j]] = q[i, j];
+                        qm[m_R[j], m_R[i]] = q[i, j];
                     }
                 }
             }
@@ -452,8 +452,8 @@ namespace CylaTec.Ssf
         bool
         IsValid
         {
-            // Checks only matrix shapes, not values; R requires W, and W columns must match Q
-            // size.
+            // Checks only matrix shapes, not values; R length must match W rows, or Q size when
+            // there is no W, and W columns must match Q size.
             get {
                 // mandatory matrices
                 if (m_Z == null || m_T == null || m_Q == null) return false;
@@ -465,8 +465,8 @@ namespace CylaTec.Ssf
                 // residual selector matrix
                 if (m_R != null)
                 {
-                    if (m_W == null
-                        || m_R.Length       != m_W.RowsCount)
+                    if (m_W == null ? m_R.Length != m_Q.RowsCount
+                        : m_R.Length       != m_W.RowsCount)
                         return false;
                 }
                 //residual loading matrix
@@ -555,6 +555,7 @@ namespace CylaTec.Ssf
         SetZ(double[] z)
         {
             m_Z = (double[])z.Clone();
+            m_tmp = new CylaTec.Data.RC(z.Length);
         }
 
         public
