@@ -34,6 +34,7 @@ namespace CylaTec.Ssf
 			m_L = null;
 			m_f = null;
 			m_nd = null;
+			m_open = false;
 		}
 
 		public Boolean IsSavingP
@@ -108,9 +109,12 @@ namespace CylaTec.Ssf
 
 		protected void CheckSize(int n)
 		{
-			// Storage never shrinks; a smaller n keeps the larger size.
+			// Storage never shrinks; a smaller n keeps the larger arrays.
 			if ( m_n >= n )
+			{
+				m_n = n;
 				return;
+			}
 
 			m_n = n;
 
