@@ -238,9 +238,14 @@ namespace CylaTec.Stats
 				double[] vars = new double[m_data.Length];
 				m_data.CopyTo(vars, 0);
 				int lim = m_data.Length;
-				// The mean is m_sx divided by the full length, and NaN entries are left as NaN in
-				// the copy.
-				double mean = m_sx / lim;
+				int count = 0;
+				for (int i = 0; i < lim; i++)
+				{
+					if (!Double.IsNaN(vars[i])) count++;
+				}
+				// The mean is m_sx divided by the number of non-missing entries, and NaN entries
+				// are left as NaN in the copy.
+				double mean = m_sx / count;
 				for (int i = 0; i < lim; i++)
 				{
 					if (!Double.IsNaN(vars[i]))
