@@ -62,6 +62,7 @@ namespace CylaTec.Stats
 
 			m_binit=false;
 			m_bsorted=false;
+			m_datac=null;
 
 			checkmissings();
 		}
