@@ -74,7 +74,7 @@ namespace CylaTec.Stats
 					m_kind = value;
 					// The kind change reuses the counts already computed and only redoes the
 					// statistic.
-					UpdateResults();
+					if (m_wnc != null) UpdateResults();
 				}
 			}
 		}
