@@ -50,7 +50,7 @@ namespace CylaTec.Stats
 				if (m_kind != value)
 				{
 					m_kind = value;
-					UpdateResults();
+					if (m_wnc != null) UpdateResults();
 				}
 			}
 		}
