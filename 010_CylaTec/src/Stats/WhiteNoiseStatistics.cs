@@ -28,6 +28,8 @@ namespace CylaTec.Stats
 		public override void Init(IDataSet data)
 		{
 			base.Init (data);
+			m_ac=null;
+			m_ac2=null;
 			CalcMoments();
 		}
 
