@@ -236,7 +236,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                             {
                                 double xsim1 = xt[n - 1];
                                 double xsm1 = tSData1[n - 1];
-                                series1[i] = (xs - xsm1) / xsm1 - (xsi - xsim1) / xsim1;
+                                series1[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
+                                    ? (xs - xsm1) / xsm1 - (xsi - xsim1) / xsim1
+                                    : xs - xsm1 - (xsi - xsim1);
                             }
                         }
                     }
@@ -258,7 +260,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                         TSData xt = info[i].TSOutput(series);
                         if (xt != null)
                         {
-                            int n = xt.Domain.Length - 1;
+                            int n = tSData1.Domain.Length - 1;
                             double xs = xt[n];
                             double xsm = tSData1[n];
                             if (mode == DiagnosticsInfo.RelativeDifference)
@@ -273,7 +275,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                             {
                                 double xsm1 = xt[n - 1];
                                 double xsim1 = tSData1[n - 1];
-                                series1[i] = (xs - xsm1) / xsm1 - (xsm - xsim1) / xsim1;
+                                series1[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
+                                    ? (xs - xsm1) / xsm1 - (xsm - xsim1) / xsim1
+                                    : xs - xsm1 - (xsm - xsim1);
                             }
                         }
                     }
