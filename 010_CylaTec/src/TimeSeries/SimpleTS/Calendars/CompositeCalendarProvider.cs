@@ -133,9 +133,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Calendars {
             foreach(var o in m_items) {
                 if(o.Weight != 0) {
                     var h = o.Item.Holidays(dtype,domain);
-                    // Each member must return at least dim holiday columns of the same length as
-                    // the domain.
-                    for(i=0;i<dim;i++) arr[i].AddAY(o.Weight,h[i]);
+                    // A member without holidays returns null and adds nothing; otherwise it must
+                    // return at least dim holiday columns of the same length as the domain.
+                    if (h != null) for(i=0;i<dim;i++) arr[i].AddAY(o.Weight,h[i]);
                 }
             }
 
