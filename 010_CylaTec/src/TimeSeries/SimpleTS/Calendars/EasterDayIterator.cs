@@ -38,7 +38,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Calendars
             // The shifted Easter date in the end year is compared with fend, which is exclusive,
             // and the end year is moved when the date is on or after fend.
             if (tf >= fend)
-                feyear++;
+                feyear--;
 
             // The position starts at -1, so the first MoveNext lands on year index 0, as an
             // IEnumerator requires.
