@@ -6,7 +6,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Calendars
 
     #region Public static members
 
-    public static readonly EasterRelatedDay AshWednesday = new EasterRelatedDay(-39);
+    public static readonly EasterRelatedDay AshWednesday = new EasterRelatedDay(-46);
     public static readonly EasterRelatedDay Easter = new EasterRelatedDay(0);
     public static readonly EasterRelatedDay EasterMonday = new EasterRelatedDay(1);
     public static readonly EasterRelatedDay EasterFriday = new EasterRelatedDay(-2);
