@@ -39,9 +39,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Data {
         }
 
         public bool Equals(TSObservation other) {
-            // Values are compared with ==, so an observation holding NaN never equals another one,
-            // not even a copy of itself.
-            return m_p.Equals(other.m_p) && m_val == other.m_val;
+            // Values are compared with double.Equals, so an observation holding NaN equals a copy
+            // of itself.
+            return m_p.Equals(other.m_p) && m_val.Equals(other.m_val);
         }
 
         public override bool Equals(object obj) {
