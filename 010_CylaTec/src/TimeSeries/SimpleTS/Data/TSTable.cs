@@ -159,7 +159,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
         // The table frequency grows until it is a multiple of every series frequency, capped at
         // 12. For example, 4 and 3 give 12, and 2 and 3 give 6.
         if (m_curfreq % m_freqs[j] != 0) {
-          m_curfreq *= m_freqs[j];
+          int f = m_curfreq;
+          while (f % m_freqs[j] != 0) f += m_curfreq;
+          m_curfreq = f;
           if (m_curfreq > 12)
             m_curfreq = 12;
         }
@@ -192,8 +194,8 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
       TSPeriod newfirst = new TSPeriod(m_curfreq, fpos);
       TSDomain view = new TSDomain(newfirst, lpos - fpos + 1);
       m_domain = view.Select(m_periodselector);
-      m_firstid = view.FirstId;
-      m_count = view.Length;
+      m_firstid = m_domain.FirstId;
+      m_count = m_domain.Length;
     }
     private void clear() { 
       m_curfreq = 0;
