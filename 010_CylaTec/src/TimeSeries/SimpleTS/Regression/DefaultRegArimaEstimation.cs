@@ -254,11 +254,11 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression {
 
         public CylaTec.Eco.Regression.CoefficientEstimation Mean {
             get {
-                // The mean is present only when m_xmin was incremented past m_nm. This uses hp >
-                // 0, while the other standard errors use hp >= 0.
+                // The mean is present only when m_xmin was incremented past m_nm. Like the other
+                // standard errors, this uses hp >= 0.
                 if (m_xmin == m_nm)
                     return null;
-                return new CylaTec.Eco.Regression.CoefficientEstimation(m_ll.B[m_nm], m_ll.BSer(m_nm, m_hp > 0, m_hp));
+                return new CylaTec.Eco.Regression.CoefficientEstimation(m_ll.B[m_nm], m_ll.BSer(m_nm, m_hp >= 0, m_hp));
             }
         }
 
