@@ -53,13 +53,16 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
     /// </summary>
     public bool Transform(TSData data, LogJacobian ljacobian)
     {
+      double jacm = 0;
+      if (ljacobian != null)
+        jacm = new RC(data.Values.InternalStorage()).Range(ljacobian.Start, ljacobian.End).Sum();
+
       data.Values.Exp();
 
       if (ljacobian != null)
       {
-        // After exp the values are the original y, so summing them over [Start, End) adds the
-        // Jacobian term; the sum is taken on the transformed values, not on their logs.
-        double jacm = new RC(data.Values.InternalStorage()).Range(ljacobian.Start, ljacobian.End).Sum();
+        // Before exp the values are log(y), so summing them over [Start, End) adds the
+        // Jacobian term; the sum is taken on the values before exp, not on the transformed values.
         ljacobian.Value += jacm;
       }
 
