@@ -564,7 +564,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
         else
           curpos = idx;
         if (curpos < 0) {
-          for (int k = 0; k < freq + curpos; ++k)
+          for (int k = 0; k < freq + curpos && k < data.Length; ++k)
             data[k] = fvalue;
 
           curpos += freq;
