@@ -29,5 +29,24 @@ namespace Tests.Desktop
             Assert.Subset(new HashSet<string>(menus), new HashSet<string> { "Workspace", "Seasonal adjustment", "Tools", "Window", "Help" });
             Assert.NotNull(app.MenuItem("Workspace", "Exit"));
         }
+
+        /// <summary>A level picked in the Logs panel's level box becomes the log threshold and stays shown in the box.</summary>
+        [Fact]
+        public void LogsPanelTakesTheLevelPickedInItsLevelBox()
+        {
+            Demetra.LogControl log = app.Form.Logger;
+            ComboBox levels = app.Invoke(() => DemetraApp.All(log).OfType<ComboBox>().Single(c => c.Name == "levelComboBox"));
+            int old = app.Invoke(() => levels.SelectedIndex);
+            try
+            {
+                app.Invoke(() => levels.SelectedIndex = levels.FindStringExact("WARN"));
+                Assert.Equal("WARN", app.Invoke(() => log.Threshold.Name));
+                Assert.Equal("WARN", app.Invoke(() => levels.Text));
+            }
+            finally
+            {
+                app.Invoke(() => levels.SelectedIndex = old);
+            }
+        }
     }
 }
