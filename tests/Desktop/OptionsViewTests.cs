@@ -93,6 +93,33 @@ namespace Tests.Desktop
         }
 
         /// <summary>
+        /// The default X12 specification (RSA5c) saved with the settings is the default again when the settings
+        /// are read from disk, as at the next start.
+        /// </summary>
+        [Fact]
+        public void DefaultX12SpecificationIsReadBackAtTheNextStart()
+        {
+            object settings = SettingsType.GetProperty("Default").GetValue(null);
+            X12Spec old = X12Spec.Default;
+            Action save = () =>
+            {
+                SettingsType.GetProperty("DefaultSpecifications").SetValue(settings, Get(settings, "DefaultSpecifications"));
+                SettingsType.GetMethod("Save").Invoke(settings, null);
+            };
+            try
+            {
+                app.Invoke(() => { X12Spec.Default = X12Spec.RSA5c; save(); });
+                X12Spec.Default = null;
+                Get(Activator.CreateInstance(SettingsType, true), "DefaultSpecifications");
+                Assert.Same(X12Spec.RSA5c, X12Spec.Default);
+            }
+            finally
+            {
+                app.Invoke(() => { X12Spec.Default = old; save(); });
+            }
+        }
+
+        /// <summary>
         /// Workspace > View lists the panels checked when shown: clicking Logs hides the panel (and it comes
         /// unchecked), clicking it again shows it; Reset layout shows again the panels that were closed.
         /// </summary>
