@@ -92,6 +92,18 @@ namespace Tests.Providers
         }
 
         [Fact]
+        public void TxtReadsTheNewFolderAfterTheConfigurationChanges()
+        {
+            TxtProvider p = TxtProvider.Instance;
+            p.Configuration = new TxtProviderConfiguration { Folder = Path.Combine(dir, "old"), DateFormat = p.DateFormat };
+            Write(Path.Combine("old", "f.txt"), "date\tA\tB\r\n2001-01-01\t1\t3\r\n2001-02-01\t2\t4\r\n");
+            Write(Path.Combine("new", "f.txt"), "date\tA\tB\r\n2001-01-01\t5\t7\r\n2001-02-01\t6\t8\r\n");
+            AssertSeries(ReadTS(TxtProvider.G_SOURCE, TxtProvider.CreateIdentifier("f.txt", "A")).TSData, 12, 2001, 0, 1, 2);
+            p.Configuration = new TxtProviderConfiguration { Folder = Path.Combine(dir, "new"), DateFormat = p.DateFormat };
+            AssertSeries(ReadTS(TxtProvider.G_SOURCE, TxtProvider.CreateIdentifier("f.txt", "B")).TSData, 12, 2001, 0, 7, 8);
+        }
+
+        [Fact]
         public void TswAndLorsavanReadOneSeriesPerFileAndAFolder()
         {
             TSWProvider.Instance.SubFolder = dir;
