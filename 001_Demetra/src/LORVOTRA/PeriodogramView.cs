@@ -149,11 +149,9 @@ namespace LORVOTRA
 
 				for(int i = 0 ; i < n ; i++)
 				{
-					// X spacing is 2*PI/(data.Length-1) per point, so the curve is spread by the
-					// input length, while CreateDataObject spaces copied points by
-					// IntervalInRadians; the two X scales agree only if that interval equals this
-					// step.
-					series.XValues.Add((double) i * 2 * Math.PI / ( data.Length - 1));
+					// X spacing is 2*PI/data.Length per point, the spacing of the periodogram's
+					// frequencies and of IntervalInRadians, which CreateDataObject uses.
+					series.XValues.Add((double) i * 2 * Math.PI / data.Length);
 					series.Values.Add(yd[i]);
 				}
 
