@@ -114,6 +114,17 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void DentonBenchmarksAMonthlySeriesToQuarterlyTargets()
+        {
+            double[] x = new double[60];
+            for (int i = 0; i < x.Length; ++i)
+                x[i] = 100 + 0.5 * i + 6 * Math.Sin(2 * Math.PI * i / 12);
+            TSData s = new TSData(new TSPeriod(12, 2000, 0), x);
+            TSData target = s.ChangeFrequency(4, TSAggregationType.Sum, true) * 1.05;
+            AssertAggregatesTo(target, new TSDenton().Process(s, target), 6);
+        }
+
+        [Fact]
         public void ChowLinDisaggregationAggregatesBackToAnnualSeries()
         {
             TSData x = QuarterlySeries(9);
@@ -126,6 +137,20 @@ namespace Tests.Core
             AssertAggregatesTo(y, cl.DisaggregatedSeries, 4);
             Assert.InRange(cl.Ro, -1.0, 1.0);
             AssertStdeOfResidualSize(cl.DisaggregatedSeries, cl.DisaggregatedSeriesStde, cl.Likelihood.Ser);
+        }
+
+        [Fact]
+        public void ChowLinInterpolationGivesTheAnnualValuesInTheLastQuarters()
+        {
+            TSData x = QuarterlySeries(9);
+            TSData y = x.ChangeFrequency(1, TSAggregationType.Last, true) * 1.03;
+            DeterministicComponent regs = new DeterministicComponent();
+            regs.Add(new TSVariable(x, ComponentType.Undefined));
+            ChowLin cl = new ChowLin();
+            cl.AggregationType = TSAggregationType.Last;
+            Assert.True(cl.Process(y, regs));
+            for (int i = 0; i < y.Length; ++i)
+                Assert.Equal(y[i], cl.DisaggregatedSeries[4 * i + 3], 6);
         }
 
         [Fact]

@@ -129,6 +129,19 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void PeriodogramOfAnEvenLengthSeriesHasItsOrdinateAtPi()
+        {
+            // two years of a monthly series alternating around its mean: all its power is at pi
+            double[] x = new double[24];
+            for (int t = 0; t < x.Length; ++t)
+                x[t] = t % 2 == 0 ? 11 : 9;
+            double[] p = new Periodogram(new Values(x)).S;
+            Assert.Equal(13, p.Length);
+            Assert.Equal(24, p[12], 8);
+            Assert.Equal(0, p[11], 8);
+        }
+
+        [Fact]
         public void ArmaEstimationByLevenbergMarquardt()
         {
             // ARMA(1,1): x(t) = 0.6 x(t-1) + e(t) + 0.4 e(t-1)
