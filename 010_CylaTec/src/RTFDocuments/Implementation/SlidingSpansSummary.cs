@@ -82,7 +82,7 @@ namespace CylaTec.RTFDocuments.Implementation
                         si = i;
                     else if (i == null)
                         si = s;
-                    else if (m_slidingspans.ReferenceInfo.Mode == DecompositionMode.Multiplicative )
+                    else if (m_slidingspans.ReferenceInfo.Mode != DecompositionMode.Additive )
                         si = s * i;
                     else
                         si = s + i;
