@@ -176,5 +176,22 @@ namespace Tests.Core
             Assert.Equal(theta, rslt2.Model.Arima.Theta(1), 3);
             Assert.Equal(rslt.Likelihood.LogLikelihood, rslt2.Likelihood.LogLikelihood, 6);
         }
+
+        [Fact]
+        public void AdjustSpecificationDropsOnlyTrailingZeroCoefficients()
+        {
+            // AR(2) with phi(1) = 0, MA(1), and a seasonal MA set to zero (as the Seats approximation does)
+            SArimaSpecification spec = new SArimaSpecification(12);
+            spec.P = 2;
+            spec.Q = 1;
+            spec.BQ = 1;
+            SArimaModel m = new SArimaModel(spec, new double[] { 0, 0.4, -0.5, 0 });
+            Assert.True(m.AdjustSpecification());
+            Assert.Equal(2, m.Specification.P);
+            Assert.Equal(1, m.Specification.Q);
+            Assert.Equal(0, m.Specification.BQ);
+            Assert.Equal(0.4, m.Phi(2));
+            Assert.Equal(-0.5, m.Theta(1));
+        }
     }
 }
