@@ -81,9 +81,9 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
                 m_spec = (X13.Specification)doc.Specification.Clone();
             }
 
-            // Results are shared with the source, but the copy's collections stay empty until
-            // UpdateCollections runs.
+            // Results are shared with the source, and the copy's collections are filled from them.
             m_rslts = doc.m_rslts;
+            if (m_rslts != null) UpdateCollections();
         }
 
         private void InitCollections()
@@ -504,7 +504,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
         /// <returns>Cloned document.</returns>
         public override object Clone()
         {
-            return new X13Document();
+            return new X13Document(this);
         }
     }
 
