@@ -34,7 +34,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 
 		/// <summary>
 		/// Copies the specification and shares the cached results object; output collections are
-		/// rebuilt empty, so they stay unfilled until the results are set again.
+		/// rebuilt and filled from those results.
 		/// </summary>
 		public TramoSeatsDocument(TramoSeatsDocument doc) : base((AbstractTSDocument) doc)
 		{
@@ -47,6 +47,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 			// The results reference is shared, not cloned, so both documents see the same
 			// decomposition.
 			m_rslts = doc.m_rslts;
+			if (m_rslts != null) UpdateCollections();
 		}
 
         /// <summary>
@@ -312,9 +313,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
             // estimation span should be extended once
             // => pre-processed data does contain fcasts
             TSDomain estimationSpan = TS.TSData.Domain;
-            // Uses m_spec directly, which assumes a specification has been set before results
-            // exist.
-            if (m_spec.Transform != null)
+            if (m_spec != null && m_spec.Transform != null)
                 estimationSpan = estimationSpan.Select(m_spec.Transform.Span);
             estimationSpan = new
                 TSDomain(estimationSpan.Start,
@@ -357,12 +356,12 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
         }
 
         /// <summary>
-        /// Returns a fresh document with a new name and default state; it copies neither the
-        /// series, the specification nor the results.
+        /// Returns a copy with a new name, the series, a clone of the specification and the
+        /// results.
         /// </summary>
         public override object Clone()
         {
-            TramoSeatsDocument d = new TramoSeatsDocument();
+            TramoSeatsDocument d = new TramoSeatsDocument(this);
             return d;
         }
 		private	bool m_invalid;
