@@ -236,7 +236,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
 
         /// <summary>
         /// Unlike Create, this has no branch for RSA0, so RSA0's names fall through to an empty
-        /// specification. It also accepts only the long Default name.
+        /// specification.
         /// </summary>
         public static Specification CreateClone(String name)
         {
@@ -255,7 +255,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
             if (name == N_RSA5 || name == N_DRSA5)
                 return new Specification(RSA5);
 
-            if (name == N_DEFAULT)
+            if (name == N_DEFAULT || name == N_DDEFAULT)
             {
                 if (Specification.Default != null)
                     return new Specification(Specification.Default);
