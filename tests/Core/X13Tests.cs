@@ -87,6 +87,20 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void X13AdjustsOnlyTheSpanOfASpecificationWithoutTransformSection()
+        {
+            X13Spec spec = (X13Spec)X13Spec.RSA1.Clone();
+            spec.Transform = null;
+            spec.Basic.Span = new CylaTec.TimeSeries.TSPeriodSelector();
+            spec.Basic.Span.Last(96);
+            CylaTec.SeasonalAdjustment.X13.X13Results rslt = new X13Monitor().Process(MonthlySeries(), "s", spec);
+            Assert.NotNull(rslt);
+            TSData sa = rslt.Series(SAComponentType.SA);
+            Assert.Equal(96, sa.Length);
+            Assert.Equal(new TSPeriod(12, 2002, 0), sa.Start);
+        }
+
+        [Fact]
         public void X11AloneGivesSeasonalFactorsThatAdjustTheSeries()
         {
             TSData s = MonthlySeries();
@@ -160,6 +174,27 @@ namespace Tests.Core
             kernel.PreAdjustmentStep.Data = new X11Series(new DateTime(2000, 1, 1), 12, x);
             X11Exception e = Assert.Throws<X11Exception>(() => kernel.Run());
             Assert.Contains("three years", e.Message);
+        }
+
+        [Fact]
+        public void X11AnnualTotalsAdjustmentKeepsEveryYearsTotalOfASeriesStartingInJanuary()
+        {
+            double[] x = MonthlyValues();
+            X11Kernel kernel = new X11Kernel();
+            ExecutionParameters ep = new ExecutionParameters();
+            ep.Multiplicative = false;
+            ep.AdjustAnnualTotals = true;
+            kernel.Parameters = ep;
+            kernel.PreAdjustmentStep.Data = new X11Series(new DateTime(2000, 1, 1), 12, x);
+            kernel.Run();
+            double[] a = kernel.DResults.Table("D11A").Data;
+            Assert.Equal(x.Length, a.Length);
+            for (int y = 0; y < 10; ++y)
+            {
+                double so = 0, sa = 0;
+                for (int m = 0; m < 12; ++m) { so += x[12 * y + m]; sa += a[12 * y + m]; }
+                Assert.True(Math.Abs(so - sa) < 1e-6 * so, "year " + y + ": " + sa + " vs " + so);
+            }
         }
     }
 }
