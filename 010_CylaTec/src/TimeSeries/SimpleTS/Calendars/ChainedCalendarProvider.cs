@@ -127,8 +127,8 @@ namespace CylaTec.TimeSeries.SimpleTS.Calendars {
                 // New full-length columns are assembled from the two halves, because the holidays
                 // of each provider cover only their own subdomain.
                 temp[i] = new RC(domain.Length);
-                temp[i].Range(0,idx).Copy(t1[i]);
-                temp[i].Drop(idx,0).Copy(t2[i]);
+                if (t1 != null) temp[i].Range(0,idx).Copy(t1[i]);
+                if (t2 != null) temp[i].Drop(idx,0).Copy(t2[i]);
             }
 
             return temp;
