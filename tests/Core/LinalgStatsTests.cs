@@ -142,6 +142,17 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void AutoCorrelationsCorrectedForTheMeanIgnoreALevelShiftWithMissingValues()
+        {
+            double[] x = { 1, 3, double.NaN, 2, 4, 1, 3, 5, 2 }, y = new double[x.Length];
+            for (int i = 0; i < x.Length; ++i)
+                y[i] = x[i] + 100;
+            AutoCorrelations acx = new AutoCorrelations(x) { IsCorrectedForMean = true };
+            AutoCorrelations acy = new AutoCorrelations(y) { IsCorrectedForMean = true };
+            Assert.Equal(acx.AutoCorrelation(1), acy.AutoCorrelation(1), 9);
+        }
+
+        [Fact]
         public void ArmaEstimationByLevenbergMarquardt()
         {
             // ARMA(1,1): x(t) = 0.6 x(t-1) + e(t) + 0.4 e(t-1)

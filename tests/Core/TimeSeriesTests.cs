@@ -99,6 +99,46 @@ namespace Tests.Core
             all.All();
             Assert.Equal(q, q.Select(all));
         }
+
+        [Fact]
+        public void EasterRelatedDaysFallOnTheirDatesAndOnlyInsideTheInterval()
+        {
+            // Easter 2024 is on 31 March; Ash Wednesday is 46 days earlier
+            Assert.Equal(new Day(new DateTime(2024, 2, 14)), EasterRelatedDay.AshWednesday.CalcDay(2024));
+            IDayInfoIterator it = EasterRelatedDay.Easter.Iterator(12, new Day(new DateTime(2000, 1, 1)), new Day(new DateTime(2003, 1, 1)));
+            int n = 0;
+            while (it.MoveNext())
+                ++n;
+            Assert.Equal(3, n);
+        }
+
+        [Fact]
+        public void LogThenExpGivesBackTheSeriesAndCancelsTheLogJacobian()
+        {
+            TSData s = MonthlySeries(), y = new TSData(s);
+            LogJacobian lj = new LogJacobian(0, s.Length);
+            Assert.True(new LogTransformation().Transform(y, lj));
+            Assert.True(new ExpTransformation().Transform(y, lj));
+            Assert.Equal(0, lj.Value, 9);
+            for (int i = 0; i < s.Length; ++i)
+                Assert.Equal(s[i], y[i], 9);
+        }
+
+        [Fact]
+        public void TableOfHalfYearlyAndQuarterlySeriesIsQuarterlyAndFollowsItsSelector()
+        {
+            TSTable table = new TSTable();
+            table.Insert(-1, new TSData(new TSPeriod(2, 2000, 0), new double[] { 1, 2, 3, 4 }));
+            table.Insert(-1, new TSData(new TSPeriod(4, 2000, 0), new double[] { 10, 20, 30, 40, 50, 60, 70, 80 }));
+            Assert.Equal(new TSDomain(4, 2000, 0, 8), table.Domain);
+
+            TSPeriodSelector last = new TSPeriodSelector();
+            last.Last(4);
+            table.Selector = last;
+            Assert.Equal(new TSDomain(4, 2001, 0, 4), table.Domain);
+            Assert.Equal(50, table.Data(0, 1));
+            Assert.Equal(3, table.Data(1, 0));
+        }
     }
 
     /// <summary>
