@@ -1383,6 +1383,7 @@ namespace TSSAdvancedUI
 				// needs.
 				if (domain.Length < m_mprocessing.WindowLength)
 				{
+					m_mprocessing = null;
 					throw new CylaTec.TimeSeries.TSException(
 						"Not enough information to compute history");
 				}
