@@ -71,6 +71,7 @@ namespace TSSAdvancedUI
             if (spec == null)
                 return;
             m_curspec = (X12Specification)spec.Clone();
+            spec = (X12Specification)spec.Clone();
             x12UI.Document.Set(itemTS, spec);
             specProps.SelectedObject = new SpecProperties(spec, itemTS.TSData.Domain);
         }
