@@ -59,9 +59,10 @@ namespace TSSAdvancedUI
 			if ( spec == null )
 				return;
 
-			// Keep a separate copy as the restore point, because spec itself goes to the document
-			// and the property grid.
+			// Keep a separate copy as the restore point, and give the document and the property
+			// grid another one, so edits never reach the item's own specification.
 			m_curspec = spec.Clone ( ) as CylaTec.SeasonalAdjustment.TramoSeats.Specification;
+			spec = spec.Clone ( ) as CylaTec.SeasonalAdjustment.TramoSeats.Specification;
 
 			tramoSeatsUI.Document.Set ( ts, spec,
 				CylaTec.SeasonalAdjustment.SAProcessing.SAManager.Instance.Process ( item ) as CylaTec.SeasonalAdjustment.TramoSeats.TramoSeatsResults
