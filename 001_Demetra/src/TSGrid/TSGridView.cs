@@ -375,7 +375,8 @@ namespace TSGrid
 				{
 					// The grid index is one more than the collection index: grid index 1 is series
 					// 0.
-					TSCollection.RemoveAt(selectedColumns[i] - 1);
+					if (selectedColumns[i] > 0)
+						TSCollection.RemoveAt(selectedColumns[i] - 1);
 				}
 
 			}
