@@ -237,7 +237,8 @@ namespace TSGrid
                 // removed, provided the indices come in ascending order.
                 for (int i = rows.Length - 1; i >=0; --i)
                 {
-                    TSCollection.RemoveAt(rows[i] - 1);
+                    if (rows[i] > 0)
+                        TSCollection.RemoveAt(rows[i] - 1);
                 }
             }
         }
