@@ -56,7 +56,9 @@ namespace LORVOTRA {
                 serie.XValues.Add(i + 1);
                 serie.Values.Add(acgf[i]);
             }
-            m_data.Add(new NamedItem<double[]>(name, acgf.Clone() as double[]));
+            double[] values = new double[m_n];
+            Array.Copy(acgf, values, m_n);
+            m_data.Add(new NamedItem<double[]>(name, values));
             nChartControl1.Refresh();
         }
 
