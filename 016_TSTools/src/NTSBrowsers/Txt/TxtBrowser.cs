@@ -121,18 +121,20 @@ namespace NTSBrowsers.Txt
 
         /// <summary>
         /// Turns the chosen path into a name relative to the provider folder, e.g. folder "C:\data"
-        /// and "C:\data\q\a.txt" give "q\a.txt". The +1 also drops the separator after the folder.
+        /// and "C:\data\q\a.txt" give "q\a.txt". The separator after the folder is dropped too.
         /// </summary>
         private TSWorkspace Load(string file)
         {
             string folder = TxtProvider.Instance.Folder;
             // The length test keeps Substring in range. The prefix match is exact and
             // case-sensitive; any other path is kept whole.
+            if (folder != null && !folder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) && !folder.EndsWith(System.IO.Path.AltDirectorySeparatorChar.ToString()))
+                folder += System.IO.Path.DirectorySeparatorChar;
             if (folder != null && folder.Length < file.Length)
             {
                 if (file.Substring(0, folder.Length) == folder)
                 {
-                    file = file.Substring(folder.Length + 1);
+                    file = file.Substring(folder.Length);
                 }
             }
             TSMoniker moniker = new TSMoniker(Provider.Source, file);
