@@ -381,5 +381,16 @@ namespace Tests.UI
                 Assert.Same(result["Belgium"], ((ChainedCalendarProvider)result["Chained"]).First);
             });
         }
+
+        [Fact]
+        public void TSItemComparer_SortsSeriesWithoutDataAfterTheOthers()
+        {
+            TS monthly = TSFactory.Instance.CreateTS(new TSMoniker(null, null, "m"), null, new TSData(new TSPeriod(12, 2000, 0), new double[] { 1, 2 }));
+            TS none = TSFactory.Instance.CreateTS(new TSMoniker(null, null, "n"), null, null);
+            TS quarterly = TSFactory.Instance.CreateTS(new TSMoniker(null, null, "q"), null, new TSData(new TSPeriod(4, 2000, 0), new double[] { 1, 2 }));
+            TS[] rows = { monthly, none, quarterly };
+            Array.Sort(rows, new NPrileRix.TSItemComparer(TSInfoType.Frequency, true).Compare);
+            Assert.Equal(new[] { quarterly, monthly, none }, rows);
+        }
     }
 }
