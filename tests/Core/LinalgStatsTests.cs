@@ -129,6 +129,30 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void PeriodogramOfAnEvenLengthSeriesHasItsOrdinateAtPi()
+        {
+            // two years of a monthly series alternating around its mean: all its power is at pi
+            double[] x = new double[24];
+            for (int t = 0; t < x.Length; ++t)
+                x[t] = t % 2 == 0 ? 11 : 9;
+            double[] p = new Periodogram(new Values(x)).S;
+            Assert.Equal(13, p.Length);
+            Assert.Equal(24, p[12], 8);
+            Assert.Equal(0, p[11], 8);
+        }
+
+        [Fact]
+        public void AutoCorrelationsCorrectedForTheMeanIgnoreALevelShiftWithMissingValues()
+        {
+            double[] x = { 1, 3, double.NaN, 2, 4, 1, 3, 5, 2 }, y = new double[x.Length];
+            for (int i = 0; i < x.Length; ++i)
+                y[i] = x[i] + 100;
+            AutoCorrelations acx = new AutoCorrelations(x) { IsCorrectedForMean = true };
+            AutoCorrelations acy = new AutoCorrelations(y) { IsCorrectedForMean = true };
+            Assert.Equal(acx.AutoCorrelation(1), acy.AutoCorrelation(1), 9);
+        }
+
+        [Fact]
         public void ArmaEstimationByLevenbergMarquardt()
         {
             // ARMA(1,1): x(t) = 0.6 x(t-1) + e(t) + 0.4 e(t-1)
@@ -162,6 +186,23 @@ namespace Tests.Core
             Assert.Equal(phi, rslt2.Model.Arima.Phi(1), 3);
             Assert.Equal(theta, rslt2.Model.Arima.Theta(1), 3);
             Assert.Equal(rslt.Likelihood.LogLikelihood, rslt2.Likelihood.LogLikelihood, 6);
+        }
+
+        [Fact]
+        public void AdjustSpecificationDropsOnlyTrailingZeroCoefficients()
+        {
+            // AR(2) with phi(1) = 0, MA(1), and a seasonal MA set to zero (as the Seats approximation does)
+            SArimaSpecification spec = new SArimaSpecification(12);
+            spec.P = 2;
+            spec.Q = 1;
+            spec.BQ = 1;
+            SArimaModel m = new SArimaModel(spec, new double[] { 0, 0.4, -0.5, 0 });
+            Assert.True(m.AdjustSpecification());
+            Assert.Equal(2, m.Specification.P);
+            Assert.Equal(1, m.Specification.Q);
+            Assert.Equal(0, m.Specification.BQ);
+            Assert.Equal(0.4, m.Phi(2));
+            Assert.Equal(-0.5, m.Theta(1));
         }
     }
 }

@@ -387,9 +387,9 @@ namespace TSSAdvancedUI
 					rsltPanel.ResumeLayout();
 				}
 
-				// The value passed to Clean depends on the decomposition mode: 0 for
-				// multiplicative, 1 otherwise.
-				double zvalue = m_document.Results.Mode == DecompositionMode.Multiplicative ? 0.0 : +1d;
+				// The value passed to Clean depends on the decomposition mode: 1 for
+				// multiplicative, 0 otherwise.
+				double zvalue = m_document.Results.Mode == DecompositionMode.Multiplicative ? 1.0 : 0.0;
 			
 				if (node == MAIN_TABLE) 
 				{
@@ -1383,6 +1383,7 @@ namespace TSSAdvancedUI
 				// needs.
 				if (domain.Length < m_mprocessing.WindowLength)
 				{
+					m_mprocessing = null;
 					throw new CylaTec.TimeSeries.TSException(
 						"Not enough information to compute history");
 				}

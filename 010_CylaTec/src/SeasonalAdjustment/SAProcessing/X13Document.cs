@@ -81,9 +81,9 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
                 m_spec = (X13.Specification)doc.Specification.Clone();
             }
 
-            // Results are shared with the source, but the copy's collections stay empty until
-            // UpdateCollections runs.
+            // Results are shared with the source, and the copy's collections are filled from them.
             m_rslts = doc.m_rslts;
+            if (m_rslts != null) UpdateCollections();
         }
 
         private void InitCollections()
@@ -169,9 +169,9 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
 
                 TSDomain domain = TS.TSData.Domain;
 
-                // With no transform the full data domain is used; otherwise it is restricted to
+                // With no basic settings the full data domain is used; otherwise it is restricted to
                 // the span of the basic settings.
-                if (m_spec.Transform == null)
+                if (m_spec.Basic == null)
                 {
                     return domain;
                 }
@@ -504,7 +504,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
         /// <returns>Cloned document.</returns>
         public override object Clone()
         {
-            return new X13Document();
+            return new X13Document(this);
         }
     }
 
