@@ -50,6 +50,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression.Outliers{
         /// Objecto a copiar
         protected AbstractSingleOutlierDetector(AbstractSingleOutlierDetector so){
             m_model=so.m_model;
+            m_domain=so.m_domain;
             m_mad=so.m_mad;
             m_lbound=so.m_lbound;
             m_ubound=so.m_ubound;
@@ -172,7 +173,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression.Outliers{
             }else{
                 TSDomain id=estimationdomain.Intersection(outliersdomain);
                 // The bounds are offsets into the estimation domain.
-                m_lbound=outliersdomain[0]-id[0];       //  first position
+                m_lbound=id[0]-estimationdomain[0];       //  first position
                 m_ubound=m_lbound+id.Length;
             }
             //  Tenemos el dominio.
