@@ -61,8 +61,12 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression.Outliers{
                 m_filter.Filter(new RC(model.Y), new RC(m_yl));
                 //  Filtramos las variables del modelo
                 Matrix xo=model.Variables();
-                if (xo==null)
-                    return true;       //  nothing to prepare!!
+                if (xo==null){
+                    //  no regressors: the residual is the filtered y.
+                    m_L=null; m_X=null; m_b=null; m_w=null;
+                    calcMAD(new RC((double[])m_yl.Clone()));
+                    return true;
+                }
                 m_X=new Matrix(m_n, xo.ColumnsCount);
                 RCIterator cv=xo.Columns();
                 RCIterator cvl=m_X.Columns();
