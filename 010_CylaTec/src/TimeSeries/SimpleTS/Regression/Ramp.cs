@@ -86,10 +86,10 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
             {
                 // Points up to and including the start period are -1.
                 if (whichstart >= 0)
-                    data.Range(0, whichstart + 1).Set(-1);
+                    data.Range(0, Math.Min(whichstart + 1, data.Length)).Set(-1);
                 
                 if (whichend < data.Length)
-                    data.Range(whichend, data.Length).Set(0);
+                    data.Range(Math.Max(whichend, 0), data.Length).Set(0);
 
                 // Linear part between the end points: with start at 0 and end at 4 the points 1 to
                 // 3 are -0.75, -0.5 and -0.25.
