@@ -172,9 +172,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
             TSData stddev = new TSData(m_start + idx, 1);
             stddev[0] = v;
 
-            // Here the back transform is asked for with false, whereas the series overload below
+            // Here the back transform is asked for with true, as the series overload below
             // passes true.
-            m_builder.BackTransformations(ComponentType.Series, false).Transform(stddev, null);
+            m_builder.BackTransformations(ComponentType.Series, true).Transform(stddev, null);
 
             return stddev[0];
         }
