@@ -23,6 +23,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series {
         /// gets this instance as its argument.
         /// </summary>
         private Thread m_hServer = new Thread(SrvProc);
+        private AutoResetEvent m_wake = new AutoResetEvent(false);
 
         protected AbstractAsyncTSProvider() {
             try {
@@ -51,9 +52,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Series {
                     }
                 }
                 m_srequests.AddLast(new TSInformation(moniker,type));
-                // Wakes the server from its infinite sleep. The sleep is only interrupted when a
+                // Wakes the server from its infinite wait. The wait is only signalled when a
                 // new entry is queued, not when an existing one is merged.
-                m_hServer.Interrupt();
+                m_wake.Set();
             }
         }
 
@@ -68,7 +69,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series {
                     }
                 }
                 m_crequests.AddLast(new TSCollectionInformation(moniker,type));
-                m_hServer.Interrupt();
+                m_wake.Set();
             }
         }
 
@@ -124,7 +125,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series {
         /// <summary>
         /// Each pass takes at most one single-series and one collection request. It processes the
         /// collection first, and only if its moniker is still alive in the factory. When both
-        /// queues are empty it sleeps until it is interrupted.
+        /// queues are empty it waits until a new request is signalled.
         /// </summary>
         private static void SrvProc(object owner) {
             AbstractAsyncTSProvider that = owner as AbstractAsyncTSProvider;
@@ -145,11 +146,13 @@ namespace CylaTec.TimeSeries.SimpleTS.Series {
                     // The IsClosing recheck avoids sleeping forever after Dispose has already set
                     // the flag.
                     if(item == null && citem == null && !that.IsClosing) {
-                        Thread.Sleep(Timeout.Infinite);
+                        that.m_wake.WaitOne();
                     }
                 }catch(ThreadInterruptedException) {
-                    // An interrupt that is not part of closing just means new work was queued, so
+                    // An interrupt that is not part of closing is ignored, so
                     // the loop continues.
+                    if(that.IsClosing) break;
+                }catch(Exception) {
                     if(that.IsClosing) break;
                 }
             }
