@@ -116,13 +116,13 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
         }
 
         /// <summary>
-        /// Series whose status is Undefined are loaded on demand here, which can be slow. The list
-        /// is iterated without taking the lock.
+        /// Series whose status is Undefined are loaded on demand here, which can be slow. A snapshot
+        /// of the list is iterated, so the lock is not held while loading.
         /// </summary>
         public TSCollection Clean(bool empty)
         {
             List<TS> valid = new List<TS>();
-            foreach (TS s in m_ts)
+            foreach (TS s in ToArray())
             {
                 if (s.HasData == TSStatus.Valid)
                 {
@@ -153,7 +153,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
         public TSCollection Clean(double cntVal,bool empty)
         {
             List<TS> valid = new List<TS>();
-            foreach (TS s in m_ts)
+            foreach (TS s in ToArray())
             {
                 if (s.HasData == TSStatus.Undefined )
                     s.Load(TSInformationType.Data);
@@ -189,10 +189,11 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
                 return 0;
 
             int cnt = 0;
+            TS[] items = c.ToArray();
             lock (m_moniker)
             {
                 List<TS> toAdd = new List<TS>();
-                foreach(TS s in c.m_ts)
+                foreach(TS s in items)
                 {
                     if (!Contains(s))
                         toAdd.Add(s);
@@ -418,11 +419,11 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
         }
 
         /// <summary>
-        /// Both Search overloads iterate without the lock and return the first match.
+        /// Both Search overloads iterate over a snapshot and return the first match.
         /// </summary>
         public TS Search(TSMoniker moniker)
         {
-            foreach (TS s in m_ts)
+            foreach (TS s in ToArray())
             {
                 if (s.Moniker.Equals(moniker))
                     return s;
@@ -432,7 +433,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
 
         public TS Search(String name)
         {
-            foreach (TS s in m_ts)
+            foreach (TS s in ToArray())
             {
                 if (s.Moniker.Name == name)
                     return s;
@@ -484,9 +485,12 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
         {
             TSCollection tsc = TSFactory.Instance.CreateTSCollection();
 
-            if (m_metadata != null)
-                tsc.m_metadata = (MetaData)m_metadata.Clone();
-            tsc.m_ts.AddRange(m_ts);
+            lock (m_moniker)
+            {
+                if (m_metadata != null)
+                    tsc.m_metadata = (MetaData)m_metadata.Clone();
+                tsc.m_ts.AddRange(m_ts);
+            }
 
             tsc.m_moniker.Name = m_moniker.Name;
 
@@ -570,10 +574,11 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
                     m_metadata = info.MetaData;
 
                 // Existing series are updated in place and reported through updated. Newly created
-                // ones are not reported. m_set is not reset here.
+                // ones are not reported. m_set is reset so that Contains rebuilds it.
                 if (info.HasDefinition)
                 {
                     m_ts.Clear();
+                    m_set = null;
                     foreach (TSInformation ti in info.Items)
                     {
                         TS s = TSFactory.Instance.GetTS(ti.Moniker);
