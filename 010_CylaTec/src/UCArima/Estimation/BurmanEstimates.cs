@@ -96,9 +96,10 @@ namespace CylaTec.UCArima.Estimation
             }
             set
             {
-                // Only forecasts and extensions depend on the horizon; the cached estimates are
-                // kept, although Calc rebuilds them together with their forecasts.
+                // Forecasts and extensions depend on the horizon; the cached estimates are
+                // cleared too, because Calc rebuilds them together with their forecasts.
                 m_nf = value;
+                ClearResults();
                 ClearForecasts();
             }
         }
@@ -252,12 +253,12 @@ namespace CylaTec.UCArima.Estimation
             }
             set
             {
-                // Only the estimates depend on the mean option; cached forecasts and extensions
-                // are kept.
+                // Estimates, forecasts and extensions all depend on the mean option.
                 if( m_bmean != value )
                 {
                     m_bmean = value;
                     ClearResults();
+                    ClearForecasts();
                 }
             }
         }
@@ -332,6 +333,7 @@ namespace CylaTec.UCArima.Estimation
                 // is on; otherwise it stays empty.
                 if( cmp == 0 && m_bmean )
                 {
+                    ExtendSeries();
                     m_e[cmp] = new double[m_data.Length];
                     for( int k=0 ; k<m_data.Length ; k++ )
                         m_e[cmp][k] = m_meancorrection;
