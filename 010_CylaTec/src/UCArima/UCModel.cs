@@ -203,7 +203,7 @@ namespace CylaTec.UCArima
 		{
 			if (m_cmps.Count == 0)
 				return new ArimaModel(null, null, null, 0);
-			ArimaModel sum = m_cmps[0];
+			ArimaModel sum = new ArimaModel(m_cmps[0]);
 			for (int i = 1; i < m_cmps.Count; i++)
 			{
 				sum += m_cmps[i];
