@@ -94,17 +94,26 @@ namespace CylaTec.Utilities
 
             // Grab the globals (set in ProcessMessage)
             WebRequest req = owner.Owner.m_request;
-            // Runs on a worker thread. If serialization throws here, Set is never called and
-            // ProcessMessage waits forever.
-            Stream stream = req.EndGetRequestStream(asynchronousResult);
+            // Runs on a worker thread. If writing the body throws here, the request is aborted
+            // and ProcessMessage still gets the signal.
+            try
+            {
+                Stream stream = req.EndGetRequestStream(asynchronousResult);
 
-            XmlSerializer serializer = new XmlSerializer(typeof(S));
-            serializer.Serialize(stream, owner.Owner.m_source);
+                XmlSerializer serializer = new XmlSerializer(typeof(S));
+                serializer.Serialize(stream, owner.Owner.m_source);
 
-            stream.Close();
-
-            // Last thing to do is signal that we are finished
-            owner.Owner.m_allDone.Set();
+                stream.Close();
+            }
+            catch
+            {
+                req.Abort();
+            }
+            finally
+            {
+                // Last thing to do is signal that we are finished
+                owner.Owner.m_allDone.Set();
+            }
         }
     }
 
