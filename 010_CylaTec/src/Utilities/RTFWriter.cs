@@ -93,7 +93,7 @@ namespace CylaTec.Utilities
         public RTFWriter AddText(string txt)
         {
             if (txt != null)
-                m_writer.Write(txt);
+                m_writer.Write(txt.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}"));
             return this;
         }
 
