@@ -134,7 +134,7 @@ namespace CylaTec.Fmt
 
         public object GetData(Type format)
         {
-            if (format == typeof(CylaTec.SeasonalAdjustment.ISASpecification))
+            if (format == typeof(SAProcessing))
                 return m_processing;
             return null;
         }
@@ -156,7 +156,7 @@ namespace CylaTec.Fmt
 
         public bool GetDataPresent(Type format)
         {
-            if (format == typeof(CylaTec.SeasonalAdjustment.ISASpecification))
+            if (format == typeof(SAProcessing))
                 return true;
             return false;
         }
