@@ -47,9 +47,9 @@ namespace CylaTec.Fmt {
             writer.WriteStartElement("Worksheet");
                 writer.WriteAttributeString("ss:Name", "Sheet1");
 
-                // For an empty table this closes only the Worksheet element, so Workbook is left
-                // open when the writer is flushed.
-                if (info.IsEmpty) { writer.WriteEndElement(); writer.Flush(); return; }
+                // For an empty table this closes the Worksheet and Workbook elements before the
+                // writer is flushed.
+                if (info.IsEmpty) { writer.WriteEndElement(); writer.WriteEndElement(); writer.Flush(); return; }
 
                 writer.WriteStartElement("Table");
 
