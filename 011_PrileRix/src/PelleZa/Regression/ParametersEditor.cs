@@ -263,6 +263,7 @@ namespace PelleZa.Regression
             if (!UpdateParameters())
             {
                 MessageBox.Show("Unstable polynomial. Choose other values.");
+                this.DialogResult = DialogResult.None;
             }
             else
             {
