@@ -279,7 +279,7 @@ namespace PrileRix.Calendars
 		{
 			values.Clear();
 			IList<String> all  = CalendarManagerProperties.Instance.Definitions.Items ;
-			IManaged managed = context.Instance as IManaged;
+			IManaged managed = context != null ? context.Instance as IManaged : null;
 			if ( managed != null )
 			{
 				String self = managed.Name;
@@ -313,8 +313,9 @@ namespace PrileRix.Calendars
 			if ( value.GetType() == typeof(String) )
 			{
 				String item = (String) value ;
-				// A name that is not in the last list returned is turned into null rather than
+				// A name that is not in the current list is turned into null rather than
 				// rejected with an error.
+				GetStandardValues(context);
 				if ( !values.Contains(item) )
 					return null ;
 
