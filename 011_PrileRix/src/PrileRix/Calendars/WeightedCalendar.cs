@@ -230,7 +230,7 @@ namespace PrileRix.Calendars
         void IManaged.Add(IManaged owner)
         {
             if ( CalendarManagerProperties.Instance != null )
-                CalendarManagerProperties.Instance.Definitions.Add(m_name, (string[])null);
+                CalendarManagerProperties.Instance.Definitions.Add(m_name, Dependencies());
         }
 
         [Browsable(false)]
