@@ -29,7 +29,7 @@ namespace PrileRix.LORSAVAN
         info.Position = pos++;
         info.IsReadOnly = m_readonly;
 
-        info = Information("Type");
+        info = Information("Kind");
         info.Position = pos++;
         info.IsReadOnly = m_readonly;
       }
