@@ -43,9 +43,9 @@ namespace PrileRix.LORSAVAN
             inf.Position = pos++;
             inf.IsReadOnly = m_readonly || m_preadjust;
 
-            inf = Information("LengthOfPeriod");
+            inf = Information("Holidays");
             inf.Position = pos++;
-            inf.IsReadOnly = m_readonly || m_preadjust;
+            inf.IsReadOnly = m_readonly;
         }
 
         public override string ToString()
