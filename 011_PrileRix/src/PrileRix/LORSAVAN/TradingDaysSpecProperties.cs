@@ -88,11 +88,11 @@ namespace PrileRix.LORSAVAN
                     else if (m_kind == Kind.Calendar)
                     {
                         // Needs more than one calendar in the context; otherwise the kind becomes
-                        // None, which is stored without clearing the spec fields.
+                        // None and the spec fields are cleared.
                         if (TSContext.ActiveContext == null || TSContext.ActiveContext.Calendars.Count <= 1)
                         {
                             System.Windows.Forms.MessageBox.Show("No user calendar. This option can't be used!");
-                            m_kind = Kind.None;
+                            VariablesKind = Kind.None;
                         }
                         else
                         {
@@ -107,9 +107,9 @@ namespace PrileRix.LORSAVAN
                         if (TSContext.ActiveContext == null || TSContext.ActiveContext.Variables.Count == 0)
                         {
                             System.Windows.Forms.MessageBox.Show("No user variables. This option can't be used!");
-                            // With no user variables the kind becomes None without clearing the
-                            // spec fields.
-                            m_kind = Kind.None;
+                            // With no user variables the kind becomes None and the spec fields
+                            // are cleared.
+                            VariablesKind = Kind.None;
                         }
                         else
                         {
