@@ -17,6 +17,7 @@ namespace PrileRix {
             for (int i = 0; i < m_freq; ++i) {
                 selGrid[0, i].Value = TSPeriod.FormatPeriod(m_freq, i);
                 selGrid[1, i].Value = m_sel[i];
+                selGrid.Rows[i].Tag = i;
             }
         }
 
@@ -40,9 +41,10 @@ namespace PrileRix {
             // Nothing is copied back unless a cell has changed.
             if (m_dirty) {
                 for (int i = 0; i < m_freq; ++i) {
-                    object v = selGrid[1, i].Value;
+                    DataGridViewRow row = selGrid.Rows[i];
+                    object v = row.Cells[1].Value;
                     // A check cell with no value reads as null and counts as unticked.
-                    m_sel[i] = v == null ? false : (bool)v;
+                    m_sel[(int)row.Tag] = v == null ? false : (bool)v;
                 }
             }
         }
