@@ -188,6 +188,7 @@ namespace PrileRix
 
 				bool bSys = CylaTec.SeasonalAdjustment.X13.Specification.IsSystem(x13Spec);
 				defRB.Checked = bSys;
+				newRB.Checked = !bSys;
 				m_X13SpecUI.IsReadOnly = bSys;
 			}
 		}
