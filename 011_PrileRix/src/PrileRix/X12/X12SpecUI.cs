@@ -300,6 +300,8 @@ namespace PrileRix.X12
 					m_context = spec.Context;
 				if(spec.Transform != null)
 					m_transform = (TransformSpec)spec.Transform.Clone();
+				else
+					m_transform = new TransformSpec();
 				if(spec.AutoModel != null)
 					m_automodel = (AutoModelSpec)spec.AutoModel.Clone();
 				else
