@@ -27,7 +27,7 @@ namespace PrileRix.X13
         /// </summary>
         public SpecProperties(Specification spec, TSDomain domain)
         {
-            if (spec.Context != null)
+            if (spec != null && spec.Context != null)
             {
                 // When the specification carries its own context, it becomes the process-wide
                 // active context, so anything resolved through TSContext.ActiveContext afterwards
@@ -216,7 +216,7 @@ namespace PrileRix.X13
                 {
                     spec.Outlier = m_outlier;
                 }
-                if (!m_estimate.IsDefault)
+                if (m_estimate != null && !m_estimate.IsDefault)
                 {
                     spec.Estimate = m_estimate;
                 }
@@ -238,6 +238,7 @@ namespace PrileRix.X13
             m_domain = domain;
             if (spec != null)
             {
+                m_basic = new BasicSpec(spec.Basic);
                 if (spec.Transform != null)
                 {
                     // The sections are clones, so editing in the grid leaves the caller's
@@ -301,6 +302,7 @@ namespace PrileRix.X13
         /// </summary>
         private void DoDefaultInitialization(TSDomain domain)
         {
+            m_basic = new BasicSpec();
             m_transform = new TransformSpec();
             m_regression = new RegressionSpec();
             m_regression.TradingDays = new TDVariablesSpec();
