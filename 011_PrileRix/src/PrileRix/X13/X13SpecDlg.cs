@@ -46,7 +46,7 @@ namespace PrileRix.X13
 
 		private void okBn_Click(object sender, EventArgs e)
 		{
-			if (this.Modal)
+			if (this.Modal || this.IsReadOnly)
 			{
 				DialogResult = DialogResult.OK;
 				this.Close();
