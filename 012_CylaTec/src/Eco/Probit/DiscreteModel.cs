@@ -246,9 +246,11 @@ namespace CylaTec.Eco.Probit
         {
             get
             {
-                // This Hessian is that of the log-likelihood itself, with no sign flip, unlike
-                // Value and Gradient.
-                return m_model.LogLikelihoodHessian (m_c.ToRC ());
+                // Sign flipped to match Value and Gradient, which are of the negated log-likelihood.
+                Matrix h = m_model.LogLikelihoodHessian (m_c.ToRC ());
+                Matrix result = new Matrix (h.RowsCount, h.ColumnsCount);
+                result.AddAY (-1.0, h);
+                return result;
             }
         }
 
