@@ -22,9 +22,10 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
         {
             BasicStatistics bs = new BasicStatistics (s.Values);
             // The index truncates toward zero: quantile 0.25 on 10 points gives idx 2, the third
-            // sorted value. Quantile 1.0 gives idx == Length and is rejected below.
-            int idx = (int) (m_quantile * s.Length);
-            if (idx < 0 || idx >= s.Length)
+            // sorted value. Quantile 1.0 gives idx == n and is rejected below.
+            int n = bs.ObsCount;
+            int idx = (int) (m_quantile * n);
+            if (idx < 0 || idx >= n)
                 return null;
             double quantile = bs.SortedObservations[idx];
             // With lower set, values below the quantile are coded 1, so the model describes the
