@@ -857,8 +857,7 @@ namespace TSSCom.TramoSeats
 		#region static
 
 		/// <summary>
-		/// The TCRate on the COM side maps to DeltaTC in the toolkit. UseEML is not copied here, so
-		/// a converted spec keeps the toolkit default for it.
+		/// The TCRate on the COM side maps to DeltaTC in the toolkit. UseEML is copied as well.
 		/// </summary>
 		internal static CylaTec.SeasonalAdjustment.TramoSeats.OutlierSpec Create(IOutlierSpec spec)
 		{
@@ -869,6 +868,7 @@ namespace TSSCom.TramoSeats
 			OSpec.Span = PeriodSelection.Create(spec.Span);
 			OSpec.CriticalValue = spec.CriticalValue;
 			OSpec.DeltaTC = spec.TCRate;
+			OSpec.UseEML = spec.UseEML;
 			// Types are added as a whole; duplicates are handled by the toolkit's AddRange.
 			OSpec.AddRange(spec.Types);
 
