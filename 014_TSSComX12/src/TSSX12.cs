@@ -1176,6 +1176,8 @@ namespace TSSCom.X12
                 p.Transform = TransformSpec.Create(spec.Transform);
                 p.X11 = X11Spec.Create(spec.X11);
                 p.Basic = BasicSpec.Create(spec.Basic);
+                if (spec.Context != null)
+                    p.Context = TSContext.Create(spec.Context);
                 return p;
             }
         }
