@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
@@ -78,27 +79,27 @@ namespace TSSXml.Arima
             if (spec.P > 0)
             {
                 StringBuilder builder = new StringBuilder();
-                builder.Append(t.Phi(1));
+                builder.Append(t.Phi(1).ToString(CultureInfo.InvariantCulture));
                 for (int i=2; i<=spec.P; ++i)
-                    builder.Append(' ').Append(t.Phi(i));
+                    builder.Append(' ').Append(t.Phi(i).ToString(CultureInfo.InvariantCulture));
                 phi = builder.ToString();
             }
             if (spec.Q > 0)
             {
                 StringBuilder builder = new StringBuilder();
-                builder.Append(t.Theta(1));
+                builder.Append(t.Theta(1).ToString(CultureInfo.InvariantCulture));
                 for (int i = 2; i <= spec.Q; ++i)
-                    builder.Append(' ').Append(t.Theta(i));
+                    builder.Append(' ').Append(t.Theta(i).ToString(CultureInfo.InvariantCulture));
                 theta = builder.ToString();
             }
             // Only the lag-1 seasonal coefficient is written.
             if (spec.BP > 0)
             {
-                bphi = t.BPhi(1).ToString();
+                bphi = t.BPhi(1).ToString(CultureInfo.InvariantCulture);
             }
             if (spec.BQ > 0)
             {
-                btheta = t.BTheta(1).ToString();
+                btheta = t.BTheta(1).ToString(CultureInfo.InvariantCulture);
             }
         }
 
