@@ -147,11 +147,19 @@ namespace TSSXml.LORSAVAN
             if (spec.Function != TransformationFunction.None)
                 return null;
             XmlLevel rslt = new XmlLevel();
+            if (spec.PermanentPriorFactor != null)
+                rslt.permanentPrior = spec.PermanentPriorFactor.Data;
+            if (spec.TemporaryPriorFactor != null)
+                rslt.temporaryPrior = spec.TemporaryPriorFactor.Data;
             return rslt;
         }
 
         override public void CopyTo(TransformSpec spec)
         {
+            if (permanentPrior != null)
+                spec.PermanentPriorFactor = new PriorFactorSpec(permanentPrior, OperationType.Product);
+            if (temporaryPrior != null)
+                spec.TemporaryPriorFactor = new PriorFactorSpec(temporaryPrior, OperationType.Product);
         }
 
     }
