@@ -72,6 +72,7 @@ namespace TSSXml.Regression
             if (freq > 1)
             {
                 seasonal = new XmlBjAtom();
+                seasonal.frequency = freq;
 
                 // Differencing can be present
                 seasonal.differencing = impl.BD;
