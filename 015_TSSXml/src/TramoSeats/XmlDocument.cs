@@ -72,7 +72,7 @@ namespace TSSXml.TramoSeats
         public void Copy(TramoSeatsDocument t)
         {
 
-            ts = new XmlTS();
+            ts = null;
             TS ats = t.TS;
             if (ats != null)
             {
