@@ -80,12 +80,11 @@ namespace TSSXml.TramoSeats
 		private const string NAME = "levelTransformSpecType";
 
 		/// <summary>
-		/// Level leaves spec.Transform untouched, so a prior transform is kept unless a span is
-		/// present.
+		/// Level replaces spec.Transform with a default TransformSpec, so a prior transform is not kept.
 		/// </summary>
 		public override void CopyTo(Specification spec)
 		{
-			// nothing to do
+			spec.Transform = new TransformSpec();
 		}
 	}
 
@@ -131,7 +130,7 @@ namespace TSSXml.TramoSeats
 			// check for period selection
 			if (span != null)
 			{
-				// Level does not create a TransformSpec, so one is made here to hold the span.
+				// A TransformSpec is made here if none exists to hold the span.
 				if (spec.Transform == null)
 					spec.Transform = new TransformSpec();
 				spec.Transform.Span = span.Create();
