@@ -60,7 +60,7 @@ namespace TSSXml.X13
 			if (mts != null) {
 				ts = new XmlTS();
 				// The series is frozen first so its current data is what gets stored.
-				ts.Copy(new TSInformation(mts.Freeze(), TSInformationType.Data));
+				ts.Copy(new TSInformation(mts.Freeze(), TSInformationType.All));
 			}
 			spec = new XmlSpec();
 			spec.Copy(t.Specification);
