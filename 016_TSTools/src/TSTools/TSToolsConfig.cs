@@ -104,8 +104,20 @@ namespace TSTools
     {
         public static IEnumerable<Type> All()
         {
-            // GetTypes throws if any loaded assembly has types that cannot be resolved.
-            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(s => s.GetTypes());
+            // Types of a loaded assembly that cannot be resolved are skipped.
+            return AppDomain.CurrentDomain.GetAssemblies().SelectMany(s => LoadableTypes(s));
+        }
+
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
         }
 
         public static IEnumerable<Type> BelongTo(this IEnumerable<Type> types, params string[] namespaces)
