@@ -197,9 +197,9 @@ namespace PrileRix.TramoSeats
                             if (TSContext.ActiveContext == null || TSContext.ActiveContext.Calendars.Count <= 1)
                             {
                                 System.Windows.Forms.MessageBox.Show("No user calendar. This option can't be used!");
-                                // When refused, only the displayed kind falls back to None; the
-                                // spec fields are left as they were.
-                                m_kind = Kind.None;
+                                // When refused, the kind falls back to None and the spec fields
+                                // are cleared.
+                                VariablesKind = Kind.None;
                             }
                             else
                             {
@@ -213,7 +213,7 @@ namespace PrileRix.TramoSeats
                             if (TSContext.ActiveContext == null || TSContext.ActiveContext.Variables.Count == 0)
                             {
                                 System.Windows.Forms.MessageBox.Show("No user variables. This option can't be used!");
-                                m_kind = Kind.None;
+                                VariablesKind = Kind.None;
                             }
                             else Core.UserVariables = UDUMMY;
                             break;
