@@ -170,9 +170,9 @@ namespace PrileRix.Calendars
 		{
 			if (CalendarManagerProperties.Instance != null)
 			{
-				// Registers the name with no dependencies; they are set later when First or Second
-				// changes.
-				CalendarManagerProperties.Instance.Definitions.Add(m_name, null);
+				// Registers the name with its current dependencies; they are updated when First or
+				// Second changes.
+				CalendarManagerProperties.Instance.Definitions.Add(m_name, Dependencies());
 			}
 		}
 
