@@ -173,10 +173,10 @@ namespace CylaTec.Fmt
             writer.WriteStartElement("Worksheet");
             writer.WriteAttributeString("ss:Name", "Sheet1");
             // Empty or inconsistent data still yields a well-formed workbook with one empty sheet;
-            // the early exit closes only Worksheet, leaving Workbook open to end-of-document
-            // handling.
+            // the early exit closes Worksheet and Workbook.
             if (info.IsEmpty || !info.IsValid)
             {
+                writer.WriteEndElement();
                 writer.WriteEndElement();
                 writer.Flush();
                 return;
