@@ -140,9 +140,9 @@ namespace CylaTec.Fmt
             // Check for the domain
             if (tstable.Domain == null)
             {
-                // With no domain, the worksheet is closed with no Table. Workbook is left to be
-                // closed by the writer on disposal, so the document holds only the styles and an
-                // empty sheet.
+                // With no domain, the worksheet is closed with no Table, then the Workbook, so the
+                // document holds only the styles and an empty sheet.
+                writer.WriteEndElement();
                 writer.WriteEndElement();
                 writer.Flush();
                 return;
