@@ -322,6 +322,16 @@ namespace Tests.UI
         }
 
         [Fact]
+        public void Formatters_EmptyTableGivesWellFormedSpreadsheet()
+        {
+            // No models: an empty table, copied in the spreadsheet format, still reads as XML.
+            var data = new ArimaDataObject(new List<CylaTec.Arima.IArimaModel>(), null);
+            var doc = new System.Xml.XmlDocument();
+            doc.Load(new MemoryStream(((MemoryStream)data.GetData(TSSFormats.ExcelFmt)).ToArray()));
+            Assert.Equal("Workbook", doc.DocumentElement.Name);
+        }
+
+        [Fact]
         public void Calendars_EditNationalCalendar()
         {
             OnSta(() =>
