@@ -393,6 +393,16 @@ namespace Tests.UI
         }
 
         [Fact]
+        public void Calendars_NameTypedBeforeListIsOpenedIsKept()
+        {
+            CalendarManager manager = new CalendarManager();
+            manager.Set("Belgium", new NationalCalendarProvider(new NationalCalendar()));
+            new CalendarManagerProperties(manager);
+            // The name is typed in the grid without the drop-down list being opened first.
+            Assert.Equal("Belgium", new CalendarListConverter().ConvertFromString("Belgium"));
+        }
+
+        [Fact]
         public void TSItemComparer_SortsSeriesWithoutDataAfterTheOthers()
         {
             TS monthly = TSFactory.Instance.CreateTS(new TSMoniker(null, null, "m"), null, new TSData(new TSPeriod(12, 2000, 0), new double[] { 1, 2 }));
