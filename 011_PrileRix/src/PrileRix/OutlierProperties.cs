@@ -30,9 +30,9 @@ namespace PrileRix
         {
             CustomTSSPropertyInformation item;
 
-            // Positions fix the grid order Type, Year, Period; Information must find a property by
-            // each name, so renaming Kind's display or the properties breaks this lookup.
-            item = Information("Type");
+            // Positions fix the grid order Type, Year, Period; Information finds a property by its
+            // name (Kind), not by its display name, so renaming the properties breaks this lookup.
+            item = Information("Kind");
             item.Position = 1;
 
             item = Information("Year");
