@@ -1078,6 +1078,8 @@ namespace TSSCom.TramoSeats
 			tspec.Estimate = EstimateSpec.Create(spec.Estimate);
 			tspec.Forecast = ForecastSpec.Create(spec.Forecast);
 			tspec.Seats = SeatsSpec.Create(spec.Seats);
+			if (spec.Context != null)
+				tspec.Context = TSContext.Create(spec.Context);
 			return tspec;
 		}
 
