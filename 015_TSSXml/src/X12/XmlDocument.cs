@@ -72,9 +72,9 @@ namespace TSSXml.X12
         public void Copy(SAS.SAProcessing.X12Document t)
         {
 
-            ts = new XmlTS();
+            ts = null;
             TS.Series.TS s = t.TS;
-            // A document without series keeps an empty series element.
+            // A document without series writes no series element.
             if( s != null )
             {
                 ts = new XmlTS();
