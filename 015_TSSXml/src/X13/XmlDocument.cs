@@ -51,11 +51,11 @@ namespace TSSXml.X13
 		}
 
 		/// <summary>
-		/// Needs a non-null Specification, which is dereferenced without a check; ts stays an empty
-		/// XmlTS when the document has no series.
+		/// Needs a non-null Specification, which is dereferenced without a check; ts stays null
+		/// when the document has no series.
 		/// </summary>
 		public void Copy(X13Document t) {
-			ts = new XmlTS();
+			ts = null;
 			TS mts=t.TS;
 			if (mts != null) {
 				ts = new XmlTS();
