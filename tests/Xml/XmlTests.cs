@@ -299,5 +299,14 @@ namespace Tests.Xml
             Assert.Null(item.Process());
             Assert.Equal(SAItemStatus.NoSpec, item.Status);
         }
+
+        [Fact]
+        public void PriorFactorsOfAnUntransformedSpecificationRoundTrip()
+        {
+            X12Spec x12 = X12Spec.CreateClone(X12Spec.N_RSA2);
+            x12.Transform = new LOR.TransformSpec();
+            x12.Transform.PermanentPriorFactor = new LOR.PriorFactorSpec("prior", OperationType.Product);
+            Assert.True(x12.Equals((X12Spec)RoundTrip(x12)));
+        }
     }
 }
