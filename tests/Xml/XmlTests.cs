@@ -308,5 +308,30 @@ namespace Tests.Xml
             x12.Transform.PermanentPriorFactor = new LOR.PriorFactorSpec("prior", OperationType.Product);
             Assert.True(x12.Equals((X12Spec)RoundTrip(x12)));
         }
+
+        [Fact]
+        public void ArimaCoefficientsReadBackUnderACommaCulture()
+        {
+            CylaTec.SArima.SArimaSpecification spec = new CylaTec.SArima.SArimaSpecification(12);
+            spec.P = 1;
+            spec.BQ = 1;
+            CylaTec.SArima.SArimaModel model = new CylaTec.SArima.SArimaModel(spec);
+            model.SetPhi(1, -0.25);
+            model.SetBTheta(1, -0.6);
+            System.Globalization.CultureInfo old = System.Threading.Thread.CurrentThread.CurrentCulture;
+            TSSXml.Arima.XmlSArimaModel xml = new TSSXml.Arima.XmlSArimaModel();
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                xml.Copy(model);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = old;
+            }
+            CylaTec.SArima.SArimaModel read = xml.Create();
+            Assert.Equal(-0.25, read.Phi(1), 10);
+            Assert.Equal(-0.6, read.BTheta(1), 10);
+        }
     }
 }
