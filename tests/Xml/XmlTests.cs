@@ -333,5 +333,19 @@ namespace Tests.Xml
             Assert.Equal(-0.25, read.Phi(1), 10);
             Assert.Equal(-0.6, read.BTheta(1), 10);
         }
+
+        [Fact]
+        public void X13DocumentKeepsTheMetaDataOfItsSeries()
+        {
+            CylaTec.MetaData md = new CylaTec.MetaData();
+            md.Dictionary.Add("unit", "euro");
+            CylaTec.SeasonalAdjustment.SAProcessing.X13Document doc = new CylaTec.SeasonalAdjustment.SAProcessing.X13Document("d");
+            doc.Specification = X13Spec.CreateClone(X13Spec.N_RSA4);
+            doc.TS = TSFactory.Instance.CreateTS(new TSMoniker(null, null, "m"), md, MonthlySeries(5));
+            TSSXml.X13.XmlDocument xml = new TSSXml.X13.XmlDocument();
+            xml.Copy(doc);
+            TS read = Read<TSSXml.X13.XmlDocument>(Write(xml)).Create().TS;
+            Assert.Equal("euro", read.MetaData.Dictionary["unit"]);
+        }
     }
 }
