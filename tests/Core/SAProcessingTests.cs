@@ -4,6 +4,7 @@ using CylaTec.SArima;
 using CylaTec.SeasonalAdjustment;
 using CylaTec.SeasonalAdjustment.TramoSeats.Impl;
 using CylaTec.UCArima;
+using CylaTec.UCArima.Estimation;
 using CylaTec.SeasonalAdjustment.SAProcessing;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Series;
@@ -178,6 +179,26 @@ namespace Tests.Core
             TSData e = kf.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Stdev);
             for (int i = 0; i < e.Length; ++i)
                 Assert.True(e[i] > 0 && e[i] < 1);
+        }
+
+        [Fact]
+        public void BurmanEstimatesFollowANewHorizonAndMeanOption()
+        {
+            TSData s = MonthlySeries(6);
+            SArimaSpecification spec = new SArimaSpecification(12);
+            spec.Airline();
+            SArimaModel airline = new SArimaModel(spec);
+            airline.SetTheta(1, -0.6);
+            airline.SetBTheta(1, -0.6);
+            BurmanEstimates be = new BurmanEstimates();
+            be.UCModel = new Seats().Decompose(s, airline, new SeatsSpecification());
+            be.Data = s.Values.InternalStorage();
+            be.ForecastsCount = 12;
+            be.Estimates(1, true);
+            be.ForecastsCount = 24;
+            Assert.Equal(24, be.Forecasts(1, false).Length);
+            be.MeanCorrection = true;
+            Assert.True(be.StdevEstimates(1)[0] > 0);
         }
 
         static double Ssq(TSData s)
