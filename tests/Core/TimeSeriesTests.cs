@@ -139,6 +139,14 @@ namespace Tests.Core
             Assert.Equal(50, table.Data(0, 1));
             Assert.Equal(3, table.Data(1, 0));
         }
+
+        [Fact]
+        public void QuantileTransformationTakesItsQuantileAmongTheObservedValuesOnly()
+        {
+            TSData s = new TSData(new TSPeriod(4, 2000, 0), new double[] { 1, 2, 3, 4, double.NaN, double.NaN });
+            DiscreteTSData d = new QuantileTSTransformation(0.5, false).Transform(s);
+            Assert.Equal(new int[] { 0, 0, 1, 1, 0, 0 }, d.Data);
+        }
     }
 
     /// <summary>
