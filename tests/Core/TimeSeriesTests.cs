@@ -147,6 +147,15 @@ namespace Tests.Core
             DiscreteTSData d = new QuantileTSTransformation(0.5, false).Transform(s);
             Assert.Equal(new int[] { 0, 0, 1, 1, 0, 0 }, d.Data);
         }
+
+        [Fact]
+        public void RampStartingAfterTheDataBlockIsMinusOneEverywhere()
+        {
+            Ramp ramp = new Ramp(new Day(new DateTime(2005, 1, 1)), new Day(new DateTime(2005, 6, 1)));
+            double[] d = new double[12];
+            ramp.Data(new TSPeriod(12, 2000, 0), new RC(d));
+            Assert.Equal(new double[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 }, d);
+        }
     }
 
     /// <summary>
