@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using CylaTec.Arima.Estimation;
 using CylaTec.Data;
+using CylaTec.SArima;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Analysis;
 using CylaTec.TimeSeries.SimpleTS.Calendars;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
+using CylaTec.TimeSeries.SimpleTS.Regression.Outliers;
 using CylaTec.TimeSeries.SimpleTS.Series;
 using Xunit;
 
@@ -155,6 +158,28 @@ namespace Tests.Core
             double[] d = new double[12];
             ramp.Data(new TSPeriod(12, 2000, 0), new RC(d));
             Assert.Equal(new double[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 }, d);
+        }
+
+        [Fact]
+        public void ExactOutlierDetectorGivesFiniteTStatsOnAModelWithoutRegressors()
+        {
+            TSData s = MonthlySeries();
+            double[] y = new double[s.Length];
+            for (int i = 0; i < y.Length; ++i)
+                y[i] = s[i];
+            y[57] += 25;
+            SArimaSpecification spec = new SArimaSpecification(12);
+            spec.Airline();
+            SArimaModel airline = new SArimaModel(spec);
+            airline.SetTheta(1, -0.6);
+            airline.SetBTheta(1, -0.6);
+            ExactSingleOutlierDetector sod = new ExactSingleOutlierDetector(null);
+            sod.AddOutliersKind(new AdditiveOutlierFactory());
+            sod.SetModel(new RegArimaModel<SArimaModel>(airline, y));
+            sod.Prepare(s.Domain, null);
+            Assert.True(sod.Process());
+            Assert.Equal(57, sod.MaxPosition);
+            Assert.InRange(Math.Abs(sod.MaxTStat), 3, 1e6);
         }
     }
 
