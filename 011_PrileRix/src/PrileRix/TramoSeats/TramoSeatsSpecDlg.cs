@@ -142,13 +142,13 @@ namespace PrileRix.TramoSeats
 		public event SpecChanged Changed;
 
 		/// <summary>
-		/// Shown with ShowDialog, OK closes the dialog, and the caller reads Specification. Shown
+		/// Shown with ShowDialog or read-only, OK closes the dialog, and the caller reads Specification. Shown
 		/// modeless, this is Apply: Changed receives the current setup, the change flag is reset,
 		/// and the dialog stays open.
 		/// </summary>
 		private void okBn_Click(object sender, System.EventArgs e)
 		{
-			if (this.Modal)
+			if (this.Modal || IsReadOnly)
 			{
 				this.DialogResult = DialogResult.OK;
 				this.Close();
