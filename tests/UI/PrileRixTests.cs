@@ -228,6 +228,26 @@ namespace Tests.UI
             });
         }
 
+        [Fact]
+        public void PeriodSelectionDlg_SortedGridKeepsTicksOnTheirPeriods()
+        {
+            OnSta(() =>
+            {
+                bool[] sel = new bool[4];
+                using (var dlg = new PeriodSelectionDlg())
+                {
+                    dlg.Set(4, sel);
+                    dlg.Show();
+                    DataGridView grid = Find<DataGridView>(dlg, "selGrid");
+                    grid.Sort(grid.Columns[0], ListSortDirection.Descending);
+                    Assert.Equal("Q4", grid[0, 0].Value);
+                    grid[1, 0].Value = true;
+                    Find<Button>(dlg, "okBn").PerformClick();
+                }
+                Assert.Equal(new[] { false, false, false, true }, sel);
+            });
+        }
+
         /// <summary>
         /// Two monthly series (ten years and five years) with a fixed seed.
         /// </summary>
