@@ -248,6 +248,25 @@ namespace Tests.UI
             });
         }
 
+        [Fact]
+        public void X12SpecDlg_SpecWithoutTransformationDropsThePreviousOne()
+        {
+            OnSta(() =>
+            {
+                using (var dlg = new PrileRix.X12.X12SpecDlg(null))
+                {
+                    dlg.Set(X12Spec.CreateClone(X12Spec.N_RSA5));
+                    dlg.Show();
+                    Assert.NotNull(dlg.Specification.Transform);
+                    X12Spec levels = X12Spec.CreateClone(X12Spec.N_RSA5);
+                    levels.Transform = null;
+                    dlg.Set(levels);
+                    Assert.Null(dlg.Specification.Transform);
+                    dlg.Close();
+                }
+            });
+        }
+
         /// <summary>
         /// Two monthly series (ten years and five years) with a fixed seed.
         /// </summary>
