@@ -267,6 +267,17 @@ namespace Tests.UI
             });
         }
 
+        [Fact]
+        public void X13SpecProperties_WithDomainKeepsBasicOfSpec()
+        {
+            X13Spec spec = X13Spec.CreateClone(X13Spec.N_RSA5);
+            spec.Basic.UsePreprocessing = false;
+            var props = new PrileRix.X13.SpecProperties(spec, new TSDomain(new TSPeriod(12, 2000, 0), 120));
+            // Without preprocessing, X11 takes any decomposition mode.
+            props.X11Spec.Mode = DecompositionMode.Additive;
+            Assert.Equal(DecompositionMode.Additive, props.Specification.X11.Mode);
+        }
+
         /// <summary>
         /// Two monthly series (ten years and five years) with a fixed seed.
         /// </summary>
