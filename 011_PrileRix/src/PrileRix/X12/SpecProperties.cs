@@ -32,7 +32,7 @@ namespace PrileRix.X12
         /// </summary>
         public SpecProperties(Specification spec, TSDomain domain)
         {
-            if (spec.Context != null)
+            if (spec != null && spec.Context != null)
             {
                 TSContext.ActiveContext = spec.Context;
                 m_context = spec.Context;
