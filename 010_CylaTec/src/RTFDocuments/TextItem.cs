@@ -22,7 +22,8 @@ namespace CylaTec.RTFDocuments
 
 		public void Write(TextWriter writer)
 		{
-			writer.Write(m_text);
+			if (m_text != null)
+				writer.Write(m_text.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}"));
 		}
 		private string m_text;
 	}
