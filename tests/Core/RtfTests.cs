@@ -47,5 +47,16 @@ namespace Tests.Core
             // details paragraph
             Assert.Contains(@"{\pard no data\par}", rtf);
         }
+
+        [Fact]
+        public void ErrorMessageWritesBackslashesAndBracesOfItsTextAsText()
+        {
+            StringWriter sw = new StringWriter();
+            new ErrorMessage(@"Could not find file 'C:\data\{x}.txt'", null).Document.Write(sw);
+            string rtf = sw.ToString();
+
+            AssertBalanced(rtf);
+            Assert.Contains(@"Could not find file 'C:\\data\\\{x\}.txt'", rtf);
+        }
     }
 }
