@@ -291,6 +291,21 @@ namespace Tests.Providers
         }
 
         [Fact]
+        public void TxtCollectionReloadedFromAChangedFileKnowsItsNewSeries()
+        {
+            TxtProvider.Instance.SubFolder = dir;
+            Write("reload.txt", "date\tA\tB\r\n2001-01-01\t1\t2\r\n2001-02-01\t3\t4\r\n");
+            TSCollection c = TSFactory.Instance.CreateTSCollection(new TSMoniker(TxtProvider.G_SOURCE, "reload.txt"), TSInformationType.All);
+            TS b = c.Search("B");
+            Assert.True(c.Contains(b));
+            Write("reload.txt", "date\tA\tC\r\n2001-01-01\t1\t5\r\n2001-02-01\t3\t6\r\n");
+            TxtProvider.Instance.ClearCache();
+            Assert.True(c.Reload(TSInformationType.All));
+            Assert.True(c.Contains(c.Search("C")));
+            Assert.False(c.Contains(b));
+        }
+
+        [Fact]
         public void MissingFilesGiveTheProvidersInvalidStatus()
         {
             TxtProvider.Instance.SubFolder = dir;
