@@ -318,4 +318,43 @@ namespace Tests.Providers
             Assert.Null(TSFactory.Instance.CreateTS(ExcelProvider.Instance.CreateMoniker(Path.Combine(dir, "none.xls"), "Data", "A"), TSInformationType.Data));
         }
     }
+
+    /// <summary>
+    /// In the desktop program's collection: the program closes the factory and its providers when it exits.
+    /// </summary>
+    [Collection("Desktop")]
+    public class AsyncProviderTests
+    {
+        /// <summary>
+        /// A query that fails in the provider's background thread does not stop the queries after it.
+        /// </summary>
+        [Fact]
+        public void RestfulServesLaterQueriesAfterOneFails()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "tssprov-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(path, "<restretto><map id=\"M1\" label=\"Main\"><ts id=\"T1\" label=\"First\" freq=\"12\">" +
+                "<obs period=\"24000\" value=\"1\"/><obs period=\"24001\" value=\"2\"/></ts></map></restretto>");
+            Uri uri = new Uri(path);
+            RESTfulWSProvider p = RESTfulWSProvider.Instance;
+            TSFactory.Instance.Add(p);
+            p.Add(uri);
+            try
+            {
+                // a series id whose service address is not a URI
+                TS bad = TSFactory.Instance.CreateTS(new TSMoniker(p.Source, TSProviders.Base64StringHandler.Instance.Aggregate(new[] { "no uri", "T", "T1" })), TSInformationType.None);
+                TS good = TSFactory.Instance.CreateTS(p.ToMoniker(uri, p.GetTimeSeries(uri, p.GetMaps(uri).Single()).Single()), TSInformationType.None);
+                Assert.True(bad.Query(TSInformationType.Data));
+                Assert.True(good.Query(TSInformationType.Data));
+                for (int i = 0; i < 100 && good.HasData != TSStatus.Valid; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal(TSStatus.Valid, good.HasData);
+                Assert.Equal(new[] { 1.0, 2.0 }, new[] { good.TSData[0], good.TSData[1] });
+            }
+            finally
+            {
+                p.Remove(uri);
+                File.Delete(path);
+            }
+        }
+    }
 }
