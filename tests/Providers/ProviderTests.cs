@@ -291,6 +291,21 @@ namespace Tests.Providers
         }
 
         [Fact]
+        public void TxtCollectionReloadedFromAChangedFileKnowsItsNewSeries()
+        {
+            TxtProvider.Instance.SubFolder = dir;
+            Write("reload.txt", "date\tA\tB\r\n2001-01-01\t1\t2\r\n2001-02-01\t3\t4\r\n");
+            TSCollection c = TSFactory.Instance.CreateTSCollection(new TSMoniker(TxtProvider.G_SOURCE, "reload.txt"), TSInformationType.All);
+            TS b = c.Search("B");
+            Assert.True(c.Contains(b));
+            Write("reload.txt", "date\tA\tC\r\n2001-01-01\t1\t5\r\n2001-02-01\t3\t6\r\n");
+            TxtProvider.Instance.ClearCache();
+            Assert.True(c.Reload(TSInformationType.All));
+            Assert.True(c.Contains(c.Search("C")));
+            Assert.False(c.Contains(b));
+        }
+
+        [Fact]
         public void MissingFilesGiveTheProvidersInvalidStatus()
         {
             TxtProvider.Instance.SubFolder = dir;
@@ -301,6 +316,45 @@ namespace Tests.Providers
             XmlProvider.Instance.SubFolder = dir;
             Assert.Null(ReadTS(XmlProvider.G_SOURCE, "none"));
             Assert.Null(TSFactory.Instance.CreateTS(ExcelProvider.Instance.CreateMoniker(Path.Combine(dir, "none.xls"), "Data", "A"), TSInformationType.Data));
+        }
+    }
+
+    /// <summary>
+    /// In the desktop program's collection: the program closes the factory and its providers when it exits.
+    /// </summary>
+    [Collection("Desktop")]
+    public class AsyncProviderTests
+    {
+        /// <summary>
+        /// A query that fails in the provider's background thread does not stop the queries after it.
+        /// </summary>
+        [Fact]
+        public void RestfulServesLaterQueriesAfterOneFails()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "tssprov-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(path, "<restretto><map id=\"M1\" label=\"Main\"><ts id=\"T1\" label=\"First\" freq=\"12\">" +
+                "<obs period=\"24000\" value=\"1\"/><obs period=\"24001\" value=\"2\"/></ts></map></restretto>");
+            Uri uri = new Uri(path);
+            RESTfulWSProvider p = RESTfulWSProvider.Instance;
+            TSFactory.Instance.Add(p);
+            p.Add(uri);
+            try
+            {
+                // a series id whose service address is not a URI
+                TS bad = TSFactory.Instance.CreateTS(new TSMoniker(p.Source, TSProviders.Base64StringHandler.Instance.Aggregate(new[] { "no uri", "T", "T1" })), TSInformationType.None);
+                TS good = TSFactory.Instance.CreateTS(p.ToMoniker(uri, p.GetTimeSeries(uri, p.GetMaps(uri).Single()).Single()), TSInformationType.None);
+                Assert.True(bad.Query(TSInformationType.Data));
+                Assert.True(good.Query(TSInformationType.Data));
+                for (int i = 0; i < 100 && good.HasData != TSStatus.Valid; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal(TSStatus.Valid, good.HasData);
+                Assert.Equal(new[] { 1.0, 2.0 }, new[] { good.TSData[0], good.TSData[1] });
+            }
+            finally
+            {
+                p.Remove(uri);
+                File.Delete(path);
+            }
         }
     }
 }

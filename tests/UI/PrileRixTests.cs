@@ -228,6 +228,56 @@ namespace Tests.UI
             });
         }
 
+        [Fact]
+        public void PeriodSelectionDlg_SortedGridKeepsTicksOnTheirPeriods()
+        {
+            OnSta(() =>
+            {
+                bool[] sel = new bool[4];
+                using (var dlg = new PeriodSelectionDlg())
+                {
+                    dlg.Set(4, sel);
+                    dlg.Show();
+                    DataGridView grid = Find<DataGridView>(dlg, "selGrid");
+                    grid.Sort(grid.Columns[0], ListSortDirection.Descending);
+                    Assert.Equal("Q4", grid[0, 0].Value);
+                    grid[1, 0].Value = true;
+                    Find<Button>(dlg, "okBn").PerformClick();
+                }
+                Assert.Equal(new[] { false, false, false, true }, sel);
+            });
+        }
+
+        [Fact]
+        public void X12SpecDlg_SpecWithoutTransformationDropsThePreviousOne()
+        {
+            OnSta(() =>
+            {
+                using (var dlg = new PrileRix.X12.X12SpecDlg(null))
+                {
+                    dlg.Set(X12Spec.CreateClone(X12Spec.N_RSA5));
+                    dlg.Show();
+                    Assert.NotNull(dlg.Specification.Transform);
+                    X12Spec levels = X12Spec.CreateClone(X12Spec.N_RSA5);
+                    levels.Transform = null;
+                    dlg.Set(levels);
+                    Assert.Null(dlg.Specification.Transform);
+                    dlg.Close();
+                }
+            });
+        }
+
+        [Fact]
+        public void X13SpecProperties_WithDomainKeepsBasicOfSpec()
+        {
+            X13Spec spec = X13Spec.CreateClone(X13Spec.N_RSA5);
+            spec.Basic.UsePreprocessing = false;
+            var props = new PrileRix.X13.SpecProperties(spec, new TSDomain(new TSPeriod(12, 2000, 0), 120));
+            // Without preprocessing, X11 takes any decomposition mode.
+            props.X11Spec.Mode = DecompositionMode.Additive;
+            Assert.Equal(DecompositionMode.Additive, props.Specification.X11.Mode);
+        }
+
         /// <summary>
         /// Two monthly series (ten years and five years) with a fixed seed.
         /// </summary>
@@ -322,6 +372,16 @@ namespace Tests.UI
         }
 
         [Fact]
+        public void Formatters_EmptyTableGivesWellFormedSpreadsheet()
+        {
+            // No models: an empty table, copied in the spreadsheet format, still reads as XML.
+            var data = new ArimaDataObject(new List<CylaTec.Arima.IArimaModel>(), null);
+            var doc = new System.Xml.XmlDocument();
+            doc.Load(new MemoryStream(((MemoryStream)data.GetData(TSSFormats.ExcelFmt)).ToArray()));
+            Assert.Equal("Workbook", doc.DocumentElement.Name);
+        }
+
+        [Fact]
         public void Calendars_EditNationalCalendar()
         {
             OnSta(() =>
@@ -380,6 +440,16 @@ namespace Tests.UI
                 // The chained calendar still refers to the (rebuilt) national one.
                 Assert.Same(result["Belgium"], ((ChainedCalendarProvider)result["Chained"]).First);
             });
+        }
+
+        [Fact]
+        public void Calendars_NameTypedBeforeListIsOpenedIsKept()
+        {
+            CalendarManager manager = new CalendarManager();
+            manager.Set("Belgium", new NationalCalendarProvider(new NationalCalendar()));
+            new CalendarManagerProperties(manager);
+            // The name is typed in the grid without the drop-down list being opened first.
+            Assert.Equal("Belgium", new CalendarListConverter().ConvertFromString("Belgium"));
         }
 
         [Fact]

@@ -299,5 +299,53 @@ namespace Tests.Xml
             Assert.Null(item.Process());
             Assert.Equal(SAItemStatus.NoSpec, item.Status);
         }
+
+        [Fact]
+        public void PriorFactorsOfAnUntransformedSpecificationRoundTrip()
+        {
+            X12Spec x12 = X12Spec.CreateClone(X12Spec.N_RSA2);
+            x12.Transform = new LOR.TransformSpec();
+            x12.Transform.PermanentPriorFactor = new LOR.PriorFactorSpec("prior", OperationType.Product);
+            Assert.True(x12.Equals((X12Spec)RoundTrip(x12)));
+        }
+
+        [Fact]
+        public void ArimaCoefficientsReadBackUnderACommaCulture()
+        {
+            CylaTec.SArima.SArimaSpecification spec = new CylaTec.SArima.SArimaSpecification(12);
+            spec.P = 1;
+            spec.BQ = 1;
+            CylaTec.SArima.SArimaModel model = new CylaTec.SArima.SArimaModel(spec);
+            model.SetPhi(1, -0.25);
+            model.SetBTheta(1, -0.6);
+            System.Globalization.CultureInfo old = System.Threading.Thread.CurrentThread.CurrentCulture;
+            TSSXml.Arima.XmlSArimaModel xml = new TSSXml.Arima.XmlSArimaModel();
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                xml.Copy(model);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = old;
+            }
+            CylaTec.SArima.SArimaModel read = xml.Create();
+            Assert.Equal(-0.25, read.Phi(1), 10);
+            Assert.Equal(-0.6, read.BTheta(1), 10);
+        }
+
+        [Fact]
+        public void X13DocumentKeepsTheMetaDataOfItsSeries()
+        {
+            CylaTec.MetaData md = new CylaTec.MetaData();
+            md.Dictionary.Add("unit", "euro");
+            CylaTec.SeasonalAdjustment.SAProcessing.X13Document doc = new CylaTec.SeasonalAdjustment.SAProcessing.X13Document("d");
+            doc.Specification = X13Spec.CreateClone(X13Spec.N_RSA4);
+            doc.TS = TSFactory.Instance.CreateTS(new TSMoniker(null, null, "m"), md, MonthlySeries(5));
+            TSSXml.X13.XmlDocument xml = new TSSXml.X13.XmlDocument();
+            xml.Copy(doc);
+            TS read = Read<TSSXml.X13.XmlDocument>(Write(xml)).Create().TS;
+            Assert.Equal("euro", read.MetaData.Dictionary["unit"]);
+        }
     }
 }

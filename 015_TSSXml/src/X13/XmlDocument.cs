@@ -51,16 +51,16 @@ namespace TSSXml.X13
 		}
 
 		/// <summary>
-		/// Needs a non-null Specification, which is dereferenced without a check; ts stays an empty
-		/// XmlTS when the document has no series.
+		/// Needs a non-null Specification, which is dereferenced without a check; ts stays null
+		/// when the document has no series.
 		/// </summary>
 		public void Copy(X13Document t) {
-			ts = new XmlTS();
+			ts = null;
 			TS mts=t.TS;
 			if (mts != null) {
 				ts = new XmlTS();
 				// The series is frozen first so its current data is what gets stored.
-				ts.Copy(new TSInformation(mts.Freeze(), TSInformationType.Data));
+				ts.Copy(new TSInformation(mts.Freeze(), TSInformationType.All));
 			}
 			spec = new XmlSpec();
 			spec.Copy(t.Specification);
