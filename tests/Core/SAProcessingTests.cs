@@ -27,6 +27,19 @@ namespace Tests.Core
             return new TSData(new TSPeriod(12, 2000, 0), x);
         }
 
+        /// <summary>
+        /// Airline model (0 1 1)(0 1 1) with both moving-average coefficients at -0.6.
+        /// </summary>
+        internal static SArimaModel Airline()
+        {
+            SArimaSpecification spec = new SArimaSpecification(12);
+            spec.Airline();
+            SArimaModel airline = new SArimaModel(spec);
+            airline.SetTheta(1, -0.6);
+            airline.SetBTheta(1, -0.6);
+            return airline;
+        }
+
         static SAItem X13Item(string name, int seed)
         {
             TS ts = TSFactory.Instance.CreateTS(new TSMoniker(null, null, name), null, MonthlySeries(seed));
@@ -153,11 +166,7 @@ namespace Tests.Core
         public void SeatsSplitsTheAirlineRootsAndKalmanEstimatesMatchWienerKolmogorov()
         {
             TSData s = MonthlySeries(4);
-            SArimaSpecification spec = new SArimaSpecification(12);
-            spec.Airline();
-            SArimaModel airline = new SArimaModel(spec);
-            airline.SetTheta(1, -0.6);
-            airline.SetBTheta(1, -0.6);
+            SArimaModel airline = Airline();
 
             // Trend gets (1-B)^2, the seasonal component 1+B+...+B^11.
             UCModel ucm = new Seats().Decompose(s, airline, new SeatsSpecification());
@@ -185,11 +194,7 @@ namespace Tests.Core
         public void BurmanEstimatesFollowANewHorizonAndMeanOption()
         {
             TSData s = MonthlySeries(6);
-            SArimaSpecification spec = new SArimaSpecification(12);
-            spec.Airline();
-            SArimaModel airline = new SArimaModel(spec);
-            airline.SetTheta(1, -0.6);
-            airline.SetBTheta(1, -0.6);
+            SArimaModel airline = Airline();
             BurmanEstimates be = new BurmanEstimates();
             be.UCModel = new Seats().Decompose(s, airline, new SeatsSpecification());
             be.Data = s.Values.InternalStorage();

@@ -168,11 +168,7 @@ namespace Tests.Core
             for (int i = 0; i < y.Length; ++i)
                 y[i] = s[i];
             y[57] += 25;
-            SArimaSpecification spec = new SArimaSpecification(12);
-            spec.Airline();
-            SArimaModel airline = new SArimaModel(spec);
-            airline.SetTheta(1, -0.6);
-            airline.SetBTheta(1, -0.6);
+            SArimaModel airline = SAProcessingTests.Airline();
             ExactSingleOutlierDetector sod = new ExactSingleOutlierDetector(null);
             sod.AddOutliersKind(new AdditiveOutlierFactory());
             sod.SetModel(new RegArimaModel<SArimaModel>(airline, y));
