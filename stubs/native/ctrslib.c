@@ -1,7 +1,7 @@
 /*
  * ctrslib.c - plain stand-in for the native TRAMO-SEATS engine ctrslib.dll.
  *
- * It answers the calls of the managed bridge in 010_CylaTec/src/SeasonalAdjustment/TramoSeats/C2Net
+ * It answers the calls of the managed bridge in CylaTec/src/SeasonalAdjustment/TramoSeats/C2Net
  * (C2Net.cs, class Spec; Monitor.cs, class Monitor), all Cdecl:
  *     int    CStart(int length)          starts a session (0 aborts it)
  *     void   SetSeriesStart(int freq, int year, int period)      period: 0-based position in the year

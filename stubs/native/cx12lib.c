@@ -1,7 +1,7 @@
 /*
  * cx12lib.c - plain stand-in for the native X-12 engine cx12lib.dll (also imported as CX12Lib.dll).
  *
- * It answers the calls of the managed bridge in 010_CylaTec/src/SeasonalAdjustment/X12/C2Net:
+ * It answers the calls of the managed bridge in CylaTec/src/SeasonalAdjustment/X12/C2Net:
  *  - Monitor.cs (Cdecl):
  *     int    CStart(int length)          starts a session (0: error, see CError)
  *     void   SetSeriesStart(int freq, int year, int period)      period: 0-based position in the year
