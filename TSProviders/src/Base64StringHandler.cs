@@ -11,14 +11,12 @@ namespace TSProviders {
 		static public string EncodeTo64(string toEncode)
 		{
 			byte[] toEncodeAsBytes = System.Text.Encoding.Unicode.GetBytes(toEncode);
-			string returnValue = Convert.ToBase64String(toEncodeAsBytes);
-			return returnValue;
+			return Convert.ToBase64String(toEncodeAsBytes);
 		}
 		static public string DecodeFrom64(string encodedData)
 		{
 			byte[] encodedDataAsBytes = Convert.FromBase64String(encodedData);
-			string returnValue = System.Text.Encoding.Unicode.GetString(encodedDataAsBytes);
-			return returnValue;
+			return System.Text.Encoding.Unicode.GetString(encodedDataAsBytes);
 		}
 
 		/// <summary>
