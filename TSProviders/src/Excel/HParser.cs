@@ -17,12 +17,12 @@ namespace TSProviders.Excel
     private HParser()
     { }
 
-    public IDictionary<String, TSData> Parse(DataTable _dt, Func<String, DateTime?> dateTimeParser, bool allowDateTimeNull)
+    public IDictionary<String, TSData> Parse(DataTable table, Func<String, DateTime?> dateTimeParser, bool allowDateTimeNull)
     {
       Dictionary<String, TSDataCollector> tscs = new Dictionary<string, TSDataCollector>();
-      for (int r = 0; r < _dt.Rows.Count; r++)
+      for (int r = 0; r < table.Rows.Count; r++)
       {
-        string dts = _dt.Rows[r][0].ToString();
+        string dts = table.Rows[r][0].ToString();
         DateTime? dtT = dateTimeParser(dts);
         if (!dtT.HasValue && !allowDateTimeNull)
         {
@@ -31,9 +31,9 @@ namespace TSProviders.Excel
           break;
         }
 
-        for (int c = 1; c < _dt.Columns.Count; c++)
+        for (int c = 1; c < table.Columns.Count; c++)
         {
-          string id = _dt.Columns[c].ToString();
+          string id = table.Columns[c].ToString();
           TSDataCollector tsc;
           bool tscExists;
           if (!(tscExists = tscs.TryGetValue(id, out tsc)))
@@ -41,7 +41,7 @@ namespace TSProviders.Excel
             tsc = new TSDataCollector();
           }
 
-          double? val = ExcelDataSource.ToDouble(_dt.Rows[r][c].ToString());
+          double? val = ExcelDataSource.ToDouble(table.Rows[r][c].ToString());
           if (val.HasValue && dtT.HasValue)
           {
             tsc.AddObservation(dtT.Value, val.Value);

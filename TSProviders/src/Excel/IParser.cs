@@ -11,6 +11,6 @@ namespace TSProviders.Excel {
         /// <summary>
         /// allowDateTimeNull controls whether an unparseable date is allowed.
         /// </summary>
-        IDictionary<String, TSData> Parse(DataTable _dt, Func<String, DateTime?> dateTimeParser, bool allowDateTimeNull);
+        IDictionary<String, TSData> Parse(DataTable table, Func<String, DateTime?> dateTimeParser, bool allowDateTimeNull);
     }
 }

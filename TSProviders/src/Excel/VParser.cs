@@ -16,16 +16,16 @@ namespace TSProviders.Excel
     private VParser()
     { }
 
-    public IDictionary<String, TSData> Parse(DataTable _dt, Func<String, DateTime?> dateTimeParser, bool allowDateTimeNull)
+    public IDictionary<String, TSData> Parse(DataTable table, Func<String, DateTime?> dateTimeParser, bool allowDateTimeNull)
     {
       Dictionary<String, TSData> tss = new Dictionary<string, TSData>();
-      for (int r = 0; r < _dt.Rows.Count; r++)
+      for (int r = 0; r < table.Rows.Count; r++)
       {
-        string id = _dt.Rows[r][0].ToString();
+        string id = table.Rows[r][0].ToString();
         TSDataCollector tsc = new TSDataCollector();
-        for (int c = 1; c < _dt.Columns.Count; c++)
+        for (int c = 1; c < table.Columns.Count; c++)
         {
-          string dtt = _dt.Columns[c].ToString();
+          string dtt = table.Columns[c].ToString();
           DateTime? dtT = dateTimeParser(dtt);
           if (!dtT.HasValue && !allowDateTimeNull)
           {
@@ -34,7 +34,7 @@ namespace TSProviders.Excel
             break;
           }
 
-          double? val = ExcelDataSource.ToDouble(_dt.Rows[r][c].ToString());
+          double? val = ExcelDataSource.ToDouble(table.Rows[r][c].ToString());
           if (val.HasValue && dtT.HasValue)
           {
             tsc.AddObservation(dtT.Value, val.Value);
