@@ -18,25 +18,25 @@ namespace TSProviders.Excel {
         /// so ExcelXp wins for .xls whenever it is enabled.
         /// </summary>
         static ExcelVersionStrategies() {
-            IList<IExcelVersionStrategy> temp = new List<IExcelVersionStrategy>();
+            IList<IExcelVersionStrategy> enabled = new List<IExcelVersionStrategy>();
             foreach (IExcelVersionStrategy strategy in new IExcelVersionStrategy[] {
                                                                                        new ExcelXp(),
                                                                                        new Excel2007()
                                                                                    }) {
                 if (strategy.Enabled) {
-                    temp.Add(strategy);
+                    enabled.Add(strategy);
                 } else {
                     LOGGER.DebugFormat("ExcelVersion Strategy '{0}' disabled", strategy.Name);
                 }
             }
             // With no strategies enabled, Parse returns null for every file and IsExcel is always
             // false.
-            if (temp.Count == 0) {
+            if (enabled.Count == 0) {
                 LOGGER.Warn("All ExcelVersion Strategies are disabled: ExcelProvider won't be able to load Excel files.");
             } else {
-                LOGGER.Debug("Excel Version: " + temp[0].Name);
+                LOGGER.Debug("Excel Version: " + enabled[0].Name);
             }
-            strategies = temp.ToArray();
+            strategies = enabled.ToArray();
         }
 
         /// <summary>
