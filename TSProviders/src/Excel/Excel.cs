@@ -396,15 +396,15 @@ namespace TSProviders.Excel
                 return false;
             }
 
-            var wData = LoadParserOnDemand(id[0]);
-            if (wData == null)
+            var workbook = LoadParserOnDemand(id[0]);
+            if (workbook == null)
             {
                 LOGGER.WarnFormat("Can't load workbook '{0}'", id[0]);
                 return false;
             }
 
-            var wData_i = wData.GetSheet(id[1]);
-            if (wData_i == null)
+            var sheet = workbook.GetSheet(id[1]);
+            if (sheet == null)
             {
                 LOGGER.WarnFormat("Can't find sheet '{0}'", id[1]);
                 return false;
@@ -416,7 +416,7 @@ namespace TSProviders.Excel
             {
                 // Missing info/data
                 TSData tsData;
-                if (!wData_i.Content.TryGetValue(id[2], out tsData))
+                if (!sheet.Content.TryGetValue(id[2], out tsData))
                 {
                     LOGGER.WarnFormat("Can't find ts '{0}'", id[2]);
                     return false;
@@ -440,17 +440,17 @@ namespace TSProviders.Excel
                 return false;
             }
 
-            var w = LoadParserOnDemand(id[0]);
-            if (w == null)
+            var workbook = LoadParserOnDemand(id[0]);
+            if (workbook == null)
             {
                 LOGGER.WarnFormat("Can't load workbook '{0}'", id[0]);
                 return false;
             }
 
-            bool b = true;
+            bool ok = true;
             if (id.Is(0))
             {
-                foreach (var ws in w.Sheets)
+                foreach (var ws in workbook.Sheets)
                 {
                     foreach (var ts in ws.Content.Keys)
                     {
@@ -459,31 +459,31 @@ namespace TSProviders.Excel
                         ti.Type = colInfo.Type;
                         // After the first failure the short-circuit skips Get for later items, but
                         // they are still added without data.
-                        b = b && Get(ti);
+                        ok = ok && Get(ti);
                         colInfo.Items.Add(ti);
                     }
                 }
             }
             else if (id.Is(1))
             {
-                var s = w.GetSheet(id[1]);
-                if (s == null)
+                var sheet = workbook.GetSheet(id[1]);
+                if (sheet == null)
                 {
                     LOGGER.WarnFormat("Can't find sheet '{0}'", id[1]);
                     return false;
                 }
 
-                foreach (var ts in s.Content.Keys)
+                foreach (var ts in sheet.Content.Keys)
                 {
                     TSInformation ti = new TSInformation();
                     ti.Moniker = ToMoniker(id.Extend(ts));
                     ti.Type = colInfo.Type;
-                    b = b && Get(ti);
+                    ok = ok && Get(ti);
                     colInfo.Items.Add(ti);
                 }
             }
 
-            return b;
+            return ok;
         }
 
         public bool QueryTS(TSMoniker ts, TSInformationType type)
