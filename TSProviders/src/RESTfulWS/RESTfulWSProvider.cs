@@ -45,13 +45,13 @@ namespace TSProviders.RESTfulWS {
             // and [2] is the map or series id.
             Id id = RESTfulWSMoniker.Parse(colInfo.Moniker.Id);
 
-            if (!id[1].Equals("M"))
+            if (!id[RESTfulWSMoniker.INDEX_TYPE].Equals(RESTfulWSMoniker.TYPE_MAP))
             {
                 LOGGER.ErrorFormat("Id '{0}' is not a TSCollection", id);
                 return false;
             }
             // Unknown URIs are registered on the fly, which fires Added.
-            RESTfulWSDataSource ds = LoadDataSource(id[0]);
+            RESTfulWSDataSource ds = LoadDataSource(id[RESTfulWSMoniker.INDEX_URI]);
             if (ds == null)
             {
                 return false;
@@ -63,7 +63,7 @@ namespace TSProviders.RESTfulWS {
             Action<TSInformation, TimeSeries> extractionAction = GetAction(colInfo.Type);
 
             // Items get monikers built from each series, not from the collection's own moniker.
-            foreach (TimeSeries ts in ds.ListTsByMap(id[2], view))
+            foreach (TimeSeries ts in ds.ListTsByMap(id[RESTfulWSMoniker.INDEX_ID], view))
             {
                 TSInformation tsInfo = new TSInformation(ToMoniker(ds.Uri, ts), colInfo.Type);
                 extractionAction(tsInfo, ts);
@@ -77,12 +77,12 @@ namespace TSProviders.RESTfulWS {
         {
             Id id = RESTfulWSMoniker.Parse(tsInfo.Moniker.Id);
 
-            if (!id[1].Equals("T"))
+            if (!id[RESTfulWSMoniker.INDEX_TYPE].Equals(RESTfulWSMoniker.TYPE_TS))
             {
                 LOGGER.ErrorFormat("Id '{0}' is not a TS", id);
                 return false;
             }
-            RESTfulWSDataSource ds = LoadDataSource(id[0]);
+            RESTfulWSDataSource ds = LoadDataSource(id[RESTfulWSMoniker.INDEX_URI]);
             if (ds == null)
             {
                 return false;
@@ -90,7 +90,7 @@ namespace TSProviders.RESTfulWS {
 
             View view = GetView(tsInfo.Type);
             Action<TSInformation, TimeSeries> extractionAction = GetAction(tsInfo.Type);
-            TimeSeries ts = ds.GetTS(id[2], view);
+            TimeSeries ts = ds.GetTS(id[RESTfulWSMoniker.INDEX_ID], view);
             if (ts == null)
             {
                 return false;
