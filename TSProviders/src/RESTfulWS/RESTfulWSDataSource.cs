@@ -12,8 +12,7 @@ namespace TSProviders.RESTfulWS
 
         public static RESTfulWSDataSource Create(Uri uri)
         {
-            Restretto.RestrettoClient sc = new Restretto.RestrettoClient(uri);
-            return new RESTfulWSDataSource(sc);
+            return new RESTfulWSDataSource(new Restretto.RestrettoClient(uri));
         }
 
         public RESTfulWSDataSource(Restretto.RestrettoClient sc)
