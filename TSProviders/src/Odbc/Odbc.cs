@@ -66,20 +66,20 @@ namespace TSProviders.Odbc
                         }
                     }
 
-                    string r;
+                    string caseMatch;
                     foreach (var column in new[] { id.DomainColumn, id.PeriodColumn, id.TsColumn, id.ValueColumn })
                     {
                         // An exact match is fine; otherwise a case-insensitive match is reported
                         // as information and no match at all as a warning.
                         if (!columns.Contains(column))
                         {
-                            if ((r = columns.FirstOrDefault(o => o.Equals(column, StringComparison.CurrentCultureIgnoreCase))) == null)
+                            if ((caseMatch = columns.FirstOrDefault(o => o.Equals(column, StringComparison.CurrentCultureIgnoreCase))) == null)
                             {
                                 LOGGER.WarnFormat("The table '{0}' from the database '{1}' doesn't contain the column '{2}'", id.TableName, id.DbName, column);
                             }
                             else
                             {
-                                LOGGER.InfoFormat("The table '{0}' from the database '{1}' contains a column '{2}' labeled '{3}'", id.TableName, id.DbName, column, r);
+                                LOGGER.InfoFormat("The table '{0}' from the database '{1}' contains a column '{2}' labeled '{3}'", id.TableName, id.DbName, column, caseMatch);
                             }
                         }
                     }
