@@ -71,25 +71,25 @@ namespace TSProviders.Odbc
 
 		public override System.ComponentModel.TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
-			List<string> ll = new List<string>();
+			List<string> names = new List<string>();
 			// A failure while listing keeps whatever names were already gathered, so a failing
 			// user list still leaves the system names.
 			try
 			{
-				ll.AddRange(
+				names.AddRange(
 					OdbcDSNHelper.AsEnumerable(OdbcDSNType.System).Select(o=>o.Name)
 					);
-				ll.AddRange(
+				names.AddRange(
 					OdbcDSNHelper.AsEnumerable(OdbcDSNType.User).Select(o => o.Name)
 					);
 			}
-			catch (Exception _err)
+			catch (Exception ex)
 			{
-				LOGGER.Warn("Can't retreive all DSNs", _err);
+				LOGGER.Warn("Can't retreive all DSNs", ex);
 			}
 			// Names from both lists are merged and sorted; a name defined in both appears twice.
-			ll.Sort();
-			return new StandardValuesCollection(ll);
+			names.Sort();
+			return new StandardValuesCollection(names);
 		}
 	}
 }
