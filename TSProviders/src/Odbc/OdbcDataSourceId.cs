@@ -18,10 +18,10 @@ namespace TSProviders.Odbc {
             result = null;
             if (input == null)
                 return false;
-            string[] l = SH.Split(input);
-            if (l.Length != 6)
+            string[] parts = SH.Split(input);
+            if (parts.Length != 6)
                 return false;
-            result = new OdbcDataSourceId(l[0], l[1], l[2], l[3], l[4], l[5]);
+            result = new OdbcDataSourceId(parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]);
             return true;
         }
 
