@@ -304,13 +304,13 @@ namespace TSProviders.Odbc {
         /// </summary>
         public static object Get(this ICache cache, object key, Func<object> factory)
         {
-            object obj = cache.Get(key);
-            if (obj == null)
+            object value = cache.Get(key);
+            if (value == null)
             {
-                obj = factory();
-                cache.Put(key, obj);
+                value = factory();
+                cache.Put(key, value);
             }
-            return obj;
+            return value;
         }
     }
 }
