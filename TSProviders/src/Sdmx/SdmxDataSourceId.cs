@@ -12,13 +12,13 @@ namespace TSProviders.Sdmx
 
 		public static bool TryParse(string input, out SdmxDataSourceId result) {
 			result = null;
-			LinearId l;
+			LinearId parsed;
 			// Anything but exactly two parts is rejected, which keeps the id[0] and id[1] lookups
 			// in Factory and Url in range.
-			if (!LinearId.TryParse(SH.Split, SH.Aggregate, input, out l) || l.Count != 2) {
+			if (!LinearId.TryParse(SH.Split, SH.Aggregate, input, out parsed) || parsed.Count != 2) {
 				return false;
 			}
-			result = new SdmxDataSourceId(l);
+			result = new SdmxDataSourceId(parsed);
 			return true;
 		}
 
