@@ -108,9 +108,9 @@ namespace CylaTec.Xml
 		{
 			get
 			{
-				XmlProviderConfiguration obj = new XmlProviderConfiguration();
-				obj.Folder = this.SubFolder;
-				return obj;
+				XmlProviderConfiguration config = new XmlProviderConfiguration();
+				config.Folder = this.SubFolder;
+				return config;
 			}
 			set
 			{
@@ -206,8 +206,8 @@ namespace CylaTec.Xml
 			}
 			if (items.Length != 1)
 				return false;
-			object obj = Read(Resolve(FullName(items[0])), typeof(XmlTS), typeof(XmlTSData));
-			XmlTS xts = obj as XmlTS;
+			object content = Read(Resolve(FullName(items[0])), typeof(XmlTS), typeof(XmlTSData));
+			XmlTS xts = content as XmlTS;
 			if (xts != null)
 			{
 				Fill(info, xts.name, xts.tsdata == null ? null : xts.tsdata.Create());
@@ -215,7 +215,7 @@ namespace CylaTec.Xml
 					info.MetaData = xts.metadata.Create();
 				return true;
 			}
-			XmlTSData xdata = obj as XmlTSData;
+			XmlTSData xdata = content as XmlTSData;
 			if (xdata != null)
 			{
 				Fill(info, xdata.name, xdata.Create());
