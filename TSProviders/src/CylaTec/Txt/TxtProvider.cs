@@ -105,9 +105,9 @@ namespace CylaTec.Txt {
         private TxtProvider() {
             try {
                 // Get it from the settings if it exists already - else use default (when exception is thrown)
-                String Folder = TSProviders.Properties.Settings.Default.TxtFolder;
-                if (!String.IsNullOrEmpty(Folder)) {
-                    SubFolder = Folder;
+                String folder = TSProviders.Properties.Settings.Default.TxtFolder;
+                if (!String.IsNullOrEmpty(folder)) {
+                    SubFolder = folder;
                 }
 
                 // Get date format from the settings if it exists already - else use local machine date format
@@ -226,12 +226,10 @@ namespace CylaTec.Txt {
                         }
 
                         // Adjust the tsinfos to have better information
-                        TSMoniker mon;
                         foreach (TSInformation tsInfo in cinfo.Items) {
                             // Replaces the parsed moniker with one whose id is "file@name", so
                             // Get(TSInformation) can later find the file again.
-                            mon = new TSMoniker(G_SOURCE, CreateIdentifier(file, tsInfo.Moniker.Name), tsInfo.Moniker.Name);
-                            tsInfo.Moniker = mon;
+                            tsInfo.Moniker = new TSMoniker(G_SOURCE, CreateIdentifier(file, tsInfo.Moniker.Name), tsInfo.Moniker.Name);
                             tsInfo.Type = TSInformationType.All;
                         }
                     }
@@ -300,10 +298,10 @@ namespace CylaTec.Txt {
         /// </summary>
         public TxtProviderConfiguration Configuration {
             get {
-                TxtProviderConfiguration obj = new TxtProviderConfiguration();
-                obj.Folder = this.SubFolder;
-                obj.DateFormat = m_fmt;
-                return obj;
+                TxtProviderConfiguration config = new TxtProviderConfiguration();
+                config.Folder = this.SubFolder;
+                config.DateFormat = m_fmt;
+                return config;
             }
             set {
                 if (value != null) {
