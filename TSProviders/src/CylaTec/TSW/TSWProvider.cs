@@ -81,10 +81,10 @@ namespace CylaTec.TSW
         {
             try
             {
-                string r = Settings.Default.TSWFolder;
-                if (!string.IsNullOrEmpty(r))
+                string folder = Settings.Default.TSWFolder;
+                if (!string.IsNullOrEmpty(folder))
                 {
-                    this.SubFolder = r;
+                    this.SubFolder = folder;
                 }
             }
             catch
@@ -127,8 +127,8 @@ namespace CylaTec.TSW
         #region ITSProvider Members
 
         /// <summary>
-        /// Line one is the caption, which becomes the name. Line two holds year, start period,
-        /// frequency and periods per year.
+        /// Line one is the caption, which becomes the name. Line two holds the number of
+        /// observations, year, start period and periods per year.
         /// </summary>
         public bool Get(TSInformation info)
         {
@@ -144,8 +144,12 @@ namespace CylaTec.TSW
                         return false;
                     info.Moniker.Name = caption;
                     string line = reader.ReadLine();
-                    int year = 0, period = 0, freq = 0, maxfreq = 0;
+                    int nobs = 0, year = 0, period = 0, freq = 0;
                     Tokenizer tok = new Tokenizer(line);
+                    if (!tok.HasNextToken())
+                        return false;
+                    if (!int.TryParse(tok.NextToken(), out nobs))
+                        return false;
                     if (!tok.HasNextToken())
                         return false;
                     if (!int.TryParse(tok.NextToken(), out year))
@@ -158,19 +162,15 @@ namespace CylaTec.TSW
                         return false;
                     if (!int.TryParse(tok.NextToken(), out freq))
                         return false;
-                    if (!tok.HasNextToken())
-                        return false;
-                    if (!int.TryParse(tok.NextToken(), out maxfreq))
-                        return false;
                     // Periods per year must divide 12, so 1, 2, 3, 4, 6 and 12 are accepted.
-                    if (maxfreq < 1 || maxfreq > 12 || (12 % maxfreq) != 0)
+                    if (freq < 1 || freq > 12 || (12 % freq) != 0)
                         return false;
                     // The start period is 1-based and must not exceed the periods per year.
-                    if (freq <= 0 || freq > maxfreq)
+                    if (period <= 0 || period > freq)
                         return false;
                     if (info.HasData)
                     {
-                        List<double> ll = new List<double>();
+                        List<double> values = new List<double>();
                         NumberFormatInfo nfi = NumberFormatInfo.InvariantInfo;
                         while ((line = reader.ReadLine()) != null)
                         {
@@ -184,13 +184,13 @@ namespace CylaTec.TSW
                                     return false;
                                 // The value -99999 marks a missing observation.
                                 if (d == -99999)
-                                    ll.Add(Double.NaN);
+                                    values.Add(Double.NaN);
                                 else
-                                    ll.Add(d);
+                                    values.Add(d);
                             }
                         }
                         // The start period is shifted to 0-based here.
-                        info.Data = new TSData(maxfreq, period, freq - 1, ll.ToArray(), false);
+                        info.Data = new TSData(freq, year, period - 1, values.ToArray(), false);
                     }
                     return true;
                 }
@@ -225,9 +225,9 @@ namespace CylaTec.TSW
                     string f = Path.GetFileName(filenames[i]);
                     string id = dir == null ? f : Path.Combine(dir, f);
                     TSMoniker child = new TSMoniker(G_SOURCE, id);
-                    TSInformation info2 = new TSInformation(child, info.Type);
-                    if (Get(info2))
-                        info.Items.Add(info2);
+                    TSInformation childInfo = new TSInformation(child, info.Type);
+                    if (Get(childInfo))
+                        info.Items.Add(childInfo);
                 }
             }
             return true;
@@ -280,9 +280,9 @@ namespace CylaTec.TSW
         {
             get
             {
-                TSWProviderConfiguration ll = new TSWProviderConfiguration();
-                ll.Folder = this.SubFolder;
-                return ll;
+                TSWProviderConfiguration config = new TSWProviderConfiguration();
+                config.Folder = this.SubFolder;
+                return config;
             }
             set
             {
