@@ -82,10 +82,10 @@ namespace CylaTec.LORSAVAN
             // A missing or unreadable saved setting leaves the default subfolder in place.
             try
             {
-                string r = Settings.Default.LORSAVANFolder;
-                if (!string.IsNullOrEmpty(r))
+                string folder = Settings.Default.LORSAVANFolder;
+                if (!string.IsNullOrEmpty(folder))
                 {
-                    this.SubFolder = r;
+                    this.SubFolder = folder;
                 }
             }
             catch
@@ -138,9 +138,9 @@ namespace CylaTec.LORSAVAN
                     // named by file name alone.
                     string id = dir == null ? f : Path.Combine(dir, f);
                     TSMoniker child = new TSMoniker(G_SOURCE, id);
-                    TSInformation info2 = new TSInformation(child, info.Type);
-                    if (Get(info2))
-                        info.Items.Add(info2);
+                    TSInformation childInfo = new TSInformation(child, info.Type);
+                    if (Get(childInfo))
+                        info.Items.Add(childInfo);
                 }
             }
             return true;
@@ -197,9 +197,9 @@ namespace CylaTec.LORSAVAN
         /// </summary>
         public TSData Read(string filename)
         {
-            TSData r = read_out(filename);
-            if (r != null)
-                return r;
+            TSData data = read_out(filename);
+            if (data != null)
+                return data;
             return read_in(filename);
         }
 
@@ -221,19 +221,19 @@ namespace CylaTec.LORSAVAN
                     if (tok.HasNextToken())
                         tok.NextToken();
 
-                    List<USCensusObs> ll = new List<USCensusObs>();
+                    List<USCensusObs> observations = new List<USCensusObs>();
                     int maxfreq = 0;
                     while ((line = reader.ReadLine()) != null)
                     {
                         USCensusObs obs = new USCensusObs();
                         if (obs.Parse_Out(line))
-                            ll.Add(obs);
+                            observations.Add(obs);
                         // The highest period seen is taken as the frequency, even from lines that
                         // failed to parse.
                         if (obs.period > maxfreq)
                             maxfreq = obs.period;
                     }
-                    return Create(ll, maxfreq);
+                    return Create(observations, maxfreq);
                 }
 
             }
@@ -278,19 +278,18 @@ namespace CylaTec.LORSAVAN
                 string fn = Instance.FullName(filename);
                 using (StreamReader reader = new StreamReader(fn))
                 {
-                    List<USCensusObs> ll = new List<USCensusObs>();
+                    List<USCensusObs> observations = new List<USCensusObs>();
                     int maxfreq = 0;
                     string line = null;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        USCensusObs obs;
-                        obs = new USCensusObs();
+                        USCensusObs obs = new USCensusObs();
                         if (obs.Parse_In(line))
-                            ll.Add(obs);
+                            observations.Add(obs);
                         if (obs.period > maxfreq)
                             maxfreq = obs.period;
                     }
-                    return Create(ll, maxfreq);
+                    return Create(observations, maxfreq);
                 }
 
             }
@@ -355,9 +354,9 @@ namespace CylaTec.LORSAVAN
         {
             get
             {
-                LORSAVANProviderConfiguration ll = new LORSAVANProviderConfiguration();
-                ll.Folder = this.SubFolder;
-                return ll;
+                LORSAVANProviderConfiguration config = new LORSAVANProviderConfiguration();
+                config.Folder = this.SubFolder;
+                return config;
             }
             set
             {
@@ -386,17 +385,17 @@ namespace CylaTec.LORSAVAN
         {
             try
             {
-                string t1 = null, t2 = null;
+                string date = null, value = null;
                 Tokenizer tok = new Tokenizer(line);
                 if (tok.HasNextToken())
-                    t1 = tok.NextToken();
+                    date = tok.NextToken();
                 if (tok.HasNextToken())
-                    t2 = tok.NextToken();
-                if (t1 != null && t2 != null)
+                    value = tok.NextToken();
+                if (date != null && value != null)
                 {
-                    year = Int16.Parse(t1.Substring(0, 4));
-                    period = Int16.Parse(t1.Substring(4, 2));
-                    obs = Double.Parse(t2, System.Globalization.CultureInfo.InvariantCulture);
+                    year = Int16.Parse(date.Substring(0, 4));
+                    period = Int16.Parse(date.Substring(4, 2));
+                    obs = Double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 
                     // The value -99999 marks a missing observation.
                     if (obs == ND)
