@@ -14,18 +14,18 @@ namespace TSProviders {
 		public static readonly DemetraStringHandler Instance = new DemetraStringHandler();
 
 		public string Aggregate(string[] o) {
-			StringBuilder ll = new StringBuilder();
+			StringBuilder builder = new StringBuilder();
 			for (int i = 0; i < o.Length; i++) {
-				ll.Append(START);
+				builder.Append(START);
 				if (o[i] != null)
-					ll.Append(o[i]);
-				ll.Append(END);
+					builder.Append(o[i]);
+				builder.Append(END);
 			}
-			return ll.ToString();
+			return builder.ToString();
 		}
 
 		public string[] Split(string o) {
-			List<string> ll = new List<string>();
+			List<string> parts = new List<string>();
 			int pos = 0;
 			// Stops once too little text remains to hold an empty pair; text outside the pairs is
 			// ignored.
@@ -37,10 +37,10 @@ namespace TSProviders {
 				int end = o.IndexOf(END, start);
 				if (end < 0)
 					break;
-				ll.Add(o.Substring(start, end-start));
+				parts.Add(o.Substring(start, end-start));
 				pos = end + END.Length;
 			}
-			return ll.ToArray();
+			return parts.ToArray();
 		}
 	}
 }
