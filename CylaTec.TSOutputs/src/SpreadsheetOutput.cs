@@ -384,26 +384,26 @@ namespace CylaTec.TSOutputs
 							break;
 
 						case SpreadsheetLayout.OneSheet:
-							IList<string> names2 = new List<string>();
-							IList<string> headers2 = new List<string>();
-							TSTable table2 = new TSTable();
+							IList<string> seriesNames = new List<string>();
+							IList<string> componentNames = new List<string>();
+							TSTable sheetTable = new TSTable();
 							foreach (DefaultSummary summary in m_summaries)
 							{
 								var data = GetData(summary);
 								if (data.Count > 0)
-									names2.Add(name(summary));
+									seriesNames.Add(name(summary));
 								foreach (KeyValuePair<string, TSData> kvp in data)
 								{
-									headers2.Add(kvp.Key);
-									table2.Insert(-1, kvp.Value);
+									componentNames.Add(kvp.Key);
+									sheetTable.Insert(-1, kvp.Value);
 								}
 								// Pads the top header with blanks so the series name sits over the
 								// first of its columns; for three components a series adds its
 								// name and two empty strings.
 								for (int i = 1; i < data.Count; ++i)
-									names2.Add("");
+									seriesNames.Add("");
 							}
-							workbook.AddSheet("Series", names2.ToArray(), headers2.ToArray(), table2, config.VerticalOrientation);
+							workbook.AddSheet("Series", seriesNames.ToArray(), componentNames.ToArray(), sheetTable, config.VerticalOrientation);
 							break;
 					}
 				}
