@@ -46,7 +46,7 @@ namespace CylaTec.TSOutputs
 				Mode = default(SA.DecompositionMode);
 			}
 
-			var xml = default(string);
+			string xml = null;
 
 			if (spec != null)
 			{
