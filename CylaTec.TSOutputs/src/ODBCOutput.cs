@@ -441,7 +441,7 @@ namespace CylaTec.TSOutputs
 		/// Closes the connection and forgets the processing name; Start must be called again before
 		/// further use.
 		/// </summary>
-		public void End(TSMoniker m_moniker)
+		public void End(TSMoniker moniker)
 		{
 			close();
 			m_processing = null;
