@@ -65,11 +65,11 @@ namespace CylaTec.TSOutputs
 			}
 		}
 
-		public ISAOutputInstance Create(object obj)
+		public ISAOutputInstance Create(object properties)
 		{
 			ODBCSAOutputConfiguration config = m_config;
-			if (obj != null)
-				config = obj as ODBCSAOutputConfiguration;
+			if (properties != null)
+				config = properties as ODBCSAOutputConfiguration;
 			if (config == null)
 				return null;
 
