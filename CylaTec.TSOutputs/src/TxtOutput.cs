@@ -298,13 +298,13 @@ namespace CylaTec.TSOutputs
 				}
 
 				//full name
-				string nname = Path.Combine(folder, name);
+				string file = Path.Combine(folder, name);
 
 				//set the extension
-				nname = Path.ChangeExtension(nname, "dta");
+				file = Path.ChangeExtension(file, "dta");
 
 				//write the file
-				using (StreamWriter w = new StreamWriter(nname))
+				using (StreamWriter w = new StreamWriter(file))
 				{
 					// File layout: name line, then "length year period frequency", then one value
 					// per line. Start.Position is zero based, so the first period is written one
