@@ -52,8 +52,8 @@ namespace CylaTec.TSOutputs
                 {
                     // Sample-period components apply to every result type; forecast and outlier
                     // outputs need a RegArima pre-processing step.
-                    OutputDictionary.Item[] ar = OutputDictionary.Instance.Search(s, false);
-                    foreach (OutputDictionary.Item i in ar)
+                    OutputDictionary.Item[] matches = OutputDictionary.Instance.Search(s, false);
+                    foreach (OutputDictionary.Item i in matches)
                     {
                         if (!series.ContainsKey(i.Name)) 
                             series.Add(i.Name, results.Series(i.Type));
@@ -61,8 +61,8 @@ namespace CylaTec.TSOutputs
                     IRegArimaSeasonalAdjustment reg = results as IRegArimaSeasonalAdjustment;
                     if (reg != null)
                     {
-                        ar = OutputDictionary.Instance.Search(s, true);
-                        foreach (OutputDictionary.Item i in ar)
+                        matches = OutputDictionary.Instance.Search(s, true);
+                        foreach (OutputDictionary.Item i in matches)
                             if (!series.ContainsKey(i.Name)) 
                                 series.Add(i.Name, reg.PreProcessing.RegressionEffect(i.Type, fdomain));
                         // The outlier series are matched by their names here rather than through
