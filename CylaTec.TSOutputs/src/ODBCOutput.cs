@@ -329,11 +329,11 @@ namespace CylaTec.TSOutputs
 			return cmd;
 		}
 
-		private void InsertModel(int id, short type, string p)
+		private void InsertModel(int id, short type, string xmlModel)
 		{
 			m_insertmodelCmd.Parameters[0].Value = id;
 			m_insertmodelCmd.Parameters[1].Value = type;
-			m_insertmodelCmd.Parameters[2].Value = p;
+			m_insertmodelCmd.Parameters[2].Value = xmlModel;
 			m_insertmodelCmd.ExecuteNonQuery();
 		}
 
