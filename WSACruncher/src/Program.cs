@@ -59,18 +59,18 @@ namespace WSACruncher
             cfgsa.UseWS = false;
             cfgsa.Presentation = Config.Layout;
             cfgsa.Series = Config.TSMatrix;
-            CylaTec.TSOutputs.CsvOutputFactory this_factory = new CylaTec.TSOutputs.CsvOutputFactory(cfgsa);
+            CylaTec.TSOutputs.CsvOutputFactory csvFactory = new CylaTec.TSOutputs.CsvOutputFactory(cfgsa);
 
             CsvMatrixOutputConfiguration cfgmatrix = new CsvMatrixOutputConfiguration();
             cfgmatrix.Folder = Config.Output;
             if (Config.Matrix != null)
                 cfgmatrix.Items = Config.Matrix;
-            CsvMatrixOutputFactory factory = new CsvMatrixOutputFactory(cfgmatrix);
+            CsvMatrixOutputFactory matrixFactory = new CsvMatrixOutputFactory(cfgmatrix);
 
             // Both CSV factories are registered on the shared SAManager before any processing
             // runs, so every batch below writes through them.
-            SAManager.Instance.Output.Add(this_factory);
-            SAManager.Instance.Output.Add(factory);
+            SAManager.Instance.Output.Add(csvFactory);
+            SAManager.Instance.Output.Add(matrixFactory);
 
             Console.WriteLine("Refreshing data");
             // Assigning Output also creates the folder when needed.
