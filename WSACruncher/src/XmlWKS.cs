@@ -199,8 +199,7 @@ namespace WSACruncher
                     var proc = xmlprc.Create();
                     // The moniker ties the processing to this workspace name and element name.
                     // WriteDiagnostics reads it back.
-                    TSMoniker moniker = new TSMoniker(Name, el.name, null);
-                    proc.Moniker = moniker;
+                    proc.Moniker = new TSMoniker(Name, el.name, null);
                     proc.SetContext(Context);
                     return proc;
                 }
@@ -341,8 +340,7 @@ namespace WSACruncher
                 file = System.IO.Path.ChangeExtension(file, "xml");
             }
             string path = System.IO.Path.Combine(Path, SA);
-            path = System.IO.Path.Combine(path, file);
-            return path;
+            return System.IO.Path.Combine(path, file);
         }
 
         internal string DiagFileName(XmlWKSElement el)
@@ -352,8 +350,7 @@ namespace WSACruncher
             // The diagnostics name always comes from el.name, even when el.file is set. A name
             // "p1" gives "p1_diag.xml" in Output.
             string file = System.IO.Path.ChangeExtension(el.name + "_diag", "xml");
-            string path = System.IO.Path.Combine(Output, file);
-            return path;
+            return System.IO.Path.Combine(Output, file);
         }
 
         internal string Output
