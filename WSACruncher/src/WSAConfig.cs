@@ -68,7 +68,7 @@ namespace WSACruncher
         [XmlAttribute("csvlayout")]
         public string layout = "list";
         /// <summary>
-        /// Null and any unrecognised value fall back to V_List.
+        /// Null and any unrecognised value fall back to List.
         /// </summary>
         public CsvLayout Layout
         {
