@@ -79,7 +79,6 @@ namespace DemetraWEB
         {
             try
             {
-                StreamReader str = new System.IO.StreamReader(input);
                 XmlSerializer sr = new XmlSerializer(typeof(TSSXml.XmlInformationSet));
                 var xpr = sr.Deserialize(CreateSafeReader(input)) as TSSXml.XmlInformationSet;
                 if (xpr == null)
@@ -130,7 +129,6 @@ namespace DemetraWEB
         {
             try
             {
-                StreamReader str = new System.IO.StreamReader(input);
                 XmlSerializer sr = new XmlSerializer(typeof(TSSXml.XmlInformationSet));
                 var xpr = sr.Deserialize(CreateSafeReader(input)) as TSSXml.XmlInformationSet;
                 if (xpr == null)
@@ -206,7 +204,6 @@ namespace DemetraWEB
         {
             try
             {
-                StreamReader str = new System.IO.StreamReader(input);
                 XmlSerializer sr = new XmlSerializer(typeof(TSSXml.XmlInformationSet));
                 var xpr = sr.Deserialize(CreateSafeReader(input)) as TSSXml.XmlInformationSet;
                 if (xpr == null)
@@ -255,7 +252,6 @@ namespace DemetraWEB
         {
             try
             {
-                StreamReader str = new System.IO.StreamReader(input);
                 XmlSerializer sr = new XmlSerializer(typeof(TSSXml.XmlInformationSet));
                 var xpr = sr.Deserialize(CreateSafeReader(input)) as TSSXml.XmlInformationSet;
                 if (xpr == null)
