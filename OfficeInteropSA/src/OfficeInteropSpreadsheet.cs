@@ -264,8 +264,8 @@ namespace OfficeInteropSA
 
         public CellValue Value
         {
-            get { return CellValue.Label(Convert.ToString(TMP)); }
-            set { TMP = value.Value; }
+            get { return CellValue.Label(Convert.ToString(RawValue)); }
+            set { RawValue = value.Value; }
         }
 
         public CellStyle Style 
@@ -280,7 +280,7 @@ namespace OfficeInteropSA
         }
 
         // Uses the Excel Interop methods to get to the cell.
-        private object TMP
+        private object RawValue
         {
             get
             {
