@@ -64,7 +64,7 @@ namespace TSProviders.Sdmx.DataSources
 
         public override SdmxDataSource Create(SdmxDataSourceId di, XmlDocument doc)
         {
-            var b = new DataSourceBuilder(di);
+            var dsb = new DataSourceBuilder(di);
 
             // Only the first DataSet element is read; none at all gives a null node.
             var dataSet = doc.GetElementsByTagName("DataSet")[0]; // get unique DataSet node
@@ -74,20 +74,20 @@ namespace TSProviders.Sdmx.DataSources
             var sdmxMoniker = SdmxMoniker.From(di, "ALL");
             foreach (XmlNode seriesNode in XmlHelper.GetChilds(dataSet, "Series"))
             {
-                var k = sdmxMoniker.Extend(DimensionHelper.MakeKey(DimensionHelper.ExceptKeys(XmlHelper.GetAttributes(seriesNode), useless)));
+                var sid = sdmxMoniker.Extend(DimensionHelper.MakeKey(DimensionHelper.ExceptKeys(XmlHelper.GetAttributes(seriesNode), useless)));
 
-                var bobs = new TSDataBuilder();
-                foreach (XmlNode item in XmlHelper.GetChilds(seriesNode, "Obs"))
+                var tsb = new TSDataBuilder();
+                foreach (XmlNode obs in XmlHelper.GetChilds(seriesNode, "Obs"))
                 {
                     // Each Obs must carry both attributes, otherwise a NullReferenceException is
                     // thrown.
-                    bobs.Add(item.Attributes["TIME_PERIOD"].Value, item.Attributes["OBS_VALUE"].Value);
+                    tsb.Add(obs.Attributes["TIME_PERIOD"].Value, obs.Attributes["OBS_VALUE"].Value);
                 }
 
-                b.Add(k, bobs.Build());
+                dsb.Add(sid, tsb.Build());
             }
 
-            return b.Build();
+            return dsb.Build();
         }
 
     }
