@@ -71,11 +71,11 @@ namespace CylaTec.TSOutputs
 
         private String FileName(TSMoniker moniker, String suffix)
         {
-            String fle = moniker.Id;
+            String file = moniker.Id;
             // An empty or null moniker Id falls back to a fixed base name.
-            if (fle == null || fle.Length == 0)
-                fle = "demetra";
-            fle = fle + suffix;
+            if (file == null || file.Length == 0)
+                file = "demetra";
+            file = file + suffix;
 
             String folder = m_config.Folder;
             // With no folder configured, files go to the user's temporary folder.
@@ -86,11 +86,11 @@ namespace CylaTec.TSOutputs
                 folder = System.IO.Path.Combine(folder, moniker.Source);
             if (!Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
-            fle = System.IO.Path.Combine(folder, fle);
+            file = System.IO.Path.Combine(folder, file);
             // ChangeExtension replaces anything after the last dot, so an id or suffix containing
             // a dot loses its tail; for example "a.b_sa" becomes "a.csv".
-            fle = System.IO.Path.ChangeExtension(fle, "csv");
-            return fle;
+            file = System.IO.Path.ChangeExtension(file, "csv");
+            return file;
         }
 
         /// <summary>
