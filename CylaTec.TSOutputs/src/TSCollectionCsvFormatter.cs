@@ -145,12 +145,12 @@ namespace CylaTec.TSOutputs
                     for (int i = 0; i < d.Length; ++i)
                     {
                         writer.Write(ch);
-                        double dt = d[i];
+                        double value = d[i];
                         // NaN values become empty fields, so the field count stays equal to
                         // Length.
-                        if (!double.IsNaN(dt))
+                        if (!double.IsNaN(value))
                             CsvInformationFormatter.Write(
-                                dt.ToString(CultureInfo.CurrentCulture),
+                                value.ToString(CultureInfo.CurrentCulture),
                                 writer);
                     }
                 }
