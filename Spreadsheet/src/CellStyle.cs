@@ -49,11 +49,11 @@ public struct CellStyle
     public static CellStyle operator +(CellStyle left, CellStyle right)
     {
         IDictionary<string, string> data = new Dictionary<string, string>(left.data);
-        foreach (var y in right.data)
-            if (data.ContainsKey(y.Key))
-                data[y.Key] = y.Value;
+        foreach (var pair in right.data)
+            if (data.ContainsKey(pair.Key))
+                data[pair.Key] = pair.Value;
             else
-                data.Add(y);
+                data.Add(pair);
 
         return new CellStyle(data);
     }
