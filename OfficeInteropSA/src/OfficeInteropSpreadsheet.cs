@@ -286,8 +286,8 @@ namespace OfficeInteropSA
             {
                 // The cell's row and column are zero-based, but Excel's Cells collection is
                 // one-based, so row 0, column 0 maps to Cells[1, 1].
-                var cellValue = (Range)sheet.sheet.Cells[row + 1, column + 1];
-                return cellValue.InvokeGet(ci, "Value2");
+                var cell = (Range)sheet.sheet.Cells[row + 1, column + 1];
+                return cell.InvokeGet(ci, "Value2");
             }
             set
             {
