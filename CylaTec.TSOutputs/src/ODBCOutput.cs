@@ -329,11 +329,11 @@ namespace CylaTec.TSOutputs
 			return cmd;
 		}
 
-		private void InsertModel(int id, short type, string p)
+		private void InsertModel(int id, short type, string xmlModel)
 		{
 			m_insertmodelCmd.Parameters[0].Value = id;
 			m_insertmodelCmd.Parameters[1].Value = type;
-			m_insertmodelCmd.Parameters[2].Value = p;
+			m_insertmodelCmd.Parameters[2].Value = xmlModel;
 			m_insertmodelCmd.ExecuteNonQuery();
 		}
 
@@ -441,7 +441,7 @@ namespace CylaTec.TSOutputs
 		/// Closes the connection and forgets the processing name; Start must be called again before
 		/// further use.
 		/// </summary>
-		public void End(TSMoniker m_moniker)
+		public void End(TSMoniker moniker)
 		{
 			close();
 			m_processing = null;

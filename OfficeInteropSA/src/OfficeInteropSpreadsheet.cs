@@ -264,8 +264,8 @@ namespace OfficeInteropSA
 
         public CellValue Value
         {
-            get { return CellValue.Label(Convert.ToString(TMP)); }
-            set { TMP = value.Value; }
+            get { return CellValue.Label(Convert.ToString(RawValue)); }
+            set { RawValue = value.Value; }
         }
 
         public CellStyle Style 
@@ -280,14 +280,14 @@ namespace OfficeInteropSA
         }
 
         // Uses the Excel Interop methods to get to the cell.
-        private object TMP
+        private object RawValue
         {
             get
             {
                 // The cell's row and column are zero-based, but Excel's Cells collection is
                 // one-based, so row 0, column 0 maps to Cells[1, 1].
-                var cellValue = (Range)sheet.sheet.Cells[row + 1, column + 1];
-                return cellValue.InvokeGet(ci, "Value2");
+                var cell = (Range)sheet.sheet.Cells[row + 1, column + 1];
+                return cell.InvokeGet(ci, "Value2");
             }
             set
             {
