@@ -82,10 +82,10 @@ namespace PrileRix
         {
             // ElementAtOrDefault gives null when the series is absent (index -1) or past the array
             // end, which then takes the default header.
-            var array = headers.ElementAtOrDefault(indexOf(series));
-            return string.IsNullOrEmpty(array) 
+            var header = headers.ElementAtOrDefault(indexOf(series));
+            return string.IsNullOrEmpty(header) 
                 ? DefaultTSDataFormatter.Instance.Header(series) 
-                : array;
+                : header;
         }
 
         public string Format(TSPeriod period)
