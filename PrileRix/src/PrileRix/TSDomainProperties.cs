@@ -11,12 +11,12 @@ namespace PrileRix
 	{
 		public enum FREQ : int
 		{
-			Year=(int)1,
-			HalfYeat=(int)2,
-			QuadriMonth=(int)3,
-			Quarter=(int)4,
-			BiMonth=(int)6,
-			Month=(int)12
+			Year=1,
+			HalfYeat=2,
+			QuadriMonth=3,
+			Quarter=4,
+			BiMonth=6,
+			Month=12
 		}
 
 
