@@ -19,23 +19,23 @@ namespace PrileRix
 
         public bool Copy(bool all)
         {
-            var obj = Selection(all);
+            var selection = Selection(all);
             // Nothing is placed on the clipboard when there is no selection; false tells the
             // caller.
-            if (obj == null) return false;
+            if (selection == null) return false;
 
-            var dobj = new CylaTec.Fmt.TSCollectionDataObject(obj);
+            var dobj = new CylaTec.Fmt.TSCollectionDataObject(selection);
             System.Windows.Forms.Clipboard.SetDataObject(dobj);
             return true;
         }
 
         public bool DoDragDrop(bool all)
         {
-            var obj = Selection(all);
-            if (obj == null) return false;
+            var selection = Selection(all);
+            if (selection == null) return false;
 
             // The view's Frame is the drag source control.
-            CylaTec.Fmt.TSCollectionDataObject.DoDragDrop(m_cview.Frame, obj);
+            CylaTec.Fmt.TSCollectionDataObject.DoDragDrop(m_cview.Frame, selection);
             return true;
         }
 
