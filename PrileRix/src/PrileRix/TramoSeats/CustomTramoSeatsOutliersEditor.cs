@@ -42,13 +42,13 @@ namespace PrileRix.TramoSeats
 
             // A value that is not an OutlierDefinition array becomes null here, and both dialogs
             // then open with no outliers.
-            var obj = o as OutlierDefinition[];
+            var current = o as OutlierDefinition[];
 
             // if a ts is given, we use the time series based Dialog
             if (ts != null && ts.Domain != null)
             {
                 var dlgCust = new CustomOutliersEditor2();
-                dlgCust.Set(ts.Domain, obj);
+                dlgCust.Set(ts.Domain, current);
 
                 if (editorService.ShowDialog(dlgCust) == DialogResult.OK)
                 {
@@ -72,9 +72,9 @@ namespace PrileRix.TramoSeats
 
             // The existing outliers are added to the dialog's own list, so the dialog opens with
             // the current set.
-            if (obj != null)
+            if (current != null)
             {
-                dlg.Outliers.AddRange(obj);
+                dlg.Outliers.AddRange(current);
             }
 
 			if (editorService.ShowDialog(dlg) == DialogResult.OK)
