@@ -30,8 +30,7 @@ namespace CylaTec.Fmt
         {
             if (!dataobj.GetDataPresent(TSSFormats.XmlFmt))
                 return null;
-            Object obj = dataobj.GetData(TSSFormats.XmlFmt);
-            string str = obj as string;
+            string str = dataobj.GetData(TSSFormats.XmlFmt) as string;
             if (str == null)
                 return null;
 
