@@ -294,11 +294,11 @@ namespace CylaTec.Fmt
 		{
 			// Formats are compared in upper case, so "xml" and "XML" count as the same format and
 			// the first one registered stays.
-			var newparams = itsf.Format.ToUpperInvariant();
+			var newFormat = itsf.Format.ToUpperInvariant();
 
 			foreach (ITSCollectionFormatter i in m_formatters)
 			{
-				if (i.Format.ToUpperInvariant() == newparams)
+				if (i.Format.ToUpperInvariant() == newFormat)
 				{
 					// doesn't add duplicate formatter
 					return;
