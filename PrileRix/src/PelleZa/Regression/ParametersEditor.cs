@@ -211,7 +211,7 @@ namespace PelleZa.Regression
             Parameter[] p = new Parameter[this.paramGrid.RowCount];
             // Stays true only when every row parses; one blank or unparseable value makes the set
             // accepted below with no root check.
-            bool undef = true;
+            bool allParsed = true;
             double[] vals = new double[p.Length];
             for (int i = 0; i < p.Length; i++)
             {
@@ -224,17 +224,17 @@ namespace PelleZa.Regression
                 {
                     vals[i] = value;
                     o = this.paramGrid[2, i].Value;
-                    bool f = o != null && (bool)o;
+                    bool isFixed = o != null && (bool)o;
                     p[i] = new Parameter(value,
-                        f ? ParameterType.Fixed : ParameterType.Initial);
+                        isFixed ? ParameterType.Fixed : ParameterType.Initial);
                 }
                 else
                 {
-                    undef = false;
+                    allParsed = false;
                     p[i] = new Parameter();
                 }
             }
-            if (!undef)
+            if (!allParsed)
             {
                 m_params = p;
                 return true;
