@@ -199,8 +199,8 @@ namespace PrileRix
 			int cols = m_domain.Frequency;
 			// This is the last year, not a row count. For example, a monthly domain starting in
 			// January 2000 with length 24 ends in 2001, giving rows 2000 and 2001.
-			int numRows = (m_domain.Start + (m_domain.Length - 1)).Year;
-			int strt = m_domain.Start.Year;
+			int lastYear = (m_domain.Start + (m_domain.Length - 1)).Year;
+			int firstYear = m_domain.Start.Year;
 
 			outliersGrid.ColumnCount = cols;
 			TSPeriod cper = new TSPeriod(m_domain.Frequency);
@@ -213,7 +213,7 @@ namespace PrileRix
 				cper.Move(1);
 			}
 			//Adding Rows
-			for (int i = strt; i <= numRows; i++)
+			for (int i = firstYear; i <= lastYear; i++)
 			{
 				int rowIdx = outliersGrid.Rows.Add();
 				DataGridViewRow row = outliersGrid.Rows[rowIdx];
@@ -302,9 +302,7 @@ namespace PrileRix
 		{
 			TSPeriod res = new TSPeriod(m_domain.Frequency);
 			// This reverses the mapping used in InitPicker: row 0 is the domain's start year.
-			int resRow = (m_domain.Start.Year + row);
-			int resColumn = column;
-			res.Set(resRow, resColumn);
+			res.Set(m_domain.Start.Year + row, column);
 			return res;
 		}
 
@@ -342,8 +340,7 @@ namespace PrileRix
 					break;
 				}
 			}
-			OutlierDefinition ood = new OutlierDefinition(cper, m_otype);
-			m_outliers.Add(ood);
+			m_outliers.Add(new OutlierDefinition(cper, m_otype));
 			outliersGrid.Rows[row].Cells[col].Style.BackColor = m_colors[m_otype];
 			outliersGrid.ClearSelection();
 			if (SelectionChanged != null)
