@@ -47,24 +47,24 @@ namespace CylaTec.Fmt
 				List<double[]> coefs = new List<double[]>();
 				// Widest coefficient vector among all AR, D and MA rows; it sets the table's data
 				// column count.
-				int pxm = 0;
+				int pmax = 0;
 
 				// When Sum returns null, no "model" block is written and the table starts with the
 				// first component.
 				IArimaModel sum = m_ucm.Sum();
 				if (sum != null)
 				{
-					Add("model", sum, rheaders, vars, coefs, ref pxm);
+					Add("model", sum, rheaders, vars, coefs, ref pmax);
 				}
 				for (int i = 0; i < m_ucm.ComponentsCount; i++)
 				{
 					// When names are given there must be at least ComponentsCount of them, or the
 					// index throws and the table is dropped.
-					Add(m_cnames == null ? string.Empty : m_cnames[i], m_ucm.Component(i) as IArimaModel, rheaders, vars, coefs, ref pxm);
+					Add(m_cnames == null ? string.Empty : m_cnames[i], m_ucm.Component(i) as IArimaModel, rheaders, vars, coefs, ref pmax);
 				}
 				// Headers hold five entries per model (name, variance, AR, D, MA), so the table
 				// has 5 rows per model.
-				m_table = new TableInformation(rheaders.ToArray(), pxm);
+				m_table = new TableInformation(rheaders.ToArray(), pmax);
 				int row = 0;
 				// vars holds one entry per added block, including the sum block, so this fills
 				// every block.
@@ -83,7 +83,7 @@ namespace CylaTec.Fmt
 		/// Fills one 5-row block. Row must be at the block's name row on entry and is left at the
 		/// next block's name row; e.g. row 10 gives n=2 and filter entries 6..8.
 		/// </summary>
-		private void Add(TableInformation m_table, List<double> var, List<double[]> filter, ref int row)
+		private void Add(TableInformation table, List<double> variances, List<double[]> filter, ref int row)
 		{
 			// ADD NAME ROW
 			int n = row / 5;
@@ -92,7 +92,7 @@ namespace CylaTec.Fmt
 			int start = 3 * n;
 
 			// ADD INNOVATION VARIANCE
-			m_table.Data[++row, 0] = var[n];
+			table.Data[++row, 0] = variances[n];
 
 			// ADD THE COEFFICIENTS
 			for (int i = 0; i < 3; i++)
@@ -102,7 +102,7 @@ namespace CylaTec.Fmt
 				for (int j = 0; j < w.Length; j++)
 				{
 					// Shorter vectors leave trailing columns of the row untouched.
-					m_table.Data[row, j] = w[j];
+					table.Data[row, j] = w[j];
 				}
 			}
 			// ADD THE END ROW
@@ -113,12 +113,12 @@ namespace CylaTec.Fmt
 		/// Appends the five headers and the matching variance and three vectors. This order must
 		/// agree with the 5-row/3-vector indexing in the other Add.
 		/// </summary>
-		private void Add(string name, IArimaModel m, List<string> rheaders, List<double> var, List<double[]> filter, ref int pmax)
+		private void Add(string name, IArimaModel m, List<string> rheaders, List<double> variances, List<double[]> filter, ref int pmax)
 		{
 			rheaders.Add(name);
 
 			rheaders.Add(VAR);
-			var.Add(m.InnovationVariance);
+			variances.Add(m.InnovationVariance);
 
 			rheaders.Add(AR);
 			double[] w = m.StationaryAR.Coefficients;
@@ -128,7 +128,7 @@ namespace CylaTec.Fmt
 				pmax = w.Length;
 			}
 
-			rheaders.Add("D");
+			rheaders.Add(D);
 			w = m.NonStationaryAR.Coefficients;
 			filter.Add(w);
 			if (w.Length > pmax)
@@ -272,14 +272,14 @@ namespace CylaTec.Fmt
 				List<string> rheaders = new List<string>();
 				List<double> vars = new List<double>();
 				List<double[]> coefs = new List<double[]>();
-				int pxm = 0, count = 0;
+				int pmax = 0, count = 0;
 				foreach(IArimaModel m in m_models)
 				{
 					// A names array shorter than the model list throws; the catch then drops the
 					// table.
-					Add(m_cnames == null ? string.Empty : m_cnames[count++], m, rheaders, vars, coefs, ref pxm);
+					Add(m_cnames == null ? string.Empty : m_cnames[count++], m, rheaders, vars, coefs, ref pmax);
 				}
-				m_table = new TableInformation(rheaders.ToArray(), pxm);
+				m_table = new TableInformation(rheaders.ToArray(), pmax);
 				int row = 0;
 				// One block per model, because vars and filter got exactly one entry set per model
 				// above.
@@ -298,14 +298,14 @@ namespace CylaTec.Fmt
 		/// Same 5-row block layout as in UCArimaDataObject: name, variance, AR, D, MA. Row advances
 		/// by 5 per call.
 		/// </summary>
-		private void Add(TableInformation m_table, List<double> var, List<double[]> filter, ref int row)
+		private void Add(TableInformation table, List<double> variances, List<double[]> filter, ref int row)
 		{
 			// ADD NAME ROW
 			int n = row / 5;
 			int start = 3*n;
 
 			// ADD INNOVATION VARIANCE
-			m_table.Data[++row, 0] = var[n];
+			table.Data[++row, 0] = variances[n];
 
 			// ADD THE COEFFICIENTS
 			for (int i = 0; i < 3; i++)
@@ -314,19 +314,19 @@ namespace CylaTec.Fmt
 				double[] w = filter[start+i];
 				for (int j = 0; j < w.Length; j++)
 				{
-					m_table.Data[row, j] = w[j];
+					table.Data[row, j] = w[j];
 				}
 			}
 			// ADD THE END ROW
 			++row;
 		}
 
-		private void Add(string name, IArimaModel m, List<string> rheaders, List<double> var, List<double[]> filter, ref int pmax)
+		private void Add(string name, IArimaModel m, List<string> rheaders, List<double> variances, List<double[]> filter, ref int pmax)
 		{
 			rheaders.Add(name);
 
 			rheaders.Add(VAR);
-			var.Add(m.InnovationVariance);
+			variances.Add(m.InnovationVariance);
 
 			rheaders.Add(AR);
 			double[] w = m.StationaryAR.Coefficients;
@@ -336,7 +336,7 @@ namespace CylaTec.Fmt
 				pmax = w.Length;
 			}
 
-			rheaders.Add("D");
+			rheaders.Add(D);
 			w = m.NonStationaryAR.Coefficients;
 			filter.Add(w);
 			if (w.Length > pmax)
@@ -440,12 +440,12 @@ namespace CylaTec.Fmt
                 List<string> rheaders = new List<string>();
                 List<double> vars = new List<double>();
                 List<double[]> coefs = new List<double[]>();
-                int pxm = 0, count = 0;
+                int pmax = 0, count = 0;
                 foreach (ILinearModel m in m_models)
                 {
-                    Add(m_cnames == null ? string.Empty : m_cnames[count++], m, rheaders, vars, coefs, ref pxm);
+                    Add(m_cnames == null ? string.Empty : m_cnames[count++], m, rheaders, vars, coefs, ref pmax);
                 }
-                m_table = new TableInformation(rheaders.ToArray(), pxm);
+                m_table = new TableInformation(rheaders.ToArray(), pmax);
                 int row = 0;
                 for (count = 0; count < m_models.Count; count++)
                 {
@@ -463,14 +463,14 @@ namespace CylaTec.Fmt
         /// Here n=row/4 and start=2n because each model contributed two vectors; e.g. row 8 gives
         /// model 2 and filter entries 4 and 5.
         /// </summary>
-        private void Add(TableInformation m_table, List<double> var, List<double[]> filter, ref int row)
+        private void Add(TableInformation table, List<double> variances, List<double[]> filter, ref int row)
         {
             // ADD NAME ROW
             int n = row / 4;
             int start = 2 * n;
 
             // ADD INNOVATION VARIANCE
-            m_table.Data[++row, 0] = var[n];
+            table.Data[++row, 0] = variances[n];
 
             // ADD THE COEFFICIENTS
             for (int i = 0; i < 2; i++)
@@ -479,7 +479,7 @@ namespace CylaTec.Fmt
                 double[] w = filter[start + i];
                 for (int j = 0; j < w.Length; j++)
                 {
-                    m_table.Data[row, j] = w[j];
+                    table.Data[row, j] = w[j];
                 }
             }
             // ADD THE END ROW
@@ -490,13 +490,13 @@ namespace CylaTec.Fmt
         /// Appends four headers with the matching variance and two vectors, in the order the 4-row
         /// filler expects.
         /// </summary>
-        private void Add(string name, ILinearModel m, List<string> rheaders, List<double> var, List<double[]> filter, ref int pmax)
+        private void Add(string name, ILinearModel m, List<string> rheaders, List<double> variances, List<double[]> filter, ref int pmax)
         {
             CylaTec.Maths.LinearFilters.IRFilter f = m.Filter;
             rheaders.Add(name);
 
             rheaders.Add(VAR);
-            var.Add(m.InnovationVariance);
+            variances.Add(m.InnovationVariance);
 
             rheaders.Add(AR);
             double[] w = f.Denominator.Weights;
