@@ -277,7 +277,7 @@ namespace PrileRix.TramoSeats
 		/// </summary>
 		private void Clean()
 		{
-			if(m_calendar.Holidays=="Dummy")
+			if(m_calendar.Holidays==TradingDaysSpecProperties.DUMMY)
 			{
 				m_calendar.Holidays=null;
 			}

@@ -324,7 +324,7 @@ namespace PrileRix.TramoSeats
 		private void Clean()
 		{
 			// Clean Calendar specification
-			if (m_calendar.Holidays == "Dummy")
+			if (m_calendar.Holidays == TradingDaysSpecProperties.DUMMY)
 			{
 				m_calendar.Holidays = null;
 			}
