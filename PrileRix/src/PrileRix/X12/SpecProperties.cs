@@ -303,7 +303,7 @@ namespace PrileRix.X12
         {
             // "Dummy" for holidays and UDUMMY for user variables are grid placeholders. They are
             // turned back into null so they never reach the specification.
-            if (m_regression.TradingDays.Holidays == "Dummy")
+            if (m_regression.TradingDays.Holidays == PrileRix.LORSAVAN.TradingDaysSpecProperties.DUMMY)
             {
                 m_regression.TradingDays.Holidays = null;
             }

@@ -283,7 +283,7 @@ namespace PrileRix.X12
 		{
 			// Strip the placeholder holiday and user-variable values so they never reach the
 			// returned specification.
-			if("Dummy" == m_regression.TradingDays.Holidays)
+			if(TradingDaysSpecProperties.DUMMY == m_regression.TradingDays.Holidays)
 				m_regression.TradingDays.Holidays = null;
 			if(TradingDaysSpecProperties.UDUMMY != null && TradingDaysSpecProperties.UDUMMY == m_regression.TradingDays.UserVariables)
 				m_regression.TradingDays.UserVariables = null;
