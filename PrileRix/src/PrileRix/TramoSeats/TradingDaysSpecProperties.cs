@@ -205,7 +205,7 @@ namespace PrileRix.TramoSeats
                             {
                                 // Calendar starts as td7 without pretest, with the placeholder
                                 // holiday to be replaced by the user.
-                                Core.TradingDaysOption = (TradingDaysOption)(int)TDKind.td7;
+                                Core.TradingDaysOption = (TradingDaysOption)TDKind.td7;
                                 Core.Holidays = DUMMY;
                             }
                             break;
@@ -323,10 +323,9 @@ namespace PrileRix.TramoSeats
             }
             set 
             {
-                int td = (int) value;
                 // Setting stores a positive value, so any pretest sign already on the option is
                 // lost.
-                Core.TradingDaysOption = (TradingDaysOption) td; 
+                Core.TradingDaysOption = (TradingDaysOption) value; 
             }
         }
 
