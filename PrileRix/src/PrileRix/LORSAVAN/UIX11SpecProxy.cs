@@ -57,14 +57,12 @@ namespace PrileRix.LORSAVAN
 
         public static X11Filter Convert(SeasonalFilter f)
         {
-            int v = (int)f;
-            return (X11Filter)v;
+            return (X11Filter)f;
         }
 
         public static SeasonalFilter Convert(X11Filter f)
         {
-            int v = (int)f;
-            return (SeasonalFilter)v;
+            return (SeasonalFilter)f;
         }
 
         public X11SpecProperties(X11Spec spec , int freq , bool ro , bool x11) : base (spec)
