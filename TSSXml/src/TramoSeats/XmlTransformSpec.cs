@@ -25,13 +25,11 @@ namespace TSSXml.TramoSeats
 			}
 			else if (spec.Function == CylaTec.TransformationFunction.Log)
 			{
-				XmlLog log = new XmlLog();
-				return log;
+				return new XmlLog();
 			}
 			else
 			{
-				XmlLevel level = new XmlLevel();
-				return level;
+				return new XmlLevel();
 			}
 		}
 	}
