@@ -294,8 +294,7 @@ namespace PrileRix.Calendars
 				values.AddRange(all);
 			}
 
-			StandardValuesCollection c = new StandardValuesCollection(values);
-			return c ;
+			return new StandardValuesCollection(values);
 		}
 
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
@@ -352,8 +351,7 @@ namespace PrileRix.Calendars
 
 		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
-			StandardValuesCollection c = new StandardValuesCollection(values);
-			return c ;
+			return new StandardValuesCollection(values);
 		}
 
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
