@@ -59,8 +59,7 @@ namespace PrileRix.LORSAVAN
             // rather than through this setter.
             get
             {
-                TSPeriodSelectorProperties prop = new TSPeriodSelectorProperties(Core.Span, m_readonly);
-                return prop;
+                return new TSPeriodSelectorProperties(Core.Span, m_readonly);
             }
             // The setter must exist for the grid to expand the object, but it has nothing to copy
             // back.
