@@ -32,15 +32,12 @@ namespace PrileRix
 				throw new TSException("Invalid option in time span");
 			}
 
-			int index=(int)type;
-			return (SelectionType)index;
+			return (SelectionType)type;
 		}
 
 		public static TSPeriodSelectionType Convert(SelectionType type)
 		{
-			int i=(int)type;
-
-			return (TSPeriodSelectionType)i;
+			return (TSPeriodSelectionType)type;
 		}
 
 		public override string ToString()
