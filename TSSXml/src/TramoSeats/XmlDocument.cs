@@ -55,8 +55,7 @@ namespace TSSXml.TramoSeats
                 TSInformation ti = ts.Create();
                 // The series is rebuilt through TSFactory from the stored moniker, metadata and
                 // data.
-                TS atsrslt = TSFactory.Instance.CreateTS(ti.Moniker, ti.MetaData, ti.Data);
-                rslt.TS = atsrslt;
+                rslt.TS = TSFactory.Instance.CreateTS(ti.Moniker, ti.MetaData, ti.Data);
             }
             // A loaded document is always returned locked.
             rslt.IsLocked = true;
