@@ -61,8 +61,7 @@ namespace TSSXml.X12
             {
                 TS.Series.TSInformation info = ts.Create();
 
-                TS.Series.TS t = TS.Series.TSFactory.Instance.CreateTS(info.Moniker, info.MetaData, info.Data);
-                doc.TS = t;
+                doc.TS = TS.Series.TSFactory.Instance.CreateTS(info.Moniker, info.MetaData, info.Data);
             }
             // Documents read from XML are always returned locked.
             doc.IsLocked = true;
