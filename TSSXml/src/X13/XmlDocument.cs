@@ -42,8 +42,7 @@ namespace TSSXml.X13
 			}
 			if (ts != null) {
 				TSInformation info = ts.Create();
-				TS mts = TSFactory.Instance.CreateTS(info.Moniker,info.MetaData,info.Data);
-				doc.TS=mts;
+				doc.TS=TSFactory.Instance.CreateTS(info.Moniker,info.MetaData,info.Data);
 			}
 			// The restored document is always locked.
 			doc.IsLocked = true;
