@@ -230,29 +230,29 @@ namespace PrileRix.LORSAVAN
                 Owner.UpdateProperties();
             }
             CustomTSSPropertyInformation info = Information("VA");
-            bool b = IsOutliersDetectionEnabled == false;
+            bool detectionOff = IsOutliersDetectionEnabled == false;
             // VA is editable only when detection is on and an explicit critical value is set, e.g.
             // UseDefaultVA false gives 4.0 and unlocks it.
-            info.IsReadOnly = b || (Core.DefaultCriticalValue==0.0);
+            info.IsReadOnly = detectionOff || (Core.DefaultCriticalValue==0.0);
 
             info = Information("TCRate");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
             info = Information("Span");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
             info = Information("Method");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
             info = Information("LSRun");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
             info = Information("UseDefaultVA");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
             info= Information("AO");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
             info = Information("LS");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
             info = Information("TC");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
             info = Information("SO");
-            info.IsReadOnly = b;
+            info.IsReadOnly = detectionOff;
         }
         #endregion
     }
