@@ -255,18 +255,18 @@ namespace PrileRix.X13 {
 		}
 		private void SetEstimateSpec()
 		{
-			EstimateSpecProperties osp = new EstimateSpecProperties(m_estimate, m_readonly);
-			specProperties.SelectedObject = osp;
-			if (osp.HasCategories)
+			EstimateSpecProperties properties = new EstimateSpecProperties(m_estimate, m_readonly);
+			specProperties.SelectedObject = properties;
+			if (properties.HasCategories)
 				specProperties.PropertySort = PropertySort.Categorized;
 			else
 				specProperties.PropertySort = PropertySort.NoSort;
 		}
 		private void SetCalendarSpec()
 		{
-			CalendarSpecProperties o = new CalendarSpecProperties(m_regression, m_readonly, false);
-			specProperties.SelectedObject = o;
-			if (o.HasCategories)
+			CalendarSpecProperties properties = new CalendarSpecProperties(m_regression, m_readonly, false);
+			specProperties.SelectedObject = properties;
+			if (properties.HasCategories)
 				specProperties.PropertySort = PropertySort.Categorized;
 			else
 				specProperties.PropertySort = PropertySort.NoSort;
@@ -286,9 +286,9 @@ namespace PrileRix.X13 {
 		{
 			// Frequency is 0 when there is no domain. The last argument is true when preprocessing
 			// is off.
-			X11SpecProperties osp = new X11SpecProperties(m_x11, m_domain != null ? m_domain.Frequency : 0, m_readonly, !m_basic.UsePreprocessing);
-			specProperties.SelectedObject = osp;
-			if (osp.HasCategories)
+			X11SpecProperties properties = new X11SpecProperties(m_x11, m_domain != null ? m_domain.Frequency : 0, m_readonly, !m_basic.UsePreprocessing);
+			specProperties.SelectedObject = properties;
+			if (properties.HasCategories)
 				specProperties.PropertySort = PropertySort.Categorized;
 			else
 				specProperties.PropertySort = PropertySort.NoSort;
@@ -296,9 +296,9 @@ namespace PrileRix.X13 {
 
 		private void SetTransformSpec()
 		{
-			TransformSpecProperties ts = new TransformSpecProperties(m_transform, m_readonly);
-			specProperties.SelectedObject = ts;
-			if (ts.HasCategories)
+			TransformSpecProperties properties = new TransformSpecProperties(m_transform, m_readonly);
+			specProperties.SelectedObject = properties;
+			if (properties.HasCategories)
 				specProperties.PropertySort = PropertySort.Categorized;
 			else
 				specProperties.PropertySort = PropertySort.NoSort;
