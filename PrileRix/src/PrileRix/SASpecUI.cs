@@ -106,18 +106,18 @@ namespace PrileRix
 				m_TramoSeatsSpecUI.IsReadOnly = bSys;
 				if( bSys )
 				{
-					string pszSpec = ssSpec.ToString();
-					if( pszSpec == "TS[RSA0]" )
+					string specName = ssSpec.ToString();
+					if( specName == "TS[RSA0]" )
 						specList.SelectedIndex = 0;
-					if( pszSpec == "TS[RSA1]" )
+					if( specName == "TS[RSA1]" )
 						specList.SelectedIndex = 1;
-					else if( pszSpec == "TS[RSA2]" )
+					else if( specName == "TS[RSA2]" )
 						specList.SelectedIndex = 2;
-					else if( pszSpec == "TS[RSA3]" )
+					else if( specName == "TS[RSA3]" )
 						specList.SelectedIndex = 3;
-					else if( pszSpec == "TS[RSA4]" )
+					else if( specName == "TS[RSA4]" )
 						specList.SelectedIndex = 4;
-					else if( pszSpec == "TS[RSA5]" )
+					else if( specName == "TS[RSA5]" )
 						specList.SelectedIndex = 5;
 					m_TramoSeatsSpecUI.IsReadOnly = true;
 					defRB.Checked = true;
@@ -152,18 +152,18 @@ namespace PrileRix
 				m_X12SpecUI.IsReadOnly = bSys;
 				if( bSys )
 				{
-					string pszSpec = x12Spec.ToString();
-					if( pszSpec == "X11" )
+					string specName = x12Spec.ToString();
+					if( specName == "X11" )
 						specList.SelectedIndex = 0;
-					if( pszSpec == "X12[RSA1]" )
+					if( specName == "X12[RSA1]" )
 						specList.SelectedIndex = 1;
-					else if( pszSpec == "X12[RSA2c]" )
+					else if( specName == "X12[RSA2c]" )
 						specList.SelectedIndex = 2;
-					else if( pszSpec == "X12[RSA3]" )
+					else if( specName == "X12[RSA3]" )
 						specList.SelectedIndex = 3;
-					else if( pszSpec == "X12[RSA4c]" )
+					else if( specName == "X12[RSA4c]" )
 						specList.SelectedIndex = 4;
-					else if( pszSpec == "X12[RSA5c]" )
+					else if( specName == "X12[RSA5c]" )
 						specList.SelectedIndex = 5;
 					m_X12SpecUI.IsReadOnly = true;
 					defRB.Checked = true;
