@@ -208,8 +208,8 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
             if(target == DiagnosticsTarget.Final)
             {
                 ITSDataOutput infoT = TSInfo(m_domainT);
-                TSData tSData1 = infoT.TSOutput(series);
-                if(tSData1 == null)
+                TSData seriesT = infoT.TSOutput(series);
+                if(seriesT == null)
                 {
                     return null;
                 }
@@ -223,7 +223,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                         {
                             int n = xt.Domain.Length - 1;
                             double xsi = xt[n];
-                            double xs = tSData1[n];
+                            double xs = seriesT[n];
                             if (mode == DiagnosticsInfo.RelativeDifference)
                             {
                                 series1[i] = (xs - xsi) / xsi;
@@ -235,7 +235,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                             else
                             {
                                 double xsim1 = xt[n - 1];
-                                double xsm1 = tSData1[n - 1];
+                                double xsm1 = seriesT[n - 1];
                                 series1[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
                                     ? (xs - xsm1) / xsm1 - (xsi - xsim1) / xsim1
                                     : xs - xsm1 - (xsi - xsim1);
@@ -247,8 +247,8 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
             else
             {
                 ITSDataOutput infoM = TSInfo(domain);
-                TSData tSData1 = infoM.TSOutput(series);
-                if (tSData1 == null)
+                TSData seriesM = infoM.TSOutput(series);
+                if (seriesM == null)
                 {
                     return null;
                 }
@@ -260,9 +260,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                         TSData xt = info[i].TSOutput(series);
                         if (xt != null)
                         {
-                            int n = tSData1.Domain.Length - 1;
+                            int n = seriesM.Domain.Length - 1;
                             double xs = xt[n];
-                            double xsm = tSData1[n];
+                            double xsm = seriesM[n];
                             if (mode == DiagnosticsInfo.RelativeDifference)
                             {
                                 series1[i] = (xs - xsm) / xsm;
@@ -274,7 +274,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                             else
                             {
                                 double xsm1 = xt[n - 1];
-                                double xsim1 = tSData1[n - 1];
+                                double xsim1 = seriesM[n - 1];
                                 series1[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
                                     ? (xs - xsm1) / xsm1 - (xsm - xsim1) / xsim1
                                     : xs - xsm1 - (xsm - xsim1);
