@@ -256,7 +256,7 @@ namespace CylaTec.SArima.Estimation
             // The first mxlag points are dropped because their lags fall before the start of the
             // data.
             int nc = n - mxlag;
-            int num = 0;
+            int pos = 0;
 
             // Each seasonal AR order adds P + 1 columns, its own lag and the cross lags with the
             // regular terms.
@@ -276,30 +276,30 @@ namespace CylaTec.SArima.Estimation
             // set the AR data into the matrix
             for (int i = 1; i <= m_spec.P; i++)
             {
-                Array.Copy(m_data, mxlag - i, b, num, nc);
-                num += nc;
+                Array.Copy(m_data, mxlag - i, b, pos, nc);
+                pos += nc;
             }
             for (int ir = m_spec.Frequency; ir <= m_spec.Frequency*m_spec.BP; ir += m_spec.Frequency)
             {
                 for (int i = 0; i <= m_spec.P; i++)
                 {
-                    Array.Copy(m_data, mxlag - ir - i, b, num, nc);
-                    num += nc;
+                    Array.Copy(m_data, mxlag - ir - i, b, pos, nc);
+                    pos += nc;
                 }
             }
 
             // set the MA data into the matrix
             for (int i = 1; i <= m_spec.Q; i++)
             {
-                Array.Copy(m_a, mxlag - i, b, num, nc);
-                num += nc;
+                Array.Copy(m_a, mxlag - i, b, pos, nc);
+                pos += nc;
             }
             for (int ir = m_spec.Frequency; ir <= m_spec.Frequency*m_spec.BQ; ir += m_spec.Frequency)
             {
                 for (int i = 0; i <= m_spec.Q; i++)
                 {
-                    Array.Copy(m_a, mxlag - ir - i, b, num, nc);
-                    num += nc;
+                    Array.Copy(m_a, mxlag - ir - i, b, pos, nc);
+                    pos += nc;
                 }
             }
 
@@ -341,7 +341,7 @@ namespace CylaTec.SArima.Estimation
 
             for (int t = 0; t < n; t++)
             {
-                int num = 0;
+                int col = 0;
 
                 // accumulate the ar
                 double xi = m_data[t];
@@ -352,34 +352,34 @@ namespace CylaTec.SArima.Estimation
                 {
                     if (t-i >= 0)
                     {
-                        xi += m_pi[num]*m_data[t - i];
-                        residd -= m_pi[num]*d[t - i];
-                        // Column num, row t of the column-major matrix; rows with too few lags
+                        xi += m_pi[col]*m_data[t - i];
+                        residd -= m_pi[col]*d[t - i];
+                        // Column col, row t of the column-major matrix; rows with too few lags
                         // keep zero there.
-                        b[t + n*num] = -d[t - i];
+                        b[t + n*col] = -d[t - i];
                     }
-                    num++;
+                    col++;
                 }
                 for (int ir = 1; ir <= m_spec.BP; ir++)
                 {
                     int lag = ir*m_spec.Frequency;
                     if (t-lag >= 0)
                     {
-                        xi += m_pi[num]*m_data[t - lag];
-                        residd -= m_pi[num]*d[t - lag];
-                        b[t + n*num] = -d[t - lag];
+                        xi += m_pi[col]*m_data[t - lag];
+                        residd -= m_pi[col]*d[t - lag];
+                        b[t + n*col] = -d[t - lag];
                     }
-                    num++;
+                    col++;
                     lag++;
                     for (int i2 = 0; i2 < m_spec.P; i2++)
                     {
                         if (t-lag >= 0)
                         {
-                            xi += m_pi[num]*m_data[t - lag];
-                            residd -= m_pi[num]*d[t - lag];
-                            b[t + n*num] = -d[t - lag];
+                            xi += m_pi[col]*m_data[t - lag];
+                            residd -= m_pi[col]*d[t - lag];
+                            b[t + n*col] = -d[t - lag];
                         }
-                        num++;
+                        col++;
                         lag++;
                     }
                 }
@@ -389,32 +389,32 @@ namespace CylaTec.SArima.Estimation
                 {
                     if (t-i >= 0)
                     {
-                        xi -= m_pi[num]*a[t - i];
-                        residf -= m_pi[num]*dd[t - i];
-                        b[t + n*num] = dd[t - i];
+                        xi -= m_pi[col]*a[t - i];
+                        residf -= m_pi[col]*dd[t - i];
+                        b[t + n*col] = dd[t - i];
                     }
-                    num++;
+                    col++;
                 }
                 for (int ir = 1; ir <= m_spec.BQ; ir++)
                 {
                     int lag = ir*m_spec.Frequency;
                     if (t-lag >= 0)
                     {
-                        xi -= m_pi[num]*a[t - lag];
-                        residf -= m_pi[num]*dd[t - lag];
-                        b[t + n*num] = dd[t - lag];
+                        xi -= m_pi[col]*a[t - lag];
+                        residf -= m_pi[col]*dd[t - lag];
+                        b[t + n*col] = dd[t - lag];
                     }
-                    num++;
+                    col++;
                     lag++;
                     for (int i2 = 0; i2 < m_spec.Q; i2++)
                     {
                         if (t-lag >= 0)
                         {
-                            xi -= m_pi[num]*a[t - lag];
-                            residf -= m_pi[num]*dd[t - lag];
-                            b[t + n*num] = dd[t - lag];
+                            xi -= m_pi[col]*a[t - lag];
+                            residf -= m_pi[col]*dd[t - lag];
+                            b[t + n*col] = dd[t - lag];
                         }
-                        num++;
+                        col++;
                         lag++;
                     }
                 }
