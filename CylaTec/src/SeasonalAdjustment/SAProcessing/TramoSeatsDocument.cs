@@ -361,8 +361,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
         /// </summary>
         public override object Clone()
         {
-            TramoSeatsDocument d = new TramoSeatsDocument(this);
-            return d;
+            return new TramoSeatsDocument(this);
         }
 		private	bool m_invalid;
         private TramoSeatsResults m_rslts;

@@ -414,8 +414,7 @@ namespace CylaTec.SeasonalAdjustment.SAProcessing
         object
         Clone()
         {
-            X12Document n = new X12Document(this);
-            return n;
+            return new X12Document(this);
         }
 
         private Specification m_spec;
