@@ -281,8 +281,7 @@ namespace CylaTec.SeasonalAdjustment.X11
 
 		public X11Series GetTable(string name)
 		{
-			X11Series x=(X11Series)m_tmpTables[name];
-			return x;
+			return (X11Series)m_tmpTables[name];
 		}
 
 		public bool MultiplicativeModel

@@ -598,8 +598,7 @@ namespace CylaTec.SeasonalAdjustment.X11
 			if (p+f > 3)
 				throw new X11Exception("This X11 Musgrave filter applies to Henderson Filters of length 5 only");
 
-			MusgraveFilter mf = new MusgraveFilter(p, f);
-			return mf;
+			return new MusgraveFilter(p, f);
 		}
 
 		/// <summary>

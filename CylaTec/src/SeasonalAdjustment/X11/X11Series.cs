@@ -210,8 +210,7 @@ namespace CylaTec.SeasonalAdjustment.X11
 		{
 			get
 			{
-				DateTime r = m_frequency.Add(m_first, Count-1);
-				return r;
+				return m_frequency.Add(m_first, Count-1);
 			}
 		}
 		/// <summary>
@@ -1031,8 +1030,7 @@ namespace CylaTec.SeasonalAdjustment.X11
 		{
 			CalendarEffectTools cet = CalendarEffectTools.Make(Frequency);
 			// Computes the correction of two adjustment
-			X11Series r = cet.CalcCorrection(this, regression, apriori);
-			return r;
+			return cet.CalcCorrection(this, regression, apriori);
 		}
 		/// <summary>
 		/// Calculates the new TD regression by removing the irregular component
