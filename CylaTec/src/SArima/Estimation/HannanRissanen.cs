@@ -211,8 +211,7 @@ namespace CylaTec.SArima.Estimation
             if (mxlag > g_maxnpi)
                 mxlag = g_maxnpi;
 
-            double[] ac = AutoCorrelations.CalcAC(mxlag, m_data);
-            return ac;
+            return AutoCorrelations.CalcAC(mxlag, m_data);
         }
 
         /// <summary>
