@@ -126,8 +126,7 @@ namespace CylaTec.TimeSeries
         
         public DateTime ToDateTime()
         {
-            DateTime dt = g_day0.AddDays(m_day);
-            return dt;
+            return g_day0.AddDays(m_day);
         }
 
         public int CompareTo(object obj)
