@@ -63,8 +63,7 @@ namespace CylaTec.Ssf.ExtendedSsf
                 // reduced by 2.
                 observations.Add(i, -elstates * (1.0 - Math.Log(elstates / m_w[i])));
             }
-            CylaTec.Ssf.ExtendedSsf.LinearizedLogSsf<S> lin = new LinearizedLogSsf<S>(this.m_ssf, mymean);
-            return lin;
+            return new LinearizedLogSsf<S>(this.m_ssf, mymean);
         }
         /// <summary>Implementation of INonLinearSsf.Z
         /// see <see cref="INonLinearSsf.Z"/>.
