@@ -30,8 +30,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats
 			// The series is cut or extended to the requested domain before processing; the result
 			// is null when the run fails.
 			TSData s = m_ts.FitToDomain(domain);
-			var results = m_monitor.Process(s, string.Empty, m_spec);
-			return results;
+			return m_monitor.Process(s, string.Empty, m_spec);
 		}
 
 		ITSDataOutput ITSDataProcessing<ITSDataOutput>.Process(TSDomain domain)
