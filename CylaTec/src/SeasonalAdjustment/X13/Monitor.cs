@@ -64,8 +64,7 @@ namespace  CylaTec.SeasonalAdjustment.X13
                 X11kernel.Parameters = X11param;
                 X11kernel.PreAdjustmentStep.Data = X11series;
                 X11kernel.Run();
-                X11Results result = ConvertRslts(X11kernel);
-                return result;
+                return ConvertRslts(X11kernel);
             }
             catch
             {
