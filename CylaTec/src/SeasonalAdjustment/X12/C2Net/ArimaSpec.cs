@@ -119,7 +119,7 @@ namespace CylaTec.SeasonalAdjustment.X12.C2Net
             // A fixed-parameter flag is passed as -1 for true and 0 for false.
             if (spec.arimaf != null)
                 for (int i = 0; i < spec.arimaf.Length; ++i)
-                    Arimaf[i] = spec.arimaf[i] ? (int)-1 : (int)0;
+                    Arimaf[i] = spec.arimaf[i] ? -1 : 0;
             if (spec.arimal != null)
                 for (int i = 0; i < spec.arimal.Length; ++i)
                     Arimal[i] = spec.arimal[i];
