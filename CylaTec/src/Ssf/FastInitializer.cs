@@ -16,7 +16,7 @@ namespace CylaTec.Ssf
         {
             State state = new State(ssf.StateDim, data.HasData);
             DKInitializer dkinit = new DKInitializer();
-            int nd = dkinit.Initialize(ssf, data, state as State, rslts as IFilteringResults);
+            int nd = dkinit.Initialize(ssf, data, state, rslts as IFilteringResults);
             // A negative count signals a failed initialization and is passed on without touching
             // fstate.
             if (nd < 0)
@@ -32,7 +32,7 @@ namespace CylaTec.Ssf
         {
             State state = new State(ssf.StateDim, data.HasData);
             DKInitializer dkinit = new DKInitializer();
-            int nd = dkinit.Initialize(ssf, data, state as State, rslts as IFilteringResults);
+            int nd = dkinit.Initialize(ssf, data, state, rslts as IFilteringResults);
             if (nd < 0)
             {
                 return nd;
