@@ -190,7 +190,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series {
             if (moniker.Source != Source) return false;
             // A zero type cancels any pending request for this moniker instead of queuing one. It
             // still reports success.
-            if (type == (TSInformationType)0) {
+            if (type == TSInformationType.None) {
                 RemoveTSCollectionRequest(moniker.Id,TSInformationType.All);
             } else {
                 AddTSCollectionRequest(moniker,type);
@@ -228,7 +228,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series {
         /// <returns>True if successful, otherwhise false.</returns>
         public bool QueryTS(TSMoniker moniker, TSInformationType type) {
             if (moniker.Source != Source) return false;
-            if (type == (TSInformationType)0) {
+            if (type == TSInformationType.None) {
                 RemoveTSRequest(moniker.Id,TSInformationType.All);
             } else {
                 AddTSRequest(moniker,type);
