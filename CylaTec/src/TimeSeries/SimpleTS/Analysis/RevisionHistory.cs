@@ -204,7 +204,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                 reference = reference.Extend(0, lag);
                 info[m] = TSInfo(reference);
             }
-            double[] series1 = new double[count];
+            double[] revisions = new double[count];
             if(target == DiagnosticsTarget.Final)
             {
                 ITSDataOutput infoT = TSInfo(m_domainT);
@@ -215,7 +215,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                 }
                 for (int i = 0; i < count; i++)
                 {
-                    series1[i] = Double.NaN;
+                    revisions[i] = Double.NaN;
                     if (info[i] != null)
                     {
                         TSData xt = info[i].TSOutput(series);
@@ -226,17 +226,17 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                             double xs = seriesT[n];
                             if (mode == DiagnosticsInfo.RelativeDifference)
                             {
-                                series1[i] = (xs - xsi) / xsi;
+                                revisions[i] = (xs - xsi) / xsi;
                             }
                             else if (mode == DiagnosticsInfo.AbsoluteDifference)
                             {
-                                series1[i] = xs - xsi;
+                                revisions[i] = xs - xsi;
                             }
                             else
                             {
                                 double xsim1 = xt[n - 1];
                                 double xsm1 = seriesT[n - 1];
-                                series1[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
+                                revisions[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
                                     ? (xs - xsm1) / xsm1 - (xsi - xsim1) / xsim1
                                     : xs - xsm1 - (xsi - xsim1);
                             }
@@ -254,7 +254,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                 }
                 for (int i = 0; i < count; i++)
                 {
-                    series1[i] = Double.NaN;
+                    revisions[i] = Double.NaN;
                     if (info[i] != null)
                     {
                         TSData xt = info[i].TSOutput(series);
@@ -265,17 +265,17 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                             double xsm = seriesM[n];
                             if (mode == DiagnosticsInfo.RelativeDifference)
                             {
-                                series1[i] = (xs - xsm) / xsm;
+                                revisions[i] = (xs - xsm) / xsm;
                             }
                             else if (mode == DiagnosticsInfo.AbsoluteDifference)
                             {
-                                series1[i] = xs - xsm;
+                                revisions[i] = xs - xsm;
                             }
                             else
                             {
                                 double xsm1 = xt[n - 1];
                                 double xsim1 = seriesM[n - 1];
-                                series1[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
+                                revisions[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
                                     ? (xs - xsm1) / xsm1 - (xsm - xsim1) / xsim1
                                     : xs - xsm1 - (xsm - xsim1);
                             }
@@ -283,7 +283,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                     }
                 }
             }
-            return series1;
+            return revisions;
         }
 
         /// <summary>
