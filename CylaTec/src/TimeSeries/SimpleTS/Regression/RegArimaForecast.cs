@@ -174,15 +174,15 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
                 }
 
                 RC ca = new RC(a);
-                RCIterator idx2 = regs_res.Rows();
+                RCIterator rows = regs_res.Rows();
                 do
                 {
                     // Adds the regression part: prediction errors times coefficients go to the
                     // forecast, and their quadratic form with the coefficient covariance goes to
                     // the variance. fHorizon is at least 1 here, so the do-while always has a row.
-                    m_f[idx2.Position] = m_f[idx2.Position] + idx2.Current.Dot(ca);
-                    m_ef[idx2.Position] = m_ef[idx2.Position] + SymmetricMatrix.QuadraticForm(bmv, idx2.Current);
-                } while (idx2.Next());
+                    m_f[rows.Position] = m_f[rows.Position] + rows.Current.Dot(ca);
+                    m_ef[rows.Position] = m_ef[rows.Position] + SymmetricMatrix.QuadraticForm(bmv, rows.Current);
+                } while (rows.Next());
             }
 
             for (int i = 0; i < m_ef.Length; ++i)
@@ -349,12 +349,12 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
                 }
 
                 RC c = new RC(a);
-                RCIterator idx2 = regs_res.Rows();
+                RCIterator rows = regs_res.Rows();
                 do
                 {
-                    m_f[idx2.Position] = m_f[idx2.Position] + idx2.Current.Dot(c);
-                    m_ef[idx2.Position] = m_ef[idx2.Position] + SymmetricMatrix.QuadraticForm(bmat, idx2.Current);
-                } while (idx2.Next());
+                    m_f[rows.Position] = m_f[rows.Position] + rows.Current.Dot(c);
+                    m_ef[rows.Position] = m_ef[rows.Position] + SymmetricMatrix.QuadraticForm(bmat, rows.Current);
+                } while (rows.Next());
             }
 
             for (int i = 0; i < m_ef.Length; ++i)
