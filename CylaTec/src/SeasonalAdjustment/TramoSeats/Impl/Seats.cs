@@ -56,7 +56,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl {
         // would be approximated next.
         while ( niter++ < g_maxiter ) {
           SArimaModel newmodel = (SArimaModel) model.Clone() ;
-          m_changed = ValidateModel(newmodel);
+          m_changed = StabilizeMA(newmodel);
           UCModel result = SearchDecomposition(newmodel) ;
           if ( result != null ) {
             return result ;
@@ -169,7 +169,7 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl {
       /// Returns true when the regular or seasonal MA polynomial had roots moved by stabilisation
       /// against the XL bound.
       /// </summary>
-      private bool ValidateModel(SArimaModel model) {
+      private bool StabilizeMA(SArimaModel model) {
         bool             ret  = false ;
         SArimaSpecification spec = model.Specification ;
         if (spec.Q > 0) {
