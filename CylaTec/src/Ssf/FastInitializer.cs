@@ -23,8 +23,7 @@ namespace CylaTec.Ssf
             {
                 return nd;
             }
-            FastState fstate1 = new FastState(ssf, state, nd);
-            fstate.Copy(fstate1);
+            fstate.Copy(new FastState(ssf, state, nd));
             return nd;
         }
 
@@ -37,8 +36,7 @@ namespace CylaTec.Ssf
             {
                 return nd;
             }
-            FastArrayState fstate1 = new FastArrayState(ssf, state, nd);
-            fstate.Copy(fstate1);
+            fstate.Copy(new FastArrayState(ssf, state, nd));
             return nd;
         }
     }
