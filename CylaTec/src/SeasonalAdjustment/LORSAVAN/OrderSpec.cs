@@ -65,7 +65,7 @@ namespace CylaTec.SeasonalAdjustment.LORSAVAN {
         /// <returns><c>true</c> if equal, <c>false</c> otherwise.</returns>
         public static bool Equals( OrderSpec l, OrderSpec r ) {
             // Reference equality covers the case where both sides are null.
-            if( (object) l == (object) r )
+            if( l == r )
                 return true;
             // This point is reached only when l and r differ, so if l is null then r is not, and
             // r.Equals(null) returns false.
