@@ -1309,7 +1309,7 @@ namespace CylaTec.SeasonalAdjustment.X12
          {
             return false;
          }
-         if (((object)other) == this)
+         if (other == this)
          {
             return true;
          }
