@@ -281,7 +281,7 @@ private string m_version="1.0";
 		{
 			// trivial base cases
 			if (other==null) return false;
-			if ((object)other==(object)this) return true;
+			if (other==this) return true;
 			// Version and context take no part in equality; the static Equals
 			// helpers take the nullable parts as two arguments.
 			return m_basic.Equals(other.m_basic) &&
