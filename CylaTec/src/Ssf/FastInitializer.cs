@@ -16,15 +16,14 @@ namespace CylaTec.Ssf
         {
             State state = new State(ssf.StateDim, data.HasData);
             DKInitializer dkinit = new DKInitializer();
-            int nd = dkinit.Initialize(ssf, data, state as State, rslts as IFilteringResults);
+            int nd = dkinit.Initialize(ssf, data, state, rslts as IFilteringResults);
             // A negative count signals a failed initialization and is passed on without touching
             // fstate.
             if (nd < 0)
             {
                 return nd;
             }
-            FastState fstate1 = new FastState(ssf, state, nd);
-            fstate.Copy(fstate1);
+            fstate.Copy(new FastState(ssf, state, nd));
             return nd;
         }
 
@@ -32,13 +31,12 @@ namespace CylaTec.Ssf
         {
             State state = new State(ssf.StateDim, data.HasData);
             DKInitializer dkinit = new DKInitializer();
-            int nd = dkinit.Initialize(ssf, data, state as State, rslts as IFilteringResults);
+            int nd = dkinit.Initialize(ssf, data, state, rslts as IFilteringResults);
             if (nd < 0)
             {
                 return nd;
             }
-            FastArrayState fstate1 = new FastArrayState(ssf, state, nd);
-            fstate.Copy(fstate1);
+            fstate.Copy(new FastArrayState(ssf, state, nd));
             return nd;
         }
     }

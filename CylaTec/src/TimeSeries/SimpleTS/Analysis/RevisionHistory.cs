@@ -204,18 +204,18 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                 reference = reference.Extend(0, lag);
                 info[m] = TSInfo(reference);
             }
-            double[] series1 = new double[count];
+            double[] revisions = new double[count];
             if(target == DiagnosticsTarget.Final)
             {
                 ITSDataOutput infoT = TSInfo(m_domainT);
-                TSData tSData1 = infoT.TSOutput(series);
-                if(tSData1 == null)
+                TSData seriesT = infoT.TSOutput(series);
+                if(seriesT == null)
                 {
                     return null;
                 }
                 for (int i = 0; i < count; i++)
                 {
-                    series1[i] = Double.NaN;
+                    revisions[i] = Double.NaN;
                     if (info[i] != null)
                     {
                         TSData xt = info[i].TSOutput(series);
@@ -223,20 +223,20 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                         {
                             int n = xt.Domain.Length - 1;
                             double xsi = xt[n];
-                            double xs = tSData1[n];
+                            double xs = seriesT[n];
                             if (mode == DiagnosticsInfo.RelativeDifference)
                             {
-                                series1[i] = (xs - xsi) / xsi;
+                                revisions[i] = (xs - xsi) / xsi;
                             }
                             else if (mode == DiagnosticsInfo.AbsoluteDifference)
                             {
-                                series1[i] = xs - xsi;
+                                revisions[i] = xs - xsi;
                             }
                             else
                             {
                                 double xsim1 = xt[n - 1];
-                                double xsm1 = tSData1[n - 1];
-                                series1[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
+                                double xsm1 = seriesT[n - 1];
+                                revisions[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
                                     ? (xs - xsm1) / xsm1 - (xsi - xsim1) / xsim1
                                     : xs - xsm1 - (xsi - xsim1);
                             }
@@ -247,35 +247,35 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
             else
             {
                 ITSDataOutput infoM = TSInfo(domain);
-                TSData tSData1 = infoM.TSOutput(series);
-                if (tSData1 == null)
+                TSData seriesM = infoM.TSOutput(series);
+                if (seriesM == null)
                 {
                     return null;
                 }
                 for (int i = 0; i < count; i++)
                 {
-                    series1[i] = Double.NaN;
+                    revisions[i] = Double.NaN;
                     if (info[i] != null)
                     {
                         TSData xt = info[i].TSOutput(series);
                         if (xt != null)
                         {
-                            int n = tSData1.Domain.Length - 1;
+                            int n = seriesM.Domain.Length - 1;
                             double xs = xt[n];
-                            double xsm = tSData1[n];
+                            double xsm = seriesM[n];
                             if (mode == DiagnosticsInfo.RelativeDifference)
                             {
-                                series1[i] = (xs - xsm) / xsm;
+                                revisions[i] = (xs - xsm) / xsm;
                             }
                             else if (mode == DiagnosticsInfo.AbsoluteDifference)
                             {
-                                series1[i] = xs - xsm;
+                                revisions[i] = xs - xsm;
                             }
                             else
                             {
                                 double xsm1 = xt[n - 1];
-                                double xsim1 = tSData1[n - 1];
-                                series1[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
+                                double xsim1 = seriesM[n - 1];
+                                revisions[i] = mode == DiagnosticsInfo.PeriodToPeriodGrowthDifference
                                     ? (xs - xsm1) / xsm1 - (xsm - xsim1) / xsim1
                                     : xs - xsm1 - (xsm - xsim1);
                             }
@@ -283,7 +283,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Analysis {
                     }
                 }
             }
-            return series1;
+            return revisions;
         }
 
         /// <summary>
