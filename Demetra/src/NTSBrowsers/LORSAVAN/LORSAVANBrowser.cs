@@ -74,55 +74,52 @@ namespace NTSBrowsers.LORSAVAN
 		}
 		private void CreateTree ()
 		{
-			string text = LORSAVANProvider.Instance.SubFolder;
-			TreeNode treeNode = new TreeNode (text);
+			TreeNode treeNode = new TreeNode (LORSAVANProvider.Instance.SubFolder);
 			this.tswTree.Nodes.Add (treeNode);
 			this.subtree (treeNode, null);
 		}
 		private void subtree (TreeNode parent, string folder)
 		{
-			LORSAVANProvider instance = LORSAVANProvider.Instance;
-			string text = instance.FullName (folder);
-			if(Directory.Exists(text))
+			string path = LORSAVANProvider.Instance.FullName (folder);
+			if(Directory.Exists(path))
 			{
-				string[] directories = Directory.GetDirectories (text);
+				string[] directories = Directory.GetDirectories (path);
 				if(directories != null)
 				{
 					for(int i = 0; i < directories.Length; i++)
 					{
-						string text2 = directories [i];
 						// Keeps only the last path segment by dropping the parent path and its
 						// separator; "C:\tsw\gdp" under "C:\tsw" becomes "gdp". This relies on
 						// FullName returning no trailing separator.
-						string text3 = text2.Substring (text.Length + 1);
-						TreeNode treeNode = new TreeNode (text3);
+						string name = directories [i].Substring (path.Length + 1);
+						TreeNode treeNode = new TreeNode (name);
 						parent.Nodes.Add (treeNode);
 						// The root level passes a null folder, so first-level children use their
 						// bare name and deeper ones a relative path such as "a\b".
-						this.subtree (treeNode, (folder == null) ? text3 : Path.Combine (folder, text3));
+						this.subtree (treeNode, (folder == null) ? name : Path.Combine (folder, name));
 					}
 				}
 				// A null folder here addresses the provider's root folder itself.
-				TSMoniker tSMoniker = new TSMoniker (this.Provider.Source, folder);
-				TSCollectionInformation tSCollectionInformation = new TSCollectionInformation (tSMoniker, TSInformationType.BaseInformation);
-				if(this.Provider.Get (tSCollectionInformation))
+				TSMoniker moniker = new TSMoniker (this.Provider.Source, folder);
+				TSCollectionInformation info = new TSCollectionInformation (moniker, TSInformationType.BaseInformation);
+				if(this.Provider.Get (info))
 				{
 					// Folders with no series get no "All series" node; since it is added after the
 					// subfolders, it always sorts last among siblings.
-					if(tSCollectionInformation.Items.Count > 0)
+					if(info.Items.Count > 0)
 					{
-						TreeNode treeNode2 = new TreeNode ("All series");
+						TreeNode allNode = new TreeNode ("All series");
 						// The flag marks this node as the collection, so CreateTS and
 						// CreateTSCollection can tell it from the series nodes below. Plain folder
 						// nodes carry no tag.
-						treeNode2.Tag = new TSWTag (tSCollectionInformation.Moniker, true);
-						foreach(TSInformation current in tSCollectionInformation.Items)
+						allNode.Tag = new TSWTag (info.Moniker, true);
+						foreach(TSInformation series in info.Items)
 						{
-							TreeNode treeNode3 = new TreeNode (current.Moniker.Name);
-							treeNode3.Tag = new TSWTag (current.Moniker, false);
-							treeNode2.Nodes.Add (treeNode3);
+							TreeNode seriesNode = new TreeNode (series.Moniker.Name);
+							seriesNode.Tag = new TSWTag (series.Moniker, false);
+							allNode.Nodes.Add (seriesNode);
 						}
-						parent.Nodes.Add (treeNode2);
+						parent.Nodes.Add (allNode);
 					}
 				}
 			}
@@ -136,12 +133,12 @@ namespace NTSBrowsers.LORSAVAN
 			{
 				return null;
 			}
-			TSWTag tSWTag = node.Tag as TSWTag;
-			if(tSWTag == null || !tSWTag.IsCollection)
+			TSWTag tag = node.Tag as TSWTag;
+			if(tag == null || !tag.IsCollection)
 			{
 				return null;
 			}
-			return TSFactory.Instance.CreateTSCollection (tSWTag.Moniker, type);
+			return TSFactory.Instance.CreateTSCollection (tag.Moniker, type);
 		}
 		/// <summary>
 		/// Returns null for a null node, an untagged folder node, or the "All series" node.
@@ -152,34 +149,34 @@ namespace NTSBrowsers.LORSAVAN
 			{
 				return null;
 			}
-			TSWTag tSWTag = node.Tag as TSWTag;
-			if(tSWTag == null || tSWTag.IsCollection)
+			TSWTag tag = node.Tag as TSWTag;
+			if(tag == null || tag.IsCollection)
 			{
 				return null;
 			}
-			return TSFactory.Instance.CreateTS (tSWTag.Moniker, type);
+			return TSFactory.Instance.CreateTS (tag.Moniker, type);
 		}
 		private void tswTree_DoubleClick (object sender, EventArgs e)
 		{
 			TreeNode selectedNode = this.tswTree.SelectedNode;
 			// A series is tried first; only if the node is not a series is it treated as a
 			// collection. Series load data, collections only a summary.
-			TS tS = this.CreateTS (selectedNode, TSInformationType.Data);
-			if(tS != null)
+			TS ts = this.CreateTS (selectedNode, TSInformationType.Data);
+			if(ts != null)
 			{
 				if(this.processTS != null)
 				{
-					this.processTS (tS);
+					this.processTS (ts);
 				}
 			}
 			else
 			{
-				TSCollection tSCollection = this.CreateTSCollection (selectedNode, TSInformationType.BaseInformation);
-				if(tSCollection != null)
+				TSCollection collection = this.CreateTSCollection (selectedNode, TSInformationType.BaseInformation);
+				if(collection != null)
 				{
 					if(this.processTSCollection != null)
 					{
-						this.processTSCollection (tSCollection);
+						this.processTSCollection (collection);
 					}
 				}
 			}
@@ -199,17 +196,17 @@ namespace NTSBrowsers.LORSAVAN
 			// Selecting the dragged node raises AfterSelect, so selection listeners see what is
 			// being dragged.
 			this.tswTree.SelectedNode = treeNode;
-			TS tS = this.CreateTS (treeNode, TSInformationType.Data);
-			if(tS != null)
+			TS ts = this.CreateTS (treeNode, TSInformationType.Data);
+			if(ts != null)
 			{
-				TSCollectionDataObject.DoDragDrop (this, tS);
+				TSCollectionDataObject.DoDragDrop (this, ts);
 			}
 			else
 			{
-				TSCollection tSCollection = this.CreateTSCollection (treeNode, TSInformationType.BaseInformation);
-				if(tSCollection != null)
+				TSCollection collection = this.CreateTSCollection (treeNode, TSInformationType.BaseInformation);
+				if(collection != null)
 				{
-					TSCollectionDataObject.DoDragDrop (this, tSCollection);
+					TSCollectionDataObject.DoDragDrop (this, collection);
 				}
 			}
 		}
@@ -276,10 +273,10 @@ namespace NTSBrowsers.LORSAVAN
 			}
 			set
 			{
-				LORSAVANProviderConfiguration tSWProviderConfiguration = value as LORSAVANProviderConfiguration;
-				if(tSWProviderConfiguration != null)
+				LORSAVANProviderConfiguration configuration = value as LORSAVANProviderConfiguration;
+				if(configuration != null)
 				{
-					LORSAVANProvider.Instance.Configuration = tSWProviderConfiguration;
+					LORSAVANProvider.Instance.Configuration = configuration;
 					// The old nodes must be cleared first, or a second root would be appended.
 					// Values of other types are ignored and leave the tree unchanged.
 					this.Clear ();
@@ -304,12 +301,12 @@ namespace NTSBrowsers.LORSAVAN
 		private void tswTree_AfterSelect (object sender, TreeViewEventArgs e)
 		{
 			TreeNode node = e.Node;
-			TS tS = this.CreateTS (node, TSInformationType.Data);
-			TSCollection tSCollection = this.CreateTSCollection (node, TSInformationType.BaseInformation);
+			TS ts = this.CreateTS (node, TSInformationType.Data);
+			TSCollection collection = this.CreateTSCollection (node, TSInformationType.BaseInformation);
 			// Subscribers receive null when the node is a folder or a collection.
 			if(this.selectedTS != null)
 			{
-				this.selectedTS (tS);
+				this.selectedTS (ts);
 			}
 			if(this.selectedTSCollection != null)
 			{
