@@ -25,7 +25,7 @@ namespace TSGrid.Controller {
         /// <param name="sender"></param>
         /// <param name="e"></param>
         public override void OnMouseDown(SourceGrid.CellContext sender, MouseEventArgs e) {
-            AbstractTSGrid Grid = (AbstractTSGrid)(object)sender.Grid;
+            AbstractTSGrid Grid = (AbstractTSGrid)sender.Grid;
             if (e.Button == MouseButtons.Left) {
                 // avoid conflicts with resize controller
                 bool Drag = true;
