@@ -235,7 +235,7 @@ namespace LORLATEC
 				    return -1;
 			    for (int i = 0; i < m_cmpDescs.Length; ++i)
 			    {
-				    if ((object)m_cmpDescs[i] == (object)m_sel)
+				    if (m_cmpDescs[i] == m_sel)
 					    return i;
 			    }
 			    return -1;
