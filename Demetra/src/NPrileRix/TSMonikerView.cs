@@ -221,7 +221,7 @@ namespace NPrileRix {
             foreach (var truct in truc) {
                 // With no series, every value shows the formatter's empty text instead of moniker
                 // text.
-                string label = (object)ts != null ? MonikerFieldHelper.GetText(truct.Key, ts.Moniker) : m_tsDataFormatter.Empty;
+                string label = ts != null ? MonikerFieldHelper.GetText(truct.Key, ts.Moniker) : m_tsDataFormatter.Empty;
                 foreach (Control l in truct.Value) {
                     l.Text = label;
                 }
