@@ -453,7 +453,7 @@ namespace Demetra
 		public override bool IsDefault
 		{
 			// Reference comparison with the workspace's current default specification.
-			get { return (object)Owner.DefaultSpec == this; }
+			get { return Owner.DefaultSpec == this; }
 		}
 
 		/// <summary>
