@@ -183,9 +183,7 @@ namespace Demetra
 			if (dlg.ShowDialog() == DialogResult.OK)
 			{
 				TramoSeatsDocument doc = new TramoSeatsDocument();
-				// The double cast goes through object so the selection dialog's specification type
-				// can be cast to the TRAMO-SEATS one.
-				doc.Specification = (TramoSeats.Specification)(object)dlg.Specification;
+				doc.Specification = (TramoSeats.Specification)dlg.Specification;
 				doc.Name = WorkspaceFactory.ActiveWorkspace.TramoSeatsDocuments.GetNextName();
 				TramoSeatsUI tui = new TramoSeatsUI(Demetra.Properties.Settings.Default.DefaultDisabledResults.m_DefaultDisabledResultsTramo.ToList());
 				tui.Document = doc;

@@ -121,7 +121,7 @@ namespace Demetra
 			if (dlg.ShowDialog() != DialogResult.OK)
 				return null;
 			X12Document doc = new X12Document();
-			doc.Specification = (X12.Specification)(object)dlg.Specification;
+			doc.Specification = (X12.Specification)dlg.Specification;
 			doc.Name = WorkspaceFactory.ActiveWorkspace.X12Documents.GetNextName();
 			return Create(doc.Name, doc);
 		}
