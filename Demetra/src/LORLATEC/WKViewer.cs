@@ -19,7 +19,7 @@ namespace LORLATEC
 		    if (modelList.SelectedIndices.Count > 0)
 		    {
 			    // MultiSelect is off, so at most one index is selected.
-			    m_sel = m_cmpDescs[(int)modelList.SelectedIndices[(int)0]];
+			    m_sel = m_cmpDescs[modelList.SelectedIndices[0]];
 		    }
 		    else
 		    {
@@ -139,7 +139,7 @@ namespace LORLATEC
 					    // SelectedComponent compares by reference.
 					    m_sel = m_cmpDescs[i];
 					    modelList.SelectedIndices.Clear();
-					    modelList.SelectedIndices.Add((int)i);
+					    modelList.SelectedIndices.Add(i);
 					    return;
 				    }
 			    }
@@ -362,7 +362,7 @@ namespace LORLATEC
                     double[] tdata = new double[peACGF.Length];
                     for (int i = 0; i < m_cmpDescs.Length; ++i)
                     {
-                        double f = (double)0.0;
+                        double f = 0.0;
                         CmpDesc desc = m_cmpDescs[i];
                         pe.Select(desc.iCmp, desc.bSignal);
                         for (int j = 0; j < nf; ++j)
@@ -372,7 +372,7 @@ namespace LORLATEC
                             // Phase delay (-arg/f) is drawn only for low-pass components. f = 0 is
                             // skipped because the delay would divide by zero there. pdata only has
                             // room for the first nf2 frequencies.
-                            if (desc.bLowPass && (j < nf2) && (f != (double)0.0))
+                            if (desc.bLowPass && (j < nf2) && (f != 0.0))
                                 pdata[j] = -fr.Arg() / f;
                             f += dx;
                         }
