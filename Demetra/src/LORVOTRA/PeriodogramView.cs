@@ -145,7 +145,7 @@ namespace LORVOTRA
 				double [] yd = m_periodogram.S;
 				int n = yd.Length;
 
-				NLineSeries series = NevronHelper.CreateLineSerie(NevronHelper.MainChart(nChartControl1),true,false,m_toollayout ? Color.Lavender : Color.Black,m_toollayout ? (int) 2 : (int) 1);
+				NLineSeries series = NevronHelper.CreateLineSerie(NevronHelper.MainChart(nChartControl1),true,false,m_toollayout ? Color.Lavender : Color.Black,m_toollayout ? 2 : 1);
 
 				for(int i = 0 ; i < n ; i++)
 				{
