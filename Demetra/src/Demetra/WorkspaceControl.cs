@@ -403,13 +403,13 @@ namespace Demetra
 
         private void nCommandX12DocClone_Click(object sender, CommandEventArgs e)
         {
-            WKSX12Doc wKSX12Doc = CurrentElement as WKSX12Doc;
-            if (wKSX12Doc != null && wKSX12Doc.Element != null)
+            WKSX12Doc selected = CurrentElement as WKSX12Doc;
+            if (selected != null && selected.Element != null)
             {
                 Workspace ws = WorkspaceFactory.ActiveWorkspace;
                 // The copy is built from the selected element's X12Document and added as a new
                 // workspace entry, which is opened at once.
-                X12Document clone = new X12Document(wKSX12Doc.Element);
+                X12Document clone = new X12Document(selected.Element);
                 var wksDoc = ws.NewX12(clone);
                 wksDoc.OpenDocument();
             }
@@ -422,13 +422,13 @@ namespace Demetra
 
         private void nCommandTramoDocClone_Click(object sender, CommandEventArgs e)
         {
-            WKSTramoSeatsDoc wKSTramoSeatsDoc = CurrentElement as WKSTramoSeatsDoc;
-            if (wKSTramoSeatsDoc != null && wKSTramoSeatsDoc.Element != null)
+            WKSTramoSeatsDoc selected = CurrentElement as WKSTramoSeatsDoc;
+            if (selected != null && selected.Element != null)
             {
                 Workspace ws = WorkspaceFactory.ActiveWorkspace;
                 // The copy is built from the selected element's TramoSeatsDocument and added as a
                 // new workspace entry, which is opened at once.
-                TramoSeatsDocument clone = new TramoSeatsDocument(wKSTramoSeatsDoc.Element);
+                TramoSeatsDocument clone = new TramoSeatsDocument(selected.Element);
                 var wksDoc = ws.NewTramoSeats(clone);
                 wksDoc.OpenDocument();
             }
@@ -471,10 +471,10 @@ namespace Demetra
         private void nCommandX12AnAddNew_Click(object sender, CommandEventArgs e)
         {
             Workspace ws = WorkspaceFactory.ActiveWorkspace;
-            WKSDoc<X12Document> wKSX12Doc = ws.NewX12();
-            if (wKSX12Doc != null)
+            WKSDoc<X12Document> wksDoc = ws.NewX12();
+            if (wksDoc != null)
             {
-                wKSX12Doc.OpenDocument();
+                wksDoc.OpenDocument();
             }
         }
 
@@ -509,10 +509,10 @@ namespace Demetra
         private void nCommandTramoAnAddNew_Click(object sender, CommandEventArgs e)
         {
             Workspace ws = WorkspaceFactory.ActiveWorkspace;
-            WKSDoc<TramoSeatsDocument> wKSTramoSeatsDoc = ws.NewTramoSeats();
-            if (wKSTramoSeatsDoc != null)
+            WKSDoc<TramoSeatsDocument> wksDoc = ws.NewTramoSeats();
+            if (wksDoc != null)
             {
-                wKSTramoSeatsDoc.OpenDocument();
+                wksDoc.OpenDocument();
             }
         }
 
