@@ -171,11 +171,11 @@ namespace CylaTec.Xml
 			
 			set
 			{
-				XmlProviderConfiguration obj = value as XmlProviderConfiguration;
+				XmlProviderConfiguration configuration = value as XmlProviderConfiguration;
 
-				if (obj != null)
+				if (configuration != null)
 				{
-					XmlProvider.Instance.Configuration = obj;
+					XmlProvider.Instance.Configuration = configuration;
 					// Any accepted configuration resets the tree to an empty workspace; values of
 					// other types are ignored.
 					tsTree.Set(new TSWorkspace(), true);
