@@ -661,8 +661,7 @@ namespace Demetra
             InformationSet outliers = details.GetSubSet("outliers");
             if (outliers != null)
             {
-                IList<Information<RegItem>> array = outliers.Select<RegItem>();
-                foreach (Information<RegItem> o in array)
+                foreach (Information<RegItem> o in outliers.Select<RegItem>())
                 {
                     builder.Append(o.Value.ToString()).Append("   ");
                 }
