@@ -453,8 +453,7 @@ namespace Demetra
             IList<TS> list = this.Selection();
             TSCollection tsc = TSFactory.Instance.CreateTSCollection();
             tsc.Append(list);
-            TSCollectionDataObject obj = new TSCollectionDataObject(tsc);
-            Clipboard.SetDataObject(obj);
+            Clipboard.SetDataObject(new TSCollectionDataObject(tsc));
         }
 
         public void CutSelection()
@@ -497,8 +496,7 @@ namespace Demetra
             IList<TS> list = this.All();
             TSCollection tsc = TSFactory.Instance.CreateTSCollection();
             tsc.Append(list);
-            TSCollectionDataObject obj = new TSCollectionDataObject(tsc);
-            Clipboard.SetDataObject(obj);
+            Clipboard.SetDataObject(new TSCollectionDataObject(tsc));
         }
 
         public IList<TS> Selection()
