@@ -678,8 +678,8 @@ namespace TSSAdvancedUI
 
         private void rsltNavigator_DragDrop(object sender, DragEventArgs e)
         {
-            IDataObject obj = e.Data;
-            CylaTec.SeasonalAdjustment.SAProcessing.SAProcessing slist = SAProcessingDataObject.Decode(obj);
+            IDataObject data = e.Data;
+            CylaTec.SeasonalAdjustment.SAProcessing.SAProcessing slist = SAProcessingDataObject.Decode(data);
             // The drop is tried in priority order. First, a single-item SA processing with an X12
             // specification sets the series, the specification and its processed results in one
             // call. Next, a specification alone is used. Last, the data is used as a plain series.
@@ -693,13 +693,13 @@ namespace TSSAdvancedUI
                     return;
                 }
             }
-            CylaTec.SeasonalAdjustment.X12.Specification xspec = SASpecificationDataObject.Decode(obj) as CylaTec.SeasonalAdjustment.X12.Specification;
+            CylaTec.SeasonalAdjustment.X12.Specification xspec = SASpecificationDataObject.Decode(data) as CylaTec.SeasonalAdjustment.X12.Specification;
             if (xspec != null)
             {
                 m_document.Specification = xspec;
                 return;
             }
-            TS ts = TSCollectionFormatters.Instance.CreateTS(obj);
+            TS ts = TSCollectionFormatters.Instance.CreateTS(data);
             if (ts != null)
                 m_document.TS = ts;
         }
