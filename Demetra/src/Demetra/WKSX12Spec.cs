@@ -124,16 +124,16 @@ namespace Demetra
 		{
             // The current format is tried first; only if it cannot be read is the older layout
             // tried.
-            XmlSpec t1 = LoadFileNew(file);
-            if (t1 == null)
+            XmlSpec spec = LoadFileNew(file);
+            if (spec == null)
             {
-                t1 = LoadFileOld(file);
+                spec = LoadFileOld(file);
             }
-            if (t1 == null)
+            if (spec == null)
                 return null;
 			Jx12.Specification t=new Jx12.Specification();
 			
-			t1.CopyTo(t);
+			spec.CopyTo(t);
 				// The workspace context is attached after copying from XML, because the XML form
 				// does not carry it.
 				t.Context = context;
@@ -185,8 +185,7 @@ namespace Demetra
 		{
 			try
 			{
-				Jx12.Specification t1 = LoadFile(FullName, Owner.Context);
-				return t1;
+				return LoadFile(FullName, Owner.Context);
 			}
 			catch (Exception err)
 			{
