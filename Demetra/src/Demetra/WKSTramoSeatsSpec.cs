@@ -194,8 +194,7 @@ namespace Demetra
 			{
 				// LoadFile itself catches read errors and returns null, so a missing file usually
 				// ends here as null without a log entry.
-				Jtr.Specification t1 = LoadFile(this.FullName, Owner.Context);
-				return t1;
+				return LoadFile(this.FullName, Owner.Context);
 			}
 			catch (System.Exception)
 			{
