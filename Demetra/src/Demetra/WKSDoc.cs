@@ -102,16 +102,16 @@ namespace Demetra
 		{
 			// The current format is tried first; only if it cannot be read is the older layout
 			// tried.
-			TrXml.XmlDocument out1 = LoadFileNew(file);
-            if (out1 == null)
+			TrXml.XmlDocument xml = LoadFileNew(file);
+            if (xml == null)
             {
-                out1 = LoadFileOld(file);
+                xml = LoadFileOld(file);
             }
-			if (out1 == null)
+			if (xml == null)
 				return null;
 			// The XML form builds the live document; unlike specifications, no workspace context
 			// is attached.
-			return out1.Create();
+			return xml.Create();
 
 		}
         internal static TrXml.XmlDocument LoadFileNew(string file)
