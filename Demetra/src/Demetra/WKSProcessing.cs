@@ -130,8 +130,7 @@ namespace Demetra {
                     XmlSAProcessing xml = s.Deserialize(xreader) as XmlSAProcessing;
                     if (xml == null)
                         return null;
-                    SAProcessing xt = xml.Create();
-                    return xt;
+                    return xml.Create();
                 }
             }
             catch {
@@ -152,8 +151,7 @@ namespace Demetra {
                         XmlSAProcessing xml = s.Deserialize(xreader) as XmlSAProcessing;
                         if (xml == null)
                             return null;
-                        SAProcessing xt = xml.Create();
-                        return xt;
+                        return xml.Create();
                     }
                 }
             }
