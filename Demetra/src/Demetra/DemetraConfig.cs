@@ -197,8 +197,7 @@ namespace Demetra
             get
             {
                 // Empty by default; diagnostics come only from add-ins.
-                List<ISADiagnosticsFactory> lst = new List<ISADiagnosticsFactory>();
-                return lst;
+                return new List<ISADiagnosticsFactory>();
             }
         }
 
