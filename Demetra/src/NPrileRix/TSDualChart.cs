@@ -160,15 +160,15 @@ namespace NPrileRix
 				subChart.Location		= new NPointL(new NLength(3,  NRelativeUnit.ParentPercentage),  new NLength(95-_subSurface, NRelativeUnit.ParentPercentage));
 				subChart.Size			= new NSizeL(new NLength(94, NRelativeUnit.ParentPercentage),  new NLength(_subSurface,   NRelativeUnit.ParentPercentage));
 				// link x axis of chart one and two
-				NAxis axis11 = mainChart.Axis(StandardAxis.PrimaryX);
-				NAxis axis22 = subChart.Axis(StandardAxis.PrimaryX);
+				NAxis mainAxis = mainChart.Axis(StandardAxis.PrimaryX);
+				NAxis subAxis = subChart.Axis(StandardAxis.PrimaryX);
 				// Slaves are cleared first because this method runs on every surface or title
 				// change, and re-adding would pile up duplicate links. Linking in both directions
 				// keeps the time axis shared whichever chart is zoomed.
-				axis11.Slaves.Clear();
-				axis22.Slaves.Clear();
-				axis11.Slaves.Add(axis22);
-				axis22.Slaves.Add(axis11);
+				mainAxis.Slaves.Clear();
+				subAxis.Slaves.Clear();
+				mainAxis.Slaves.Add(subAxis);
+				subAxis.Slaves.Add(mainAxis);
 			}
 			else
 			{
