@@ -37,12 +37,12 @@ namespace NTSBrowsers {
 		protected readonly Action<ExtCollectionController<DS, P>, TreeNode, DS> fillRoot;
 
 
-		public ExtCollectionController(IExtCollection<DS> provider, IDataSourceFactory<DS, P> factory, IDataSourceSettings yop, 
+		public ExtCollectionController(IExtCollection<DS> provider, IDataSourceFactory<DS, P> factory, IDataSourceSettings settings, 
 			NTreeView treeView, NCommandContext addCtx, NCommandContext removeCtx, NCommandContext clearCtx, NCommandContext simplifyCtx, 
 			NCommandContext starredCtx, Action<ExtCollectionController<DS, P>, TreeNode, DS> fillRoot) {
 			this.provider= provider;
 			this.factory= factory;
-			this.settings= yop;
+			this.settings= settings;
 			this.treeView= treeView;
 			this.fillRoot= fillRoot;
 
@@ -334,9 +334,9 @@ namespace NTSBrowsers {
 	/// and the rest as nested nodes.
 	/// </summary>
 	public class DataSourceController<DS, P>: ExtCollectionController<DS, P> {
-		public DataSourceController(IDataSourceProvider<DS> provider, IDataSourceFactory<DS, P> factory, IDataSourceSettings yop, NTreeView treeView, 
+		public DataSourceController(IDataSourceProvider<DS> provider, IDataSourceFactory<DS, P> factory, IDataSourceSettings settings, NTreeView treeView, 
 			NCommandContext addButton, NCommandContext removeButton, NCommandContext clearButton, NCommandContext simplifyButton, NCommandContext starredCmd)
-			: base(provider, factory, yop, treeView, addButton, removeButton, clearButton, simplifyButton, starredCmd, doFillRoot) {
+			: base(provider, factory, settings, treeView, addButton, removeButton, clearButton, simplifyButton, starredCmd, doFillRoot) {
 		}
 
 		#region Static functions used in construction
