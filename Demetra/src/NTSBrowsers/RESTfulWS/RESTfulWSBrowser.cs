@@ -28,33 +28,33 @@ namespace NTSBrowsers.RESTfulWS {
             Text = "RESTfulWS";
             provider = RESTfulWSProvider.Instance;
 
-            var label1 = NevronHelper.CreateContext(Resources.add, "Add", "Add a service");
-            var label2 = NevronHelper.CreateContext(Resources.delete, "Remove", "Remove the selected service");
-            var label3 = NevronHelper.CreateContext(Resources.cross, "Clear", "Clear all services");
-            var label4 = NevronHelper.CreateContext(Resources.star, "", "");
+            var addCtx = NevronHelper.CreateContext(Resources.add, "Add", "Add a service");
+            var removeCtx = NevronHelper.CreateContext(Resources.delete, "Remove", "Remove the selected service");
+            var clearCtx = NevronHelper.CreateContext(Resources.cross, "Clear", "Clear all services");
+            var starredCtx = NevronHelper.CreateContext(Resources.star, "", "");
 
-            var cmd1 = NCommand.FromContext(label1);
-            cmd1.Properties.Style = CommandStyle.Image;
-            var cmd2 = new NCommand();
-            NevronHelper.SetStyle(cmd2.Properties, CommandStyle.Image);
-            NevronHelper.SetImage(cmd2.Properties, Resources.gear);
+            var addCmd = NCommand.FromContext(addCtx);
+            addCmd.Properties.Style = CommandStyle.Image;
+            var gearCmd = new NCommand();
+            NevronHelper.SetStyle(gearCmd.Properties, CommandStyle.Image);
+            NevronHelper.SetImage(gearCmd.Properties, Resources.gear);
             // The gear button is a drop-down that groups Remove and Clear.
-            cmd2.Properties.DropDownBehaviour = DropDownBehaviour.WholeCommand;
-            NevronHelper.AddContext(cmd2.Commands, label2, label3);
-            var cmd3 = NevronHelper.WatchContext(label4);
-            cmd3.Properties.Style = CommandStyle.Image;
-            cmd3.Properties.DropDownBehaviour = DropDownBehaviour.WholeCommand;
-            NevronHelper.AddCommand(nToolbar1.Commands, cmd1, cmd2, cmd3);
+            gearCmd.Properties.DropDownBehaviour = DropDownBehaviour.WholeCommand;
+            NevronHelper.AddContext(gearCmd.Commands, removeCtx, clearCtx);
+            var starredCmd = NevronHelper.WatchContext(starredCtx);
+            starredCmd.Properties.Style = CommandStyle.Image;
+            starredCmd.Properties.DropDownBehaviour = DropDownBehaviour.WholeCommand;
+            NevronHelper.AddCommand(nToolbar1.Commands, addCmd, gearCmd, starredCmd);
 
             controller = new ExtCollectionController<Uri, RESTfulWSProperties>(
-                provider, RESTfulWSDataSourceIdFactory.Instance, this, nTreeView1, label1, label2, label3, null, label4, plouf);
+                provider, RESTfulWSDataSourceIdFactory.Instance, this, nTreeView1, addCtx, removeCtx, clearCtx, null, starredCtx, FillRoot);
         }
 
         /// <summary>
         /// Callback passed to the controller to fill a service's root node with that service's
         /// category tree.
         /// </summary>
-        private static void plouf(ExtCollectionController<Uri, RESTfulWSProperties> controller, TreeNode root, Uri t) {
+        private static void FillRoot(ExtCollectionController<Uri, RESTfulWSProperties> controller, TreeNode root, Uri t) {
             foreach (var map in ((RESTfulWSProvider)controller.provider).GetMaps(t)) {
                 AddMaps(root.Nodes, map);
             }
