@@ -25,7 +25,7 @@ namespace NPrileRix {
         /// Maps each displayed moniker field to the value controls showing it; rebuilt on each
         /// presentation refresh and read by RedrawTS to fill in text.
         /// </summary>
-        private readonly IDictionary<MonikerField, HashSet<Control>> truc = new Dictionary<MonikerField, HashSet<Control>>();
+        private readonly IDictionary<MonikerField, HashSet<Control>> valueControls = new Dictionary<MonikerField, HashSet<Control>>();
 
         /// <summary>
         /// Gets or sets a value indicating whether the display space the moniker values vertically or horizontaly
@@ -188,11 +188,11 @@ namespace NPrileRix {
             return res;
         }
 
-        private Control AddTruc(MonikerField field, Control control) {
-            if (!truc.ContainsKey(field)) {
-                truc.Add(field, new HashSet<Control>());
+        private Control AddValueControl(MonikerField field, Control control) {
+            if (!valueControls.ContainsKey(field)) {
+                valueControls.Add(field, new HashSet<Control>());
             }
-            truc[field].Add(control);
+            valueControls[field].Add(control);
             return control;
         }
 
@@ -202,13 +202,13 @@ namespace NPrileRix {
 
             // Old value controls are dropped from the map before new ones are created, so RedrawTS
             // only updates the current controls.
-            truc.Clear();
+            valueControls.Clear();
 
             IList<Control> list = new List<Control>();
             foreach (MonikerField field in fields) {
                 // Labels are not tracked in the map, so redraws never overwrite them.
                 list.Add(ld(MonikerFieldHelper.GetLabel(field) + " :", true));
-                list.Add(AddTruc(field, vd(string.Empty, false)));
+                list.Add(AddValueControl(field, vd(string.Empty, false)));
             }
             return list.ToArray();
         }
@@ -218,11 +218,11 @@ namespace NPrileRix {
         /// </summary>
         /// <param name="ts">The associated <see cref="TS"/> </param>
         protected override void RedrawTS(CylaTec.TimeSeries.SimpleTS.Series.TS ts) {
-            foreach (var truct in truc) {
+            foreach (var pair in valueControls) {
                 // With no series, every value shows the formatter's empty text instead of moniker
                 // text.
-                string label = ts != null ? MonikerFieldHelper.GetText(truct.Key, ts.Moniker) : m_tsDataFormatter.Empty;
-                foreach (Control l in truct.Value) {
+                string label = ts != null ? MonikerFieldHelper.GetText(pair.Key, ts.Moniker) : m_tsDataFormatter.Empty;
+                foreach (Control l in pair.Value) {
                     l.Text = label;
                 }
             }
