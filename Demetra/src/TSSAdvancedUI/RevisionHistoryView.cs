@@ -354,7 +354,7 @@ namespace TSSAdvancedUI
             }
             else
             {
-                p.Add((Object)m_diag);
+                p.Add(m_diag);
             }
             p.NewLine();
             document.Add(p);
@@ -363,15 +363,15 @@ namespace TSSAdvancedUI
             double m = bs.Average, rmse = bs.RMSE;
             Paragraph stats = new Paragraph();
             stats.FontSize(8).Italic(true);
-            stats.Add("mean = ").Add(((Double)m).ToString("F4")).NewLine();
-            stats.Add("rmse = ").Add(((Double)rmse).ToString("F4"));
+            stats.Add("mean = ").Add(m.ToString("F4")).NewLine();
+            stats.Add("rmse = ").Add(rmse.ToString("F4"));
             document.Add(stats);
             Paragraph values = new Paragraph();
             values.FontSize(8);
             Table table = new Table();
             // There is one label column plus one column per calendar year. For 2019 to 2022 that
             // makes 5 columns.
-            table.ColumnsCount = 2 + (Int32)end - (Int32)start;
+            table.ColumnsCount = 2 + end - start;
             Table.TableRow r = table.AddRow();
             r.Header.Add(new Italic(true));
             r.Header.Add(new ForeColor(1));
