@@ -864,7 +864,7 @@ namespace Demetra
             {
                 Information<double> se = residuals.Get<double>("stderr");
                 cur.SubItems[ci++].Text =
-                    (se == null) ? "0" : ((double)se.Value).ToString("f3");
+                    (se == null) ? "0" : se.Value.ToString("f3");
 
                 Information<StatisticalTest> qtest = residuals.Get<StatisticalTest>("lb");
                 cur.SubItems[ci++].Text = (qtest != null) ? qtest.Value.Value.ToString("f3") : "0";
@@ -877,7 +877,7 @@ namespace Demetra
                 return;
 
             Information<double> bic = qs.Get<double>("bic");
-            cur.SubItems[ci++].Text = (bic == null) ? "0" : ((double)bic.Value).ToString("f3");
+            cur.SubItems[ci++].Text = (bic == null) ? "0" : bic.Value.ToString("f3");
         }
 
         /// <summary>
