@@ -1915,7 +1915,7 @@ namespace TSSAdvancedUI
                 // floored. Example: means 50 and 200 give max 200, so priorities are
                 // floor(50/200*10)=2 and 10. Items without data keep mrr 0, so they get priority
                 // 0.
-                item.Priority = (int)Math.Floor((double)mrr[i++] / (double)max * 10);
+                item.Priority = (int)Math.Floor(mrr[i++] / max * 10);
 
                 ListViewItem lv = Item(item);
                 if (lv != null)
@@ -1965,7 +1965,7 @@ namespace TSSAdvancedUI
             {
                 // Values here are never negative, so the int cast truncates like a floor. Example:
                 // means 10 and 1000 give logs 1 and 3, so priorities are (int)(1/3*10)=3 and 10.
-                item.Priority = (int)(mrr[i++] / (double)max * 10);
+                item.Priority = (int)(mrr[i++] / max * 10);
 
                 ListViewItem lv = Item(item);
                 if (lv != null)
