@@ -861,7 +861,7 @@ namespace TSSAdvancedUI
                 // give a sum of squares of 40,200 over 4 points, a root mean square of about
                 // 100.25 and a threshold of about 3.0. In multiplicative mode the threshold stays
                 // at 0.03, a relative 3%.
-                th = SEASPERCENT * Math.Sqrt((double)stats.SumSquare / (double)stats.Data.Length);
+                th = SEASPERCENT * Math.Sqrt(stats.SumSquare / (double)stats.Data.Length);
             }
             m_slidingSpanView.Threshold = th;
 
