@@ -237,11 +237,11 @@ namespace Demetra
 				Disconnect(Element);
 			if (Document != null)
 				WorkspaceFactory.DocumentManager.RemoveDocument(Document);
-			string str=FullName;
+			string fullName=FullName;
 			// Delete does not catch exceptions; a locked file throws after the window is closed
 			// but before the item leaves the workspace.
-			if (File.Exists(str))
-				File.Delete(str);
+			if (File.Exists(fullName))
+				File.Delete(fullName);
 			Owner.Remove(this);
 			return true;
 		}
@@ -339,14 +339,14 @@ namespace Demetra
 		{
             // The current format is tried first; only if it cannot be read is the older layout
             // tried.
-            X12Xml.XmlDocument t = LoadFileNew(file);
-            if (t == null)
+            X12Xml.XmlDocument xml = LoadFileNew(file);
+            if (xml == null)
             {
-                t = LoadFileOld(file);
+                xml = LoadFileOld(file);
             }
-            if (t == null)
+            if (xml == null)
                 return null;
-			return t.Create();
+			return xml.Create();
 
 		}
         internal static X12Xml.XmlDocument LoadFileNew(string file)
@@ -464,11 +464,11 @@ namespace Demetra
 				Disconnect(Element);
 			if (Document != null)
 				WorkspaceFactory.DocumentManager.RemoveDocument(Document);
-			string str=FullName;
+			string fullName=FullName;
 			// Delete does not catch exceptions; a locked file throws after the window is closed
 			// but before the item leaves the workspace.
-			if (File.Exists(str))
-				File.Delete(str);
+			if (File.Exists(fullName))
+				File.Delete(fullName);
 			Owner.Remove(this);
 			return true;
 		}
