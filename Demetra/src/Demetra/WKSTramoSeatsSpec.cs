@@ -262,9 +262,9 @@ namespace Demetra
 				// Removed from the workspace before deleting the file; if deletion fails the item
 				// is already gone from the workspace.
 				Owner.Remove(this);
-				string str=this.FullName;
-				if (File.Exists(str))
-					File.Delete(str);
+				string fullName=this.FullName;
+				if (File.Exists(fullName))
+					File.Delete(fullName);
 				return true;
 			}
 			catch(Exception err)

@@ -250,9 +250,9 @@ namespace Demetra
 				// Removed from the workspace before deleting the file; the workspace is notified
 				// of deletion only after the file is gone.
 				Owner.Remove(this);
-				string str=this.FullName;
-				if (File.Exists(str))
-					File.Delete(str);
+				string fullName=this.FullName;
+				if (File.Exists(fullName))
+					File.Delete(fullName);
 				Owner.Notify(this, WKSElementEvent.Delete);
 				return true;
 			}
