@@ -139,11 +139,11 @@ namespace TSSAdvancedUI
                     }
                     // Selection is applied after every series has been added, so the index refers
                     // to the full set.
-                    int is1 = cmpDescView.SelectedIndex;
-                    peGain.Select(is1);
-                    peACGF.Select(is1);
-                    peFilter.Select(is1);
-                    pePhase.Select(is1);
+                    int selected = cmpDescView.SelectedIndex;
+                    peGain.Select(selected);
+                    peACGF.Select(selected);
+                    peFilter.Select(selected);
+                    pePhase.Select(selected);
                     if ((models.Count > 0))
                     {
                         dataObject = new LinearModelDataObject(models, names.ToArray());
