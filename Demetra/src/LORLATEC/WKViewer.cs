@@ -77,7 +77,7 @@ namespace LORLATEC
                         cSpectrum.Add(desc.sName, model.Spectrum, desc.rgbColor);
 						// The cast fixes which overload receives the null. The ACF chart uses the
 						// stationary part of the model.
-						CylaTec.Arima.AbstractLinearModel sModel = (CylaTec.Arima.AbstractLinearModel)model.DoStationary((CylaTec.Maths.LinearFilters.BFilter)null);
+						CylaTec.Arima.AbstractLinearModel sModel = model.DoStationary((CylaTec.Maths.LinearFilters.BFilter)null);
                         cACGF.Add(desc.sName, sModel.ACGF, desc.rgbColor);
 				    }
 			    }
