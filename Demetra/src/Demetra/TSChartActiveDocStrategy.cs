@@ -21,7 +21,7 @@ namespace Demetra
             // The direct cast throws if the control is not a TSChart, so only charts may be
             // passed.
             TSChart doc = (TSChart)control;
-            return ((IEnumerable<NCommandContext>)doc.CommandContexts).Select(o =>
+            return doc.CommandContexts.Select(o =>
                 NCommand.FromContext(o)).ToArray();
 
         }

@@ -20,7 +20,7 @@ namespace Demetra
         {
             // The direct cast throws for any control other than a TSGrowthChart.
             TSGrowthChart doc = (TSGrowthChart)control;
-            return ((IEnumerable<NCommandContext>)doc.CommandContexts).Select(o =>
+            return doc.CommandContexts.Select(o =>
                 NCommand.FromContext(o)).ToArray();
 
         }

@@ -19,7 +19,7 @@ namespace Demetra
 		{
             TSList doc = control as TSList;
             if (doc != null)
-                return ((IEnumerable<NCommandContext>)doc.CommandContexts).Select(o =>
+                return doc.CommandContexts.Select(o =>
                     NCommand.FromContext(o)).ToArray();
             return new NCommand[0];
 		}
