@@ -102,16 +102,16 @@ namespace Demetra
 		{
 			// The current format is tried first; only if it cannot be read is the older layout
 			// tried.
-			TrXml.XmlDocument out1 = LoadFileNew(file);
-            if (out1 == null)
+			TrXml.XmlDocument xml = LoadFileNew(file);
+            if (xml == null)
             {
-                out1 = LoadFileOld(file);
+                xml = LoadFileOld(file);
             }
-			if (out1 == null)
+			if (xml == null)
 				return null;
 			// The XML form builds the live document; unlike specifications, no workspace context
 			// is attached.
-			return out1.Create();
+			return xml.Create();
 
 		}
         internal static TrXml.XmlDocument LoadFileNew(string file)
@@ -237,11 +237,11 @@ namespace Demetra
 				Disconnect(Element);
 			if (Document != null)
 				WorkspaceFactory.DocumentManager.RemoveDocument(Document);
-			string str=FullName;
+			string fullName=FullName;
 			// Delete does not catch exceptions; a locked file throws after the window is closed
 			// but before the item leaves the workspace.
-			if (File.Exists(str))
-				File.Delete(str);
+			if (File.Exists(fullName))
+				File.Delete(fullName);
 			Owner.Remove(this);
 			return true;
 		}
@@ -339,14 +339,14 @@ namespace Demetra
 		{
             // The current format is tried first; only if it cannot be read is the older layout
             // tried.
-            X12Xml.XmlDocument t = LoadFileNew(file);
-            if (t == null)
+            X12Xml.XmlDocument xml = LoadFileNew(file);
+            if (xml == null)
             {
-                t = LoadFileOld(file);
+                xml = LoadFileOld(file);
             }
-            if (t == null)
+            if (xml == null)
                 return null;
-			return t.Create();
+			return xml.Create();
 
 		}
         internal static X12Xml.XmlDocument LoadFileNew(string file)
@@ -464,11 +464,11 @@ namespace Demetra
 				Disconnect(Element);
 			if (Document != null)
 				WorkspaceFactory.DocumentManager.RemoveDocument(Document);
-			string str=FullName;
+			string fullName=FullName;
 			// Delete does not catch exceptions; a locked file throws after the window is closed
 			// but before the item leaves the workspace.
-			if (File.Exists(str))
-				File.Delete(str);
+			if (File.Exists(fullName))
+				File.Delete(fullName);
 			Owner.Remove(this);
 			return true;
 		}

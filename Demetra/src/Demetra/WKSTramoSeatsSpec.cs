@@ -194,8 +194,7 @@ namespace Demetra
 			{
 				// LoadFile itself catches read errors and returns null, so a missing file usually
 				// ends here as null without a log entry.
-				Jtr.Specification t1 = LoadFile(this.FullName, Owner.Context);
-				return t1;
+				return LoadFile(this.FullName, Owner.Context);
 			}
 			catch (System.Exception)
 			{
@@ -263,9 +262,9 @@ namespace Demetra
 				// Removed from the workspace before deleting the file; if deletion fails the item
 				// is already gone from the workspace.
 				Owner.Remove(this);
-				string str=this.FullName;
-				if (File.Exists(str))
-					File.Delete(str);
+				string fullName=this.FullName;
+				if (File.Exists(fullName))
+					File.Delete(fullName);
 				return true;
 			}
 			catch(Exception err)

@@ -19,7 +19,7 @@ namespace LORLATEC
 		    if (modelList.SelectedIndices.Count > 0)
 		    {
 			    // MultiSelect is off, so at most one index is selected.
-			    m_sel = m_cmpDescs[(int)modelList.SelectedIndices[(int)0]];
+			    m_sel = m_cmpDescs[modelList.SelectedIndices[0]];
 		    }
 		    else
 		    {
@@ -77,7 +77,7 @@ namespace LORLATEC
                         cSpectrum.Add(desc.sName, model.Spectrum, desc.rgbColor);
 						// The cast fixes which overload receives the null. The ACF chart uses the
 						// stationary part of the model.
-						CylaTec.Arima.AbstractLinearModel sModel = (CylaTec.Arima.AbstractLinearModel)model.DoStationary((CylaTec.Maths.LinearFilters.BFilter)null);
+						CylaTec.Arima.AbstractLinearModel sModel = model.DoStationary((CylaTec.Maths.LinearFilters.BFilter)null);
                         cACGF.Add(desc.sName, sModel.ACGF, desc.rgbColor);
 				    }
 			    }
@@ -139,7 +139,7 @@ namespace LORLATEC
 					    // SelectedComponent compares by reference.
 					    m_sel = m_cmpDescs[i];
 					    modelList.SelectedIndices.Clear();
-					    modelList.SelectedIndices.Add((int)i);
+					    modelList.SelectedIndices.Add(i);
 					    return;
 				    }
 			    }
@@ -235,7 +235,7 @@ namespace LORLATEC
 				    return -1;
 			    for (int i = 0; i < m_cmpDescs.Length; ++i)
 			    {
-				    if ((object)m_cmpDescs[i] == (object)m_sel)
+				    if (m_cmpDescs[i] == m_sel)
 					    return i;
 			    }
 			    return -1;
@@ -362,7 +362,7 @@ namespace LORLATEC
                     double[] tdata = new double[peACGF.Length];
                     for (int i = 0; i < m_cmpDescs.Length; ++i)
                     {
-                        double f = (double)0.0;
+                        double f = 0.0;
                         CmpDesc desc = m_cmpDescs[i];
                         pe.Select(desc.iCmp, desc.bSignal);
                         for (int j = 0; j < nf; ++j)
@@ -372,7 +372,7 @@ namespace LORLATEC
                             // Phase delay (-arg/f) is drawn only for low-pass components. f = 0 is
                             // skipped because the delay would divide by zero there. pdata only has
                             // room for the first nf2 frequencies.
-                            if (desc.bLowPass && (j < nf2) && (f != (double)0.0))
+                            if (desc.bLowPass && (j < nf2) && (f != 0.0))
                                 pdata[j] = -fr.Arg() / f;
                             f += dx;
                         }
