@@ -228,7 +228,7 @@ namespace CylaTec.DStats
 				);
 			// The chi-square CDF with v degrees of freedom is P(v/2, chi/2); for example chi =
 			// 3.84 with v = 1 gives about 0.95.
-			return IncGamma(((double)v/2), chi/2);
+			return IncGamma(v/2, chi/2);
 		}
 
 		//======================================================================
@@ -244,7 +244,7 @@ namespace CylaTec.DStats
 				throw new SpecFuncException("SpecialFunctions.ChiSquareComplement",
 				    "chi value must be strictly positive"
 				);
-			return CIncGamma(((double)v/2), chi/2);
+			return CIncGamma(v/2, chi/2);
 		}
 
 		//======================================================================
@@ -509,8 +509,7 @@ namespace CylaTec.DStats
 			// The log-space density of ln x with centre t50 and spread s; c_sqrtpi is already
 			// sqrt(2π).
 			double lold = (lx-t50)*(lx-t50)*(-1.0/(2.0*s*s));
-			double lret = Math.Exp(lold - Math.Log(c_sqrtpi*s*x));
-			return lret;
+			return Math.Exp(lold - Math.Log(c_sqrtpi*s*x));
 		}
 
 		//======================================================================
@@ -528,7 +527,7 @@ namespace CylaTec.DStats
 				    "Wrong parameter values: use a > 0 and x >= 0");
 
 			// Series sum Σ x^n/(a(a+1)…(a+n)), multiplied at the end by e^-x·x^a/Γ(a).
-			double sum = 1/(double)a;
+			double sum = 1/a;
 			double sum1 = sum;
 			double ap = a;
 
@@ -542,8 +541,7 @@ namespace CylaTec.DStats
 				// longer changes the sum.
 				if (Math.Abs(sum) < Math.Abs(sum1)*c_eps)
 				{
-					double series = sum1*Math.Exp(-x + a*Math.Log(x) - LogGamma(a));
-					return series;
+					return sum1*Math.Exp(-x + a*Math.Log(x) - LogGamma(a));
 				}
 			}
 
@@ -561,19 +559,19 @@ namespace CylaTec.DStats
 		//======================================================================
 		internal static double IncBetaCf(double a, double b, double x)
 		{
-			// Despite the name this is a tiny floor: it replaces near-zero denominators so the
+			// A tiny floor: it replaces near-zero denominators so the
 			// modified Lentz recurrence never divides by zero.
-			double big = 1.0E-65;
+			double tiny = 1.0E-65;
 			double amb = a-1;
 			double apb = a+1;
 			double apab = a+b;
 			double const_hold = 1;
 
 			double first = 1.0 - apab*x/apb;
-			if (Math.Abs(first) < big) first = big;
+			if (Math.Abs(first) < tiny) first = tiny;
 			first = 1.0/first;
 			double result = first;
-			bool flag = false;
+			bool converged = false;
 
 			for (int i=1; i<m_maxiter; i++)
 			{
@@ -582,20 +580,20 @@ namespace CylaTec.DStats
 				double msqr = i*2;
 				double d = i*(b-i)*x/((amb+msqr)*(a+msqr));
 				first = 1.0 + d*first;
-				if (Math.Abs(first) < big) first = big;
+				if (Math.Abs(first) < tiny) first = tiny;
 				
 				const_hold = 1.0 + d/const_hold;
-				if (Math.Abs(const_hold) < big)  const_hold = big;
+				if (Math.Abs(const_hold) < tiny)  const_hold = tiny;
 				
 				first = 1.0/first;	
 				result = result*const_hold*first;
 				
 				d = -(a+i)*(apab+i)*x/((a+msqr)*(apb+msqr));
 				first = 1.0 + d*first;
-				if (Math.Abs(first) < big) first = big;
+				if (Math.Abs(first) < tiny) first = tiny;
 				
 				const_hold = 1.0 + d/const_hold;
-				if (Math.Abs(const_hold) < big) const_hold = big;
+				if (Math.Abs(const_hold) < tiny) const_hold = tiny;
 				first = 1.0/first;
 				double hold = const_hold*first;
 				result = result*hold;
@@ -603,11 +601,11 @@ namespace CylaTec.DStats
 				// Converged once a full even/odd step changes the product by less than c_eps.
 				if (Math.Abs(hold - 1.0) < c_eps)
 				{
-					flag=true;
+					converged=true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!converged)
 				throw new MaxIterSpecFuncException("SpecialFunctions.IncBetaCf", m_maxiter);
 			return result;
 		}
@@ -625,26 +623,26 @@ namespace CylaTec.DStats
 				throw new SpecFuncException("SpecialFunctions.IGContFract",
 				    "Wrong parameter values: use a > 0 and x >= 0");
 
-			double big = 1e-65;
-			// The continued fraction is evaluated by the modified Lentz method; c starts at 1/big,
+			double tiny = 1e-65;
+			// The continued fraction is evaluated by the modified Lentz method; c starts at 1/tiny,
 			// which is huge, as that method prescribes.
 			double b = x+1-a;
-			double c = 1/big;
+			double c = 1/tiny;
 			double d = 1/b;
 			double h = d;
-			bool flag = false;
+			bool converged = false;
 
 			for (int i=1; i<m_maxiter; i++)
 			{
 				double k = -i*(i-a);
 				b = b+2;
 				d = k*d + b;
-				if (Math.Abs(d) < big)
-					d = big;
+				if (Math.Abs(d) < tiny)
+					d = tiny;
 
 				c = b + k/c;
-				if (Math.Abs(c) < big)
-					c = big;
+				if (Math.Abs(c) < tiny)
+					c = tiny;
 
 				d = 1/d;
 				double mult = d*c;
@@ -653,17 +651,16 @@ namespace CylaTec.DStats
 				// scaled by e^-x·x^a/Γ(a) to give Q(a,x).
 				if (Math.Abs(mult-1) <= c_eps)
 				{
-					flag = true;
+					converged = true;
 					break;
 				}
 			}
 
-			if (!flag)
+			if (!converged)
 				throw new MaxIterSpecFuncException("SpecialFunctions.IGContFract", m_maxiter);
 
 			double gln = LogGamma(a);
-			double igcf = Math.Exp(-x + a*Math.Log(x) - gln)*h;
-			return igcf;
+			return Math.Exp(-x + a*Math.Log(x) - gln)*h;
 		}
 
 		// Gamma function approximation constants
