@@ -99,8 +99,7 @@ namespace CylaTec.DStats
 
 		internal double Evaluate(double x)
 		{
-			double prob = SpecialFunctions.ChiSquare(x, m_df);
-			return prob;
+			return SpecialFunctions.ChiSquare(x, m_df);
 		}
 
 		/// <summary>

@@ -106,8 +106,7 @@ namespace CylaTec.DStats
 
 		public double Evaluate(double x)
 		{
-			double prob = SpecialFunctions.F_Probability(x, m_k1, m_k2);
-			return prob;
+			return SpecialFunctions.F_Probability(x, m_k1, m_k2);
 		}
 
 		/// <summary>
