@@ -100,7 +100,7 @@ namespace CylaTec.Arima
 
 				// derivate of num/denom is (num'denom-numdenom')/(denom)^2
 				// only roots of numerator are interesting
-				Polynomial numchapo = num.Derivate() * denom - num * denom.Derivate();
+				Polynomial derivnum = num.Derivate() * denom - num * denom.Derivate();
 
 				m_x = 0;
 				m_min = -1;
@@ -145,7 +145,7 @@ namespace CylaTec.Arima
 
 
 
-				Complex[] roots = numchapo.Roots();
+				Complex[] roots = derivnum.Roots();
 
 				if (roots != null)
 				{
