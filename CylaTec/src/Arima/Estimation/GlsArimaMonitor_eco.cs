@@ -271,11 +271,10 @@ namespace CylaTec.Arima.Estimation
         /// </summary>
         public ISsqRealFunctionInstance Evaluate(IRParametersSet parameters)
         {
-            S nark = (S) this.arma.Clone();
-            if (!mapper.Map(parameters, nark))
+            S candidate = (S) this.arma.Clone();
+            if (!mapper.Map(parameters, candidate))
                 return null;
-            ArmaEvaluation<S> ret = new ArmaEvaluation<S>(this, nark);
-            return ret;
+            return new ArmaEvaluation<S>(this, candidate);
         }
         #endregion
     }
