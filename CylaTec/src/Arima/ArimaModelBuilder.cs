@@ -46,8 +46,7 @@ namespace CylaTec.Arima
 			double ard = ar2.Normalize();
 			double mad = ma.Normalize();
 
-			ArimaModel arima = new ArimaModel(ar2, d, ma, var * mad / ard * mad / ard);
-			return arima;
+			return new ArimaModel(ar2, d, ma, var * mad / ard * mad / ard);
 		}
 
 		/// <summary>
