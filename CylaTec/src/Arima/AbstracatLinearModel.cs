@@ -52,7 +52,7 @@ namespace CylaTec.Arima
 			{
 				// No autocovariance exists for a non-stationary model, so callers receive null
 				// here.
-				if(IsStationary == false)
+				if(!IsStationary)
 				{
 					return null;
 				}
