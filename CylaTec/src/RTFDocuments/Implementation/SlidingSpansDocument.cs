@@ -109,7 +109,7 @@ namespace CylaTec.RTFDocuments.Implementation
                 // overall figure.
                 bool test = n2 > thres || avg2 > 2 * avg;
                 row = tab.AddRow();
-                if (test == true)
+                if (test)
                 {
                     row.Header.Add(new Bold(true));
                 }
@@ -154,7 +154,7 @@ namespace CylaTec.RTFDocuments.Implementation
                 double avg2 = stats.Average;
                 bool test = n2 > thres || avg2 > 2 * avg;
                 row = tab2.AddRow();
-                if (test == true)
+                if (test)
                 {
                     row.Header.Add(new Bold(true));
                 }
