@@ -97,7 +97,7 @@ namespace CylaTec.Benchmarking.Ssf
 
 				lm[0, 1] = -k[0];
 				lm[1, 0] = -k[1];
-				lm[1, 1] = (double)m_ro - k[1];
+				lm[1, 1] = m_ro - k[1];
 			}
 			else if (pos % m_c == 0) // begining of period
 			{
