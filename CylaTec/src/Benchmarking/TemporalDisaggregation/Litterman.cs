@@ -309,8 +309,7 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
             {
                 if (m_ll == null) return null;
                 // One parameter is counted when ro was estimated, none when it was fixed.
-                LikelihoodStatistics ls = LikelihoodStatistics.Create(m_ll, m_ll.N, m_estim ? 1 : 0, 0);
-                return ls;
+                return LikelihoodStatistics.Create(m_ll, m_ll.N, m_estim ? 1 : 0, 0);
             }
         }
 
