@@ -253,7 +253,7 @@ namespace CylaTec.Data
                 int j = 0;
                 for (; nmin < m_data.Length; ++nmin)
                 {
-                    double d = (double)m_data[nmin];
+                    double d = m_data[nmin];
                     if (IsFinite(d))
                         m_datac[j++] = d;
                 }
