@@ -150,7 +150,7 @@ namespace CylaTec.Fmt
 						
 						// NaN cells are missing observations and are skipped rather than recorded.
 						if (!Double.IsNaN(datamatrix[k,j]))
-							collector.AddObservation(d, (double)datamatrix[k,j]);
+							collector.AddObservation(d, datamatrix[k,j]);
 					}
 					
 					TSData tsdata = collector.Make(0, TSAggregationType.None);
@@ -180,7 +180,7 @@ namespace CylaTec.Fmt
 						d = dates[k - nofirstrows];
 						
 						if (!Double.IsNaN(datamatrix[j,k]))
-							collector.AddObservation(d, (double)datamatrix[j,k]);
+							collector.AddObservation(d, datamatrix[j,k]);
 					}
 					
 					TSData tsdata = collector.Make(0, TSAggregationType.None);
