@@ -457,8 +457,7 @@ namespace CylaTec.Design
                     if (!m_locks.ContainsKey(key.name))
                         v.Add(key);
                 }
-                String[] names = NameKey.Sort(v);
-                return names;
+                return NameKey.Sort(v);
             }
         }
         #endregion
