@@ -141,8 +141,7 @@ namespace CylaTec.Maths.Polynomials
             if (vd == null)
                 return null;
 
-            UnitRoots u = new UnitRoots(vn, vd);
-            return u;
+            return new UnitRoots(vn, vd);
         }
 
         public UnitRoots Squared()
