@@ -70,8 +70,7 @@ namespace CylaTec.Maths.RealFunctions
             get
             {
                 NumericalDerivatives nd = new NumericalDerivatives(m_fn, m_ftry, false);
-                Matrix res = nd.Hessian;
-                return res;
+                return nd.Hessian;
             }
         }
         /// <summary>

@@ -12,8 +12,7 @@ namespace CylaTec.Maths.RealFunctions.BFGS
         {
         }
         public ILineSearch Exemplar() {
-            SimpleLineSearch ls = new SimpleLineSearch(); 
-            return ls;
+            return new SimpleLineSearch();
         }
        
         public bool Optimize(ILineFunction fn, double start)
