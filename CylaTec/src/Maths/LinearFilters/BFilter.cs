@@ -204,10 +204,10 @@ namespace CylaTec.Maths.LinearFilters
                 // The coefficients are cloned before reversing so the internal polynomial keeps
                 // lag order. Weights run from the highest lag to lag 0, e.g. coefficients {1,-0.5}
                 // give weights {-0.5,1}.
-                double[] array = (double[])m_p.Coefficients.Clone();
-                Array.Reverse(array);
+                double[] weights = (double[])m_p.Coefficients.Clone();
+                Array.Reverse(weights);
 
-                return array;
+                return weights;
             }
         }
         /// <summary>
@@ -542,13 +542,13 @@ namespace CylaTec.Maths.LinearFilters
         public double Normalize()
         {
             int offset = 0;
-            double[] array = m_p.Coefficients;
+            double[] coeffs = m_p.Coefficients;
 
             // This finds the first non-zero coefficient. An all-zero filter has none, and the
             // method throws.
-            for (; offset < array.Length && array[offset] == 0; ++offset) ;
+            for (; offset < coeffs.Length && coeffs[offset] == 0; ++offset) ;
             
-            if (offset == array.Length)
+            if (offset == coeffs.Length)
             {
                 throw new InvalidOperationException();
             }
@@ -559,11 +559,11 @@ namespace CylaTec.Maths.LinearFilters
             {
                 // Dropping leading zeros divides by B^offset. For example, {0,2,4} becomes {2,4},
                 // then {1,2}, and 2 is returned.
-                sub = new double[array.Length - offset];
+                sub = new double[coeffs.Length - offset];
 
                 for (int i = 0; i < sub.Length; i++)
                 {
-                    sub[i] = array[offset + i];
+                    sub[i] = coeffs[offset + i];
                 }
 
                 m_p = Polynomial.Promote(sub);
