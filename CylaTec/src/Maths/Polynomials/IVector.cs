@@ -191,16 +191,16 @@ namespace CylaTec.Maths.Polynomials
                 }
             }
 
-            int[] array = new int[2 * count];
+            int[] pairs = new int[2 * count];
 
-            array[0] = m_vals[0];
+            pairs[0] = m_vals[0];
             count = 1;
             for (int i = 1, last = 0; i < m_sz; i++)
             {
-                if (m_vals[i] != array[last])
+                if (m_vals[i] != pairs[last])
                 {
-                    array[++last] = count;
-                    array[++last] = m_vals[i];
+                    pairs[++last] = count;
+                    pairs[++last] = m_vals[i];
                     count = 1;
                 }
                 else
@@ -209,8 +209,8 @@ namespace CylaTec.Maths.Polynomials
                 }
             }
 
-            array[array.Length - 1] = count;
-            return array;
+            pairs[pairs.Length - 1] = count;
+            return pairs;
         }
         /// <summary>
         /// Removes the values that both vectors have in common.
