@@ -174,7 +174,7 @@ namespace CylaTec.Maths.Polynomials {
         /// derivative vanishes relative to the residual or the step falls below machine precision.
         /// </summary>
         private bool search(double[] a, int n, double tol) {
-            bool flag = C02AEZ(a, n, tol);
+            bool converged = C02AEZ(a, n, tol);
             double prev = m_r * m_r + m_j * m_j;
 
             int k = 0;
@@ -206,8 +206,8 @@ namespace CylaTec.Maths.Polynomials {
                 int l = 0;
                 while (++l < g_max)
                 {
-                    flag = C02AEZ(a, n, tol);
-                    if (flag)
+                    converged = C02AEZ(a, n, tol);
+                    if (converged)
                     {
                         return true;
                     }
@@ -365,9 +365,9 @@ namespace CylaTec.Maths.Polynomials {
         private bool isrealroot(double[] a, int n, double tol) {
             double z = m_y;
             m_y = 0.0;
-            bool flag = C02AEZ(a, n, tol);
+            bool converged = C02AEZ(a, n, tol);
             m_y = z;
-            return flag;
+            return converged;
         }
         /// <summary>
         /// Keeps halving the root scale while the polynomial shows a root of modulus below one.
