@@ -280,8 +280,8 @@ namespace CylaTec.Fmt
             double[,] values;
             DateTime[,] dates;
             string[,] titles;
-            int i2;
-            bool bGo2;
+            int nRow;
+            bool bIsDate;
             string st;
             DateTime min;
             DateTime max;
@@ -347,7 +347,7 @@ namespace CylaTec.Fmt
             // Counts cells per line. k is the width of the first line and j is the number of
             // consecutive lines with that same width. Counting stops at the first line whose width
             // differs, so any trailing rows are ignored.
-            for (; (i < ubuffer) && (bGo != false); i++)
+            for (; (i < ubuffer) && bGo; i++)
             {
                 if(bufferused[i] == delim || bufferused[i] == '\0' || (bufferused[i] == '\r' && bufferused[i + 1] == '\n'))
                 {
@@ -414,7 +414,7 @@ namespace CylaTec.Fmt
             nTitleCols = 0;
             // Scans the first row. Leading non-date cells count as title columns (nTitleCols).
             // After the first date, any non-date cell means row 0 is not a date row.
-            for (; (i < ubuffer) && (nLineStart < k && (bGo != false)); i++)
+            for (; (i < ubuffer) && (nLineStart < k && bGo); i++)
             {
                 if (!(bufferused[i] == delim || (bufferused[i] == '\r' && bufferused[i + 1] == '\n')))
                 {
@@ -422,7 +422,7 @@ namespace CylaTec.Fmt
                     continue;
                 }
                 bok = true;
-                bGo2 = true;
+                bIsDate = true;
                 dt = new DateTime();
                 try
                 {
@@ -446,17 +446,17 @@ namespace CylaTec.Fmt
                 }
                 if (!bok)
                 {
-                    bGo2 = false;
+                    bIsDate = false;
                 }
                 else if ((dt < min) || (dt > max))
                 {
-                    bGo2 = false;
+                    bIsDate = false;
                 }
                 else
                 {
                     bHasAnyTitleDates = true;
                 }
-                if (bHasTitleTitle && (!bGo2))
+                if (bHasTitleTitle && (!bIsDate))
                 {
                     bHasAnyTitleTitle = true;
                     nTitleCols++;
@@ -464,7 +464,7 @@ namespace CylaTec.Fmt
                 else
                 {
                     bHasTitleTitle = false;
-                    if (!bGo2)
+                    if (!bIsDate)
                     {
                         bHasTitleDates = false;
                         bGo = false;
@@ -489,13 +489,13 @@ namespace CylaTec.Fmt
             //*** read in first column...
             bHasColumnDates = true;
             i = 0;
-            i2 = 0;
+            nRow = 0;
             st = "";
             bLineStart = true;
             bHasTitleTitle = true;
             nTitleRows = 0;
             bHasAnyTitleDates = false;
-            for (; (i < ubuffer) && ((i2 < j) && (bHasColumnDates != false)); i++)
+            for (; (i < ubuffer) && ((nRow < j) && bHasColumnDates); i++)
             {
                 if (bLineStart && bufferused[i] == delim)
                 {
@@ -557,7 +557,7 @@ namespace CylaTec.Fmt
                         if (bufferused[i = i + 1] == '\n')
                         {
                             bLineStart = true;
-                            i2++;
+                            nRow++;
                             continue;
                         }
                     }
@@ -586,15 +586,15 @@ namespace CylaTec.Fmt
                 // 0], and later title cells overwrite it.
                 if (bHasAnyTitleTitle)
                 {
-                    i2 = 0;
+                    nRow = 0;
                     nLineStart = 0;
-                    for (; i < ubuffer && nLineStart < k && i2 < j; i++)
+                    for (; i < ubuffer && nLineStart < k && nRow < j; i++)
                     {
                         if (bufferused[i] == 0 || bufferused[i] == delim || (bufferused[i] == '\r' && bufferused[i + 1] == '\n'))
                         {
                             if (nLineStart < nTitleCols)
                             {
-                                titles[i2, 0] = st;
+                                titles[nRow, 0] = st;
                             }
                             st = "";
                             nLineStart++;
@@ -610,7 +610,7 @@ namespace CylaTec.Fmt
                                 }
                             }
                             nLineStart = 0;
-                            i2++;
+                            nRow++;
                         }
                         else
                         {
@@ -627,16 +627,16 @@ namespace CylaTec.Fmt
                 }
                 i = 0;
                 bGo = true;
-                i2 = 0;
+                nRow = 0;
                 nLineStart = 0;
                 st = "";
-                for (; (i < ubuffer) && (nLineStart < k && ((i2 < j) && (bGo != false))); i++)
+                for (; (i < ubuffer) && (nLineStart < k && ((nRow < j) && bGo)); i++)
                 {
                     if (bufferused[i] == 0 || bufferused[i] == delim || (bufferused[i] == '\r' && bufferused[i + 1] == '\n'))
                     {
                         if (nLineStart >= nTitleCols)
                         {
-                            if (i2 != 0)
+                            if (nRow != 0)
                             {
                                 if (!double.TryParse(st, NumberStyles.Any, cultureinfo, out dv))
                                 {
@@ -647,11 +647,11 @@ namespace CylaTec.Fmt
                                     // Values are shifted so that the first data column lands at
                                     // index 1, leaving index 0 for the title. For example, with
                                     // nTitleCols 2, cell 2 goes to column 1.
-                                    values[i2, nLineStart - nTitleCols + 1] = dv;
+                                    values[nRow, nLineStart - nTitleCols + 1] = dv;
                                 }
                                 else
                                 {
-                                    values[i2, nLineStart] = dv;
+                                    values[nRow, nLineStart] = dv;
                                 }
                             }
                             else
@@ -680,11 +680,11 @@ namespace CylaTec.Fmt
                                 }
                                 if (nTitleCols > 0)
                                 {
-                                    dates[i2, nLineStart - nTitleCols + 1] = ddt;
+                                    dates[nRow, nLineStart - nTitleCols + 1] = ddt;
                                 }
                                 else
                                 {
-                                    dates[i2, nLineStart] = ddt;
+                                    dates[nRow, nLineStart] = ddt;
                                 }
                             }
                         }
@@ -702,7 +702,7 @@ namespace CylaTec.Fmt
                             }
                         }
                         nLineStart = 0;
-                        i2++;
+                        nRow++;
                     }
                     else
                     {
@@ -717,11 +717,11 @@ namespace CylaTec.Fmt
                 if (bHasAnyTitleTitle)
                 {
                     nHoldDates = nTitleRows;
-                    i2 = 0;
+                    nRow = 0;
                     nLineStart = 0;
                     // Reads the title rows into row 0 by column. A second title row overwrites the
                     // first, so only the last one is kept.
-                    for (; i < ubuffer && i2 < nTitleRows; i++)
+                    for (; i < ubuffer && nRow < nTitleRows; i++)
                     {
                         if (bufferused[i] == 0 || bufferused[i] == delim || (bufferused[i] == '\r' && bufferused[i + 1] == '\n'))
                         {
@@ -740,7 +740,7 @@ namespace CylaTec.Fmt
                                 }
                             }
                             nLineStart = 0;
-                            i2++;
+                            nRow++;
                         }
                         else
                         {
@@ -756,10 +756,10 @@ namespace CylaTec.Fmt
                 bGo = true;
                 // Data rows start after the title rows and are shifted so the first data row maps
                 // to index 1.
-                i2 = nHoldDates;
+                nRow = nHoldDates;
                 nLineStart = 0;
                 st = "";
-                for (; (i < ubuffer) && (nLineStart < k && ((i2 < j) && (bGo != false))); i++)
+                for (; (i < ubuffer) && (nLineStart < k && ((nRow < j) && bGo)); i++)
                 {
                     if (bufferused[i] == 0 || bufferused[i] == delim || (bufferused[i] == '\r' && bufferused[i + 1] == '\n'))
                     {
@@ -771,11 +771,11 @@ namespace CylaTec.Fmt
                             }
                             if (nHoldDates > 0)
                             {
-                                values[i2 - nHoldDates + 1, nLineStart] = dv;
+                                values[nRow - nHoldDates + 1, nLineStart] = dv;
                             }
                             else
                             {
-                                values[i2, nLineStart] = dv;
+                                values[nRow, nLineStart] = dv;
                             }
                         }
                         else
@@ -803,11 +803,11 @@ namespace CylaTec.Fmt
                             }
                             if (nHoldDates > 0)
                             {
-                                dates[i2 - nHoldDates + 1, nLineStart] = ddt;
+                                dates[nRow - nHoldDates + 1, nLineStart] = ddt;
                             }
                             else
                             {
-                                dates[i2, nLineStart] = ddt;
+                                dates[nRow, nLineStart] = ddt;
                             }
                         }
                         st = "";
@@ -824,7 +824,7 @@ namespace CylaTec.Fmt
                             }
                         }
                         nLineStart = 0;
-                        i2++;
+                        nRow++;
                     }
                     else
                     {
