@@ -262,21 +262,21 @@ namespace CylaTec.Fmt
 			int j;
 			for (int i=0;i<rows;i++)
 			{
-				bool rowvalid = true;
-				for (j=0;rowvalid && j<cols;j++)
+				bool rowempty = true;
+				for (j=0;rowempty && j<cols;j++)
 				{
 					// A cell counts as filled if it has a number, a date later than the default,
 					// or a non-empty title.
 					if (!Double.IsNaN(datamatrix[i,j]) || datematrix[i,j] > refDate || (titlematrix[i,j] != null && titlematrix[i,j].Length > 0))
 					{
 						//if we fins any value set we break from inner loop
-						rowvalid = false;
+						rowempty = false;
 					}
 				}
 				
-				// Despite its name, rowvalid stays true only for rows with no filled cells; those
+				// rowempty stays true only for rows with no filled cells; those
 				// rows are dropped.
-				if (!rowvalid) //if rowvalid is true, it means the row is empty
+				if (!rowempty)
 				{
 					//row is valid
 					lstrows.Add(i);
@@ -302,19 +302,19 @@ namespace CylaTec.Fmt
 			//remove all empty cols
 			for (j=0;j<cols;j++)
 			{
-				bool colvalid = true;
-				for (int i=0;colvalid && i<rows;i++)
+				bool colempty = true;
+				for (int i=0;colempty && i<rows;i++)
 				{
 					// Columns are tested on the matrix with rows already removed.
 					if (!Double.IsNaN(newdatamatrix[i,j]) || newdatematrix[i,j] > refDate || (newtitlematrix[i,j] != null && newtitlematrix[i,j].Length > 0)) //if we fins any value set we break from inner loop
 					{
-						colvalid = false;
+						colempty = false;
 					}
 				}
 				
-				if (!colvalid)
+				if (!colempty)
 				{
-					//colvalid so we save them in the lstcols list
+					//col not empty so we save it in the lstcols list
 					lstcols.Add(j);
 				}
 			}
