@@ -201,8 +201,8 @@ namespace CylaTec.Maths.Matrices
             int i;
             for(i = 0; i < n; i++)
             {
-                X[i] = (Complex)x[i];
-                R[i] = (Complex)m_r[i];
+                X[i] = x[i];
+                R[i] = m_r[i];
             }
         
             // Wraps the first column as r0..r(n-1), r(n-2)..r1 and zero-pads X, so the first n
@@ -210,7 +210,7 @@ namespace CylaTec.Maths.Matrices
             int loc = n - 1;
             i = N - n + 1;
             while(loc > 0)
-                R[i++] = (Complex)m_r[loc--];
+                R[i++] = m_r[loc--];
 
             FFT t = new FFT();
             t.Transform(X);
