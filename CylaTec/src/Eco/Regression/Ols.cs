@@ -46,9 +46,9 @@ namespace CylaTec.Eco.Regression
                     // Coefficient covariance is (R^-1)(R^-1)' scaled by ssq / nrow, with no
                     // degrees-of-freedom correction.
                     Matrix covB = UpperTriangularMatrix.Inverse(decomp.R);
-                    double resturned = (res / nrow);
+                    double variance = (res / nrow);
                     Matrix covBc = SymmetricMatrix.XXt(covB);
-                    covBc *= resturned;
+                    covBc *= variance;
                     m_ll.Set(res, 0, nrow);
                     m_ll.SetRes(residuals);
 
