@@ -72,8 +72,8 @@ namespace CylaTec.DStats
 		{
 			// The same series as LogGamma, but in direct form, so Math.Pow overflows to infinity
 			// for large x. There is no argument check, so x = 0 divides by zero.
-			double temp = x + (double) 5.5;
-			double retval = Math.Pow(temp, x + (double)0.5);
+			double temp = x + 5.5;
+			double retval = Math.Pow(temp, x + 0.5);
 			double expval = Math.Exp(-temp);
 
 			double series = 1.000000000190015;
