@@ -159,8 +159,7 @@ namespace CylaTec.Maths.RealFunctions
 			// shifted.
 			m_pcur.Copy(m_pt);
 			m_pcur[i] += dx;
-			ISsqRealFunctionInstance retVal = m_fn.Evaluate(m_pcur);
-			return retVal.E;
+			return m_fn.Evaluate(m_pcur).E;
 		}
 
 		private void checkepsilon(int i)
