@@ -24,7 +24,7 @@ namespace NPrileRix
         /// Maps each shown field to the value controls that display it; rebuilt each time the
         /// controls are recreated.
         /// </summary>
-        private readonly IDictionary<MonikerField, HashSet<Control>> truc;
+        private readonly IDictionary<MonikerField, HashSet<Control>> valueControls;
 
         NRichTextBox nRichTextBox1;
 
@@ -65,7 +65,7 @@ namespace NPrileRix
         public TSMonikerView()
             : base()
         {
-            truc = new Dictionary<MonikerField, HashSet<Control>>();
+            valueControls = new Dictionary<MonikerField, HashSet<Control>>();
 
             InitializeComponent();
 
@@ -139,14 +139,14 @@ namespace NPrileRix
             return panel;
         }
 
-        private Control AddTruc(MonikerField field, Control control)
+        private Control AddValueControl(MonikerField field, Control control)
         {
-            if (!truc.ContainsKey(field))
+            if (!valueControls.ContainsKey(field))
             {
-                truc.Add(field, new HashSet<Control>());
+                valueControls.Add(field, new HashSet<Control>());
             }
 
-            truc[field].Add(control);
+            valueControls[field].Add(control);
 
             return control;
         }
@@ -217,14 +217,14 @@ namespace NPrileRix
 
             // Old controls are dropped before new ones are made, so stale entries never receive
             // text.
-            truc.Clear();
+            valueControls.Clear();
 
             IList<Control> controls = new List<Control>();
             foreach (var field in fields)
             {
                 controls.Add(labelCreator(MonikerFieldHelper.GetLabel(field) + " :", true));
 
-                controls.Add(this.AddTruc(field, valueCreator(string.Empty, false)));
+                controls.Add(this.AddValueControl(field, valueCreator(string.Empty, false)));
 
             }
             return controls.ToArray();
@@ -234,7 +234,7 @@ namespace NPrileRix
         {
             String str;
 
-            foreach (var pair in truc)
+            foreach (var pair in valueControls)
             {
                 // With no current series every value shows the formatter's empty text.
                 str = ts != null ? MonikerFieldHelper.GetText(pair.Key, ts.Moniker) : m_tsDataFormatter.Empty;
