@@ -96,8 +96,7 @@ namespace TSSCom.X12
 
         IPriorFactorSpec IPriorFactorSpec.Clone()
         {
-            PriorFactorSpec spec = new PriorFactorSpec((CylaTec.SeasonalAdjustment.LORSAVAN.PriorFactorSpec)(m_instance.Clone()));
-            return spec;
+            return new PriorFactorSpec((CylaTec.SeasonalAdjustment.LORSAVAN.PriorFactorSpec)(m_instance.Clone()));
         }
     }
 
@@ -160,8 +159,7 @@ namespace TSSCom.X12
 
         ISeasonalVariablesSpec ISeasonalVariablesSpec.Clone()
         {
-            SeasonalVariableSpec spec = new SeasonalVariableSpec((CylaTec.SeasonalAdjustment.LORSAVAN.SeasonalVariablesSpec)(m_instance.Clone()));
-            return spec;
+            return new SeasonalVariableSpec((CylaTec.SeasonalAdjustment.LORSAVAN.SeasonalVariablesSpec)(m_instance.Clone()));
         }
     }
 
@@ -242,8 +240,7 @@ namespace TSSCom.X12
 
         ISinCosVariablesSpec ISinCosVariablesSpec.Clone()
         {
-            SinCosVariableSpec spec = new SinCosVariableSpec((CylaTec.SeasonalAdjustment.LORSAVAN.SinCosVariablesSpec)(m_instance.Clone()));
-            return spec;
+            return new SinCosVariableSpec((CylaTec.SeasonalAdjustment.LORSAVAN.SinCosVariablesSpec)(m_instance.Clone()));
         }
     }
 
@@ -325,8 +322,7 @@ namespace TSSCom.X12
 
         ITDStockVariablesSpec ITDStockVariablesSpec.Clone()
         {
-            TDStockVariablesSpec spec = new TDStockVariablesSpec((CylaTec.SeasonalAdjustment.LORSAVAN.TDStockVariablesSpec)(m_instance.Clone()));
-            return spec;
+            return new TDStockVariablesSpec((CylaTec.SeasonalAdjustment.LORSAVAN.TDStockVariablesSpec)(m_instance.Clone()));
         }
     }
 
@@ -438,8 +434,7 @@ namespace TSSCom.X12
 
         ITDVariablesSpec ITDVariablesSpec.Clone()
         {
-            TDVariablesSpec spec = new TDVariablesSpec((CylaTec.SeasonalAdjustment.LORSAVAN.TDVariablesSpec)(m_instance.Clone()));
-            return spec;
+            return new TDVariablesSpec((CylaTec.SeasonalAdjustment.LORSAVAN.TDVariablesSpec)(m_instance.Clone()));
         }
     }
 
@@ -787,8 +782,7 @@ namespace TSSCom.X12
 
         IRegressionSpec IRegressionSpec.Clone()
         {
-            RegressionSpec spec = new RegressionSpec((CylaTec.SeasonalAdjustment.LORSAVAN.RegressionSpec)(m_instance.Clone()));
-            return spec;
+            return new RegressionSpec((CylaTec.SeasonalAdjustment.LORSAVAN.RegressionSpec)(m_instance.Clone()));
         }
     }
 
@@ -863,8 +857,7 @@ namespace TSSCom.X12
         /// </summary>
         IBasicSpec IBasicSpec.Clone()
         {
-            BasicSpec spec = new BasicSpec(new CylaTec.SeasonalAdjustment.LORSAVAN.BasicSpec(m_instance));
-            return spec;
+            return new BasicSpec(new CylaTec.SeasonalAdjustment.LORSAVAN.BasicSpec(m_instance));
         }
     }
 
@@ -1009,8 +1002,7 @@ namespace TSSCom.X12
 
         ITransformSpec ITransformSpec.Clone()
         {
-            TransformSpec spec = new TransformSpec((CylaTec.SeasonalAdjustment.LORSAVAN.TransformSpec)(m_instance.Clone()));
-            return spec;
+            return new TransformSpec((CylaTec.SeasonalAdjustment.LORSAVAN.TransformSpec)(m_instance.Clone()));
         }
     }
 
@@ -1114,8 +1106,7 @@ namespace TSSCom.X12
 
         IX11Spec IX11Spec.Clone()
         {
-            X11Spec spec = new X11Spec((CylaTec.SeasonalAdjustment.LORSAVAN.X11Spec)(m_instance.Clone()));
-            return spec;
+            return new X11Spec((CylaTec.SeasonalAdjustment.LORSAVAN.X11Spec)(m_instance.Clone()));
         }
 
         /// <summary>
@@ -1347,8 +1338,7 @@ namespace TSSCom.X12
         /// </summary>
         ISpecification ISpecification.Clone()
         {
-            Specification spec = new Specification((CylaTec.SeasonalAdjustment.X12.Specification)(m_instance.Clone()));
-            return spec;
+            return new Specification((CylaTec.SeasonalAdjustment.X12.Specification)(m_instance.Clone()));
         }
 
         /// <summary>
