@@ -21,17 +21,17 @@ namespace TSSCom
 			if (instance == null)
 				return null;
 
-			INationalCalendar cal1 = instance as INationalCalendar;
-			if (cal1 != null)
-				return NationalCalendar.CreateProvider(cal1);
+			INationalCalendar national = instance as INationalCalendar;
+			if (national != null)
+				return NationalCalendar.CreateProvider(national);
 
-			IChainedCalendar cal2 = instance as IChainedCalendar;
-			if (cal2 != null)
-				return ChainedCalendar.CreateProvider(cal2);
+			IChainedCalendar chained = instance as IChainedCalendar;
+			if (chained != null)
+				return ChainedCalendar.CreateProvider(chained);
 
-			ICompositeCalendar cal3 = instance as ICompositeCalendar;
-			if (cal3 != null)
-				return CompositeCalendar.CreateProvider(cal3);
+			ICompositeCalendar composite = instance as ICompositeCalendar;
+			if (composite != null)
+				return CompositeCalendar.CreateProvider(composite);
 
 			throw new CylaTec.BaseException("Invalid calendar");
 		}
@@ -45,21 +45,21 @@ namespace TSSCom
 			if (instance == null)
 				return null;
 
-			NationalCalendarProvider cal1 = instance as NationalCalendarProvider;
-			if (cal1 != null)
-				return new NationalCalendar(new CylaTec.TimeSeries.SimpleTS.Calendars.NationalCalendar(cal1.Events), cal1.UseLongTermMeanCorrection);
+			NationalCalendarProvider national = instance as NationalCalendarProvider;
+			if (national != null)
+				return new NationalCalendar(new CylaTec.TimeSeries.SimpleTS.Calendars.NationalCalendar(national.Events), national.UseLongTermMeanCorrection);
 
-			DefaultCalendarProvider cal0 = instance as DefaultCalendarProvider;
-			if (cal0 != null)
+			DefaultCalendarProvider defaultProvider = instance as DefaultCalendarProvider;
+			if (defaultProvider != null)
 				return null;
 		
-			ChainedCalendarProvider cal2 = instance as ChainedCalendarProvider;
-			if (cal2 != null)
-				return new ChainedCalendar(cal2);
+			ChainedCalendarProvider chained = instance as ChainedCalendarProvider;
+			if (chained != null)
+				return new ChainedCalendar(chained);
 
-			CompositeCalendarProvider cal3 = instance as CompositeCalendarProvider;
-			if (cal3 != null)
-				return new CompositeCalendar(cal3);
+			CompositeCalendarProvider composite = instance as CompositeCalendarProvider;
+			if (composite != null)
+				return new CompositeCalendar(composite);
 
 			throw new CylaTec.BaseException("Invalid calendar");
 		}
