@@ -21,8 +21,7 @@ namespace TSSCom
         {
             if (idom == null)
                 return null;
-            T.TSDomain td = new T.TSDomain(TSPeriod.Create(idom.Start), idom.Length);
-            return td;
+            return new T.TSDomain(TSPeriod.Create(idom.Start), idom.Length);
         }
 
         public TSDomain()
