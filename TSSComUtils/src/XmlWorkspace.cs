@@ -232,8 +232,8 @@ namespace TSSComUtils
 					string text = reader.ReadToEnd();
 					text = text.Replace("eu/tss:", "ec/tss.");
 					XmlSerializer serializer = new XmlSerializer (typeof (XmlVariables));
-					XmlVariables var = (XmlVariables) serializer.Deserialize(new StringReader(text));
-					var.CopyTo(this.Context.Variables);
+					XmlVariables vars = (XmlVariables) serializer.Deserialize(new StringReader(text));
+					vars.CopyTo(this.Context.Variables);
 					return true;
 				}
 			}
