@@ -36,7 +36,7 @@ namespace TSTools
                 {
                     try
                     {
-                        Assembly dynamiclyLoadedAssembly = System.Reflection.Assembly.LoadFrom(dll);
+                        System.Reflection.Assembly.LoadFrom(dll);
                     }
                     catch (Exception)
                     {
