@@ -144,7 +144,7 @@ namespace TSTools
             int loc = 0;
 
             double[] coeff = ll.B;
-            double[] ts = ll.TStats(true, 0);
+            double[] tstats = ll.TStats(true, 0);
 
             foreach (var v in x.Items)
             {
@@ -155,7 +155,7 @@ namespace TSTools
                     // coefficient shows as var-3.
                     if(desc == null || desc.Length == 0) desc = "var-"+(loc+1);
                     builder.Append(desc);
-                    builder.Append('\t').Append(coeff[loc].ToString("G6")).Append(" [").Append(ts[loc].ToString("F2")).Append(']');
+                    builder.Append('\t').Append(coeff[loc].ToString("G6")).Append(" [").Append(tstats[loc].ToString("F2")).Append(']');
                     builder.AppendLine();
                     loc++;
                 }
