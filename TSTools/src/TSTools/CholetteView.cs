@@ -144,8 +144,7 @@ namespace TSTools
 
 			// Benchmarks are the raw series' annual averages; for example, twelve monthly values
 			// averaging 100 give one yearly benchmark of 100.
-			TSData bsa = ben.Process(sa, s.ChangeFrequency(1, TSAggregationType.Average, true));
-			return bsa;
+			return ben.Process(sa, s.ChangeFrequency(1, TSAggregationType.Average, true));
 		}
 
 		private void clear()
