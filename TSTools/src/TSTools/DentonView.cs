@@ -60,26 +60,26 @@ namespace TSTools
         // Without an adjustment result, tsDel stays cleared and tsInput is left unchanged.
         if (sa == null) return;
 
-        CylaTec.TimeSeries.SimpleTS.Series.TS t = CylaTec.TimeSeries.SimpleTS.Series.TSFactory.Instance.CreateTS();
-        t.Moniker.Name = ts.Moniker.Name + " (SA)";
-        t.Set(sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.SA));
+        CylaTec.TimeSeries.SimpleTS.Series.TS saTS = CylaTec.TimeSeries.SimpleTS.Series.TSFactory.Instance.CreateTS();
+        saTS.Moniker.Name = ts.Moniker.Name + " (SA)";
+        saTS.Set(sa.Series(CylaTec.SeasonalAdjustment.SAComponentType.SA));
 
-        CylaTec.TimeSeries.SimpleTS.Data.TSData dsa = denton(ts.TSData,t.TSData);
+        CylaTec.TimeSeries.SimpleTS.Data.TSData dsa = denton(ts.TSData,saTS.TSData);
         CylaTec.TimeSeries.SimpleTS.Series.TS benchAnnual = CylaTec.TimeSeries.SimpleTS.Series.TSFactory.Instance.CreateTS();
         benchAnnual.Moniker.Name = ts.Moniker.Name + " (benchmarked)";
         benchAnnual.Set(dsa);
 
         // Holds ratios in multiplicative mode and differences in additive mode, matching the
         // benchmark type.
-        CylaTec.TimeSeries.SimpleTS.Data.TSData dsadifs = m_props.IsMul ? dsa / t.TSData : dsa - t.TSData;
+        CylaTec.TimeSeries.SimpleTS.Data.TSData dsadifs = m_props.IsMul ? dsa / saTS.TSData : dsa - saTS.TSData;
         CylaTec.TimeSeries.SimpleTS.Series.TS tsdifs = CylaTec.TimeSeries.SimpleTS.Series.TSFactory.Instance.CreateTS();
         tsdifs.Moniker.Name = ts.Moniker.Name + " (differences)";
         tsdifs.Set(dsadifs);
 
         CylaTec.TimeSeries.SimpleTS.Data.TSData yv = ts.TSData.ChangeFrequency(1, CylaTec.TimeSeries.TSAggregationType.Sum, true);
-        CylaTec.TimeSeries.SimpleTS.Data.TSData sav = t.TSData.ChangeFrequency(1, CylaTec.TimeSeries.TSAggregationType.Sum, true);
+        CylaTec.TimeSeries.SimpleTS.Data.TSData sav = saTS.TSData.ChangeFrequency(1, CylaTec.TimeSeries.TSAggregationType.Sum, true);
         
-        CylaTec.TimeSeries.SimpleTS.Data.TSData sad = new CylaTec.TimeSeries.SimpleTS.Data.TSData(t.TSData);
+        CylaTec.TimeSeries.SimpleTS.Data.TSData sad = new CylaTec.TimeSeries.SimpleTS.Data.TSData(saTS.TSData);
         
         
         if (m_props.IsMul)
@@ -118,7 +118,7 @@ namespace TSTools
         tsnaivebench.Set(sad);
         // The original series stays at index 0, so the next run, which always reads element 0,
         // still adjusts the raw input and not a derived series.
-        tsInput.TSCollection.Replace(new CylaTec.TimeSeries.SimpleTS.Series.TS[]{ts,t,benchAnnual,tsnaivebench});
+        tsInput.TSCollection.Replace(new CylaTec.TimeSeries.SimpleTS.Series.TS[]{ts,saTS,benchAnnual,tsnaivebench});
         tsDel.TSCollection.Replace(tsdifs);
 
       }
