@@ -20,8 +20,8 @@ namespace TSSCom
             CylaTec.TimeSeries.SimpleTS.Data.TSPeriod p = TSPeriod.Create(var.Period);
             if (p == null)
                 return null;
-            CylaTec.TimeSeries.SimpleTS.Regression.OutlierDefinition oo = new CylaTec.TimeSeries.SimpleTS.Regression.OutlierDefinition(p, var.Type);
-            return OutliersFactory.Default.Make(oo);
+            CylaTec.TimeSeries.SimpleTS.Regression.OutlierDefinition def = new CylaTec.TimeSeries.SimpleTS.Regression.OutlierDefinition(p, var.Type);
+            return OutliersFactory.Default.Make(def);
         }
         IOutlierVariable m_instance;
         /// <summary>
