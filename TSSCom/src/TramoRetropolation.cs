@@ -73,15 +73,15 @@ namespace TSSCom
             CylaTec.SeasonalAdjustment.TramoSeats.Specification spec = MakeSpec();
 
 
-            CylaTec.TimeSeries.SimpleTS.Analysis.TramoRetropolation react = new CylaTec.TimeSeries.SimpleTS.Analysis.TramoRetropolation();
-            react.Specification = spec;
+            CylaTec.TimeSeries.SimpleTS.Analysis.TramoRetropolation retro = new CylaTec.TimeSeries.SimpleTS.Analysis.TramoRetropolation();
+            retro.Specification = spec;
             // Results are kept only when Retropolate returns true. Otherwise both cached fields
             // stay null.
-            bool hasBeenProgressed = react.Retropolate(intrnl, m_indicators);
-            if (hasBeenProgressed)
+            bool retropolated = retro.Retropolate(intrnl, m_indicators);
+            if (retropolated)
             {
-                m_reg = react.Results;
-                m_rslt = react.RetropolatedSeries;
+                m_reg = retro.Results;
+                m_rslt = retro.RetropolatedSeries;
                 return true;
             }
             return false;
