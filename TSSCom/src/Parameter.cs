@@ -101,7 +101,7 @@ namespace TSSCom
             get 
             {
                 // A zero standard error gives 0. Example: value 4 and stderr 2 give 2.
-                return m_instance.Stde != (double)0.0 ? m_instance.Value / m_instance.Stde : 0;
+                return m_instance.Stde != 0.0 ? m_instance.Value / m_instance.Stde : 0;
             }
         }
 
