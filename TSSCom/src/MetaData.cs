@@ -15,10 +15,10 @@ namespace TSSCom
 		{  
 			if (imd == null)
 				return;
-			string[] aux = imd.PropertyNames;
-			if (aux == null)
+			string[] names = imd.PropertyNames;
+			if (names == null)
 				return;
-			foreach(string p in aux)
+			foreach(string p in names)
 				md.Dictionary.Add(p, imd.Item(p));
 		}
 		internal static CylaTec.MetaData Create(IMetaData md)
