@@ -41,7 +41,7 @@ namespace TSSCom
         {
             // A zero standard error gives a t-stat of 0 instead of infinity or NaN. Example: 3.0 /
             // 1.5 = 2.0.
-            get { return m_e != (double)0.0 ? m_v / m_e : 0; }
+            get { return m_e != 0.0 ? m_v / m_e : 0; }
         }
 
         #endregion
