@@ -631,10 +631,10 @@ namespace TSTools {
         aggTS = TSFactory.Instance.CreateTS(new TSMoniker(null, null, aggTS.Moniker.Name), null, agg);
 
         for(int t=0;t<sub.Length;t++) {
-          TS cur = TSFactory.Instance.CreateTS(new TSMoniker(null, null, tsRegs.TSCollection[t].Moniker.Name), null, sub[t]);
-          TS curr = TSFactory.Instance.CreateTS(new TSMoniker(null, null, tsRegs.TSCollection[t].Moniker.Name), null, subr[t]);
-          all.Add(curr);
-          indexChart.TSCollection.Add(cur);
+          TS indexed = TSFactory.Instance.CreateTS(new TSMoniker(null, null, tsRegs.TSCollection[t].Moniker.Name), null, sub[t]);
+          TS reduced = TSFactory.Instance.CreateTS(new TSMoniker(null, null, tsRegs.TSCollection[t].Moniker.Name), null, subr[t]);
+          all.Add(reduced);
+          indexChart.TSCollection.Add(indexed);
         }
         all.Add(aggTS);
         indexChart.TSCollection.Add(aggTS);
