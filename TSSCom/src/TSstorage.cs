@@ -586,8 +586,7 @@ namespace TSSCom
         /// </summary>
         internal void Set(string name, ITSData value)
         {
-            TSData t = new TSData(TSData.Create((value)));
-            m_instance[name] = t;
+            m_instance[name] = new TSData(TSData.Create(value));
         }
 
         private string m_name = "";
@@ -606,8 +605,7 @@ namespace TSSCom
 
         void ITSDataDictionary.Set(string name, ITSData value)
         {
-            TSData t = value == null ? null : new TSData(TSData.Create((value)));
-            m_instance[name] = t;
+            m_instance[name] = value == null ? null : new TSData(TSData.Create(value));
         }
 
 
@@ -1125,12 +1123,12 @@ namespace TSSCom
         /// </summary>
         void ITSTable.Insert(int pos, ITSData data)
         {
-            var data_ = TSData.Create(data);
-            if (data_ == null)
+            var tsdata = TSData.Create(data);
+            if (tsdata == null)
             {
                 return;
             }
-            m_instance.Insert(pos, data_);
+            m_instance.Insert(pos, tsdata);
         }
 
         int ITSTable.SeriesCount
@@ -1192,10 +1190,10 @@ namespace TSSCom
         void ITSAggregator.AddTSData(ITSData data)
         {
             // Null series are skipped, so they add nothing to the sum and raise no error.
-            var data_ = TSData.Create(data);
-            if (data_ != null)
+            var tsdata = TSData.Create(data);
+            if (tsdata != null)
             {
-                m_instance.Add(data_);
+                m_instance.Add(tsdata);
             }
             
         }
@@ -1205,10 +1203,10 @@ namespace TSSCom
         /// </summary>
         void ITSAggregator.AddWeigthedTSData(ITSData data, double w)
         {
-            var data_ = TSData.Create(data);
-            if (data_ != null)
+            var tsdata = TSData.Create(data);
+            if (tsdata != null)
             {
-                m_instance.Add(data_, w);
+                m_instance.Add(tsdata, w);
             }
         }
 
