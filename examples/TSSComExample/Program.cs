@@ -26,15 +26,15 @@ namespace TSSComExample
             TSSCom.TramoSeats.ISpecification tspec = new TSSCom.TramoSeats.Specification();
             tspec.SetDefault(TSSCom.TramoSeats.TRSA.TRSA5);
             TSSCom.TramoSeats.IMonitor tramoseats = new TSSCom.TramoSeats.Monitor();
-            IDecomposition ts = tramoseats.Process(s, tspec).Decomposition;
+            IDecomposition tsDecomposition = tramoseats.Process(s, tspec).Decomposition;
 
             TSSCom.X12.ISpecification xspec = new TSSCom.X12.Specification();
             xspec.SetDefault(TSSCom.X12.XRSA.XRSA5c);
             TSSCom.X12.IMonitor x12 = new TSSCom.X12.Monitor();
-            IDecomposition x = x12.Process(s, xspec).Decomposition;
+            IDecomposition x12Decomposition = x12.Process(s, xspec).Decomposition;
 
-            ITSData tsa = ts.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Value);
-            ITSData xsa = x.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Value);
+            ITSData tsa = tsDecomposition.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Value);
+            ITSData xsa = x12Decomposition.Series(ComponentType.SeasonallyAdjusted, ComponentInformation.Value);
             Console.WriteLine("period     series  TramoSeats SA  X12 SA");
             ITSPeriod p = s.Start;
             for (int i = 0; i < s.Length; ++i, p.Move(1))
