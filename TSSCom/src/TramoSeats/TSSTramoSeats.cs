@@ -1387,15 +1387,15 @@ namespace TSSCom.TramoSeats
 			// Both specifications and the frozen domain are converted before the null check; only
 			// a missing default or current specification aborts, and a null frozen domain is
 			// passed on as it is.
-			CylaTec.SeasonalAdjustment.TramoSeats.Specification D = Specification.Create(def);
-			CylaTec.SeasonalAdjustment.TramoSeats.Specification U = Specification.Create(spec);
-			CylaTec.TimeSeries.SimpleTS.Data.TSDomain F = TSDomain.Create(frozen);
-			if ((D == null) || (U == null))
+			CylaTec.SeasonalAdjustment.TramoSeats.Specification dflt = Specification.Create(def);
+			CylaTec.SeasonalAdjustment.TramoSeats.Specification updated = Specification.Create(spec);
+			CylaTec.TimeSeries.SimpleTS.Data.TSDomain frozenDomain = TSDomain.Create(frozen);
+			if ((dflt == null) || (updated == null))
 				return null;
-			CylaTec.SeasonalAdjustment.TramoSeats.Specification S = m_monitor.NewSpecification(D, U, F, policy);
-			if (S == null)
+			CylaTec.SeasonalAdjustment.TramoSeats.Specification result = m_monitor.NewSpecification(dflt, updated, frozenDomain, policy);
+			if (result == null)
 				return null;
-			return new TSSCom.TramoSeats.Specification(S);
+			return new TSSCom.TramoSeats.Specification(result);
 		}
 		#endregion
 	}
