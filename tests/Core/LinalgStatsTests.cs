@@ -2,10 +2,12 @@ using System;
 using CylaTec.Arima.Estimation;
 using CylaTec.Data;
 using CylaTec.Eco.Regression;
+using CylaTec.Maths.Lapack;
 using CylaTec.Maths.Matrices;
 using CylaTec.SArima;
 using CylaTec.SArima.Estimation;
 using CylaTec.Stats;
+using CylaTec.TimeSeries.SimpleTS.Regression;
 using Xunit;
 
 namespace Tests.Core
@@ -203,6 +205,61 @@ namespace Tests.Core
             Assert.Equal(0, m.Specification.BQ);
             Assert.Equal(0.4, m.Phi(2));
             Assert.Equal(-0.5, m.Theta(1));
+        }
+
+        [Fact]
+        public void ConjugateTriangularSolveSolvesTheTransposedSystem()
+        {
+            // upper A = [2 1 3; 0 4 5; 0 0 6] (column-major); A' (1, 2, 3) = (2, 9, 31)
+            double[] a = { 2, 0, 0, 1, 4, 0, 3, 5, 6 };
+            double[] x = { 2, 9, 31 };
+            Dtrsv.fn(UPLO.Upper, OP.Conjugate, DIAG.Undefined, 3, a, 0, 3, x, 0, 1);
+            for (int i = 0; i < 3; ++i)
+                Assert.Equal(i + 1, x[i], 10);
+        }
+
+        [Fact]
+        public void IterativeGlsLeastSquaresMatchesGlsLeastSquares()
+        {
+            // short MA(1) series, where the least squares and ML estimates differ
+            Random rnd = new Random(5);
+            int n = 40;
+            double[] x = new double[n];
+            double eprev = 0;
+            for (int t = 0; t < n; ++t)
+            {
+                double e = rnd.NextDouble() - 0.5;
+                x[t] = e - 0.6 * eprev;
+                eprev = e;
+            }
+            SArimaSpecification spec = new SArimaSpecification(12);
+            spec.Q = 1;
+            IRegArimaProcessor<SArimaModel>[] monitors = {
+                new GlsSArimaMonitor { UseML = false }, new IGlsSArimaMonitor { UseML = false }, new IGlsSArimaMonitor() };
+            double[] theta = new double[3];
+            for (int k = 0; k < 3; ++k)
+            {
+                RegArimaModel<SArimaModel> regarima = new RegArimaModel<SArimaModel>(new SArimaModel(spec), x);
+                theta[k] = monitors[k].Process(regarima).Model.Arima.Theta(1);
+            }
+            Assert.Equal(theta[0], theta[1], 3);
+            Assert.NotEqual(theta[1], theta[2], 3);
+        }
+
+        [Fact]
+        public void AnnualAirlineHasNoSeasonalPart()
+        {
+            SArimaStochasticComponent[] cmps = { new SArimaStochasticComponent(), new SArimaStochasticComponent() };
+            cmps[0].Airline(1);
+            cmps[1].AirlineWithMean(1);
+            foreach (SArimaStochasticComponent c in cmps)
+            {
+                SArimaSpecification spec = c.Arima.Specification;
+                Assert.Equal(1, spec.D);
+                Assert.Equal(1, spec.Q);
+                Assert.Equal(0, spec.BD);
+                Assert.Equal(0, spec.BQ);
+            }
         }
     }
 }

@@ -97,6 +97,7 @@ namespace CylaTec.Arima.Estimation
                         ArmaFunction<S> fct1 = new ArmaFunction<S>(outreg,null, m_mapperBuilder.Build(disc), disc);
                         ArmaEvaluation<S> inp1 = new ArmaEvaluation<S>(fct1, disc);
                         fct1.filter = m_filter1;
+                        fct1.ml = m_ml;
                         
                         m_bconverged=minimizer.Minimize(fct1, inp1);
                     

@@ -44,8 +44,9 @@ namespace CylaTec.Maths.Lapack {
 
             int i, j, jx, kx;
             double temp;
-            // Any value of trans other than Transpose is handled as the untransposed system.
-            if (trans != OP.Transpose) {
+            // For a real matrix the conjugate transpose is the transpose, so only None is the
+            // untransposed system.
+            if (trans == OP.None) {
                 //           Form  x := inv( A )*x.
                 if (uplo == UPLO.Upper) {
                     // Upper, not transposed: back substitution from the last row up. A is

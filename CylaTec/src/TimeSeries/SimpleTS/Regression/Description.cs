@@ -220,25 +220,24 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
         }
 
         /// <summary>
-        /// The airline model is (0,1,1)(0,1,1) at frequency freq; S is set first, so with freq = 1
-        /// the seasonal part is set again afterwards by the BD and BQ assignments.
+        /// The airline model is (0,1,1)(0,1,1) at frequency freq; S is set last, so with freq = 1
+        /// its setter drops the seasonal part, leaving (0,1,1).
         /// </summary>
         public void Airline(int freq)
         {
             // Airline
-            S = freq;
             P = 0;
             D = 1;
             Q = 1;
             BP = 0;
             BD = 1;
             BQ = 1;
+            S = freq;
             MeanCorrection = false;
         }
 
         public void AirlineWithMean(int freq)
         {
-            S = freq;
             // Airline
             P = 0;
             D = 1;
@@ -246,6 +245,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression
             BP = 0;
             BD = 1;
             BQ = 1;
+            S = freq;
             MeanCorrection = true;
         }
 
