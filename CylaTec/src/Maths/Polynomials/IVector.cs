@@ -55,9 +55,9 @@ namespace CylaTec.Maths.Polynomials
                             cnt1++;
                         if (iv.m_vals[j] == v)
                             cnt2++;
-                        if (cnt1 != cnt2)
-                            return false;
                     }
+                    if (cnt1 != cnt2)
+                        return false;
                     lval = v;
                 }
             }
