@@ -1,4 +1,5 @@
 using System;
+using CylaTec.Arima;
 using CylaTec.Benchmarking;
 using CylaTec.Benchmarking.Cholette;
 using CylaTec.Benchmarking.Denton;
@@ -6,11 +7,15 @@ using CylaTec.Benchmarking.TemporalDisaggregation;
 using CylaTec.Data;
 using CylaTec.Eco.Cycle;
 using CylaTec.Eco.Probit;
+using CylaTec.Maths.LinearFilters;
 using CylaTec.Maths.Matrices;
+using CylaTec.Maths.Polynomials;
 using CylaTec.Ssf.Impl;
 using CylaTec.TimeSeries;
 using CylaTec.TimeSeries.SimpleTS.Data;
 using CylaTec.TimeSeries.SimpleTS.Regression;
+using CylaTec.UCArima;
+using CylaTec.UCArima.Estimation;
 using Xunit;
 
 namespace Tests.Core
@@ -274,6 +279,52 @@ namespace Tests.Core
                 Assert.NotNull(eval);
                 Assert.True(eval.Parameters[0] < 0);
                 Assert.True(eval.Parameters[1] > 0);
+            }
+        }
+
+        [Fact]
+        public void LogDisaggregationDataLeavesTheTargetsUnchanged()
+        {
+            TSData y = AnnualTargets(QuarterlySeries(25), 26);
+            DisaggregationModel model = new DisaggregationModel(4);
+            model.Y = y;
+            model.DisaggregationType = DisaggregationType.Log;
+            double[] hy1 = model.Data(null, false).hY;
+            double[] hy2 = model.Data(null, false).hY;
+            Assert.Equal(4 * Math.Log(y[0]) - 4 * Math.Log(4), hy1[3], 10);
+            for (int i = 0; i < hy1.Length; ++i)
+                Assert.Equal(hy1[i], hy2[i]);
+            Assert.Equal(y[0], model.Y[0]);
+        }
+
+        [Fact]
+        public void KalmanSmootherStandardErrorsAreScaledBySer()
+        {
+            // the two-component model of the Hodrick-Prescott filter, with noise variance 10
+            UCModel ucm = new UCModel();
+            Polynomial d = UnitRoots.D(1);
+            ucm.AddComponent(new ArimaModel(null, BFilter.Promote(d * d), null, 1.0));
+            ArimaModel noise = new ArimaModel();
+            noise.SetInnovationVariance(10);
+            ucm.AddComponent(noise);
+            double[] x = QuarterlySeries(27).Values.InternalStorage();
+            KalmanSmootherEstimates ks1 = new KalmanSmootherEstimates();
+            ks1.UCModel = ucm;
+            ks1.Data = x;
+            double[] e1 = ks1.StdevEstimates(0);
+            // Ser set before the inputs, then changed after a first read
+            KalmanSmootherEstimates ks2 = new KalmanSmootherEstimates();
+            ks2.Ser = 2;
+            ks2.UCModel = ucm;
+            ks2.Data = x;
+            double[] e2 = ks2.StdevEstimates(0);
+            ks2.Ser = 3;
+            double[] e3 = ks2.StdevEstimates(0);
+            for (int i = 0; i < e1.Length; ++i)
+            {
+                Assert.True(e1[i] > 0);
+                Assert.Equal(2 * e1[i], e2[i], 8);
+                Assert.Equal(3 * e1[i], e3[i], 8);
             }
         }
     }

@@ -212,9 +212,8 @@ namespace CylaTec.Benchmarking
 
         private void PrepareY(DisaggregationData data, TSDomain yDom)
         {
-            // The values are changed in place in m_y's own storage, so the log transform changes Y
-            // itself.
-            double[] ydata = m_y.Values.InternalStorage();
+            // The values are transformed in a copy, so the log transform leaves Y itself unchanged.
+            double[] ydata = (double[])m_y.Values.InternalStorage().Clone();
 
             if (m_dtype != DisaggregationType.Level)
             {

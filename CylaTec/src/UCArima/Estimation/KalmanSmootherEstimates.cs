@@ -59,7 +59,11 @@ namespace CylaTec.UCArima.Estimation
 				return m_ser ;
 			}
 			set {
-				m_ser = value ;
+				if(value != m_ser)
+				{
+					m_ser = value ;
+					Clear() ;
+				}
 			}
 		}
 
@@ -304,10 +308,6 @@ namespace CylaTec.UCArima.Estimation
 			// Reset to 1 because without mean correction the trend block is never built; CalcZT
 			// overwrites it with the real trend state length when mean correction is on.
 			m_tlength = 1 ;
-			// Clear resets Ser to 0, so after changing the model, data, mean correction or a
-			// larger forecast count, Ser must be set again before estimates are read, or every
-			// standard error comes out as zero.
-			m_ser = 0.0 ;
 		}
 
 		private void CalcWithoutMean()

@@ -42,7 +42,6 @@ namespace CylaTec.SeasonalAdjustment.TramoSeats.Impl
             ks.MeanCorrection = mean;
             ks.Data = data;
             ks.ForecastsCount = nfor;
-            // Set after the inputs, because every input setter resets it.
             ks.Ser = burman.Ser;
             if (ks.SeriesForecasts == null) return false;
             m_ks = ks;
