@@ -148,11 +148,11 @@ namespace CylaTec.Maths.Polynomials
         public IVector Sqrt()
         {
             IVector v = new IVector();
-            // Values are taken in pairs; any unequal pair gives null, so the vector must hold
-            // every value an even number of times in adjacent places.
+            // Values are taken in pairs; any unequal or incomplete pair gives null, so the vector
+            // must hold every value an even number of times in adjacent places.
             for (int i = 0; i < m_sz; i += 2)
             {
-                if (m_vals[i] != m_vals[i + 1])
+                if (i + 1 == m_sz || m_vals[i] != m_vals[i + 1])
                     return null;
                 v.Add(m_vals[i]);
             }
