@@ -165,6 +165,22 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void X12AutoModelOptionsReachTheEngineAsSet()
+        {
+            var spec = CylaTec.SeasonalAdjustment.X12.Specification.CreateClone("RSA5");
+            spec.AutoModel.ArmaLimit = 2;
+            Assert.False(spec.AutoModel.IsDefault);
+            Assert.True(spec.AutoModel.IsEnabled);
+            object cspec = spec.GetType().GetMethod("Convert", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(spec, new object[] { MakeSeries().Domain });
+            object amdl = cspec.GetType().GetField("AutoModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cspec);
+            Func<string, object> field = name => amdl.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(amdl);
+            Assert.Equal(true, field("lmixmd"));
+            Assert.Equal(2.0, field("tsig"));
+            Assert.Equal(CylaTec.SeasonalAdjustment.LORSAVAN.AutoModelSpec.DEF_CANCEL, field("cancel"));
+        }
+
+        [Fact]
         public void SAManagerProcessesBothMethods()
         {
             TSData s = MakeSeries();

@@ -32,7 +32,7 @@ namespace CylaTec.SeasonalAdjustment.LORSAVAN {
         private OrderSpec m_order;
         private bool m_acceptdef, m_balanced, m_hr;
         /// <summary>
-        /// A new spec is enabled; the IsDefault getter overwrites this flag.
+        /// A new spec is enabled.
         /// </summary>
         private bool m_enabled = true;
         private bool m_checkmu = true;
@@ -263,15 +263,12 @@ namespace CylaTec.SeasonalAdjustment.LORSAVAN {
 
         #region Enable Members
         /// <summary>
-        /// Reading this property also assigns its result to m_enabled, so the getter has a side
-        /// effect. HR is not part of the check. The doubles are compared exactly against the DEF_
+        /// HR is not part of the check. The doubles are compared exactly against the DEF_
         /// constants.
         /// </summary>
         public bool IsDefault {
             get {
-                // Example: after ArmaLimit is set to 2, reading IsDefault returns false and also
-                // sets IsEnabled to false.
-                return (m_enabled = (!m_acceptdef)
+                return ((!m_acceptdef)
                     && m_diff == null
                     && m_order == null
                     && m_tsig == DEF_TSIG

@@ -979,9 +979,8 @@ namespace CylaTec.SeasonalAdjustment.X12
          {
             cspec.maxorder = new int[] { m_automdl.Arma.Regular, m_automdl.Arma.Seasonal };
          }
-         // ArmaLimit sets both cancel and tsig. lmixmd is written twice, and the later Balanced
-         // value wins over Mixed.
-         cspec.cancel = m_automdl.ArmaLimit;
+         // The engine has no slot for Balanced.
+         cspec.cancel = m_automdl.CancelationLimit;
          cspec.ub1lim = m_automdl.InitialUnitRootLimit;
          cspec.ub2lim = m_automdl.FinalUnitRootLimit;
          cspec.ubfin = m_automdl.UnitRootLimit;
@@ -991,7 +990,6 @@ namespace CylaTec.SeasonalAdjustment.X12
          cspec.hrinit = m_automdl.HR;
          cspec.lmixmd = m_automdl.Mixed;
          cspec.lchkmu = m_automdl.CheckMu;
-         cspec.lmixmd = m_automdl.Balanced;
       }
 
       /// <summary>
