@@ -141,6 +141,17 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void TramoSeatsOutputCodesHaveDistinctNames()
+        {
+            SASeriesInfo[] codes = CylaTec.SeasonalAdjustment.TramoSeats.TramoSeatsDictionary.CODES;
+            HashSet<string> names = new HashSet<string>();
+            foreach (SASeriesInfo info in codes)
+                Assert.True(names.Add(info.Name), info.Name);
+            SASeriesInfo fy = SASeriesInfo.GetInfo(SAComponentType.Y, ComponentInformation.Forecast);
+            Assert.Equal("Original series (forecasts)", fy.ToString());
+        }
+
+        [Fact]
         public void SpectralDiagnosticFindsSeasonalPeaksAndLooksForTradingDayPeaksOnlyInMonthlySeries()
         {
             SpectralDiagnostic sd = new SpectralDiagnostic();

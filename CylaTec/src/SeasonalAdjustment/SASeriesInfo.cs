@@ -328,8 +328,8 @@ namespace CylaTec.SeasonalAdjustment
 			m_system = true;
 		}
 		/// <summary>
-		/// This constructor is never called from the shown code; the [PRED], [STDE] and [STDE PRED]
-		/// suffixes only appear if some caller uses it.
+		/// Used by GetInfo for the kinds other than Value; it adds the [PRED], [STDE] and
+		/// [STDE PRED] suffixes to the name.
 		/// </summary>
 		private SASeriesInfo(SAComponentType type, ComponentInformation info)
 		{
@@ -435,10 +435,10 @@ namespace CylaTec.SeasonalAdjustment
 			if (info == ComponentInformation.Value)
 				return GetInfo(cmp);
 
-			// Other kinds get a fresh copy so that changing m_info never alters the shared entry;
-			// the copy keeps the plain name, and ToString adds the suffix instead.
-			SASeriesInfo val = new SASeriesInfo(g_dictionary[cmp]);
-			val.m_info = info;
+			// Other kinds get a fresh entry so that changing m_info never alters the shared one;
+			// its name carries the suffix of the kind, and ToString adds the suffix too.
+			SASeriesInfo val = new SASeriesInfo(cmp, info);
+			val.m_description = g_dictionary[cmp].m_description;
 			return val;
 		}
 
