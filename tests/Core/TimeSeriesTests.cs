@@ -104,6 +104,16 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void PeriodIsBeforeOrAfterADayOnlyWhenTheDayLiesOutsideIt()
+        {
+            TSPeriod q2 = new TSPeriod(4, 2000, 1);
+            Assert.False(q2.IsBefore(q2.LastDay));
+            Assert.False(q2.IsAfter(q2.FirstDay));
+            Assert.True(q2.IsBefore(q2.LastDay + 1));
+            Assert.True(q2.IsAfter(new Day(2000, Month.March, 30)));
+        }
+
+        [Fact]
         public void EasterRelatedDaysFallOnTheirDatesAndOnlyInsideTheInterval()
         {
             // Easter 2024 is on 31 March; Ash Wednesday is 46 days earlier

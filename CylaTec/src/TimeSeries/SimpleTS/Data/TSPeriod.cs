@@ -231,9 +231,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
 		public bool IsBefore(Day day)
 		{
 
-			// This counts the period as before day when day is its own last day, so it differs
-			// from the DateTime overload.
-			return (this.LastDay <= day);
+			return (this.LastDay < day);
 		}
 
 		/**
@@ -250,8 +248,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
 
 		public bool IsAfter(Day day)
 		{
-			// Likewise, this is true when day is the first day of the period.
-			return (this.FirstDay >= day);
+			return (this.FirstDay > day);
 		}
 
 		/**
