@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CylaTec;
 using CylaTec.Arima.Estimation;
 using CylaTec.Data;
 using CylaTec.SArima;
@@ -111,6 +112,19 @@ namespace Tests.Core
             Assert.False(q2.IsAfter(q2.FirstDay));
             Assert.True(q2.IsBefore(q2.LastDay + 1));
             Assert.True(q2.IsAfter(new Day(2000, Month.March, 30)));
+        }
+
+        [Fact]
+        public void BaseInformationOfACollectionCarriesTheMetaDataOfItsSeriesToo()
+        {
+            MetaData md = new MetaData();
+            md.Set("unit", "EUR");
+            TS s = TSFactory.Instance.CreateTS(new TSMoniker(), md, MonthlySeries());
+            TSCollection c = TSFactory.Instance.CreateTSCollection(new TSMoniker(), md, new List<TS> { s });
+            TSCollectionInformation info = new TSCollectionInformation(c, TSInformationType.BaseInformation);
+            Assert.Equal("EUR", info.MetaData.Get("unit"));
+            Assert.True(info.Items[0].HasMetaData);
+            Assert.Equal("EUR", info.Items[0].MetaData.Get("unit"));
         }
 
         [Fact]

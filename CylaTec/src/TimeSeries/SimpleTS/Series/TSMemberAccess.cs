@@ -106,12 +106,14 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
         {
             get
             {
-                // MetaData is reported present by request type alone for All and MetaData, even if
-                // the field is null. For UserDefined it depends on the field.
+                // MetaData is reported present by request type alone for All, MetaData and
+                // BaseInformation, even if the field is null. For UserDefined it depends on the field.
                 return Type ==
                     TSInformationType.All ||
                     Type ==
                     TSInformationType.MetaData ||
+                    Type ==
+                    TSInformationType.BaseInformation ||
                     (Type ==
                     TSInformationType.UserDefined &&
                     MetaData != null);
@@ -230,8 +232,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
         {
             get
             {
-                // Unlike TSInformation, BaseInformation counts as having metadata here, and
-                // UserDefined never does.
+                // Unlike TSInformation, UserDefined never counts as having metadata here.
                 return Type ==
                     TSInformationType.All ||
                     Type ==
