@@ -848,24 +848,26 @@ namespace CylaTec.TimeSeries.SimpleTS.Series
         {
             lock (m_ts)
             {
-                // A new dictionary is built instead of removing entries, because changing a
-                // Dictionary during foreach throws.
-                Dictionary<TSMoniker, WeakReference> ts = new Dictionary<TSMoniker, WeakReference>();
+                // The dead keys are gathered first, because changing a Dictionary during foreach
+                // throws; the dictionary itself is kept, since it is also the lock.
+                List<TSMoniker> ts = new List<TSMoniker>();
                 foreach (KeyValuePair<TSMoniker, WeakReference> pair in m_ts)
-                    if (pair.Value.IsAlive)
-                        ts.Add(pair.Key, pair.Value);
-                m_ts = ts;
+                    if (!pair.Value.IsAlive)
+                        ts.Add(pair.Key);
+                foreach (TSMoniker m in ts)
+                    m_ts.Remove(m);
             }
         }
         private void cleanTSCollection()
         {
             lock (m_collections)
             {
-                Dictionary<TSMoniker, WeakReference> collections = new Dictionary<TSMoniker, WeakReference>();
+                List<TSMoniker> collections = new List<TSMoniker>();
                 foreach (KeyValuePair<TSMoniker, WeakReference> pair in m_collections)
-                    if (pair.Value.IsAlive)
-                        collections.Add(pair.Key, pair.Value);
-                m_collections = collections;
+                    if (!pair.Value.IsAlive)
+                        collections.Add(pair.Key);
+                foreach (TSMoniker m in collections)
+                    m_collections.Remove(m);
             }
         }
         #endregion
