@@ -102,6 +102,9 @@ namespace Tests.Core
             TSPeriodSelector all = new TSPeriodSelector();
             all.All();
             Assert.Equal(q, q.Select(all));
+            TSPeriodSelector cut = new TSPeriodSelector();
+            cut.Excluding(1, 2);
+            Assert.Equal(0, q.Select(cut).Length);
         }
 
         [Fact]

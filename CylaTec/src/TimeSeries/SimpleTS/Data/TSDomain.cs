@@ -306,7 +306,8 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
             }
 
             // Clamping covers counts larger than the domain, such as First with N0 > m_c, which
-            // makes nafter negative.
+            // makes nafter negative. Cuts that overlap, such as Excluding with N0 + N1 > m_c, give
+            // an empty domain.
             if( nbefore < 0 )
             {
                 nbefore = 0;
@@ -317,7 +318,7 @@ namespace CylaTec.TimeSeries.SimpleTS.Data
                 nafter = 0;
             }
 
-            return new TSDomain( m_freq, m_beg + nbefore, m_c - nbefore - nafter );
+            return new TSDomain( m_freq, m_beg + nbefore, Math.Max( 0, m_c - nbefore - nafter ) );
         }
 
         /// <summary>
