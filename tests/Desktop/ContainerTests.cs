@@ -324,5 +324,31 @@ namespace Tests.Desktop
             }
             Select(null);
         }
+
+        /// <summary>
+        /// The residuals summary of an airline model (2 hyper-parameters) with 2 Ljung-Box lags (no plain test, the
+        /// seasonal one kept) lists Durbin-Watson and the seasonal test. Its browser has no document under Mono, so the
+        /// test set is handed to the view and the summary built into a stream as DisplayRslts builds it.
+        /// </summary>
+        [Fact]
+        public void ResidualsSummaryShowsSeasonalLjungBoxWithoutThePlainOne()
+        {
+            TSData data = Series("resid", 5).TSData;
+            string html = app.Invoke(() =>
+            {
+                LORVOTRA.ResidualsStatsView view = new LORVOTRA.ResidualsStatsView();
+                typeof(LORVOTRA.ResidualsStatsView).GetField("m_stats", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(view, new CylaTec.Stats.NIIDTest(data.Values, data.Start.Frequency, 2, true));
+                view.LjungBoxCount = 2;
+                CylaTec.Utilities.HTMLStream stream = new CylaTec.Utilities.HTMLStream();
+                typeof(LORVOTRA.ResidualsStatsView).GetMethod("showindependencesummary", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(view, new object[] { stream });
+                view.Dispose();
+                return stream.ToString();
+            });
+            Assert.Contains("Durbin-Watson", html);
+            Assert.Contains("Ljunk-Box on seasonality(3)", html);
+            Assert.DoesNotContain("Ljunk-Box(", html);
+        }
     }
 }

@@ -548,9 +548,8 @@ namespace LORVOTRA {
             if (m_stats.LjungBox != null) {
                 ret[j, 0] = "Ljunk-Box(" + m_stats.LjungBox.K.ToString() + ")";
                 ret[j, 1] = showpval(m_stats.LjungBox.PValue);
+                ++j;
             }
-
-            ++j;
 
             if (m_stats.SeasonalLjungBox != null) {
                 ret[j, 0] = "Ljunk-Box on seasonality(" + m_stats.SeasonalLjungBox.K.ToString() + ")";
