@@ -28,15 +28,15 @@ namespace PrileRix
 
         private void timer_Tick(object sender, EventArgs e)
         {
-            // The callback runs before the timer is stopped; m_timer set to null makes later ticks
-            // skip cleanup and prevents a second teardown.
-            m_fn();
+            // The timer is stopped before the callback runs, so a callback that throws or pumps
+            // messages (a modal dialog) is not run again by later ticks.
             if (m_timer != null)
             {
                 m_timer.Stop();
                 m_timer.Tick -= m_ev;
                 m_timer = null;
             }
+            m_fn();
         }
     }
 }
