@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using System.Data.Odbc;
 using System.Globalization;
 using System.IO;
@@ -191,6 +192,35 @@ namespace Tests.Providers
                 Assert.Equal(new[] { "A", "B" }, sheet.Select(o => o.Moniker.Name).OrderBy(o => o));
                 AssertSeries(sheet.Single(o => o.Moniker.Name == "B").TSData, 4, 2005, 0, 100, 200, 300, 400);
             }
+        }
+
+        [Fact]
+        public void ExcelStartsWithTheFoldersOfItsSettings()
+        {
+            // The provider reads its settings when it is first used, hence a fresh application domain.
+            AppDomain domain = AppDomain.CreateDomain("excel", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData("dir", dir);
+                domain.DoCallBack(SetExcelPaths);
+                domain.DoCallBack(ReadExcelPaths);
+                Assert.Equal(new[] { dir }, (string[])domain.GetData("paths"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void SetExcelPaths()
+        {
+            object settings = typeof(ExcelProvider).Assembly.GetType("TSProviders.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings.GetType().GetProperty("ExcelPaths").SetValue(settings, new StringCollection { (string)AppDomain.CurrentDomain.GetData("dir") });
+        }
+
+        static void ReadExcelPaths()
+        {
+            AppDomain.CurrentDomain.SetData("paths", ExcelProvider.Instance.Configuration.Paths);
         }
 
         [Fact]

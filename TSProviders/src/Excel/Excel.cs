@@ -48,6 +48,14 @@ namespace TSProviders.Excel
     {
         private static readonly ILog LOGGER = LogManager.GetLogger(typeof(ExcelProvider));
 
+        private static readonly string DEF_SUBFOLDER = Path.Combine("Data", "Excel");
+
+        /// <summary>
+        /// The default folder is under the user's documents folder and is always searched after the
+        /// configured folders.
+        /// </summary>
+        private static string DEF_FOLDER = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), DEF_SUBFOLDER);
+
         #region Singleton
 
         public static ExcelProvider Instance
@@ -58,14 +66,6 @@ namespace TSProviders.Excel
         private static readonly ExcelProvider _instance = new ExcelProvider();
 
         #endregion
-
-        private static readonly string DEF_SUBFOLDER = Path.Combine("Data", "Excel");
-
-        /// <summary>
-        /// The default folder is under the user's documents folder and is always searched after the
-        /// configured folders.
-        /// </summary>
-        private static string DEF_FOLDER = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), DEF_SUBFOLDER);
 
         private List<string> m_paths = new List<string>();
 
