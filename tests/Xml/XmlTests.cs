@@ -284,20 +284,25 @@ namespace Tests.Xml
         }
 
         [Fact]
-        public void AnItemWhoseDefaultMethodNamesNoSpecificationIsReadWithoutOne()
+        public void ItemsWhoseDefaultMethodIsMissingOrNamesNoSpecificationAreReadWithoutOne()
         {
             SAProcessing processing = new SAProcessing();
             processing.Add(new SAItem(X13Spec.CreateClone(X13Spec.N_RSA1), Series("a", 1)));
+            // an item saved without a domain specification has no defaultMethod at all
+            processing.Add(new SAItem(null, Series("b", 2)));
             XmlSAProcessing xml = new XmlSAProcessing();
             xml.Copy(processing);
             xml.items[0].defaultMethod = "nospec";
 
             SAProcessing read = Read<XmlSAProcessing>(Write(xml)).Create();
-            Assert.Equal(1, read.Count);
-            SAItem item = read.Items()[0];
-            Assert.Null(item.DomainSpecification);
-            Assert.Null(item.Process());
-            Assert.Equal(SAItemStatus.NoSpec, item.Status);
+            Assert.Equal(2, read.Count);
+            foreach (SAItem item in read.Items())
+            {
+                Assert.Null(item.DomainSpecification);
+                Assert.Null(item.Process());
+                Assert.Equal(SAItemStatus.NoSpec, item.Status);
+            }
+            Assert.Equal("b", read.Items()[1].Moniker.Name);
         }
 
         [Fact]

@@ -67,11 +67,11 @@ namespace TSSXml.SA {
                     if (item.spec != null) specification=item.spec.Convert();
                     ISASpecification estimation_specification=null;
                     if (item.espec != null) estimation_specification=item.espec.Convert();
-                    ISASpecification domain_specification;
-                    // If defaultMethod names no entry in the table, TryGetValue leaves
-                    // domain_specification null and the item is built without a domain
+                    ISASpecification domain_specification=null;
+                    // If defaultMethod is missing or names no entry in the table,
+                    // domain_specification stays null and the item is built without a domain
                     // specification.
-                    specs.TryGetValue(item.defaultMethod, out domain_specification);
+                    if (item.defaultMethod != null) specs.TryGetValue(item.defaultMethod, out domain_specification);
                     SAItem sai=null;
                     // The policy and estimation specification are read only when a point
                     // specification is present. An item with no point specification keeps only its
