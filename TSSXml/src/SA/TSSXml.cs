@@ -727,9 +727,7 @@ namespace TSSXml {
                 sel.From(XmlFormatter.Format(from, Day.BEG));
             }
             else if (this.to != null) {
-                // "to" is parsed as the start of its period, while Copy writes the end of the
-                // period.
-                sel.To(XmlFormatter.Format(to, Day.BEG));
+                sel.To(XmlFormatter.Format(to, Day.END));
             }
             else if (this.all != null) {
                 sel.All();
