@@ -43,14 +43,16 @@ namespace TSSCom.TramoSeats
     }
 
     /// <summary>
-    /// Compares the Seats model with the preprocessing model at tolerance 1e-4. There is no null
-    /// check on Seats here, so it requires Seats results.
+    /// Compares the Seats model with the preprocessing model at tolerance 1e-4. False when Seats
+    /// was not run.
     /// </summary>
     bool ITramoSeatsResults.SameModels
     {
       get
       {
-        return CylaTec.Arima.ArimaModel.Same(m_instance.Seats.SArima, m_instance.PreProcessing.RegArima.StochasticComponent.Arima, 1e-4);
+        if (null != m_instance.Seats)
+          return CylaTec.Arima.ArimaModel.Same(m_instance.Seats.SArima, m_instance.PreProcessing.RegArima.StochasticComponent.Arima, 1e-4);
+        return false;
       }
     }
 
