@@ -3,7 +3,7 @@ using System;
 namespace TSProviders {
 	/// <summary>
 	/// Parts are HTML-encoded and joined by spaces. HTML encoding leaves spaces unchanged, so a
-	/// part with a space splits into two.
+	/// space inside a part is written as "&amp;#32;", which decoding turns back into a space.
 	/// </summary>
 	public class HtmlPathStringHandler : IStringHandler {
 		private const char SEP = ' ';
@@ -13,7 +13,7 @@ namespace TSProviders {
 		protected HtmlPathStringHandler() { }
 
 		public string Aggregate(string[] o) {
-			return StringHandlerHelper.Aggregate(o, System.Web.HttpUtility.HtmlEncode, SEP);
+			return StringHandlerHelper.Aggregate(o, p => System.Web.HttpUtility.HtmlEncode(p)?.Replace(" ", "&#32;"), SEP);
 		}
 
 		public string[] Split(string o) {

@@ -224,6 +224,38 @@ namespace Tests.Providers
         }
 
         [Fact]
+        public void ExcelConfigurationKeepsAFolderWithASpace()
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(ExcelProviderConfiguration));
+            StringWriter writer = new StringWriter();
+            serializer.Serialize(writer, new ExcelProviderConfiguration { Paths = new[] { Path.Combine(dir, "my data") } });
+            Assert.Equal(new[] { Path.Combine(dir, "my data") }, ((ExcelProviderConfiguration)serializer.Deserialize(new StringReader(writer.ToString()))).Paths);
+        }
+
+        [Fact]
+        public void ExcelShortensOnlyFilesInsideAConfiguredFolder()
+        {
+            ExcelProviderConfiguration saved = ExcelProvider.Instance.Configuration;
+            try
+            {
+                ExcelProvider.Instance.Configuration = new ExcelProviderConfiguration { Paths = new[] { Path.Combine(dir, "x") } };
+                Assert.Equal("a.xls", ExcelProvider.Instance.ShortFile(Path.Combine(dir, "x", "a.xls")));
+                Assert.Equal(Path.Combine(dir, "xy", "a.xls"), ExcelProvider.Instance.ShortFile(Path.Combine(dir, "xy", "a.xls")));
+            }
+            finally
+            {
+                ExcelProvider.Instance.Configuration = saved;
+            }
+        }
+
+        [Fact]
+        public void HtmlPathStringHandlerKeepsAPartWithASpace()
+        {
+            string[] parts = { "my book.xls", "a&b", "c" };
+            Assert.Equal(parts, TSProviders.HtmlPathStringHandler.Instance.Split(TSProviders.HtmlPathStringHandler.Instance.Aggregate(parts)));
+        }
+
+        [Fact]
         public void OdbcReadsTwoSeriesOfAPostgreSQLTable()
         {
             string table = "tssprov_" + Guid.NewGuid().ToString("N").Substring(0, 8);

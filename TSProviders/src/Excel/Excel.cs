@@ -22,7 +22,7 @@ namespace TSProviders.Excel
         {
         }
 
-        [XmlAttribute("paths")]
+        [XmlArray("paths")]
         public string[] Paths
         {
             get
@@ -133,12 +133,13 @@ namespace TSProviders.Excel
         #region File
 
         /// <summary>
-        /// Prefix match ignores case; it needs the file to be strictly longer than the folder, so
-        /// the folder itself never shortens to an empty name.
+        /// Prefix match ignores case and must end at a folder separator; it needs the file to be
+        /// strictly longer than the folder, so the folder itself never shortens to an empty name.
         /// </summary>
         private bool ShortFile(string file, string path, out string sfile)
         {
-            if (file.Length > path.Length && file.Substring(0, path.Length).Equals(path, StringComparison.InvariantCultureIgnoreCase))
+            if (file.Length > path.Length && file.Substring(0, path.Length).Equals(path, StringComparison.InvariantCultureIgnoreCase)
+                && (file[path.Length] == Path.DirectorySeparatorChar || path.EndsWith(Path.DirectorySeparatorChar.ToString())))
             {
                 sfile = file.Substring(path.Length);
                 if (sfile[0] == Path.DirectorySeparatorChar)
