@@ -278,6 +278,16 @@ namespace Tests.UI
             Assert.Equal(DecompositionMode.Additive, props.Specification.X11.Mode);
         }
 
+        [Fact]
+        public void TramoSeatsCalendarSpecProperties_ReadOnlyKeepsDetailsReadOnly()
+        {
+            var spec = new CylaTec.SeasonalAdjustment.TramoSeats.CalendarSpec { EasterOption = CylaTec.SeasonalAdjustment.TramoSeats.TramoChoice.Yes };
+            var easter = new PrileRix.TramoSeats.EasterSpecProperties(spec, true);
+            Assert.True(TypeDescriptor.GetProperties(easter)["Duration"].IsReadOnly);
+            var user = new PrileRix.TramoSeats.UserTradingDaysSpecProperties(spec, true);
+            Assert.True(TypeDescriptor.GetProperties(user)["UserVariables"].IsReadOnly);
+        }
+
         /// <summary>
         /// Two monthly series (ten years and five years) with a fixed seed.
         /// </summary>
@@ -379,6 +389,14 @@ namespace Tests.UI
             var doc = new System.Xml.XmlDocument();
             doc.Load(new MemoryStream(((MemoryStream)data.GetData(TSSFormats.ExcelFmt)).ToArray()));
             Assert.Equal("Workbook", doc.DocumentElement.Name);
+        }
+
+        [Fact]
+        public void Formatters_MatrixWithoutXAndShorterSeriesGivesNoText()
+        {
+            MatrixInformation info = new MatrixInformation();
+            info.Y = new List<double[]> { new double[] { 1, 2 }, new double[] { 3 } };
+            Assert.Equal("", new MatrixDataObject(info, DataObjectConfiguration.Default).GetData(DataFormats.Text));
         }
 
         [Fact]

@@ -85,8 +85,8 @@ namespace CylaTec.Fmt
         }
 
         /// <summary>
-        /// Titles, when given, must match the series count; when X is given, every series must be
-        /// non-null and as long as X. Without X series lengths are not compared to each other.
+        /// Titles, when given, must match the series count; every series must be non-null and
+        /// DataCount long (as long as X, or without X as long as the first non-null series).
         /// </summary>
         public bool IsValid
         {
@@ -95,7 +95,7 @@ namespace CylaTec.Fmt
                 if (Titles != null && Y != null)
                     if (Titles.Count != Y.Count)
                         return false;
-                if (X != null && Y != null)
+                if (Y != null)
                 {
                     int n = DataCount;
                     foreach (double[] y in Y)

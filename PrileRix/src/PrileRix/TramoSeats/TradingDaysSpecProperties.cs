@@ -365,6 +365,7 @@ namespace PrileRix.TramoSeats
             : base(spec)
         {
             m_readonly = ro;
+            Information("UserVariables").IsReadOnly = m_readonly;
         }
 
         #region IReadOnlyDescriptorObject
@@ -584,8 +585,8 @@ namespace PrileRix.TramoSeats
                 Owner.UpdateProperties();
 
             CustomTSSPropertyInformation des = this.Information("Duration");
-            // Duration is locked when Easter estimation is off.
-            des.IsReadOnly = (Core.EasterOption == TramoChoice.No);
+            // Duration is locked when the editor is read-only or Easter estimation is off.
+            des.IsReadOnly = m_readonly || (Core.EasterOption == TramoChoice.No);
         }
 
         [DefaultValue(6)]
