@@ -204,6 +204,37 @@ namespace Tests.Core
             Assert.Equal(57, sod.MaxPosition);
             Assert.InRange(Math.Abs(sod.MaxTStat), 3, 1e6);
         }
+
+        [Fact]
+        public void OutlierDetectorWithEveryPositionExcludedGivesAZeroMaxTStat()
+        {
+            TSData s = MonthlySeries();
+            ExactSingleOutlierDetector sod = new ExactSingleOutlierDetector(null);
+            sod.AddOutliersKind(new AdditiveOutlierFactory());
+            sod.SetModel(new RegArimaModel<SArimaModel>(SAProcessingTests.Airline(), (double[])s.Values.InternalStorage().Clone()));
+            sod.Prepare(s.Domain, null);
+            int[] all = new int[s.Length];
+            for (int i = 0; i < all.Length; ++i)
+                all[i] = i;
+            sod.Exclude(all);
+            Assert.True(sod.Process());
+            Assert.Equal(0, sod.MaxTStat);
+            Assert.Null(sod.MaxOutlier);
+        }
+
+        [Fact]
+        public void OutlierDetectorScoresOnlyTheOutliersDomain()
+        {
+            TSData s = MonthlySeries();
+            double[] y = (double[])s.Values.InternalStorage().Clone();
+            y[57] += 25;
+            ExactSingleOutlierDetector sod = new ExactSingleOutlierDetector(null);
+            sod.AddOutliersKind(new AdditiveOutlierFactory());
+            sod.SetModel(new RegArimaModel<SArimaModel>(SAProcessingTests.Airline(), y));
+            sod.Prepare(s.Domain, new TSDomain(12, 2000, 0, 24));
+            Assert.True(sod.Process());
+            Assert.InRange(sod.MaxPosition, 0, 23);
+        }
     }
 
     /// <summary>

@@ -295,9 +295,10 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression.Outliers{
             for(int i=0;i<m_o.Count;++i){
                 IOutlierFactory o=OutliersKind(i);
                 TSDomain dom=o.DefinitionDomain(m_domain);
-                int fr=dom.Start-m_domain.Start;
-                // Positions outside the type's definition domain stay false and are never scored.
-                int lr=dom.LastPeriod-m_domain.Start;
+                int fr=Math.Max(dom.Start-m_domain.Start, m_lbound);
+                // Positions outside the type's definition domain or the outliers domain
+                // [m_lbound, m_ubound) stay false and are never scored.
+                int lr=Math.Min(dom.LastPeriod-m_domain.Start, m_ubound-1);
                 
                 for(int j=fr;j<=lr;++j)
                     m_bT[j, i]=true;
@@ -327,6 +328,9 @@ namespace CylaTec.TimeSeries.SimpleTS.Regression.Outliers{
             get{
                 if (m_omax==-1)
                     SearchMax();
+                // No candidate left: 0 is below any critical value.
+                if (m_omax==-1)
+                    return 0;
                 return T(m_posmax, m_omax);
             }
         }
