@@ -283,6 +283,18 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void DisaggregationDataTakesTheFrequencyOfTheGivenDomain()
+        {
+            TSData y = AnnualTargets(QuarterlySeries(27), 28);
+            DisaggregationModel model = new DisaggregationModel(4);
+            model.Y = y;
+            DisaggregationData data = model.Data(new TSDomain(12, 2000, 0, 120), false);
+            Assert.Equal(12, data.FRatio);
+            Assert.Equal(y[0], data.hY[11]);
+            Assert.Equal(y[1], data.hY[23]);
+        }
+
+        [Fact]
         public void LogDisaggregationDataLeavesTheTargetsUnchanged()
         {
             TSData y = AnnualTargets(QuarterlySeries(25), 26);

@@ -274,10 +274,10 @@ namespace CylaTec.Benchmarking
             int lFreq = yDom.Frequency;
             int hFreq = m_regressors.Frequency;
 
-            // Without dated regressors, the frequency passed to the constructor sets the target
-            // frequency.
+            // Without dated regressors, the explicit domain sets the target frequency, or else
+            // the frequency passed to the constructor.
             if (hFreq == 0)
-                hFreq = m_deffreq;
+                hFreq = domain != null ? domain.Frequency : m_deffreq;
 
             if (lFreq >= hFreq || hFreq % lFreq != 0)
                 return null;
