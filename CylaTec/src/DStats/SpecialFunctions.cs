@@ -328,7 +328,8 @@ namespace CylaTec.DStats
 
 		//======================================================================
 		/// <summary>
-		/// The cumulative F probability distribution function with <paramref
+		/// The upper tail P(F &gt; val) of the F probability distribution
+		/// (1 minus the cumulative distribution function) with <paramref
 		/// name="df1"/> and <paramref name="df2"/> degrees of freedom for the
 		/// parameter <paramref name="val"/>.
 		/// Calculation is performed using the incomplete beta function
