@@ -159,6 +159,22 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void ChowLinOnAveragesGivesTheSameCoefficientsAsOnSums()
+        {
+            TSData x = QuarterlySeries(9);
+            TSData y = AnnualTargets(x, 10);
+            DeterministicComponent regs = new DeterministicComponent();
+            regs.Add(new TSVariable(x, ComponentType.Undefined));
+            ChowLin sum = new ChowLin(), avg = new ChowLin();
+            avg.AggregationType = TSAggregationType.Average;
+            Assert.True(sum.Process(y, regs));
+            Assert.True(avg.Process(y * 0.25, regs));
+            Assert.Equal(sum.DisaggregatedSeries[5], avg.DisaggregatedSeries[5], 6);
+            for (int i = 0; i < sum.Likelihood.B.Length; ++i)
+                Assert.Equal(sum.Likelihood.B[i], avg.Likelihood.B[i], 6);
+        }
+
+        [Fact]
         public void FernandezDisaggregationAggregatesBackToAnnualSeries()
         {
             TSData y = AnnualTargets(QuarterlySeries(11), 12);

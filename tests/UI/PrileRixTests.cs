@@ -286,6 +286,8 @@ namespace Tests.UI
             Assert.True(TypeDescriptor.GetProperties(easter)["Duration"].IsReadOnly);
             var user = new PrileRix.TramoSeats.UserTradingDaysSpecProperties(spec, true);
             Assert.True(TypeDescriptor.GetProperties(user)["UserVariables"].IsReadOnly);
+            var x12 = new PrileRix.LORSAVAN.UserTradingDaysSpecProperties(new CylaTec.SeasonalAdjustment.LORSAVAN.RegressionSpec(), true);
+            Assert.True(TypeDescriptor.GetProperties(x12)["UserVariables"].IsReadOnly);
         }
 
         /// <summary>

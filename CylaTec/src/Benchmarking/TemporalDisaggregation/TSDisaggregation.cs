@@ -424,7 +424,8 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
 
         private void Rescale() {
             // Undoes the yfactor scaling of the data. For averages the factor is also multiplied
-            // by FRatio. For example, yfactor 10 and FRatio 3 give 3/10 = 0.3.
+            // by FRatio, and the likelihood and coefficients are rescaled by the same factor. For
+            // example, yfactor 10 and FRatio 3 give 3/10 = 0.3.
             double factor = 1.0/m_data.yfactor;
             if( m_model.AggregationType==TSAggregationType.Average) 
                 factor *= m_data.FRatio;
@@ -441,7 +442,7 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
 
             if( m_ssfOption== SsfOption.DKF ||
                 m_ssf.NonStationaryDim==0) {
-                m_ll.Rescale( m_data.yfactor, m_data.xfactor);
+                m_ll.Rescale( 1.0/factor, m_data.xfactor);
                 return;
             }
 
@@ -453,7 +454,7 @@ namespace CylaTec.Benchmarking.TemporalDisaggregation
             for( int i=0; i<n; i++) x[i] = 1.0;
             for( int i=0; i<q; i++) x[i+n] =  m_data.xfactor[i];
 
-            m_ll.Rescale( m_data.yfactor,x);
+            m_ll.Rescale( 1.0/factor,x);
         }
 
         private IRealFunctionMinimizer minimizer() {

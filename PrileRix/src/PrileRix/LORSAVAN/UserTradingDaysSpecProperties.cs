@@ -22,6 +22,7 @@ namespace PrileRix.LORSAVAN
         public UserTradingDaysSpecProperties(RegressionSpec spec, bool ro) : base(spec)
         {
             m_readonly = ro;            
+            Information("UserVariables").IsReadOnly = m_readonly;
         }
 
         public override string ToString()
