@@ -142,6 +142,13 @@ namespace Tests.Core
             AssertAggregatesTo(y, cl.DisaggregatedSeries, 4);
             Assert.InRange(cl.Ro, -1.0, 1.0);
             AssertStdeOfResidualSize(cl.DisaggregatedSeries, cl.DisaggregatedSeriesStde, cl.Likelihood.Ser);
+            // The same targets given as averages give the same series and coefficients.
+            ChowLin avg = new ChowLin();
+            avg.AggregationType = TSAggregationType.Average;
+            Assert.True(avg.Process(y * 0.25, regs));
+            Assert.Equal(cl.DisaggregatedSeries[5], avg.DisaggregatedSeries[5], 6);
+            for (int i = 0; i < cl.Likelihood.B.Length; ++i)
+                Assert.Equal(cl.Likelihood.B[i], avg.Likelihood.B[i], 6);
         }
 
         [Fact]
@@ -156,22 +163,6 @@ namespace Tests.Core
             Assert.True(cl.Process(y, regs));
             for (int i = 0; i < y.Length; ++i)
                 Assert.Equal(y[i], cl.DisaggregatedSeries[4 * i + 3], 6);
-        }
-
-        [Fact]
-        public void ChowLinOnAveragesGivesTheSameCoefficientsAsOnSums()
-        {
-            TSData x = QuarterlySeries(9);
-            TSData y = AnnualTargets(x, 10);
-            DeterministicComponent regs = new DeterministicComponent();
-            regs.Add(new TSVariable(x, ComponentType.Undefined));
-            ChowLin sum = new ChowLin(), avg = new ChowLin();
-            avg.AggregationType = TSAggregationType.Average;
-            Assert.True(sum.Process(y, regs));
-            Assert.True(avg.Process(y * 0.25, regs));
-            Assert.Equal(sum.DisaggregatedSeries[5], avg.DisaggregatedSeries[5], 6);
-            for (int i = 0; i < sum.Likelihood.B.Length; ++i)
-                Assert.Equal(sum.Likelihood.B[i], avg.Likelihood.B[i], 6);
         }
 
         [Fact]
